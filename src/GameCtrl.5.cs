@@ -1,0 +1,848 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+using UnityEngine;
+
+using DG.Tweening;
+
+public partial class GameCtrl : MonoBehaviour
+        {
+
+        /// <summary>
+        /// Adds extra single notes in the two other lanes of each three-lane group that holds a
+        /// note of Kind 1 to 24. They are built into a separate list first because the second loop
+        /// adds to allNotes, and the first loop is still enumerating it.
+        /// </summary>
+        void AllPushMacaron()
+                {
+                List<NoteState> dummyNotes = new List<NoteState>();
+
+                foreach (var note in allNotes)
+                        {
+                        if (note.noteProp.Kind >= 1 && note.noteProp.Kind <= 24)
+                                {
+                                NoteState noteProp = note.noteProp;
+
+                                int laneLeft = 0;
+                                int laneRight = 0;
+                                // Kind % 3 gives the note's place in its three-lane group, and the
+                                // two other lanes of that group are picked. For example, Kind 3
+                                // gives lanes 1 and 2, Kind 2 gives lanes 1 and 3, and Kind 4
+                                // gives lanes 5 and 6.
+                                switch (noteProp.Kind % 3)
+                                        {
+                                        case 0:
+                                                laneLeft = noteProp.Kind - 2;
+                                                laneRight = noteProp.Kind - 1;
+                                                break;
+                                        case 2:
+                                                laneLeft = noteProp.Kind - 1;
+                                                laneRight = noteProp.Kind + 1;
+                                                break;
+                                        case 1:
+                                                laneLeft = noteProp.Kind + 1;
+                                                laneRight = noteProp.Kind + 2;
+                                                break;
+                                        }
+
+                                // Checks whether some note in the same lane has a Height equal to
+                                // this note's Position. The result is passed as the last
+                                // constructor argument to both the left and the right copy.
+                                bool isLongLeft = allNotes.Any(n => n.noteProp.Kind == noteProp.Kind && n.noteProp.Height == noteProp.Position);
+
+                                // A copy is skipped in three cases: the target lane is ended at
+                                // this beat, a real note in that lane already has an Amplitude at
+                                // this position, or an earlier source note already queued a copy
+                                // there. The last check keeps two source notes in one group from
+                                // adding the same copy twice.
+                                if (!GetLaneIsEnd(laneLeft, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneLeft && n.noteProp.Amplitude == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneLeft && n.Position == noteProp.Position))
+                                        {
+                                        NoteState noteLeft = new NoteState(noteProp.Position, noteProp.Height, laneLeft, NoteKind.Single, isLongLeft);
+                                        noteLeft.Rotation = noteProp.Rotation;
+                                        noteLeft.Angle = noteProp.Angle;
+                                        noteLeft.Alpha = noteProp.Alpha;
+                                        noteLeft.Scale = noteProp.Scale;
+                                        // Delay and Phase are read from the target lane at this
+                                        // beat, not copied from the source. This places the copy
+                                        // on its own lane's offset and group.
+                                        noteLeft.Delay = GetLaneX(laneLeft, noteProp.Position);
+                                        noteLeft.Phase = GetLaneY(laneLeft, noteProp.Position);
+                                        noteLeft.Timer = noteProp.Timer;
+                                        noteLeft.Multiplier = noteProp.Multiplier;
+                                        noteLeft.Amplitude = noteProp.Amplitude;
+                                        noteLeft.IsVisible = noteProp.IsVisible;
+                                        noteLeft.IsActive = noteProp.IsActive;
+                                        noteLeft.IsLocked = noteProp.IsLocked;
+                                        noteLeft.IsReady = noteProp.IsReady;
+
+                                        dummyNotes.Add(noteLeft);
+                                        }
+
+                                if (!GetLaneIsEnd(laneRight, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneRight && n.noteProp.Amplitude == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneRight && n.Position == noteProp.Position))
+                                        {
+                                        // Uses the same isLongLeft flag as the left copy.
+                                        NoteState noteRight = new NoteState(noteProp.Position, noteProp.Height, laneRight, NoteKind.Single, isLongLeft);
+                                        noteRight.Rotation = noteProp.Rotation;
+                                        noteRight.Angle = noteProp.Angle;
+                                        noteRight.Alpha = noteProp.Alpha;
+                                        noteRight.Scale = noteProp.Scale;
+                                        noteRight.Delay = GetLaneX(laneRight, noteProp.Position);
+                                        noteRight.Phase = GetLaneY(laneRight, noteProp.Position);
+                                        noteRight.Timer = noteProp.Timer;
+                                        noteRight.Multiplier = noteProp.Multiplier;
+                                        noteRight.Amplitude = noteProp.Amplitude;
+                                        noteRight.IsVisible = noteProp.IsVisible;
+                                        noteRight.IsActive = noteProp.IsActive;
+                                        noteRight.IsLocked = noteProp.IsLocked;
+                                        noteRight.IsReady = noteProp.IsReady;
+
+                                        dummyNotes.Add(noteRight);
+                                        }
+
+                                }
+                        }
+
+                //Instantiateメソッドで生成し、Listに追加
+                foreach (var note in dummyNotes)
+                        {
+                        // An AllPush of exactly 1 keeps every copy. Any other value is the chance
+                        // of keeping each copy, because Random.value lies in [0, 1]. For example,
+                        // an AllPush of 0.25 keeps about a quarter of them.
+                        if(options.AllPush != 1)
+                                {
+                                if (UnityEngine.Random.value > options.AllPush) continue;
+                                }
+
+                        GameObject noteInstance = Instantiate(prefabManager.GetNoteMacaron(note.Kind));
+                        var snote = noteInstance.GetComponent<Snote>();
+                        // The Snote link is set on the NoteState before styling, and the NoteState
+                        // is attached to the controller only at the end.
+                        note.Note = snote;
+
+                        if(options.RealMacaron)
+                                snote.SetImage(prefabManager.GetRealMacaron(), prefabManager.GetRealCream());
+
+                        if (note.IsEnabled)
+                                snote.SetEX(true);
+
+                        if (options.ColorfulMacaron)
+                                snote.SetColor(GetRandomNoteColor());
+                        else
+                                snote.SetColor(GetNoteColor(note.Kind));
+
+                        if (options.Background == PlayOptions.BackgroundTone.White)
+                                snote.SetBorderColor(KANGEKI.COLOR_DARK);
+
+                        snote.SetDefaultColor();
+
+                        // Tilts the note using the scroll distance and this note's Spread.
+                        snote.SetRotateX(options.ScrollDistance, note.Spread);
+                        snote.SetLayer(note.Kind);
+
+                        noteInstance.transform.parent = notesSingle.transform;
+
+                        //auto push macaron
+                        if (laneCtrls[note.Kind].Any(x => x.isAll))
+                                {
+                                var isAllProp = laneCtrls[note.Kind].Find(x => x.isAll);
+                                noteInstance.AddComponent<LaneCtrl>();
+                                noteInstance.GetComponent<NoteCtrlSingle>().parentLane = isAllProp.GetComponent<LaneCtrl>();
+                                }
+                        else
+                                {
+                                noteInstance.GetComponent<NoteCtrlSingle>().parentLane = new LaneCtrl();
+                                }
+                        // The note is added to both existingNotes and allNotes, so later passes
+                        // over allNotes include these copies.
+                        existingNotes.Add(noteInstance.GetComponent<NoteControllerBase>());
+                        allNotes.Add(noteInstance.GetComponent<NoteControllerBase>());
+                        noteInstance.GetComponent<NoteControllerBase>().noteProp = note;
+                        }
+                }
+
+
+        /// <summary>
+        /// With HideHud on, gives each note whose IsEnabled is false a random timing offset and
+        /// shows what share lands in each judgement window. With HideHud off, the three texts are
+        /// cleared.
+        /// </summary>
+        void InitNoteJudgeTiming()
+                {
+                if (options.HideHud)
+                        {
+                        // The curve maps a uniform random value in [0, 1] to an offset size.
+                        // Inputs up to SIMULATE_VALUE1 reach the Kangeki width, inputs up to
+                        // SIMULATE_VALUE2 reach the Geki width, and inputs up to SIMULATE_VALUE3
+                        // reach the Hit width. An input of 1 gives 0.3.
+                        testcurve = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(KANGEKI.SIMULATE_VALUE1, Judger.JudgeWidth[JudgeType.Kangeki], 0f, 0.3f), new Keyframe(KANGEKI.SIMULATE_VALUE2, Judger.JudgeWidth[JudgeType.Geki], 0f, 0.3f), new Keyframe(KANGEKI.SIMULATE_VALUE3, Judger.JudgeWidth[JudgeType.Hit], 0f, 0.3f), new Keyframe(1, 0.3f, 0f, 0.3f));
+
+                        float sum = 0;
+                        int count = 0;
+                        foreach (var note in allNotes.Where(n => !n.noteProp.IsEnabled))
+                                {
+                                // The sign is picked with even odds, so early and late offsets are
+                                // equally likely.
+                                float sign = (UnityEngine.Random.value > 0.5f) ? 1 : -1;
+                                note.noteProp.Progress = testcurve.Evaluate(UnityEngine.Random.value) * sign;
+
+                                count += 1;
+                                sum += note.noteProp.Progress;
+                                }
+
+                        // Windows are nested bands on the absolute offset. Each band excludes its
+                        // lower bound and includes its upper bound, so no note is counted twice.
+                        // Notes past the Hit width fall in no band.
+                        int countKangeki = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Kangeki]);
+                        int countGeki = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) > Judger.JudgeWidth[JudgeType.Kangeki] && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Geki]);
+                        int countHit = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) > Judger.JudgeWidth[JudgeType.Geki] && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Hit]);
+
+                        // Each percentage is the band count divided by the number of simulated
+                        // notes. For example, 30 of 120 notes gives 25%.
+                        simulateText.text = KANGEKI.SIMULATE_VALUE1.ToString() + "f to KANGEKI " + ((float)countKangeki / count * 100).ToString() + "%";
+                        simulateText1.text = KANGEKI.SIMULATE_VALUE2.ToString() + "f to GEKI " + ((float)countGeki / count * 100).ToString() + "%";
+                        simulateText2.text = KANGEKI.SIMULATE_VALUE3.ToString() + "f to HIT " + ((float)countHit / count * 100).ToString() + "%";
+                        }
+                else
+                        {
+                        simulateText.text = "";
+                        simulateText1.text = "";
+                        simulateText2.text = "";
+                        }
+                }
+
+        /// <summary>
+        /// Creates one controller object per warp under notesEvent.
+        /// </summary>
+        void InitWarpNotes()
+                {
+                for (int i = 0; i < beatmap.Warps.Count; i++)
+                        {
+                        NoteState warpNoteProp = beatmap.Warps[i];
+                        warpNoteProp.Repeat = 0;
+                        GameObject warpNote = new GameObject("WarpNote" + warpNoteProp.Position.ToString());
+                        NoteCtrlWarp noteCtrlWarp = warpNote.AddComponent<NoteCtrlWarp>();
+                        noteCtrlWarp.noteProp = warpNoteProp;
+                        warpNote.transform.parent = notesEvent.transform;
+                        allWarpNotes.Add(noteCtrlWarp);
+
+                        // Beatmap notes and flicks whose Delay equals this warp's Delay are marked
+                        // finished and have Repeat reset. Puddings with that Delay are only marked
+                        // finished.
+                        if (beatmap.Notes.Any(n => n.Delay == warpNoteProp.Delay))
+                                {
+                                foreach (NoteState noteProp in beatmap.Notes.Where(n => n.Delay == warpNoteProp.Delay))
+                                        {
+                                        noteProp.IsFinished = true;
+                                        noteProp.Repeat = 0;
+                                        }
+                                }
+
+                        if (beatmap.Flicks.Any(n => n.Delay == warpNoteProp.Delay))
+                                {
+                                foreach (NoteState noteProp in beatmap.Flicks.Where(n => n.Delay == warpNoteProp.Delay))
+                                        {
+                                        noteProp.IsFinished = true;
+                                        noteProp.Repeat = 0;
+                                        }
+                                }
+
+                        if (beatmap.Puddings.Any(n => n.Delay == warpNoteProp.Delay))
+                                {
+                                foreach (NoteState noteProp in beatmap.Puddings.Where(n => n.Delay == warpNoteProp.Delay))
+                                        {
+                                        noteProp.IsFinished = true;
+                                        }
+                                }
+
+                        // Bullets are linked through WarpId rather than Delay, and compared
+                        // against the warp's Delay.
+                        if (beatmap.Bullets.Any(n => n.WarpId == warpNoteProp.Delay))
+                                {
+                                foreach (BulletNote noteProp in beatmap.Bullets.Where(n => n.WarpId == warpNoteProp.Delay))
+                                        {
+                                        noteProp.IsWarped = true;
+                                        }
+                                }
+                        }
+                }
+
+        void InitShutterNotes()
+                {
+                for (int i = 0; i < beatmap.Shutters.Count; i++)
+                        {
+                        NoteState shutterNoteProp = beatmap.Shutters[i];
+                        shutterNoteProp.Repeat = 0;
+                        GameObject shutterNote = new GameObject("ShutterProp" + shutterNoteProp.Position.ToString());
+                        NoteCtrlShutter noteCtrlShutter = shutterNote.AddComponent<NoteCtrlShutter>();
+                        noteCtrlShutter.noteProp = shutterNoteProp;
+                        allShutterNotes.Add(noteCtrlShutter);
+                        shutterNote.transform.parent = notesEvent.transform;
+                        }
+                }
+
+        /// <summary>
+        /// Gives every lane fresh, empty time, key and position lists. laneKeys and lanePositions
+        /// are indexed with laneTimes' length, so they must be at least that long.
+        /// </summary>
+        void InitPutNotes()
+                {
+                for (int i = 0; i < laneTimes.Length; i++)
+                        {
+                        laneTimes[i] = new List<float>();
+                        laneKeys[i] = new List<float>();
+                        lanePositions[i] = new List<float[]>();
+                        }
+                }
+
+        void SetStart4Count()
+                {
+                // Creates one count-in note per BatStartCount. Each one sits in lane 29, and its
+                // position and second constructor value are both its index.
+                for (int i = 0; i < beatmap.BatStartCount; i++)
+                        {
+                        GameObject fourChunk = Instantiate(prefabNoteStartCount);
+                        NoteCtrlStartCount noteStartCount = fourChunk.GetComponent<NoteCtrlStartCount>();
+                        NoteState startCountNoteProp = new NoteState(i, i, 29, NoteKind.StartCount, false);
+                        startCountNoteProp.Repeat = 0;
+                        noteStartCount.noteProp = startCountNoteProp;
+                        fourChunk.transform.parent = notesEvent.transform;
+                        // Init runs after the note is parented and has its NoteState.
+                        noteStartCount.Init(scorer);
+                        }
+                }
+
+        void PhasePause()
+                {
+                audioSource.Pause();
+                phase = GamePhase.Pause;
+                }
+
+        void PhaseUnPause()
+                {
+                audioSource.UnPause();
+                phase = GamePhase.Play;
+                }
+
+        /// <summary>
+        /// Plays the end sequence and then always shows the result. The mode with id 10101 skips
+        /// the movies and only fades a lane object, creating that object on first use.
+        /// </summary>
+        IEnumerator EndEffect()
+                {
+                yield return new WaitForSeconds(0.5f);
+
+                player.FinishGame();
+                scorer.hidden = true;
+
+                if (OptionModes.Any(m => m.id == 10101))
+                        {
+                        LockAllOption();
+
+                        if (outlane == null)
+                                {
+                                outlane = new GameObject("outlane");
+                                outlane.AddComponent<LaneCtrl>();
+                }
+
+                        outlane.GetComponent<LaneCtrl>().LaneEnd();
+                        outlane.GetComponent<LaneCtrl>().SetLaneOpacity(35);
+                        }
+                else
+                        {
+                        // On a win, a ResultLabel other than "checker game clear" plays the clear
+                        // movie with the big clear move. That exact label plays the game-over
+                        // movie with the plain clear move instead.
+                        if (scorer.win)
+                                {
+                                yield return new WaitForSeconds(2);
+                                if (!(options.ResultLabel == "checker game clear"))
+                                        {
+                                        TriggerMovie(MOVIE_TYPE.ForceTrigger, END_TRIGGER);
+                                        curResultObj = ResultGameClearMovie();
+                                        SetMovement(PlayerManager.PlayerMovement.ClearBig);
+                                }
+                                else
+                                        {
+                                        TriggerMovie(MOVIE_TYPE.ForceTrigger, END_TRIGGER);
+                                        curResultObj = ResultGameOverMovie();
+                                        SetMovement(PlayerManager.PlayerMovement.Clear);
+                                        }
+                                PlayerAnimateStop();
+
+                                playerAnimator.gameObject.transform.SetParent(player.transform);
+                                playerAnimator.gameObject.transform.localPosition = new Vector3(-0.9f, 0, 0.5f);
+                                playerAnimator.gameObject.transform.DORotate(new Vector3(0,5,-15),0.2f);
+
+                                // If ActiveEmotion throws, only a log line is written, so the
+                                // camera and animation steps below still run.
+                                try
+                                        {
+                                        ActiveEmotion(0, true);
+                                        }
+                                catch
+                                        {
+                                        UnityEngine.Debug.Log("VRMNull");
+                                        }
+
+                                SetPlayerAnimateParams(0.1f);
+
+                                PlayerAnimateForward();
+                                prefabManager.SetCameraPosition(prefabManager.cameraPosition + new Vector3(0.5f, 0.25f, 0), 0.5f, false);
+                                prefabManager.SetCameraFov(45, 0.5f);
+                                prefabManager.SetPostProcess(false, 1f, 12f, new Color32(14, 13, 18, 255));
+
+                                // The waits set the pacing of the clear scene: 2 s forward, 10 s
+                                // reversed, then forward again before the animation slows.
+                                yield return new WaitForSeconds(2f);
+
+                                PlayerAnimateReverse();
+
+                                yield return new WaitForSeconds(10);
+                                PlayerAnimateForward();
+                                }
+                        else
+                                {
+                                yield return new WaitForSeconds(0.5f);
+                                TriggerMovie(MOVIE_TYPE.ForceTriggerBoot, END_TRIGGER);
+                                curResultObj = ResultGameOverMovie();
+                                }
+                        PlayerAnimateStop();
+
+                        yield return new WaitForSeconds(1f);
+                        }
+
+                ShowResult();
+                }
+
+        IEnumerator LoseEffect()
+                {
+                player.minFriction = 0.9999f;
+                player.UseRigidbodyForMovement = true;
+
+                scorer.hidden = true;
+
+                if (prefabManager.assetInstances.Exists(x => x.name == "ReStartPlayerAnimator"))
+                        prefabManager.assetInstances.Find(x => x.name == "ReStartPlayerAnimator").GetComponent<Animator>().SetTrigger("dead");
+
+
+                yield return new WaitForSeconds(3);
+                // Stopping time here freezes the scene 3 s after the loss effect starts.
+                // WaitForSeconds uses scaled time, so the final wait lasts until timeScale is
+                // raised again.
+                Time.timeScale = 0;
+
+                TriggerMovie(MOVIE_TYPE.ForceTriggerBoot, END_TRIGGER);
+                curResultObj = ResultGameOverMovie();
+
+                ShowResult();
+
+                yield return new WaitForSeconds(1f);
+                }
+
+        void SetPlayerAnimateParams(float spd = 1f)
+                {
+                PlayerCtrl.SetAnimateSpeed(spd);
+                PlayerCtrl.SetMotionSpeed(1);
+                }
+
+        /// <summary>
+        /// Motion speed is set very low rather than 0, so the animation nearly stops.
+        /// </summary>
+        void PlayerAnimateStop()
+                {
+                PlayerCtrl.SetMotionSpeed(0.02f);
+                }
+
+
+        void PlayerAnimateForward()
+                {
+                player.LockAtForward();
+                }
+
+        void PlayerAnimateReverse()
+                {
+                player.LockAtReverse();
+                }
+
+        /// <summary>
+        /// Returns a lane's X offset at a beat. An exact Position match returns that entry's
+        /// Offset. Otherwise the Offset is interpolated between the nearest entries before and
+        /// after the beat, assuming the lane list is sorted by Position. Before the first entry or
+        /// after the last, it returns 0.
+        /// </summary>
+        public float GetLaneX(int lane, float beat, bool withRelX = false)
+                {
+                float currentBeat = beat;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
+                        {
+                        NoteSpec note = moddedLane.First(x => x.Position == currentBeat);
+                        if (!withRelX)
+                                return note.Offset;
+                        else
+                                return note.Offset + note.Scale;
+                        }
+
+                // For example, with entries at beat 4 (Offset 0) and beat 8 (Offset 2), beat 6
+                // gives t = 0.5 and X = 1.
+                NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
+                int curLaneX = 0;
+                if (noteProp != null)
+                        {
+                        curLaneX = moddedLane.IndexOf(noteProp);
+                        }
+                else
+                        {
+                        return 0;
+                        }
+
+                if (0 < curLaneX)
+                        {
+                        NoteSpec n1 = moddedLane[curLaneX - 1];
+                        NoteSpec n2 = moddedLane[curLaneX];
+                        Vector3 pos = Vector3.Lerp(new Vector3(n1.Offset, 0, 0), new Vector3(n2.Offset, 0, 0), (currentBeat - n1.Position) / (n2.Position - n1.Position));
+                        // With withRelX set, the earlier entry's Scale is added as is, without
+                        // interpolation.
+                        if (!withRelX)
+                                return pos.x;
+                        else
+                                return pos.x + n1.Scale;
+                        }
+
+                return 0;
+                }
+
+        /// <summary>
+        /// Returns the Scale of the exact entry at this beat, or of the last entry before it.
+        /// Returns 0 before the first entry or after the last.
+        /// </summary>
+        public float GetLaneRelativeX(int lane, float beat)
+                {
+                float currentBeat = beat;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
+                        {
+                        return moddedLane.First(x => x.Position == currentBeat).Scale;
+                        }
+
+                NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
+                int curLaneX = 0;
+                if (noteProp != null)
+                        {
+                        curLaneX = moddedLane.IndexOf(noteProp);
+                        }
+                else
+                        {
+                        return 0;
+                        }
+
+                if (0 < curLaneX)
+                        {
+                        NoteSpec n1 = moddedLane[curLaneX - 1];
+                        return n1.Scale;
+                        }
+
+                return 0;
+                }
+
+        public int GetLaneY(int lane, float beat)
+                {
+                float currentBeat = beat;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
+                        {
+                        return moddedLane.First(x => x.Position == currentBeat).Group;
+                        }
+
+                // IndexOf gives -1 when no entry lies at or after the beat, so that case and the
+                // before-first case both return group 0.
+                int curLaneY = moddedLane.IndexOf(moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat));
+                if (curLaneY > 0)
+                        {
+                        return moddedLane[curLaneY - 1].Group;
+                        }
+                else
+                        {
+                        return 0;
+                        }
+                }
+
+        /// <summary>
+        /// Returns IsFlick of the entry in force at the beat. Returns false outside the lane's
+        /// entries.
+        /// </summary>
+        public bool GetLaneGard(int lane, float beat)
+                {
+                float currentBeat = beat;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
+                        {
+                        return moddedLane.First(x => x.Position == currentBeat).IsFlick;
+                        }
+
+                NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
+                int curLane = -1;
+                if (noteProp != null)
+                        {
+                        curLane = moddedLane.IndexOf(noteProp);
+                        }
+                else
+                        {
+                        return false;
+                        }
+
+                if (0 < curLane)
+                        {
+                        NoteSpec n1 = moddedLane[curLane - 1];
+                        return n1.IsFlick;
+                        }
+
+                return false;
+                }
+
+        /// <summary>
+        /// Returns IsHold of the entry in force at the beat. Before the first entry or after the
+        /// last, the lane counts as ended, so it returns true.
+        /// </summary>
+        public bool GetLaneIsEnd(int lane, float beat)
+                {
+                float currentBeat = beat;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
+                        {
+                        return moddedLane.Find(x => x.Position == currentBeat).IsHold;
+                        }
+
+                NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
+                int curLane = -1;
+                if (noteProp != null)
+                        {
+                        curLane = moddedLane.IndexOf(noteProp);
+                        }
+                else
+                        {
+                        return true;
+                        }
+
+                if (0 < curLane)
+                        {
+                        NoteSpec n1 = moddedLane[curLane - 1];
+                        return n1.IsHold;
+                        }
+
+                return true;
+                }
+
+        /// <summary>
+        /// Range form of the check: true if any entry in force from begin to end has IsHold set. If
+        /// both ends fall under the same entry, only that entry is read.
+        /// </summary>
+        public bool GetLaneIsEnd(int lane, float begin, float end)
+                {
+                float currentFrom = begin;
+                float currentTo = end;
+
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                NoteSpec curFrom;
+                if (moddedLane.Any(x => x.Position == currentFrom))
+                        {
+                        curFrom = moddedLane.First(x => x.Position == currentFrom);
+                        }
+                else
+                        {
+                        // When there is no exact match, the entry in force is the last one at or
+                        // before the beat.
+                        curFrom = moddedLane.LastOrDefault(x => (float)x.Position <= currentFrom);
+                        }
+
+                NoteSpec curTo;
+                if (moddedLane.Any(x => x.Position == currentTo))
+                        {
+                        curTo = moddedLane.First(x => x.Position == currentTo);
+                        }
+                else
+                        {
+                        curTo = moddedLane.LastOrDefault(x => (float)x.Position <= currentTo);
+                        }
+
+                int futureCurFromIndex = moddedLane.IndexOf(curFrom);
+                int futureCurToIndex = moddedLane.IndexOf(curTo);
+
+                if (futureCurFromIndex == futureCurToIndex)
+                        return curFrom.IsHold;
+                else
+                        return moddedLane.Where(n => futureCurFromIndex <= moddedLane.IndexOf(n) && moddedLane.IndexOf(n) <= futureCurToIndex).Any(n => n.IsHold);
+                }
+
+        /// <summary>
+        /// Gives the beat span covering this note and every note whose Delay equals the lane: the
+        /// earliest Position and the latest Height.
+        /// </summary>
+        float[] CrossMMBeat(NoteState note, int lane)
+                {
+                float[] range = new float[2];
+                var warpNotes = beatmap.Notes.Where(x => x.Delay == lane);
+
+                range[0] = Mathf.Min(note.Position, warpNotes.Min(x => x.Position));
+                range[1] = Mathf.Max(note.Height, warpNotes.Max(x => x.Height));
+
+                return range;
+                }
+
+        /// <summary>
+        /// Moves the note to the given lane only when its current lane stays open across the
+        /// combined span. When no note has that Delay, it moves without checking. Delay and Phase
+        /// are recomputed for the new lane.
+        /// </summary>
+        void Cross(NoteState note, int lane)
+                {
+                if (beatmap.Notes.Any(x => x.Delay == lane))
+                        {
+                        var warpNotes = beatmap.Notes.Where(x => x.Delay == lane);
+
+                        float maxElement = Mathf.Max(note.Height, warpNotes.Max(x => x.Height));
+                        float minElement = Mathf.Min(note.Position, warpNotes.Min(x => x.Position));
+
+                        if (!GetLaneIsEnd(note.Kind, minElement, maxElement))
+                                {
+                                note.Kind = lane;
+                                note.Delay = GetLaneX(lane, note.Position);
+                                note.Phase = GetLaneY(lane, note.Position);
+                                }
+                        }
+                else
+                        {
+                        note.Kind = lane;
+                        note.Delay = GetLaneX(lane, note.Position);
+                        note.Phase = GetLaneY(lane, note.Position);
+                        }
+                }
+
+
+        /// <summary>
+        /// For each note whose Kind matches some note's Delay, picks a lane inside its three-lane
+        /// group that is still open over the note's span, then refreshes Delay and Phase.
+        /// </summary>
+        void RevertCross()
+                {
+                foreach (var note in beatmap.Notes)
+                        {
+                        if (beatmap.Notes.Any(x => x.Delay == note.Kind))
+                                {
+                                int laneTo = note.Kind;
+
+                                // Kinds 1, 4, 7 and 10 are the left lanes of their groups. The far
+                                // lane (+2) is preferred over the middle lane (+1).
+                                if (note.Kind == 1 || note.Kind == 4 || note.Kind == 7 || note.Kind == 10)
+                                        {
+                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.Height);
+                                        if (!GetLaneIsEnd(note.Kind + 2, note.Position, note.Height))
+                                                {
+                                                laneTo = note.Kind + 2;
+                                                }
+                                        else if (isLongRight)
+                                                {
+                                                laneTo = note.Kind + 1;
+                                                }
+                                        }
+
+                                // Kinds 3, 6, 9 and 12 are the right lanes. The far lane (-2) is
+                                // preferred over the middle lane (-1).
+                                if (note.Kind == 3 || note.Kind == 6 || note.Kind == 9 || note.Kind == 12)
+                                        {
+                                        bool isLongLeftLeft = !GetLaneIsEnd(note.Kind - 2, note.Position, note.Height);
+                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.Height);
+                                        if (isLongLeftLeft)
+                                                {
+                                                laneTo = note.Kind - 2;
+                                                }
+                                        else if (isLongLeft)
+                                                {
+                                                laneTo = note.Kind - 1;
+                                                }
+                                        }
+
+                                // Middle lanes move only when exactly one neighbour is open. If
+                                // both or neither are open, the note stays.
+                                if (note.Kind == 2 || note.Kind == 5 || note.Kind == 8 || note.Kind == 11)
+                                        {
+                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.Height);
+                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.Height);
+                                        if (isLongLeft && !isLongRight)
+                                                {
+                                                laneTo = note.Kind - 1;
+                                                }
+                                        else if (!isLongLeft && isLongRight)
+                                                {
+                                                laneTo = note.Kind + 1;
+                                                }
+                                        }
+
+                                note.Kind = laneTo;
+                                note.Delay = GetLaneX(note.Kind, note.Position);
+                                note.Phase = GetLaneY(note.Kind, note.Position);
+                                }
+                        }
+                }
+
+        /// <summary>
+        /// Static form of the offset lookup that uses currentJusticeBeat. Unlike GetLaneX, withRelX
+        /// interpolates Offset plus Scale at both ends. It also has no exact-match branch, and
+        /// returns 0 before the second entry or past the last.
+        /// </summary>
+        public static float GetLaneCurrentX(int lane, bool withRelX = false)
+                {
+                List<NoteSpec> moddedLane = beatmap.Lanes[lane];
+                NoteSpec noteProp = moddedLane.FirstOrDefault(n => (float)n.Position >= currentJusticeBeat);
+
+                int curLaneX = moddedLane.IndexOf(noteProp);
+
+                if (curLaneX < 1)
+                        {
+                        return 0;
+                        }
+
+                NoteSpec n1 = moddedLane[curLaneX - 1];
+                NoteSpec n2 = moddedLane[curLaneX];
+
+                Vector3 pos = Vector3.Lerp(new Vector3(withRelX ? n1.Offset + n1.Scale : n1.Offset, 0, 0), new Vector3(withRelX ? n2.Offset + n2.Scale : n2.Offset, 0, 0), (currentJusticeBeat - n1.Position) / (n2.Position - n1.Position));
+
+                return pos.x;
+                }
+
+        public float GetFieldLeftWithGard(float beat)
+                {
+                // While the left guard is on, the stored currentFieldLeft is used. Otherwise the
+                // field edge is pushed out to at least 96 units left, scaled by NoteWidthUnit.
+                return GetFieldLeftGard(beat) ? currentFieldLeft : Mathf.Min(GetFieldLeft(beat), -96f / Chart.NoteWidthUnit);
+                }
+
+        public float GetFieldRightWithGard(float beat)
+                {
+                // While the right guard is on, the lane edge is used as is. Otherwise it is
+                // widened to at least 96 units right, scaled by NoteWidthUnit.
+                return GetFieldRightGard(beat) ? GetFieldRight(beat) : Mathf.Max(GetFieldRight(beat), 96f / Chart.NoteWidthUnit);
+                }
+
+        public float GetFieldLeft(float beat)
+                {
+                return GetLaneX(0, beat);
+                }
+
+        public float GetFieldRight(float beat)
+                {
+                return GetLaneX(LANE_RIGHT, beat);
+                }
+
+        public bool GetFieldLeftGard(float beat)
+                {
+                return GetLaneGard(LANE_LEFT, beat);
+                }
+        }

@@ -1,0 +1,383 @@
+using OPS.Obfuscator.Attribute;
+using UnityEngine;
+
+/// <summary>
+/// Player profile holding settings, play counters and the intimacy level derived from experience.
+/// </summary>
+[NotObfuscatedCause("Namespace: Obfuscator Free is used.")]
+public class PlayerProfile
+{
+	public PlayerProfile()
+	{
+		PlayerName = "おなまえ";
+		Greeting = "KANGEKI はじめました";
+		Rank = 0;
+		Score = 0;
+		Combo = 0;
+		MaxCombo = 0;
+		Coins = 0;
+		Money = 0.0m;
+		Plays = 0;
+		Wins = 0;
+		Losses = 0;
+		Medals = 0;
+		IntimacyLevel = 0;
+		IntimacyProgress = 0f;
+		Stamps = 0;
+		IntimacyExp = 0;
+		Gifts = 0;
+		Visits = 0;
+		Badges = 0;
+		Title = "";
+		Bio = "";
+		Motto = "";
+		Flags = 0;
+		Language = "ja";
+		FallbackLanguage = "en";
+		IsFirstRun = true;
+		IsLocked = false;
+		Volume = 100;
+		ResolutionHeight = 595;
+		IsFullscreen = false;
+		VSyncMode = Setting.FrameRateMode.VSYNC;
+		Brightness = 0f;
+		Contrast = 0f;
+		TargetFps = 30f;
+		MusicVolume = 100f;
+		EffectVolume = 50f;
+		VoiceVolume = 50f;
+		NoteSpeed = 100f;
+		JudgeScale = 100f;
+		Sensitivity = 10f;
+		Tickets = 0;
+		Streak = 0;
+		IsTutorialDone = true;
+		Lives = 5;
+		IsTouchEnabled = true;
+		DisplayOptions = new DisplayOptions2();
+		Counters = new Counters2();
+	}
+
+	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
+	public int TotalYen()
+	{
+		// IntimacyExp / 120 is integer division, so it already truncates and CeilToInt changes
+		// nothing. For example, 250 exp gives 2 * 100 = 200.
+		return Mathf.CeilToInt((float)(IntimacyExp / 120)) * 100;
+	}
+
+	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
+	public int TotalIntimacyExp()
+	{
+		// Integer division truncates before the float cast. For example, 250 exp gives 250 / 40 =
+		// 6, then 6 * 3 = 18.
+		return Mathf.FloorToInt((float)(IntimacyExp / 40)) * 3;
+	}
+
+	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
+	public void CalcIntimacyLv(int exp)
+	{
+		// exp * 10 is unchecked, so exp above int.MaxValue / 10 wraps. A result of 0 or less skips
+		// the loop, which leaves required at 0, and the progress division becomes 0f / 0f = NaN.
+		int remaining = exp * 10;
+		int required = 0;
+		int level = 0;
+		while (remaining > 0)
+		{
+			required = 0;
+			if (level < 100)
+			{
+				// This loop always runs exactly once because step starts at level / 10. With the
+				// line after it, the cost is 60 * (level / 10 + 1): 60 for levels 0 to 9, 120 for
+				// levels 10 to 19, and so on.
+				for (int step = Mathf.FloorToInt((float)(level / 10)); step * 10 <= level; step++)
+				{
+					required += 60 + (step - 1) * 60;
+				}
+				required += 60;
+			}
+			else if (level >= 100)
+			{
+				int tier = Mathf.FloorToInt((float)(level / 100));
+				int rest = level - tier * 100;
+				// The tier from the hundreds digit is used directly for levels 100 to 599. From
+				// 600 up it is fixed: 14 for the 600s and 800s, 21 for the 700s and 900s and
+				// above.
+				if (level >= 900)
+				{
+					tier = 21;
+				}
+				else if (level >= 800)
+				{
+					tier = 14;
+				}
+				else if (level >= 700)
+				{
+					tier = 21;
+				}
+				else if (level >= 600)
+				{
+					tier = 14;
+				}
+				// Runs once, so the cost is 6 * (rest / 10 + 1) * (10 + 2 * tier). For example,
+				// level 150 has tier 1 and rest 50, giving 6 * 6 * 12 = 432.
+				for (int step = Mathf.FloorToInt((float)(rest / 10)); step * 10 <= rest; step++)
+				{
+					required += (6 + ((step - 1) * 6)) * (10 + (2 * tier));
+				}
+				required += 6 * (10 + (2 * tier));
+			}
+			// An exact match counts as reaching the next level, but remaining is not reduced, so
+			// the progress below comes out as 1.
+			if (remaining - required == 0)
+			{
+				level++;
+				break;
+			}
+			if (remaining - required < 0)
+			{
+				break;
+			}
+			remaining -= required;
+			level++;
+		}
+		// Progress is the fraction of the current level's cost already covered.
+		IntimacyProgress = (float)remaining / (float)required;
+		// The cap applies only to the stored value; the loop itself does not stop at 9999.
+		IntimacyLevel = Mathf.Min(level, 9999);
+	}
+
+	public string PlayerName;
+
+	public string Greeting;
+
+	public int Rank;
+
+	public int Score;
+
+	public int Combo;
+
+	public int MaxCombo;
+
+	public int Coins;
+
+	public decimal Money;
+
+	public int Plays;
+
+	public int Wins;
+
+	public int Losses;
+
+	public int Medals;
+
+	public int IntimacyLevel;
+
+	public float IntimacyProgress;
+
+	public int Stamps;
+
+	public int IntimacyExp;
+
+	public int Gifts;
+
+	public int Visits;
+
+	public int Badges;
+
+	public string Title;
+
+	public string Bio;
+
+	public string Motto;
+
+	public int Flags;
+
+	public string Language;
+
+	public string FallbackLanguage;
+
+	public bool IsMuted;
+
+	public bool IsFirstRun;
+
+	public bool IsLocked;
+
+	public int Volume;
+
+	public int ResolutionHeight;
+
+	public bool IsFullscreen;
+
+	public Setting.FrameRateMode VSyncMode;
+
+	public float Brightness;
+
+	public float Contrast;
+
+	public float TargetFps;
+
+	public float MusicVolume;
+
+	public float EffectVolume;
+
+	public float VoiceVolume;
+
+	public float NoteSpeed;
+
+	public float JudgeScale;
+
+	public float Sensitivity;
+
+	public int Tickets;
+
+	public int Streak;
+
+	public bool IsTutorialDone;
+
+	public int Lives;
+
+	public bool IsTouchEnabled;
+
+	public DisplayOptions2 DisplayOptions;
+
+	public Counters2 Counters;
+
+	/// <summary>
+	/// Display and option values with fixed starting defaults.
+	/// </summary>
+	[NotObfuscatedCause("Namespace: Obfuscator Free is used.")]
+	public class DisplayOptions2
+	{
+		public DisplayOptions2()
+		{
+			Scale = 1f;
+			IsHidden = false;
+			FilePath = "Path";
+			IsEnabled = false;
+			Speed = 1;
+			Quality = 1;
+			Offset = 0;
+			Volume = 10;
+			MaxItems = 10;
+			PageSize = 10;
+			IsAutoSave = true;
+			IsDebug = false;
+			IsWindowed = false;
+		}
+
+		public float Scale;
+
+		public bool IsHidden;
+
+		public string FilePath;
+
+		public bool IsEnabled;
+
+		public int Speed;
+
+		public int Quality;
+
+		public int Offset;
+
+		public int Volume;
+
+		public int MaxItems;
+
+		public int PageSize;
+
+		public bool IsAutoSave;
+
+		public bool IsDebug;
+
+		public bool IsWindowed;
+	}
+
+	/// <summary>
+	/// Play statistics. All start at zero; Draws is left to the default 0.
+	/// </summary>
+	[NotObfuscatedCause("Namespace: Obfuscator Free is used.")]
+	public class Counters2
+	{
+		public Counters2()
+		{
+			Perfects = 0;
+			Greats = 0;
+			Goods = 0;
+			Bads = 0;
+			Misses = 0;
+			Flicks = 0;
+			Holds = 0;
+			Slides = 0;
+			Lasers = 0;
+			Bullets = 0;
+			Taps = 0;
+			Macarons = 0;
+			Accuracy = 0f;
+			GradeRank = 0;
+			Streak = 0;
+			Retries = 0;
+			Victories = 0;
+			Defeats = 0;
+			Skips = 0;
+			Restarts = 0;
+			Pauses = 0;
+			Chains = 0;
+			Revives = 0;
+			Bonuses = 0;
+			Penalties = 0;
+		}
+
+		public int Perfects;
+
+		public int Greats;
+
+		public int Goods;
+
+		public int Bads;
+
+		public int Misses;
+
+		public int Flicks;
+
+		public int Holds;
+
+		public int Slides;
+
+		public int Lasers;
+
+		public int Bullets;
+
+		public int Taps;
+
+		public int Macarons;
+
+		public float Accuracy;
+
+		public int GradeRank;
+
+		public int Streak;
+
+		public int Retries;
+
+		public int Victories;
+
+		public int Defeats;
+
+		public int Draws;
+
+		public int Skips;
+
+		public int Restarts;
+
+		public int Pauses;
+
+		public int Chains;
+
+		public int Revives;
+
+		public int Bonuses;
+
+		public int Penalties;
+	}
+}

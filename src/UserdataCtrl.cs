@@ -1,0 +1,824 @@
+using CI.QuickSave;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using KANGEKI;
+
+/// <summary>
+/// Keeps the player profile, key bindings and play options in one password-protected QuickSave
+/// file. The profile is held in the static playerProp, so every instance of this component reads
+/// and writes the same data.
+/// </summary>
+public class UserdataCtrl : MonoBehaviour {
+
+	/// <summary>
+	/// セーブデータのパスワード
+	/// </summary>
+	[SerializeField]
+	string qsp;
+
+	//再生時間
+	public float playTime;
+	/// <summary>
+	/// 再生時間（整数秒）
+	/// </summary>
+	public int totalPlaySecond;
+
+	/// <summary>
+	/// Holds the scene captured by InitPlayTime. UpdatePlayTime stores seconds only for the three
+	/// scene names listed there.
+	/// </summary>
+	string nowSceneName = "";
+
+
+	// プレイ時間の初期化
+	public void InitPlayTime()
+	{
+		// The scene is captured once here, not in every update. Call this again after a scene
+		// change, or the seconds go to the old scene's counter.
+		nowSceneName = SceneManager.GetActiveScene().name;
+
+		// In any other scene playTime keeps its current value and nothing is stored for it.
+		switch (nowSceneName)
+		{
+			case ("SelectScene"):
+				playTime = playerProp.Visits;
+				break;
+			case ("GameScene"):
+				playTime = playerProp.Badges;
+				break;
+			case ("EditScene"):
+				playTime = playerProp.Gifts;
+				break;
+		}
+
+		// totalPlaySecond starts at the whole-second floor of the stored time, so the first update
+		// has a baseline to compare against.
+		totalPlaySecond = Mathf.FloorToInt(playTime);
+	}
+
+	// プレイ時間の更新
+	public int UpdatePlayTime()
+	{
+		// Time.deltaTime is scaled game time, so the counter follows Time.timeScale.
+		playTime += Time.deltaTime;
+
+		// When playTime is above the stored whole second, the whole second is recomputed and
+		// written into the profile. For example, with 12 stored and playTime at 12.4 + 0.7 = 13.1,
+		// it stores 13 and returns 13.
+		if (playTime > totalPlaySecond)
+		{
+			// Only whole seconds reach the profile. The fraction stays in playTime and carries
+			// over to later frames.
+			totalPlaySecond = Mathf.FloorToInt(playTime);
+
+			switch (nowSceneName)
+			{
+				case "SelectScene":
+					playerProp.Visits = totalPlaySecond;
+					break;
+				case "GameScene":
+					playerProp.Badges = totalPlaySecond;
+					break;
+				case "EditScene":
+					playerProp.Gifts = totalPlaySecond;
+					break;
+			}
+			// Returns the whole seconds for the current scene. It returns -1 when playTime is not
+			// above totalPlaySecond.
+			return totalPlaySecond;
+		}
+
+		// インクリしてない
+		return -1;
+	}
+
+	// プレイトラック数の加算
+	public void AddPlayTrack(int value = 1)
+	{
+		// Each increment is added to what was already saved. Nothing is written to disk until
+		// SavePlayerProp runs.
+		playerProp.Stamps += value;
+	}
+
+	// プレイマネーの加算
+	public void AddPlayMoney(int value)
+	{
+		playerProp.Plays += value;
+	}
+
+	// プレイジュエルの加算
+	public void AddPlayJuwel(int value)
+	{
+		playerProp.Wins += value;
+	}
+
+	// プレイしてたまった親密度
+	public void AddIntimacy(int value)
+	{
+		playerProp.Losses += value;
+	}
+
+	// 現在プレイ回数の加算
+	public void AddTotalGP(int value)
+	{
+		playerProp.IntimacyExp += value;
+	}
+
+	// プレイ回数の統計
+	public void AddCounts()
+	{
+		// Adds this session's input and judgement counters to the lifetime totals. Calling this
+		// twice for the same session counts that session twice, because the source counters are
+		// not reset here.
+		playerProp.Counters.xRed1 += InputCtrl.countRed1;
+		playerProp.Counters.xRed2 += InputCtrl.countRed2;
+		playerProp.Counters.xGreen1 += InputCtrl.countGreen1;
+		playerProp.Counters.xGreen2 += InputCtrl.countGreen2;
+		playerProp.Counters.xBlue1 += InputCtrl.countBlue1;
+		playerProp.Counters.xBlue2 += InputCtrl.countBlue2;
+		playerProp.Counters.xSide1 += InputCtrl.countSide1;
+		playerProp.Counters.xSide2 += InputCtrl.countSide2;
+		playerProp.Counters.xMenu1 += InputCtrl.countMenu1;
+		playerProp.Counters.xMenu2 += InputCtrl.countMenu2;
+		playerProp.Counters.xMenu3 += InputCtrl.countMenu3;
+		playerProp.Counters.xMenu4 += InputCtrl.countMenu4;
+		playerProp.Counters.xLever += InputCtrl.countLever;
+
+		// Each JudgeType used here must be present in judgeCounts, or the dictionary lookup
+		// throws.
+		playerProp.Counters.PKangeki += Scorer.judgeCounts[JudgeType.KoK];
+		playerProp.Counters.Kangeki += Scorer.judgeCounts[JudgeType.Kangeki];
+		playerProp.Counters.Geki += Scorer.judgeCounts[JudgeType.Geki];
+		playerProp.Counters.Hit += Scorer.judgeCounts[JudgeType.Hit];
+		playerProp.Counters.Miss += Scorer.judgeCounts[JudgeType.Miss];
+		playerProp.Counters.Pudding += Scorer.judgeCounts[JudgeType.Pudding];
+		playerProp.Counters.Dodge += Scorer.judgeCounts[JudgeType.Dodge];
+		playerProp.Counters.Graze += Scorer.judgeCounts[JudgeType.Graze];
+		playerProp.Counters.Damage += Scorer.judgeCounts[JudgeType.Damage];
+		playerProp.Counters.Macaron += Scorer.kangekiMacaron;
+		// Both defeat tallies are added into the single Defeat total.
+		playerProp.Counters.Defeat += Scorer.catDefeat + Scorer.bossDefeat;
+		playerProp.Counters.Pscore += Scorer.pScore;
+	}
+
+	// QS形式初期設定
+	SaveSettings QuickSetting()
+	{
+		// Every reader and writer gets its settings from here, so they all share the same
+		// password.
+		return new SaveSettings
+		{
+			Password = qsp,
+		};
+	}
+
+	// プレイヤーデータ読み込む
+	public void LoadPlayerProp()
+	{
+		// The existence check uses the full save-folder path, while QuickSave takes only the bare
+		// file name. Both must point to the same file.
+		if (File.Exists(Path.Combine(SaveLocation.SaveFolder, defaultFileName)))
+		{
+			// Keys that are always written are read without a check. Keys that only some saves
+			// contain are read inside Exists blocks further down.
+			SaveReader reader = SaveReader.Create(defaultFileName, QuickSetting());
+
+			playerProp.PlayerName = reader.Read<string>("Name");
+
+			playerProp.Greeting = reader.Read<string>("Title");
+			playerProp.Rank = reader.Read<int>("TitleGrade");
+			playerProp.Coins = reader.Read<int>("BattlePoint");
+
+			playerProp.Money = reader.Read<decimal>("Rating");
+
+			playerProp.Plays = reader.Read<int>("Money");
+			playerProp.Wins = reader.Read<int>("Jewel");
+			playerProp.Losses = reader.Read<int>("Intimacy");
+			playerProp.Medals = reader.Read<int>("EditIntimacy");
+			// The level is derived from Losses plus one third of Medals, rounded down. For
+			// example, Losses 10 and Medals 7 give 10 + 2 = 12. Both fields must be loaded before
+			// this call.
+			playerProp.CalcIntimacyLv(playerProp.Losses + Mathf.FloorToInt(playerProp.Medals / 3f));
+
+			playerProp.Stamps = reader.Read<int>("Track");
+			playerProp.IntimacyExp = reader.Read<int>("TotalGP");
+
+			playerProp.Badges = reader.Read<int>("PlayTimeInMain");
+			playerProp.Visits = reader.Read<int>("PlayTimeInSelect");
+			playerProp.Gifts = reader.Read<int>("PlayTimeInEdit");
+
+			playerProp.Title = reader.Read<string>("CardPathLeft");
+			playerProp.Bio = reader.Read<string>("CardPathCenter");
+			playerProp.Motto = reader.Read<string>("CardPathRight");
+
+			playerProp.Flags = reader.Read<int>("Authority");
+
+			playerProp.DisplayOptions.AutoLoadKngk = reader.Read<bool>("Edit AutoLoadKngk");
+			playerProp.DisplayOptions.AutoLoadKngkPath = reader.Read<string>("Edit AutoLoadKngkPath");
+			playerProp.DisplayOptions.Volume = reader.Read<float>("Edit Volume");
+			playerProp.DisplayOptions.LimitX = reader.Read<bool>("Edit LimitX");
+
+			playerProp.DisplayOptions.ObjectScale = reader.Read<int>("Edit ObjectScale");
+			playerProp.DisplayOptions.Logging = reader.Read<int>("Edit Logging");
+
+			// One key is probed to stand for the whole block. The other keys in the block are read
+			// without their own checks, on the assumption that they were written together.
+			if (reader.Exists("Edit CursorThickness")) {
+				playerProp.Streak = reader.Read<int>("Sort Main");
+				playerProp.IsTutorialDone = reader.Read<bool>("Sort MainIsAsc");
+				playerProp.Lives = reader.Read<int>("Sort Sub");
+				playerProp.IsTouchEnabled = reader.Read<bool>("Sort SubIsAsc");
+
+				playerProp.DisplayOptions.CursorThickness = reader.Read<int>("Edit CursorThickness");
+			}
+
+			// Same pattern: "Preview PositionAtStop" stands in for all the preview keys read
+			// below.
+			if (reader.Exists("Preview PositionAtStop")) {
+				playerProp.TargetFps = reader.Read<float>("Preview BGMVolume");
+				playerProp.MusicVolume = reader.Read<float>("Preview TickVolume");
+				playerProp.EffectVolume = reader.Read<float>("Preview NoteVolume");
+				playerProp.VoiceVolume = reader.Read<float>("Preview PuddingVolume");
+				playerProp.NoteSpeed = reader.Read<float>("Preview JudgeOrange");
+				playerProp.JudgeScale = reader.Read<float>("Preview JudgeBlue");
+				playerProp.Sensitivity = reader.Read<float>("Preview Pitch");
+				playerProp.Tickets = reader.Read<int>("Preview PositionAtStop");
+			}
+
+			if (reader.Exists("FieldOffset")) {
+				playerProp.Brightness = reader.Read<float>("FieldOffset");
+				playerProp.Contrast = reader.Read<float>("JudgeOffset");
+			}
+
+
+			// "Count FlyingMacaron" guards this block, which also loads language, camera, title
+			// and every statistics counter. A save without that key keeps the in-memory values for
+			// all of them.
+			if (reader.Exists("Count FlyingMacaron"))
+			{
+				playerProp.Language = reader.Read<string>("Language");
+				playerProp.FallbackLanguage = reader.Read<string>("LanguageUI");
+				
+				playerProp.DisplayOptions.CameraSensitivityX = reader.Read<int>("Edit CameraSensitivityX");
+				playerProp.DisplayOptions.CameraSensitivityY = reader.Read<int>("Edit CameraSensitivityY");
+				playerProp.DisplayOptions.CameraSensitivityZ = reader.Read<int>("Edit CameraSensitivityZ");
+
+				playerProp.IsFirstRun = reader.Read<bool>("PlayerCard");
+				playerProp.IsLocked = reader.Read<bool>("SaveBestRecord");
+
+				playerProp.Score = reader.Read<int>("TitleColor");
+				playerProp.Combo = reader.Read<int>("TitleFontMaterial");
+				playerProp.MaxCombo = reader.Read<int>("TitleFontLightness");
+
+				playerProp.IsMuted = reader.Read<bool>("SelcetHint");
+				playerProp.DisplayOptions.ShowHint = reader.Read<bool>("Edit Hint");
+				playerProp.DisplayOptions.ShowLinkHeader = reader.Read<bool>("Edit ShortcutHeader");
+				playerProp.DisplayOptions.ShowLinkMain = reader.Read<bool>("Edit ShortcutMain");
+
+				playerProp.Volume = reader.Read<int>("OntrollerLeverMin");
+				playerProp.ResolutionHeight = reader.Read<int>("OntrollerLeverMax");
+
+				playerProp.IsFullscreen = reader.Read<bool>("Zombie");
+
+				playerProp.Counters.xRed1 = reader.Read<int>("Count Red1");
+				playerProp.Counters.xRed2 = reader.Read<int>("Count Red2");
+				playerProp.Counters.xGreen1 = reader.Read<int>("Count Green1");
+				playerProp.Counters.xGreen2 = reader.Read<int>("Count Green2");
+				playerProp.Counters.xBlue1 = reader.Read<int>("Count Blue1");
+				playerProp.Counters.xBlue2 = reader.Read<int>("Count Blue2");
+				playerProp.Counters.xSide1 = reader.Read<int>("Count Side1");
+				playerProp.Counters.xSide2 = reader.Read<int>("Count Side2");
+				playerProp.Counters.xMenu1 = reader.Read<int>("Count Menu1");
+				playerProp.Counters.xMenu2 = reader.Read<int>("Count Menu2");
+				playerProp.Counters.xMenu3 = reader.Read<int>("Count Menu3");
+				playerProp.Counters.xMenu4 = reader.Read<int>("Count Menu4");
+				// Count Lever is read as a float, unlike the other button counters.
+				playerProp.Counters.xLever = reader.Read<float>("Count Lever");
+
+				playerProp.Counters.PKangeki = reader.Read<int>("Count PKangeki");
+				playerProp.Counters.Kangeki = reader.Read<int>("Count Kangeki");
+				playerProp.Counters.Geki = reader.Read<int>("Count Geki");
+				playerProp.Counters.Hit = reader.Read<int>("Count Hit");
+				playerProp.Counters.Miss = reader.Read<int>("Count Miss");
+				playerProp.Counters.Pudding = reader.Read<int>("Count Pudding");
+				playerProp.Counters.Dodge = reader.Read<int>("Count Dodge");
+				playerProp.Counters.Graze = reader.Read<int>("Count Graze");
+				playerProp.Counters.Damage = reader.Read<int>("Count Damage");
+				playerProp.Counters.Macaron = reader.Read<int>("Count Macaron");
+				playerProp.Counters.Defeat = reader.Read<int>("Count Defeat");
+				playerProp.Counters.Pscore = reader.Read<int>("Count Pscore");
+				playerProp.Counters.FlyingMacaron = reader.Read<int>("Count FlyingMacaron");
+
+			}
+
+			// Key bindings are read only when "Keys MENU2" exists. Otherwise InputCtrl keeps
+			// whatever bindings it already holds.
+			if (reader.Exists("Keys MENU2"))
+			{
+				// Each assignment overwrites that button's entry in InputCtrl.keys, which is
+				// static and shared.
+				InputCtrl.keys[ButtonId.RED1] = reader.Read<KeyCode>("Keys RED1");
+				InputCtrl.keys[ButtonId.RED2] = reader.Read<KeyCode>("Keys RED2");
+				InputCtrl.keys[ButtonId.GREEN1] = reader.Read<KeyCode>("Keys GREEN1");
+				InputCtrl.keys[ButtonId.GREEN2] = reader.Read<KeyCode>("Keys GREEN2");
+				InputCtrl.keys[ButtonId.BLUE1] = reader.Read<KeyCode>("Keys BLUE1");
+				InputCtrl.keys[ButtonId.BLUE2] = reader.Read<KeyCode>("Keys BLUE2");
+				InputCtrl.keys[ButtonId.SIDE1] = reader.Read<KeyCode>("Keys SIDE1");
+				InputCtrl.keys[ButtonId.SIDE2] = reader.Read<KeyCode>("Keys SIDE2");
+				InputCtrl.keys[ButtonId.MENU1] = reader.Read<KeyCode>("Keys MENU1");
+				InputCtrl.keys[ButtonId.MENU2] = reader.Read<KeyCode>("Keys MENU2");
+
+			}
+
+			// The stored int is cast straight to the enum. A value outside the defined members
+			// stays as an undefined enum value.
+			if(reader.Exists("VSync")) playerProp.VSyncMode = (Setting.FrameRateMode)reader.Read<int>("VSync");
+
+		}
+		else
+		{
+			// When there is no file, the profile is replaced with defaults and written at once, so
+			// the next load finds a file.
+			playerProp = new PlayerProfile();
+			SavePlayerProp();
+		}
+	}
+
+	// プレイヤーデータ書き出す
+	public void SavePlayerProp()
+	{
+		// Every profile key is written on each save. After one save, all the optional blocks that
+		// LoadPlayerProp probes are present.
+		SaveWriter writer = SaveWriter.Create(defaultFileName, QuickSetting());
+
+		writer.Write("Name", playerProp.PlayerName);
+
+		writer.Write("Title", playerProp.Greeting);
+		writer.Write("TitleGrade", playerProp.Rank);
+		writer.Write("TitleColor", playerProp.Score);
+		writer.Write("TitleFontMaterial", playerProp.Combo);
+		writer.Write("TitleFontLightness", playerProp.MaxCombo);
+		writer.Write("BattlePoint", playerProp.Coins);
+
+		writer.Write("Rating", playerProp.Money);
+
+		writer.Write("Money", playerProp.Plays);
+		writer.Write("Jewel", playerProp.Wins);
+
+		writer.Write("Intimacy", playerProp.Losses);
+		writer.Write("EditIntimacy", playerProp.Medals);
+
+		writer.Write("Track", playerProp.Stamps);
+		writer.Write("TotalGP", playerProp.IntimacyExp);
+
+		writer.Write("PlayTimeInMain", playerProp.Badges);
+		writer.Write("PlayTimeInSelect", playerProp.Visits);
+		writer.Write("PlayTimeInEdit", playerProp.Gifts);
+
+		writer.Write("CardPathLeft", playerProp.Title);
+		writer.Write("CardPathCenter", playerProp.Bio);
+		writer.Write("CardPathRight", playerProp.Motto);
+
+		writer.Write("Authority", playerProp.Flags);
+
+		writer.Write("Keys RED1", InputCtrl.keys[ButtonId.RED1]);
+		writer.Write("Keys RED2", InputCtrl.keys[ButtonId.RED2]);
+		writer.Write("Keys GREEN1", InputCtrl.keys[ButtonId.GREEN1]);
+		writer.Write("Keys GREEN2", InputCtrl.keys[ButtonId.GREEN2]);
+		writer.Write("Keys BLUE1", InputCtrl.keys[ButtonId.BLUE1]);
+		writer.Write("Keys BLUE2", InputCtrl.keys[ButtonId.BLUE2]);
+		writer.Write("Keys SIDE1", InputCtrl.keys[ButtonId.SIDE1]);
+		writer.Write("Keys SIDE2", InputCtrl.keys[ButtonId.SIDE2]);
+		writer.Write("Keys MENU1", InputCtrl.keys[ButtonId.MENU1]);
+		writer.Write("Keys MENU2", InputCtrl.keys[ButtonId.MENU2]);
+
+		writer.Write("Edit AutoLoadKngk", playerProp.DisplayOptions.AutoLoadKngk);
+		writer.Write("Edit AutoLoadKngkPath", playerProp.DisplayOptions.AutoLoadKngkPath);
+		writer.Write("Edit Volume", playerProp.DisplayOptions.Volume);
+		writer.Write("Edit LimitX", playerProp.DisplayOptions.LimitX);
+
+		writer.Write("Edit ObjectScale", playerProp.DisplayOptions.ObjectScale);
+		writer.Write("Edit CursorThickness", playerProp.DisplayOptions.CursorThickness);
+		writer.Write("Edit Logging", playerProp.DisplayOptions.Logging);
+
+		writer.Write("Edit CameraSensitivityX", playerProp.DisplayOptions.CameraSensitivityX);
+		writer.Write("Edit CameraSensitivityY", playerProp.DisplayOptions.CameraSensitivityY);
+		writer.Write("Edit CameraSensitivityZ", playerProp.DisplayOptions.CameraSensitivityZ);
+
+		writer.Write("Sort Main", playerProp.Streak);
+		writer.Write("Sort MainIsAsc", playerProp.IsTutorialDone);
+		writer.Write("Sort Sub", playerProp.Lives);
+		writer.Write("Sort SubIsAsc", playerProp.IsTouchEnabled);
+
+		writer.Write("Preview BGMVolume", playerProp.TargetFps);
+		writer.Write("Preview TickVolume", playerProp.MusicVolume);
+		writer.Write("Preview NoteVolume", playerProp.EffectVolume);
+		writer.Write("Preview PuddingVolume", playerProp.VoiceVolume);
+		writer.Write("Preview JudgeOrange", playerProp.NoteSpeed);
+		writer.Write("Preview JudgeBlue", playerProp.JudgeScale);
+		writer.Write("Preview Pitch", playerProp.Sensitivity);
+		writer.Write("Preview PositionAtStop", playerProp.Tickets);
+
+		writer.Write("FieldOffset", playerProp.Brightness);
+		writer.Write("JudgeOffset", playerProp.Contrast);
+
+		writer.Write("Language", playerProp.Language);
+		writer.Write("LanguageUI", playerProp.FallbackLanguage);
+
+		writer.Write("PlayerCard", playerProp.IsFirstRun);
+		writer.Write("SaveBestRecord", playerProp.IsLocked);
+
+		writer.Write("SelcetHint", playerProp.IsMuted);
+		writer.Write("Edit Hint", playerProp.DisplayOptions.ShowHint);
+		writer.Write("Edit ShortcutHeader", playerProp.DisplayOptions.ShowLinkHeader);
+		writer.Write("Edit ShortcutMain", playerProp.DisplayOptions.ShowLinkMain);
+
+		writer.Write("OntrollerLeverMin", playerProp.Volume);
+		writer.Write("OntrollerLeverMax", playerProp.ResolutionHeight);
+
+		writer.Write("Zombie", playerProp.IsFullscreen);
+
+		writer.Write("Count Red1", playerProp.Counters.xRed1);
+		writer.Write("Count Red2", playerProp.Counters.xRed2);
+		writer.Write("Count Green1", playerProp.Counters.xGreen1);
+		writer.Write("Count Green2", playerProp.Counters.xGreen2);
+		writer.Write("Count Blue1", playerProp.Counters.xBlue1);
+		writer.Write("Count Blue2", playerProp.Counters.xBlue2);
+		writer.Write("Count Side1", playerProp.Counters.xSide1);
+		writer.Write("Count Side2", playerProp.Counters.xSide2);
+		writer.Write("Count Menu1", playerProp.Counters.xMenu1);
+		writer.Write("Count Menu2", playerProp.Counters.xMenu2);
+		writer.Write("Count Menu3", playerProp.Counters.xMenu3);
+		writer.Write("Count Menu4", playerProp.Counters.xMenu4);
+		writer.Write("Count Lever", playerProp.Counters.xLever);
+
+		writer.Write("Count PKangeki", playerProp.Counters.PKangeki);
+		writer.Write("Count Kangeki", playerProp.Counters.Kangeki);
+		writer.Write("Count Geki", playerProp.Counters.Geki);
+		writer.Write("Count Hit", playerProp.Counters.Hit);
+		writer.Write("Count Miss", playerProp.Counters.Miss);
+		writer.Write("Count Pudding", playerProp.Counters.Pudding);
+		writer.Write("Count Dodge", playerProp.Counters.Dodge);
+		writer.Write("Count Graze", playerProp.Counters.Graze);
+		writer.Write("Count Damage", playerProp.Counters.Damage);
+		writer.Write("Count Macaron", playerProp.Counters.Macaron);
+		writer.Write("Count Defeat", playerProp.Counters.Defeat);
+		writer.Write("Count Pscore", playerProp.Counters.Pscore);
+		writer.Write("Count FlyingMacaron", playerProp.Counters.FlyingMacaron);
+
+		writer.Write("VSync", (int)playerProp.VSyncMode);
+
+		// Nothing reaches disk until Commit. An exception before this point leaves the file as it
+		// was.
+		writer.Commit();
+	}
+
+	/// <summary>
+	/// Static, so the profile outlives scene loads and is shared by every UserdataCtrl.
+	/// </summary>
+	public static PlayerProfile playerProp = new PlayerProfile();
+	public static readonly string defaultFileName = "userdata";
+
+	//プレイヤーオプション初期化
+	public void InitPlayerOption(ref PlayOptions option)
+	{
+		// Set only when the option block was found and read. Any other path falls through to the
+		// reset below.
+		bool Loaded = false;
+
+		// PlayOptions is passed by ref, so the values read here reach the caller's variable even
+		// when PlayOptions is a value type.
+		if (File.Exists(Path.Combine(SaveLocation.SaveFolder, defaultFileName)))
+		{
+			SaveReader reader = SaveReader.Create(defaultFileName, QuickSetting());
+
+			// プレイヤーオプションが不具合に対応できていなければロードしない
+			if (reader.Exists("Option RandomRotation"))
+			{
+				// The options are read from the same file as the profile, with the same password.
+				option.BaseOffset = reader.Read<int>("Option SelectedIndex");
+				option.BoostMultiplier = reader.Read<int>("Option GPBoost");
+
+				option.NoteVolume = reader.Read<float>("Option MasterVolume");
+				option.HoldVolume = reader.Read<float>("Option BGMVolume");
+				option.FlickVolume = reader.Read<float>("Option SEVolume");
+				option.LeftVolume = reader.Read<float>("Option NoteVolume");
+				option.RightVolume = reader.Read<float>("Option SideVolume");
+				option.PuddingVolume = reader.Read<float>("Option HoldVolume");
+				option.DamageVolume = reader.Read<float>("Option FlickVolume");
+				option.LaserVolume = reader.Read<float>("Option PuddingVolume");
+				option.TickVolume = reader.Read<float>("Option TapiocaVolume");
+				option.ClapVolume = reader.Read<float>("Option LaserVolume");
+
+				option.Pitch = reader.Read<float>("Option Pitch");
+
+				option.ScrollDistance = reader.Read<float>("Option CameraAngleX");
+				option.Delay = reader.Read<float>("Option CameraPositionX");
+				option.JudgeWindowPositive = reader.Read<float>("Option CameraPositionY");
+				option.JudgeWindowNegative = reader.Read<float>("Option CameraPositionZ");
+				option.Speed = reader.Read<float>("Option HiSpeed");
+
+				option.Mirror = reader.Read<bool>("Option Mirror");
+				option.Cross = reader.Read<bool>("Option Cross");
+
+				option.RandomMacaron = reader.Read<bool>("Option RandomMacaron");
+				option.RandomSide = reader.Read<bool>("Option RandomSide");
+				option.RandomFlick = reader.Read<bool>("Option RandomFlick");
+				option.RandomPudding = reader.Read<bool>("Option RandomPudding");
+				//誤削除してあったため、if文内に置くように細工、またv0.6.2のバージョンにする場合false入力推奨。
+				if(reader.Exists("Option RandomPuddingLevel"))
+				{
+					// When this key is missing, RandomPuddingType keeps the value the caller
+					// passed in.
+					option.RandomPuddingType = reader.Read<bool>("Option RandomPuddingLevel");
+				}
+				option.RandomTapioca = reader.Read<bool>("Option RandomTapioca");
+				option.RandomTapiocaType = reader.Read<bool>("Option RandomTapiLevel");
+				option.RandomLaneColor = reader.Read<bool>("Option RandomColor");
+				option.RandomRotation = reader.Read<bool>("Option RandomRotation");
+				option.RandomScale = reader.Read<bool>("Option RandomScale");
+
+				option.AllEx = reader.Read<bool>("Option AllEX");
+				option.AllHorming = reader.Read<int>("Option AllHorming");
+				option.AllHormingCritical = reader.Read<bool>("Option AllHormingCritical");
+
+				option.ShowCombo = reader.Read<bool>("Option CenterLine");
+				option.ShowScore = reader.Read<bool>("Option OverCombo");
+
+				// Enum.ToObject does not check the range. A stored int with no matching member
+				// becomes an undefined enum value rather than causing an error.
+				option.Background = (PlayOptions.BackgroundTone)System.Enum.ToObject(typeof(PlayOptions.BackgroundTone), reader.Read<int>("Option FieldLightness"));
+				option.Tone = (PlayOptions.ColorTone)System.Enum.ToObject(typeof(PlayOptions.ColorTone), reader.Read<int>("Option LaneLightness"));
+
+				option.Judge = (PlayOptions.JudgeScale)System.Enum.ToObject(typeof(PlayOptions.JudgeScale), reader.Read<int>("Option JudgeScale"));
+				option.Flow = (PlayOptions.Direction)System.Enum.ToObject(typeof(PlayOptions.Direction), reader.Read<int>("Option JudgePosition"));
+
+				option.Control = (PlayOptions.ControlMode)System.Enum.ToObject(typeof(PlayOptions.ControlMode), reader.Read<int>("Option PlayerControl"));
+				option.Anchor = (PlayOptions.ViewAnchor)System.Enum.ToObject(typeof(PlayOptions.ViewAnchor), reader.Read<int>("Option RivalControl"));
+
+				option.AutoPudding = reader.Read<bool>("Option AutoPudding");
+				option.Invincible = reader.Read<bool>("Option Invincible");
+
+				option.Applause = (PlayOptions.ApplauseMode)System.Enum.ToObject(typeof(PlayOptions.ApplauseMode), reader.Read<int>("Option NoteSound"));
+
+				//オプションが不具合に対応できていればロードする
+				if (reader.Exists("Option AutoMacaron"))
+				{
+					// Only the auto and display flags in this block depend on "Option
+					// AutoMacaron". Everything read before it is required whenever "Option
+					// RandomRotation" exists.
+					option.AutoMacaron = reader.Read<bool>("Option AutoMacaron");
+					option.AutoSide = reader.Read<bool>("Option AutoSide");
+					option.AutoFlick = reader.Read<bool>("Option AutoFlick");
+
+					option.Hidden = reader.Read<bool>("Option PScore");
+
+					option.ShowLane = reader.Read<bool>("Option FieldoutEffect");
+				}
+
+				//v0.6.8以降で利用できる機能
+				if (reader.Exists("Option JudgePRate"))
+				{
+					//玅力ゲージ
+					option.SetGauge(reader.Read<int>("Option Gauge"));
+					//カラフルマカロン
+					option.ColorfulMacaron = reader.Read<bool>("Option ColorfulMacaron");
+					//ランダムスピード
+					option.RandomSpeed = reader.Read<bool>("Option RandomSpeed");
+
+					option.ShowBeat = reader.Read<bool>("Option SideNoticeLine");
+
+					//全部のEXマカロンをREALにする
+					option.AllNotEx = reader.Read<bool>("Option AllNotEX");
+
+					// The clip entries are strings read as stored. An empty or unknown name is
+					// passed on unchanged.
+					option.Clips.Macaron = reader.Read<string>("Clip Macaron");
+					option.Clips.MacaronGeki = reader.Read<string>("Clip MacaronGeki");
+					option.Clips.MacaronEX = reader.Read<string>("Clip MacaronEX");
+
+					option.Clips.Hold = reader.Read<string>("Clip Hold");
+					option.Clips.HoldEnd = reader.Read<string>("Clip HoldEnd");
+
+					option.Clips.Left = reader.Read<string>("Clip Left");
+					option.Clips.LeftEX = reader.Read<string>("Clip LeftEX");
+
+					option.Clips.Right = reader.Read<string>("Clip Right");
+					option.Clips.RightEX = reader.Read<string>("Clip RightEX");
+
+					option.Clips.FlickLeft = reader.Read<string>("Clip FlickLeft");
+					option.Clips.FlickRight = reader.Read<string>("Clip FlickRight");
+
+					option.Clips.Pudding = reader.Read<string>("Clip Pudding");
+
+					option.Clips.Dodge = reader.Read<string>("Clip Dodge");
+					option.Clips.Graze = reader.Read<string>("Clip Graze");
+
+					option.Clips.Damage = reader.Read<string>("Clip Damage");
+
+					option.Clips.Laser = reader.Read<string>("Clip Laser");
+
+					option.Clips.Tick = reader.Read<string>("Clip Tick");
+
+					//パン・レベル
+					option.Opacity = reader.Read<float>("Option PanLevel");
+
+					option.DodgeVolume = reader.Read<float>("Option HoldEndVolume");
+					option.AllPush = reader.Read<float>("Option AllPushLevel");
+
+					option.NoteScale = reader.Read<float>("Option RandomIn3Lane");
+
+					option.HitScale = reader.Read<float>("Option PlayerMouseSensitivity");
+
+					//上下行きする高さ上昇
+					option.Tempo = reader.Read<float>("Option BasicHispeed");
+
+					//アジャストHi-Speed
+					option.ShowNotes = reader.Read<bool>("Option AdjustHispeed");
+					//コンボ数判定
+					option.ShowCounter = reader.Read<bool>("Option JudgeCombo");
+					option.ShowProgress = reader.Read<bool>("Option JudgeComboColor");
+					option.ShowBar = reader.Read<bool>("Option JudgeComboFull");
+
+					option.ShowTitle = reader.Read<bool>("Option JudgePudding");
+					option.ShowLaneLine = reader.Read<bool>("Option JudgePuddingCount");
+					option.ShowFlare = reader.Read<bool>("Option JudgePuddingFull");
+
+					option.ShowEffect = reader.Read<bool>("Option JudgePKangeki");
+					option.ShowSpin = reader.Read<bool>("Option JudgeKangeki");
+					option.ShowShadow = reader.Read<bool>("Option JudgeGeki");
+
+					//FastとLate
+					option.ShowCheer = reader.Read<bool>("Option JudgeFastLate");
+					//玅力ゲージ
+					option.HalfTime = reader.Read<bool>("Option JudgePRate");
+				}
+
+				//v0.6.10以降で利用できる機能
+				if (reader.Exists("Option DistinguishSide"))
+				{
+					// Saves that lack this key keep the caller's values for both fields.
+					option.DistinguishSide = reader.Read<bool>("Option DistinguishSide");
+					option.RealMacaron = reader.Read<bool>("Option RealMacaron");
+				}
+
+				// This flag is set only after every unconditional read above has succeeded.
+				Loaded = true;
+			}
+		}
+
+		// Returning here skips the reset, so a loaded profile is kept.
+		if (Loaded) return;
+		
+		// この動作が一番あかん
+		// オプションがない＝プレイヤーデータが壊れている
+		{
+			// A missing or unusable option block is taken to mean the save is broken. The
+			// in-memory profile is reset to defaults, and the caller's current options are
+			// written.
+			playerProp = new PlayerProfile();
+			SaveOption(option);
+		}
+		
+	}
+
+	//プレイヤーオプションセーブ
+	public void SaveOption(PlayOptions option)
+	{
+		// Writes every option key, including the ones InitPlayerOption guards with Exists. After
+		// this save, those later blocks are found on the next load.
+		SaveWriter writer = SaveWriter.Create(defaultFileName, QuickSetting());
+
+		writer.Write("Option SelectedIndex", option.BaseOffset);
+		writer.Write("Option GPBoost", option.BoostMultiplier);
+
+		writer.Write("Option MasterVolume", option.NoteVolume);
+		writer.Write("Option BGMVolume", option.HoldVolume);
+		writer.Write("Option SEVolume", option.FlickVolume);
+		writer.Write("Option NoteVolume", option.LeftVolume);
+		writer.Write("Option SideVolume", option.RightVolume);
+		writer.Write("Option HoldVolume", option.PuddingVolume);
+		writer.Write("Option HoldEndVolume", option.DodgeVolume);
+		writer.Write("Option FlickVolume", option.DamageVolume);
+		writer.Write("Option PuddingVolume", option.LaserVolume);
+		writer.Write("Option TapiocaVolume", option.TickVolume);
+		writer.Write("Option LaserVolume", option.ClapVolume);
+
+		writer.Write("Option Pitch", option.Pitch);
+
+		writer.Write("Option CameraAngleX", option.ScrollDistance);
+		writer.Write("Option CameraPositionX", option.Delay);
+		writer.Write("Option CameraPositionY", option.JudgeWindowPositive);
+		writer.Write("Option CameraPositionZ", option.JudgeWindowNegative);
+		writer.Write("Option HiSpeed", option.Speed);
+
+		writer.Write("Option Mirror", option.Mirror);
+		writer.Write("Option Cross", option.Cross);
+
+		writer.Write("Option RandomMacaron", option.RandomMacaron);
+		writer.Write("Option RandomSide", option.RandomSide);
+		writer.Write("Option RandomFlick", option.RandomFlick);
+		writer.Write("Option RandomPudding", option.RandomPudding);
+		writer.Write("Option RandomPuddingLevel", option.RandomPuddingType);
+		writer.Write("Option RandomTapioca", option.RandomTapioca);
+		writer.Write("Option RandomTapiLevel", option.RandomTapiocaType);
+		writer.Write("Option RandomColor", option.RandomLaneColor);
+		writer.Write("Option RandomRotation", option.RandomRotation);
+		writer.Write("Option RandomScale", option.RandomScale);
+		writer.Write("Option RandomSpeed", option.RandomSpeed);
+
+		writer.Write("Option ColorfulMacaron", option.ColorfulMacaron);
+		writer.Write("Option AllEX", option.AllEx);
+		writer.Write("Option AllNotEX", option.AllNotEx);
+		writer.Write("Option AllPush", option.AllPush);
+		writer.Write("Option AllHorming", option.AllHorming);
+		writer.Write("Option AllHormingCritical", option.AllHormingCritical);
+
+		writer.Write("Option CenterLine", option.ShowCombo);
+
+		writer.Write("Option OverCombo", option.ShowScore);
+
+		writer.Write("Option AutoMacaron", option.AutoMacaron);
+		writer.Write("Option AutoSide", option.AutoSide);
+		writer.Write("Option AutoFlick", option.AutoFlick);
+		writer.Write("Option AutoPudding", option.AutoPudding);
+		writer.Write("Option Invincible", option.Invincible);
+
+		writer.Write("Option PScore", option.Hidden);
+
+		writer.Write("Option FieldoutEffect", option.ShowLane);
+
+		writer.Write("Option SideNoticeLine", option.ShowBeat);
+
+		// Only Gauge.MD is stored. Loading passes it back through SetGauge instead of assigning
+		// the field.
+		writer.Write("Option Gauge", option.Gauge.MD);
+
+		// Enums are stored as their int values, so reordering or renumbering their members changes
+		// what old saves load as.
+		writer.Write("Option FieldLightness", (int)option.Background);
+		writer.Write("Option LaneLightness", (int)option.Tone);
+
+		writer.Write("Option JudgeScale", (int)option.Judge);
+		writer.Write("Option JudgePosition", (int)option.Flow);
+
+		writer.Write("Option PlayerControl", (int)option.Control);
+		writer.Write("Option RivalControl", (int)option.Anchor);
+
+		writer.Write("Option NoteSound", (int)option.Applause);
+
+		writer.Write("Clip Macaron", option.Clips.Macaron);
+		writer.Write("Clip MacaronGeki", option.Clips.MacaronGeki);
+		writer.Write("Clip MacaronEX", option.Clips.MacaronEX);
+		writer.Write("Clip Hold", option.Clips.Hold);
+		writer.Write("Clip HoldEnd", option.Clips.HoldEnd);
+		writer.Write("Clip Left", option.Clips.Left);
+		writer.Write("Clip LeftEX", option.Clips.LeftEX);
+		writer.Write("Clip Right", option.Clips.Right);
+		writer.Write("Clip RightEX", option.Clips.RightEX);
+		writer.Write("Clip FlickLeft", option.Clips.FlickLeft);
+		writer.Write("Clip FlickRight", option.Clips.FlickRight);
+		writer.Write("Clip Pudding", option.Clips.Pudding);
+		writer.Write("Clip Dodge", option.Clips.Dodge);
+		writer.Write("Clip Graze", option.Clips.Graze);
+		writer.Write("Clip Damage", option.Clips.Damage);
+		writer.Write("Clip Laser", option.Clips.Laser);
+		writer.Write("Clip Tick", option.Clips.Tick); 
+
+		writer.Write("Option PanLevel", option.Opacity);
+
+		writer.Write("Option AllPushLevel", option.AllPush);
+
+		writer.Write("Option RandomIn3Lane", option.NoteScale);
+
+		writer.Write("Option PlayerMouseSensitivity", option.HitScale);
+
+		writer.Write("Option BasicHispeed", option.Tempo);
+
+		writer.Write("Option AdjustHispeed", option.ShowNotes);
+
+		writer.Write("Option JudgeCombo", option.ShowCounter);
+		writer.Write("Option JudgeComboColor", option.ShowProgress);
+		writer.Write("Option JudgeComboFull", option.ShowBar);
+
+		writer.Write("Option JudgePudding", option.ShowTitle);
+		writer.Write("Option JudgePuddingCount", option.ShowLaneLine);
+		writer.Write("Option JudgePuddingFull", option.ShowFlare);
+
+		writer.Write("Option JudgePKangeki", option.ShowEffect);
+		writer.Write("Option JudgeKangeki", option.ShowSpin);
+		writer.Write("Option JudgeGeki", option.ShowShadow);
+
+		writer.Write("Option JudgeFastLate", option.ShowCheer);
+
+		writer.Write("Option JudgePRate", option.HalfTime);
+
+		writer.Write("Option DistinguishSide", option.DistinguishSide);
+		writer.Write("Option RealMacaron", option.RealMacaron);
+
+		// Values written above stay unsaved until this Commit.
+		writer.Commit();
+
+	}
+}
