@@ -28,11 +28,11 @@ public class BarLineCtrl : NoteControllerBase {
     }
 
     /// <summary>
-    /// The line is removed once the judged beat reaches its beat, unless either all-through flag is
-    /// set.
+    /// The line is removed once the judged beat reaches its beat, unless it is already removed or
+    /// skipped.
     /// </summary>
     private void AllPerfect() {
-        if (!noteProp.isAllJusticeThroughed && !noteProp.isAllPerfectThroughed && beat <= GameCtrl.currentJusticeBeat) {
+        if (!noteProp.IsPaused && !noteProp.IsFinished && beat <= GameCtrl.currentJusticeBeat) {
             DestroyNote();
         }
     }

@@ -168,9 +168,8 @@ public class BestRecord : JBestRecord
             System.Array.Resize(ref records, records.Length + 1);
             records[records.Length - 1] = data;
         }
-        // Trims only recordList, keeping it at most one over RECORD_MAX_NUM; records is never
-        // trimmed here.
-        if (recordList.Count > KANGEKI.RECORD_MAX_NUM) recordList.RemoveAt(0);
+        // Keeps at most RECORD_MAX_NUM plays by dropping the oldest.
+        if (records.Length > KANGEKI.RECORD_MAX_NUM) records = records.Skip(1).ToArray();
 
     }
 }

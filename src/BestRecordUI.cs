@@ -147,12 +147,8 @@ public class BestRecordUI : MonoBehaviour
         rcTScore.Write(bestRecord.tScore.ToString("N0"), bestRecord.tScoreCount);
         rcBScore.Write(bestRecord.bScore.ToString("N0"), bestRecord.bScoreCount);
         rcPScore.Write(bestRecord.pScore.ToString("N0"), bestRecord.pScoreCount);
-        // pScoreRate is stored scaled by 100, and "P0" multiplies by 100 again, so a stored 9500
-        // becomes 95 and then displays as "9,500 %"-style culture formatting of 9500%; the
-        // division only cancels the percent format's own multiplication.
-        rcPRate.Write((bestRecord.pScoreRate / 100f).ToString("P0"), bestRecord.pScoreRateCount);
-        // od is kept as an integer scaled by 10000, so 12345 displays as "1.23".
-        rcOD.Write((bestRecord.od / 10000f).ToString("0.00"), bestRecord.odCount);
+        rcPRate.Write((bestRecord.pScoreRate / 100f).ToString("0.00") + "%", bestRecord.pScoreRateCount);
+        rcOD.Write((bestRecord.OverdriveScore / 100f).ToString("0.00") + "%", bestRecord.odCount);
 
         tmpPlay.text = bestRecord.playCount.ToString("N0");
         tmpWin.text = bestRecord.winCount.ToString("N0");
@@ -166,9 +162,9 @@ public class BestRecordUI : MonoBehaviour
         tmpFullPudding.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id20)].ToString("N0");
 
         tmpNoDamage.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id30)].ToString("N0");
-        tmpHard.text = bestRecord.trophyCount[TrophyIndex(IdConstants.IdHard)].ToString("N0");
+        tmpHard.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id100)].ToString("N0");
         tmpEXHard.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id101)].ToString("N0");
-        tmpHazard.text = bestRecord.trophyCount[TrophyIndex(IdConstants.IdHazard)].ToString("N0");
+        tmpHazard.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id102)].ToString("N0");
 
         tmpFlareI.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id201)].ToString("N0");
         tmpFlareV.text = bestRecord.trophyCount[TrophyIndex(IdConstants.Id205)].ToString("N0");
@@ -303,9 +299,7 @@ public class BestRecordUI : MonoBehaviour
         {
             tmpPScoreRate.text = "0.00%";
         }
-        // Here od is formatted directly as a percentage, unlike the scaled integer used for the
-        // best record at the top.
-        tmpOD.text = record.od.ToString("0.00") + "%";
+        tmpOD.text = (record.od / 100f).ToString("0.00") + "%";
 
         tmpDefeatCat.text = record.defeatCat.ToString("0");
         tmpDefeatBoss.text = record.defeatBoss.ToString("0");
@@ -329,11 +323,11 @@ public class BestRecordUI : MonoBehaviour
         tmpFast.text = record.fast.ToString("0");
         tmpLate.text = record.late.ToString("0");
         tmpAverage.text = record.average.ToString("0.00");
-        tmpMacaron.text = record.macaron.ToString("0.00") + "%";
-        tmpMacaronHold.text = record.macaronHold.ToString("0.00") + "%";
-        tmpSide.text = record.side.ToString("0.00") + "%";
-        tmpSideHold.text = record.sideHold.ToString("0.00") + "%";
-        tmpFlick.text = record.flick.ToString("0.00") + "%";
+        tmpMacaron.text = (record.macaron * 100f).ToString("0.00") + "%";
+        tmpMacaronHold.text = (record.macaronHold * 100f).ToString("0.00") + "%";
+        tmpSide.text = (record.side * 100f).ToString("0.00") + "%";
+        tmpSideHold.text = (record.sideHold * 100f).ToString("0.00") + "%";
+        tmpFlick.text = (record.flick * 100f).ToString("0.00") + "%";
 
         //グラフ
         var l = new List<ScoreBreakdown>();
@@ -369,18 +363,17 @@ public class BestRecordUI : MonoBehaviour
             
         };
         // Each chart is erased before it is redrawn so paging does not stack one play's graph on
-        // top of the last; the judge-time graph has no erase call here, so DrawJudgeTimeGraph is
-        // relied on to replace its own contents.
+        // top of the last, or keep it when this play has no timing counts.
         recordGraph.EraseMusicbar();
         recordGraph.DrawMusicbar(l);
         recordGraph.EraseLifeChart();
         recordGraph.DrawLifeChart(record.lifeChartPoints.ToList());
+        recordGraph.EraseJudgeTimeGraph();
         recordGraph.DrawJudgeTimeGraph(judgeCountDic, record.average);
     }
 
     /// <summary>
-    /// Clears the per-play panel when there is no record to show; unlike WriteRecord it also erases
-    /// the judge-time graph.
+    /// Clears the per-play panel and its three graphs when there is no record to show.
     /// </summary>
     public void WriteRecordNull()
     {

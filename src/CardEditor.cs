@@ -27,7 +27,7 @@ public class CardEditor : DeckingCard
     {
         // The editor starts from a placeholder card with attack 100 and attribute and type 0.
         CardData card = new("Name", 100, 0, 0);
-        card.cardNameNote = "Card name";
+        card.name = "Card name";
         cardProp = card;
         selector.SetCardFace(card);
         Init();
@@ -35,9 +35,9 @@ public class CardEditor : DeckingCard
 
     public override void Init()
     {
-        ifName.text = cardProp.cardNameNote;
+        ifName.text = cardProp.name;
         ifAtk.text = cardProp.atk.ToString("0");
-        ifJewelBonus.text = cardProp.jChemBonus.ToString("0");
+        ifJewelBonus.text = cardProp.jewelBonus.ToString("0");
         ifMain.text = cardProp.skillMainValue.ToString("0");
         ifSub.text = cardProp.skillSubValue.ToString("0");
         // The skill title and description are rebuilt from the current skills before being copied
@@ -47,7 +47,7 @@ public class CardEditor : DeckingCard
         ifSkillTitle.text = cardProp.skillTitle;
         ifDescription.text = cardProp.skillDescription;
         ifFilename.text = Path.GetFileNameWithoutExtension(cardProp.iniPath);
-        ddAttr.value = cardProp.attr;
+        ddAttr.value = cardProp.attribute;
         ddType.value = cardProp.type;
         ddRarity.value = RarityDDValue(cardProp.rarity);
         // Any type other than guard or boost is shown with the attack dropdowns.
@@ -73,7 +73,7 @@ public class CardEditor : DeckingCard
             SetDDAttack();
         }
         faceBody.texture = cardProp.texture;
-        Color attrColor = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attr];
+        Color attrColor = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
         // The attribute colour is drawn at 40% opacity on the panel.
         attrColor.a = .4f;
         attrPanel.color = attrColor;
@@ -92,8 +92,8 @@ public class CardEditor : DeckingCard
     {
         iconType.sprite = selector.GetTypeIcon(cardProp.type);
         iconTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
-        iconAttr.sprite = selector.GetAttributeIcon(cardProp.attr);
-        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attr];
+        iconAttr.sprite = selector.GetAttributeIcon(cardProp.attribute);
+        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
     }
 
     /// <summary>
@@ -112,13 +112,13 @@ public class CardEditor : DeckingCard
     /// </summary>
     private CardData DuplicateCard(CardData card)
     {
-        return new(card.cardNameNote, card.atk, card.attr, card.type)
+        return new(card.name, card.atk, card.attribute, card.type)
         {
             skillMain = card.skillMain,
             skillMainValue = card.skillMainValue,
             skillSub = card.skillSub,
             skillSubValue = card.skillSubValue,
-            jChemBonus = card.jChemBonus,
+            jewelBonus = card.jewelBonus,
             iniDirectory = card.iniDirectory,
             iniPath = card.iniPath,
             texturePath = card.texturePath,
@@ -139,12 +139,12 @@ public class CardEditor : DeckingCard
         }
         // The card is saved from a fresh copy of the edited fields. texturePath and texture are
         // not carried over here.
-        CardData card = new(cardProp.cardNameNote, cardProp.atk, cardProp.attr, cardProp.type);
+        CardData card = new(cardProp.name, cardProp.atk, cardProp.attribute, cardProp.type);
         card.skillMain = cardProp.skillMain;
         card.skillMainValue = cardProp.skillMainValue;
         card.skillSub = cardProp.skillSub;
         card.skillSubValue = cardProp.skillSubValue;
-        card.jChemBonus = cardProp.jChemBonus;
+        card.jewelBonus = cardProp.jewelBonus;
         card.rarity = cardProp.rarity;
         // An empty directory means the card was never saved, so it goes to the default card
         // directory.
@@ -241,8 +241,8 @@ public class CardEditor : DeckingCard
     {
         // The dropdown index is used directly as the attribute id and as an index into
         // CARD_ATTRIBUTE_COLORS, so the option order must match that array.
-        cardProp.attr = ddAttr.value;
-        Color attrColor = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attr];
+        cardProp.attribute = ddAttr.value;
+        Color attrColor = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
         attrColor.a = .4f;
         attrPanel.color = attrColor;
         UpdateDescription();
@@ -284,7 +284,7 @@ public class CardEditor : DeckingCard
 
     public void DDChangeType()
     {
-        if (ddType.value == CardData.TYPE_GUARD)
+        if (ddType.value == CardData.GUARD)
             SetDDGard();
         else if (ddType.value == CardData.BOOST)
             SetDDBosst();
@@ -367,8 +367,8 @@ public class CardEditor : DeckingCard
     {
         // Newlines are stripped so the name stays on one line, and the field is refreshed to show
         // the stripped text.
-        cardProp.cardNameNote = ifName.text.Replace("\n", "");
-        ifName.text = cardProp.cardNameNote;
+        cardProp.name = ifName.text.Replace("\n", "");
+        ifName.text = cardProp.name;
     }
 
     public void TextEndAtk()
@@ -381,7 +381,7 @@ public class CardEditor : DeckingCard
     public void TextEndJewelBonus()
     {
         // The bonus is clamped to 0–9.
-        cardProp.jChemBonus = Mathf.Clamp(KANGEKI.PInt(ifJewelBonus.text), 0, 9);
+        cardProp.jewelBonus = Mathf.Clamp(KANGEKI.PInt(ifJewelBonus.text), 0, 9);
     }
 
     public void TextEndMain()
@@ -402,7 +402,7 @@ public class CardEditor : DeckingCard
     {
         // This checks whether the target ini already exists so the export button can read "Update"
         // instead of "Export".
-        existsIni = File.Exists(cardProp.iniDirectory + "/" + ifFilename.text + ".ini");
+        existsIni = File.Exists(Path.Combine(cardProp.iniDirectory == "" ? KANGEKI.cardDirectory : cardProp.iniDirectory, ifFilename.text + ".ini"));
         UpdateDescription();
         UpdateExistsIni();
     }

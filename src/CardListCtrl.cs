@@ -1,12 +1,13 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// List entry for one card; each visible element has a ghost twin that UpdateCard and SetIcons fill
 /// with the same data so both layers always match.
 /// </summary>
-public class CardListCtrl : MonoBehaviour
+public class CardListCtrl : MonoBehaviour, IDragHandler, IEndDragHandler
 {
 
     public CardData cardProp;
@@ -48,19 +49,19 @@ public class CardListCtrl : MonoBehaviour
     /// cardAttribute index the KANGEKI colour tables and must be in range.
     /// </summary>
     public void UpdateCard() {
-        textName.text = cardProp.textName;
+        textName.text = cardProp.name;
         // Format "0" rounds attack to a whole number, e.g. 12.6 shows as "13".
-        textAtk.text = cardProp.attack.ToString("0");
+        textAtk.text = cardProp.atk.ToString("0");
         textType.text = cardProp.TypeText();
-        textType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
-        faceBody.texture = cardProp.imageBody;
-        facePanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.cardAttribute];
-        ghostName.text = cardProp.textName;
-        ghostAtk.text = cardProp.attack.ToString("0");
+        textType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
+        faceBody.texture = cardProp.texture;
+        facePanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.attribute];
+        ghostName.text = cardProp.name;
+        ghostAtk.text = cardProp.atk.ToString("0");
         ghostType.text = cardProp.TypeText();
-        ghostType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
-        ghostFaceBody.texture = cardProp.imageBody;
-        ghostFacePanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.cardAttribute];
+        ghostType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
+        ghostFaceBody.texture = cardProp.texture;
+        ghostFacePanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.attribute];
         // Rarity display is refreshed alongside the text, so a reassigned cardProp needs another
         // UpdateCard call.
         cardRarity.Init(cardProp.rarity);
@@ -72,13 +73,25 @@ public class CardListCtrl : MonoBehaviour
     /// </summary>
     public void SetIcons(Sprite attr, Sprite type) {
         iconType.sprite = type;
-        iconTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
+        iconTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
         iconAttr.sprite = attr;
-        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.cardAttribute];
+        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
         
         ighostType.sprite = type;
-        ighostTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
+        ighostTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
         ighostAttr.sprite = attr;
-        ighostAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.cardAttribute];
+        ighostAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
+    }
+
+    /// <summary>
+    /// While the card is dragged onto a deck slot or the card editor, its ghost follows the pointer;
+    /// the slot takes the card in DeckingCard.OnDrop.
+    /// </summary>
+    public void OnDrag(PointerEventData eventData) {
+        ghostFacePanel.transform.position = eventData.position;
+    }
+
+    public void OnEndDrag(PointerEventData eventData) {
+        ghostFacePanel.transform.localPosition = Vector3.zero;
     }
 }

@@ -33,7 +33,7 @@ public class CardUI : MonoBehaviour
         this.tPosition.text = position;
         this.tAttrName.text = card.AttrText();
         scrollTMPName.SetText(card.name);
-        this.tSkill.text = card.skillText;
+        this.tSkill.text = card.skillTitle;
         // Attack is shown rounded to a whole number, e.g. 12.6 shows as "13".
         this.tAtk.text = card.atk.ToString("0");
         this.tType.text = card.TypeText();
@@ -48,9 +48,9 @@ public class CardUI : MonoBehaviour
     public Sprite GetAttributeIcon(int attr)
     {
         // Any attribute other than fire, water or wind gets the star icon.
-        if (attr == CardData.FIRE) return iconFire;
-        else if (attr == CardData.WATER) return iconAqua;
-        else if (attr == CardData.WIND) return iconLeaf;
+        if (attr == CardData.RED) return iconFire;
+        else if (attr == CardData.BLUE) return iconAqua;
+        else if (attr == CardData.YELLOW) return iconLeaf;
         else return iconStar;
     }
 
@@ -58,8 +58,8 @@ public class CardUI : MonoBehaviour
     {
         // Unknown types reuse the attack icon.
         if (type == CardData.ATTACK) return iconAttack;
-        else if (type == CardData.SUPPORT) return iconBoost;
-        else if (type == CardData.BARRIER) return iconGuard;
+        else if (type == CardData.BOOST) return iconBoost;
+        else if (type == CardData.GUARD) return iconGuard;
         else return iconAttack;
     }
 }

@@ -284,6 +284,10 @@ public class Chart
 			r.AimBeats /= 48;
 			r.WaitBeats /= 48;
 			r.MoveStartBeat /= 48;
+			r.AccelBeats /= 48;
+			r.SizeRate = Mathf.Clamp(r.SizeRate / 100, -100, 100);
+			r.SizeBeat /= 48;
+			r.SizeBeats /= 48;
 		}
 
 		foreach (var r in Lasers)
@@ -426,7 +430,7 @@ public class Chart
 			var lastTempSec = tempSec;
 			if (bpmChanges[i].Scroll == 0)
 			{
-				tempSec += Beat2Sec(bpmChanges[i].Beat, bpmChanges[i].Bpm);
+				tempSec += Beat2Sec(bpmChanges[i + 1].Beat - bpmChanges[i].Beat, bpmChanges[i].Bpm);
 				i++;
 				continue;
 			}

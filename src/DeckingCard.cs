@@ -1,8 +1,9 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
-public class DeckingCard : MonoBehaviour {
+public class DeckingCard : MonoBehaviour, IDropHandler {
     public CardData cardProp;
     [SerializeField] public SelectorCtrl selector;
     [SerializeField] private TextMeshProUGUI textName;
@@ -22,19 +23,19 @@ public class DeckingCard : MonoBehaviour {
     [SerializeField] public bool enableScrollName;
 
     public virtual void Init() {
-        faceBody.texture = cardProp.imageBody;
-        attrPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.cardAttribute];
+        faceBody.texture = cardProp.texture;
+        attrPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProp.attribute];
         // Only the element matching enableScrollName gets the name; the other keeps its old text.
         if (enableScrollName) {
-            scrollTMPName.SetText(cardProp.textName);
+            scrollTMPName.SetText(cardProp.name);
         } else {
-            textName.text = cardProp.textName;
+            textName.text = cardProp.name;
         }
         textAttrName.text = cardProp.AttrText();
-        textAtk.text = cardProp.attack.ToString("0");
+        textAtk.text = cardProp.atk.ToString("0");
         textType.text = cardProp.TypeText();
-        textType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
-        textDescription.text = cardProp.textDescription;
+        textType.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
+        textDescription.text = cardProp.skillDescription;
         // Zero or negative bonus clears the label so a previous card's bonus does not linger.
         if (cardProp.jewelBonus > 0) {
             textJewelBonus.text = "ジュエルボーナス + " + cardProp.jewelBonus.ToString();
@@ -42,10 +43,10 @@ public class DeckingCard : MonoBehaviour {
             textJewelBonus.text = "";
         }
         // Icons come from the selector, so selector must be assigned before Init.
-        iconType.sprite = selector.GetTypeIcon(cardProp.cardType);
-        iconTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.cardType];
-        iconAttr.sprite = selector.GetAttributeIcon(cardProp.cardAttribute);
-        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.cardAttribute];
+        iconType.sprite = selector.GetTypeIcon(cardProp.type);
+        iconTypeBase.color = KANGEKI.CARD_TYPE_COLORS[cardProp.type];
+        iconAttr.sprite = selector.GetAttributeIcon(cardProp.attribute);
+        iconAttrBase.color = KANGEKI.CARD_ATTRIBUTE_COLORS[cardProp.attribute];
         cardRarity.Init(cardProp.rarity);
     }
 
@@ -57,5 +58,13 @@ public class DeckingCard : MonoBehaviour {
         cardProp = card;
         Init();
         selector.PlaySEApply();
+    }
+
+    /// <summary>
+    /// A card dragged from the card list is put into this slot, and the deck is saved.
+    /// </summary>
+    public void OnDrop(PointerEventData eventData) {
+        DropCard(eventData.pointerDrag.GetComponent<CardListCtrl>().cardProp);
+        selector.SaveDeck();
     }
 }

@@ -119,7 +119,7 @@ public class Edit : MonoBehaviour
         public static readonly int ExtraSize = 120;
         public static readonly int ExtraRandomX = 200;
     }
-    public class Point : EditObject
+    public class Point : Ground
     {
         private List<Point> childPoints;
 
@@ -137,88 +137,86 @@ public class Edit : MonoBehaviour
 
         public Point(int z = 0, int x = 0, bool gard = false, bool line = true, int curve = 1, int y = 1, int relX = 0, int belongs = 0)
         {
-            this.ctk = belongs;
-            this.ctl = z;
-            this.ctm = x;
-            this.cto = 0;
-            this.ctp = 0;
-            this.cts = gard;
-            this.ctr = line;
-            this.ctt = curve;
-            this.ctn = y;
-            this.ctu = relX;
-            this.cvg = false;
-            this.cvh = false;
-            this.cvi = false;
-            this.cvj = false;
-            this.cvk = true;
-            this.cvl = false;
+            this.belongs = belongs;
+            this.z = z;
+            this.x = x;
+            this.offsetZ = 0;
+            this.offsetX = 0;
+            this.guard = gard;
+            this.line = line;
+            this.curve = curve;
+            this.y = y;
+            this.relativeX = relX;
+            this.lastGuard = false;
+            this.isCurveCube = false;
+            this.IsSelected = false;
+            this.NeedsRedraw = true;
             this.ChildPoints = new List<Point>();
-            this.cvc = new List<Vector3>();
-            this.cub = 0;
-            this.cua = 0;
-            this.cuf = 0;
-            this.cuc = cvp;
-            this.cue = 0;
-            this.ctz = cvo;
-            this.ctv = cvq;
-            this.ctw = cvr;
-            this.cuj = 0;
-            this.cuk = 0;
-            this.cul = 0;
-            this.cun = 0;
-            this.cum = 0;
-            this.cuo = 0;
-            this.cur = 0;
-            this.cus = 0;
-            this.cut = 0;
-            this.cuv = 0;
-            this.cuu = 0;
-            this.cuw = 0;
+            this.LanePoints = new List<Vector3>();
+            this.type = 0;
+            this.upperX = 0;
+            this.horming = 0;
+            this.size = DefaultSize;
+            this.level = 0;
+            this.speed = DefaultSpeed;
+            this.width = DefaultWidth;
+            this.height = DefaultHeight;
+            this.children = 0;
+            this.childZ = 0;
+            this.childX = 0;
+            this.childUpperX = 0;
+            this.childSpeed = 0;
+            this.childSize = 0;
+            this.children2 = 0;
+            this.child2Z = 0;
+            this.child2X = 0;
+            this.child2UpperX = 0;
+            this.child2Speed = 0;
+            this.child2Size = 0;
         }
         public override void CreatePointCube(GameObject prefab)
         {
             // Destroys any earlier marker first, so recreating one never leaves an orphan object
             // in the scene.
             DeletePointCube();
-            this.cve = Instantiate(prefab);
-            this.cvd = this.cve.GetComponent<EditNote>();
-            this.cvd.SetScale(Field.currentPointScale);
+            this.pointCube = Instantiate(prefab);
+            this.CubeView = this.pointCube.GetComponent<EditNote>();
+            this.CubeView.SetScale(Field.currentPointScale);
         }
         public override void DeletePointCube()
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                Destroy(this.cve);
+                Destroy(this.pointCube);
             }
         }
         public override void Delete()
         {
             // A child marker is destroyed only when there is exactly one child point.
-            if (this.ChildPoints.Count == 1 && this.ChildPoints[0].cve)
+            if (this.ChildPoints.Count == 1 && this.ChildPoints[0].pointCube)
             {
-                Destroy(this.ChildPoints[0].cve);
+                Destroy(this.ChildPoints[0].pointCube);
             }
             DeletePointCube();
             DeleteLane();
         }
         public override void DeleteLane()
         {
-            if (this.cuz != null)
+            if (this.LaneObject != null)
             {
-                Destroy(this.cuz);
+                Destroy(this.LaneObject);
             }
             // The recorded trail positions are cleared along with the mesh, so the next draw
             // starts from empty.
-            this.cvc = new List<Vector3>();
+            this.LanePoints = new List<Vector3>();
         }
         public override void Activate(bool b)
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                this.cve.SetActive(b);
+                this.pointCube.SetActive(b);
             }
-            if (this.ChildPoints.Count == 1 && this.ChildPoints[0].cve)
+            if (this.ChildPoints.Count == 1 && this.ChildPoints[0].pointCube)
             {
                 this.ChildPoints[0].Activate(b);
             }
@@ -254,30 +252,30 @@ public class Edit : MonoBehaviour
 
         public Event(int z = 0, int zSpeed = 100, int belongs = 0) : base(0, 0, false, true, 1, 1, 0, 0)
         {
-            this.ctl = z;
-            this.ctz = zSpeed;
-            this.ctk = belongs;
+            this.z = z;
+            this.speed = zSpeed;
+            this.belongs = belongs;
             this.Order = 0;
         }
         public void Init()
         {
             // This must run after the marker exists. Select, UnSelect and SetValue use Behaviour
             // without a null check.
-            this.Behaviour = this.cve.GetComponent<EditEvent>();
+            this.Behaviour = this.pointCube.GetComponent<EditEvent>();
         }
         public override void AddSpeed(int value)
         {
-            this.ctz += value;
+            this.speed += value;
         }
         public override void Select()
         {
             this.Behaviour.ActivateSelectBorder(true);
-            this.cvj = true;
+            this.IsSelected = true;
         }
         public override void UnSelect()
         {
             this.Behaviour.ActivateSelectBorder(false);
-            this.cvj = false;
+            this.IsSelected = false;
         }
 
         public void SetPosition()
@@ -289,23 +287,23 @@ public class Edit : MonoBehaviour
                 float x = 0f;
                 // Events with these codes sit at fixed positive x offsets. Every other event is
                 // placed on the negative side by its speed value.
-                if (this.ctk == BelongsCodes.BelongsCode500)
+                if (this.belongs == BelongsCodes.BelongsCode500)
                 {
                     x = 120f;
                 }
-                else if (this.ctk == BelongsCodes.BelongsCode502)
+                else if (this.belongs == BelongsCodes.BelongsCode502)
                 {
                     x = 120f;
                 }
-                else if (this.ctk == BelongsCodes.BelongsCode503)
+                else if (this.belongs == BelongsCodes.BelongsCode503)
                 {
                     x = 180f;
                 }
-                else if (this.ctk == BelongsCodes.BelongsCode510)
+                else if (this.belongs == BelongsCodes.BelongsCode510)
                 {
                     x = 160f;
                 }
-                else if (this.ctk == BelongsCodes.BelongsCode520)
+                else if (this.belongs == BelongsCodes.BelongsCode520)
                 {
                     x = 140f;
                 }
@@ -313,11 +311,11 @@ public class Edit : MonoBehaviour
                 {
                     // Speed thresholds are checked from high to low, so 1000 falls into the first
                     // branch and not the second.
-                    if (this.ctz >= 1000)
+                    if (this.speed >= 1000)
                     {
                         x = -120f;
                     }
-                    else if (this.ctz >= 300)
+                    else if (this.speed >= 300)
                     {
                         x = -130f;
                     }
@@ -327,11 +325,11 @@ public class Edit : MonoBehaviour
                         // division, floored at -200. For example 0 gives -160, 250 gives -135 and
                         // -500 gives -200. At 300 and above the value steps to -130, and at 1000
                         // and above to -120.
-                        x = Mathf.Max(-160f + this.ctz / 10, -200f);
+                        x = Mathf.Max(-160f + this.speed / 10, -200f);
                     }
                 }
                 Vector3 vec = new Vector3(x, 0f, GetZ());
-                this.cve.transform.localPosition = vec;
+                this.pointCube.transform.localPosition = vec;
             }
         }
         public void SetValue(bool noLine = false)
@@ -393,48 +391,47 @@ public class Edit : MonoBehaviour
 
         public Note(int z = 0, float fx = 0f, bool ex = false, int width = 100, int height = 100, int rotation = 0, int belongs = 0)
         {
-            this.ctk = belongs;
-            this.ctj = Field.NULLID;
-            this.ctl = z;
+            this.belongs = belongs;
+            this.belongsId = Field.NULLID;
+            this.z = z;
             this.BaseX = fx;
-            this.ctv = width;
-            this.ctw = height;
-            this.ctx = rotation;
-            this.cty = 0;
-            this.ctm = 0;
-            this.ctn = cvm;
-            this.ctz = cvo;
-            this.cua = 0;
-            this.cve = null;
-            this.cub = 0;
-            this.cuf = 0;
-            this.cug = false;
-            this.cui = ex;
-            this.cuc = cvp;
-            this.ctt = cvn;
-            this.cue = 0;
-            this.cvj = false;
+            this.width = width;
+            this.height = height;
+            this.rotation = rotation;
+            this.x = 0;
+            this.y = DefaultY;
+            this.speed = DefaultSpeed;
+            this.upperX = 0;
+            this.pointCube = null;
+            this.type = 0;
+            this.horming = 0;
+            this.ignoreBpm = false;
+            this.ex = ex;
+            this.size = DefaultSize;
+            this.curve = DefaultCurve;
+            this.level = 0;
+            this.IsSelected = false;
             this.IsChild = false;
-            this.cvk = false;
+            this.NeedsRedraw = false;
             this.Child = null;
             this.Parent = null;
-            this.cvc = new List<Vector3>();
-            this.cuj = 0;
-            this.cuk = 0;
-            this.cul = 0;
-            this.cun = 0;
-            this.cum = 0;
-            this.cuo = 0;
-            this.cup = 0;
-            this.cuq = 0;
-            this.cur = 0;
-            this.cus = 0;
-            this.cut = 0;
-            this.cuv = 0;
-            this.cuu = 0;
-            this.cuw = 0;
-            this.cux = 0;
-            this.cuy = 0;
+            this.LanePoints = new List<Vector3>();
+            this.children = 0;
+            this.childZ = 0;
+            this.childX = 0;
+            this.childUpperX = 0;
+            this.childSpeed = 0;
+            this.childSize = 0;
+            this.childEaseZ = 0;
+            this.childEaseX = 0;
+            this.children2 = 0;
+            this.child2Z = 0;
+            this.child2X = 0;
+            this.child2UpperX = 0;
+            this.child2Speed = 0;
+            this.child2Size = 0;
+            this.grandEaseZ = 0;
+            this.grandEaseX = 0;
         }
         public bool IsSide()
         {
@@ -443,9 +440,9 @@ public class Edit : MonoBehaviour
         public override void CreatePointCube(GameObject prefab)
         {
             DeletePointCube();
-            this.cve = Instantiate(prefab);
+            this.pointCube = Instantiate(prefab);
             PositionPointCube();
-            this.cvd = this.cve.GetComponent<EditNote>();
+            this.CubeView = this.pointCube.GetComponent<EditNote>();
         }
         public void CreateChildCube(GameObject prefab)
         {
@@ -454,22 +451,22 @@ public class Edit : MonoBehaviour
             DeleteChildCube();
             // The end note copies this note's z, x and belongs. It takes the parent's cti as its
             // ctj, and the parent's own ctj is reset to NULLID.
-            this.Child = new Note(this.ctl, this.BaseX, false, 100, 100, 0, this.ctk);
+            this.Child = new Note(this.z, this.BaseX, false, 100, 100, 0, this.belongs);
             this.Child.IsChild = true;
-            this.Child.ctj = this.cti;
-            this.ctj = Field.NULLID;
+            this.Child.belongsId = this.id;
+            this.belongsId = Field.NULLID;
             // The child marker is placed right away, before its EditNote is fetched, using its
             // copied z and x.
-            this.Child.cve = Instantiate(prefab);
+            this.Child.pointCube = Instantiate(prefab);
             this.Child.PositionPointCube();
-            this.Child.cvd = this.Child.cve.GetComponent<EditNote>();
+            this.Child.CubeView = this.Child.pointCube.GetComponent<EditNote>();
             this.Child.Parent = this;
         }
         public override void DeletePointCube()
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                Destroy(this.cve);
+                Destroy(this.pointCube);
             }
         }
         public void DeleteChildCube()
@@ -478,9 +475,9 @@ public class Edit : MonoBehaviour
             {
                 return;
             }
-            if (this.Child.cve)
+            if (this.Child.pointCube)
             {
-                Destroy(this.Child.cve);
+                Destroy(this.Child.pointCube);
             }
         }
         public override void Delete()
@@ -497,27 +494,27 @@ public class Edit : MonoBehaviour
         }
         public override void PositionPointCube()
         {
-            this.cve.transform.position = Field.GetPosition(GetZ(), GetFX());
+            this.pointCube.transform.position = Field.GetPosition(GetZ(), GetFX());
         }
         public bool EndZis(int z)
         {
-            return this.Child != null && this.Child.ctl == z;
+            return this.Child != null && this.Child.z == z;
         }
         public float GetFX()
         {
             // The displayed x adds the pending offset ctp to the base, so a drag shows before
             // AddZX commits it.
-            return this.BaseX + this.ctp;
+            return this.BaseX + this.offsetX;
         }
         public override void AddZX()
         {
-            this.ctl += this.cto;
-            this.cto = 0;
-            this.ctp = 0;
+            this.z += this.offsetZ;
+            this.offsetZ = 0;
+            this.offsetX = 0;
             // The pending ctq delta is added to belongs, not to x, and ctp is discarded without
             // being applied. Only z takes its pending offset.
-            this.ctk += this.ctq;
-            this.ctq = 0;
+            this.belongs += this.BelongsOffset;
+            this.BelongsOffset = 0;
             Update(true);
         }
         public bool HasAnother()
@@ -542,45 +539,45 @@ public class Edit : MonoBehaviour
         }
         public override void Select()
         {
-            this.cvj = true;
-            this.cvd.NoteSelect();
+            this.IsSelected = true;
+            this.CubeView.NoteSelect();
         }
         public override void UnSelect()
         {
-            this.cvj = false;
-            this.cvd.NoteUnSelect();
+            this.IsSelected = false;
+            this.CubeView.NoteUnSelect();
         }
         public override void SetEX(bool b)
         {
-            this.cui = b;
+            this.ex = b;
             if (b)
             {
-                this.cvd.NoteEx();
+                this.CubeView.NoteEx();
             }
             else
             {
-                this.cvd.NoteUnEx();
+                this.CubeView.NoteUnEx();
             }
         }
         public void SetWidth(int v)
         {
             // Width and height are always kept within 1 to 1000, whether set directly or by
             // adding.
-            this.ctv = Mathf.Clamp(v, 1, 1000);
+            this.width = Mathf.Clamp(v, 1, 1000);
         }
         public void SetHeight(int v)
         {
-            this.ctw = Mathf.Clamp(v, 1, 1000);
+            this.height = Mathf.Clamp(v, 1, 1000);
         }
         public void AddWidth(int value)
         {
-            int num = Mathf.Clamp(this.ctv + value, 1, 1000);
-            this.ctv = num;
+            int num = Mathf.Clamp(this.width + value, 1, 1000);
+            this.width = num;
         }
         public void AddHeight(int value)
         {
-            int num = Mathf.Clamp(this.ctw + value, 1, 1000);
-            this.ctw = num;
+            int num = Mathf.Clamp(this.height + value, 1, 1000);
+            this.height = num;
         }
         public override void Update(bool b)
         {
@@ -588,11 +585,11 @@ public class Edit : MonoBehaviour
             // refreshed through the start note.
             if (IsChild && Parent != null)
             {
-                this.Parent.cvk = b;
+                this.Parent.NeedsRedraw = b;
             }
             else
             {
-                this.cvk = b;
+                this.NeedsRedraw = b;
             }
         }
         public bool Validate()
@@ -606,11 +603,11 @@ public class Edit : MonoBehaviour
             // allowed.
             if (this.Child != null)
             {
-                return this.ctl >= this.Child.ctl;
+                return this.z >= this.Child.z;
             }
             else if (this.Parent != null)
             {
-                return !(this.ctl > this.Parent.ctl);
+                return !(this.z > this.Parent.z);
             }
             return false;
         }
@@ -620,10 +617,10 @@ public class Edit : MonoBehaviour
         /// </summary>
         public bool CanAddBelongs()
         {
-            if (this.cvj)
+            if (this.IsSelected)
             {
                 Note note = Another();
-                if (note != null && note.cvj)
+                if (note != null && note.IsSelected)
                 {
                     return true;
                 }
@@ -637,21 +634,21 @@ public class Edit : MonoBehaviour
         }
         public override void DeleteLane()
         {
-            if (this.cuz != null)
+            if (this.LaneObject != null)
             {
-                Destroy(this.cuz);
+                Destroy(this.LaneObject);
             }
             // Trail meshes are stored on the start note, so deleting from an end note also removes
             // the parent's trail.
-            if (this.Parent?.cuz)
+            if (this.Parent?.LaneObject)
             {
-                Destroy(this.Parent.cuz);
+                Destroy(this.Parent.LaneObject);
             }
         }
         public void DrawOneFieldLane(Material material, Color color)
         {
             DeleteLane();
-            int num = this.cvc.Count;
+            int num = this.LanePoints.Count;
             var lane = new Lane(num);
             lane.SetEditMode(true);
             lane.SetMaterial(material);
@@ -660,7 +657,7 @@ public class Edit : MonoBehaviour
             lane.SetY(1f);
             lane.isTrail = true;
             int i = 0;
-            foreach (Vector3 pos in this.cvc)
+            foreach (Vector3 pos in this.LanePoints)
             {
                 // Each recorded point is drawn with a fixed width of 12. With no recorded points,
                 // an empty lane is still rendered.
@@ -668,7 +665,7 @@ public class Edit : MonoBehaviour
                 i++;
             }
             lane.Render();
-            this.cuz = lane.laneMeshs;
+            this.LaneObject = lane.laneMeshs;
         }
         /// <summary>
         /// Maps a belongs code to its lane number. BelongsSide maps to 25, and any unknown code
@@ -676,115 +673,115 @@ public class Edit : MonoBehaviour
         /// </summary>
         public int Lane()
         {
-            if (this.ctk == BelongsCodes.BelongsLane0)
+            if (this.belongs == BelongsCodes.BelongsLane0)
             {
                 return 0;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane1)
+            else if (this.belongs == BelongsCodes.BelongsLane1)
             {
                 return 1;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane2)
+            else if (this.belongs == BelongsCodes.BelongsLane2)
             {
                 return 2;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane3)
+            else if (this.belongs == BelongsCodes.BelongsLane3)
             {
                 return 3;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane4)
+            else if (this.belongs == BelongsCodes.BelongsLane4)
             {
                 return 4;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane5)
+            else if (this.belongs == BelongsCodes.BelongsLane5)
             {
                 return 5;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane6)
+            else if (this.belongs == BelongsCodes.BelongsLane6)
             {
                 return 6;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane7)
+            else if (this.belongs == BelongsCodes.BelongsLane7)
             {
                 return 7;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane8)
+            else if (this.belongs == BelongsCodes.BelongsLane8)
             {
                 return 8;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane9)
+            else if (this.belongs == BelongsCodes.BelongsLane9)
             {
                 return 9;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane10)
+            else if (this.belongs == BelongsCodes.BelongsLane10)
             {
                 return 10;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane11)
+            else if (this.belongs == BelongsCodes.BelongsLane11)
             {
                 return 11;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane12)
+            else if (this.belongs == BelongsCodes.BelongsLane12)
             {
                 return 12;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane13)
+            else if (this.belongs == BelongsCodes.BelongsLane13)
             {
                 return 13;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane14)
+            else if (this.belongs == BelongsCodes.BelongsLane14)
             {
                 return 14;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane15)
+            else if (this.belongs == BelongsCodes.BelongsLane15)
             {
                 return 15;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane16)
+            else if (this.belongs == BelongsCodes.BelongsLane16)
             {
                 return 16;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane17)
+            else if (this.belongs == BelongsCodes.BelongsLane17)
             {
                 return 17;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane18)
+            else if (this.belongs == BelongsCodes.BelongsLane18)
             {
                 return 18;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane19)
+            else if (this.belongs == BelongsCodes.BelongsLane19)
             {
                 return 19;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane20)
+            else if (this.belongs == BelongsCodes.BelongsLane20)
             {
                 return 20;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane21)
+            else if (this.belongs == BelongsCodes.BelongsLane21)
             {
                 return 21;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane22)
+            else if (this.belongs == BelongsCodes.BelongsLane22)
             {
                 return 22;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane23)
+            else if (this.belongs == BelongsCodes.BelongsLane23)
             {
                 return 23;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane24)
+            else if (this.belongs == BelongsCodes.BelongsLane24)
             {
                 return 24;
             }
-            else if (this.ctk == BelongsCodes.BelongsSide)
+            else if (this.belongs == BelongsCodes.BelongsSide)
             {
                 return 25;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane26)
+            else if (this.belongs == BelongsCodes.BelongsLane26)
             {
                 return 26;
             }
-            else if (this.ctk == BelongsCodes.BelongsLane27)
+            else if (this.belongs == BelongsCodes.BelongsLane27)
             {
                 return 27;
             }
@@ -861,7 +858,7 @@ public class Edit : MonoBehaviour
     }
     public class Item : EditObject
     {
-        private List<Item> children;
+        private List<Item> childItems;
         private List<Item> companions;
         private float preOffset;
 
@@ -869,11 +866,11 @@ public class Edit : MonoBehaviour
         {
             get
             {
-                return children;
+                return childItems;
             }
             set
             {
-                children = value;
+                childItems = value;
             }
         }
         public List<Item> Companions
@@ -901,45 +898,45 @@ public class Edit : MonoBehaviour
 
         public Item(int z = 0, int x = 0, int zSpeed = 100, int upperX = 0, GameObject o = null, int type = 0, int horming = 0, int size = 100, int damage = 1, int belongs = 0)
         {
-            this.ctk = belongs;
-            this.ctl = z;
-            this.ctm = x;
-            this.ctn = cvm;
-            this.ctz = zSpeed;
-            this.cua = upperX;
-            this.cve = o;
-            this.cub = type;
-            this.cuf = horming;
-            this.cug = false;
-            this.cui = false;
-            this.cuc = size;
-            this.cue = damage;
+            this.belongs = belongs;
+            this.z = z;
+            this.x = x;
+            this.y = DefaultY;
+            this.speed = zSpeed;
+            this.upperX = upperX;
+            this.pointCube = o;
+            this.type = type;
+            this.horming = horming;
+            this.ignoreBpm = false;
+            this.ex = false;
+            this.size = size;
+            this.level = damage;
             this.PreOffset = 0;
-            this.ctt = cvn;
-            this.ctv = cvq;
-            this.ctw = cvr;
+            this.curve = DefaultCurve;
+            this.width = DefaultWidth;
+            this.height = DefaultHeight;
             this.Children = new List<Item>();
             this.Companions = new List<Item>();
-            this.cuj = 0;
-            this.cuk = 0;
-            this.cul = 0;
-            this.cun = 0;
-            this.cum = 0;
-            this.cuo = 0;
-            this.cur = 0;
-            this.cus = 0;
-            this.cut = 0;
-            this.cuv = 0;
-            this.cuu = 0;
-            this.cuw = 0;
-            this.cvf = new List<ExtraParam>();
+            this.children = 0;
+            this.childZ = 0;
+            this.childX = 0;
+            this.childUpperX = 0;
+            this.childSpeed = 0;
+            this.childSize = 0;
+            this.children2 = 0;
+            this.child2Z = 0;
+            this.child2X = 0;
+            this.child2UpperX = 0;
+            this.child2Speed = 0;
+            this.child2Size = 0;
+            this.extra = new List<ExtraParam>();
         }
         public override void CreatePointCube(GameObject prefab)
         {
             DeletePointCube();
-            this.cve = Instantiate(prefab);
+            this.pointCube = Instantiate(prefab);
             PositionPointCube();
-            this.cvd = this.cve.GetComponent<EditNote>();
+            this.CubeView = this.pointCube.GetComponent<EditNote>();
         }
         /// <summary>
         /// Unlike DeletePointCube, there is no existence check. Children and companions are
@@ -947,23 +944,23 @@ public class Edit : MonoBehaviour
         /// </summary>
         public override void Delete()
         {
-            Destroy(this.cve);
+            Destroy(this.pointCube);
         }
         public void Delete(List<Item> list)
         {
-            Destroy(this.cve);
+            Destroy(this.pointCube);
             // The match is by cti, but Remove uses reference equality, so a different instance
             // that shares the same cti is left in the list.
-            if (list.Any(i => i.cti == this.cti))
+            if (list.Any(i => i.id == this.id))
             {
                 list.Remove(this);
             }
         }
         public override void DeletePointCube()
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                Destroy(this.cve);
+                Destroy(this.pointCube);
             }
         }
         public void DeleteChildren()
@@ -980,28 +977,28 @@ public class Edit : MonoBehaviour
         public override void AddZ(int value)
         {
             // A move that would take z below zero is ignored entirely rather than clamped to zero.
-            if (ctl + value < 0)
+            if (z + value < 0)
                 return;
-            this.ctl = ctl + value;
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
+            this.z = z + value;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
         }
         public override void AddX(int value)
         {
-            int num = Mathf.Clamp(this.ctm + value, -1920, 1920);
-            this.ctm = num;
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
+            int num = Mathf.Clamp(this.x + value, -1920, 1920);
+            this.x = num;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
         }
         public void SumZX(int extraZ, int extraX)
         {
             // A negative total z skips the whole update, including the x change. Otherwise x is
             // clamped to plus or minus 1920 and z to the range 0 to MAX_FIELD_Z.
-            if (ctl + extraZ < 0)
+            if (this.z + extraZ < 0)
                 return;
-            int x = Mathf.Clamp(this.ctm + extraX, -1920, 1920);
-            this.ctm = x;
-            int z = Mathf.Clamp(this.ctl + extraZ, 0, Field.MAX_FIELD_Z);
-            this.ctl = z;
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
+            int x = Mathf.Clamp(this.x + extraX, -1920, 1920);
+            this.x = x;
+            int z = Mathf.Clamp(this.z + extraZ, 0, Field.MAX_FIELD_Z);
+            this.z = z;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
         }
         /// <summary>
         /// Only the marker moves. The stored z and x keep their values, so the displayed position
@@ -1009,46 +1006,46 @@ public class Edit : MonoBehaviour
         /// </summary>
         public void PositionItem(int extraZ, int extraX)
         {
-            if (ctl + extraZ < 0)
+            if (z + extraZ < 0)
                 return;
-            int x = Mathf.Clamp(this.ctm + extraX, -1920, 1920);
-            Vector3 pos = Field.GetPosition(this.ctl + extraZ, x);
-            this.cve.transform.position = pos;
+            int x = Mathf.Clamp(this.x + extraX, -1920, 1920);
+            Vector3 pos = Field.GetPosition(this.z + extraZ, x);
+            this.pointCube.transform.position = pos;
         }
         public void PositionChildren(int baseX = 0)
         {
             // Nothing is mirrored unless cuj is positive, even when Children is not empty.
-            if (this.cuj > 0)
+            if (this.children > 0)
             {
                 // The loop runs cuj + 1 times, so Children must hold at least cuj + 1 items. Each
                 // child in turn needs at least cur children of its own, and Companions needs at
                 // least cur items, or indexing throws.
-                for (int i = 0; i < this.cuj + 1; i++)
+                for (int i = 0; i < this.children + 1; i++)
                 {
                     // Mirrors x about baseX, so the new x is 2*baseX - x. With baseX 100, x 40
                     // becomes 160. The cua offset only flips sign, because it is relative.
-                    this.Children[i].ctm = (baseX * 2) - this.Children[i].ctm;
-                    this.Children[i].cua = this.Children[i].cua * -1;
-                    this.Children[i].cve.transform.position = Field.GetPosition(this.Children[i].ctl, this.Children[i].ctm);
+                    this.Children[i].x = (baseX * 2) - this.Children[i].x;
+                    this.Children[i].upperX = this.Children[i].upperX * -1;
+                    this.Children[i].pointCube.transform.position = Field.GetPosition(this.Children[i].z, this.Children[i].x);
                     this.Children[i].SetImageRotateZ();
-                    if (this.cur > 0)
+                    if (this.children2 > 0)
                     {
-                        for (int j = 0; j < this.cur; j++)
+                        for (int j = 0; j < this.children2; j++)
                         {
-                            this.Children[i].Children[j].ctm = (baseX * 2) - this.Children[i].Children[j].ctm;
-                            this.Children[i].Children[j].cua = this.Children[i].Children[j].cua * -1;
-                            this.Children[i].Children[j].cve.transform.position = Field.GetPosition(this.Children[i].Children[j].ctl, this.Children[i].Children[j].ctm);
+                            this.Children[i].Children[j].x = (baseX * 2) - this.Children[i].Children[j].x;
+                            this.Children[i].Children[j].upperX = this.Children[i].Children[j].upperX * -1;
+                            this.Children[i].Children[j].pointCube.transform.position = Field.GetPosition(this.Children[i].Children[j].z, this.Children[i].Children[j].x);
                             this.Children[i].Children[j].SetImageRotateZ();
                         }
                     }
                 }
-                if (this.cur > 0)
+                if (this.children2 > 0)
                 {
-                    for (int i = 0; i < this.cur; i++)
+                    for (int i = 0; i < this.children2; i++)
                     {
-                        this.Companions[i].ctm = (baseX * 2) - this.Companions[i].ctm;
-                        this.Companions[i].cua = this.Companions[i].cua * -1;
-                        this.Companions[i].cve.transform.position = Field.GetPosition(this.Companions[i].ctl, this.Companions[i].ctm);
+                        this.Companions[i].x = (baseX * 2) - this.Companions[i].x;
+                        this.Companions[i].upperX = this.Companions[i].upperX * -1;
+                        this.Companions[i].pointCube.transform.position = Field.GetPosition(this.Companions[i].z, this.Companions[i].x);
                         this.Companions[i].SetImageRotateZ();
                     }
                 }
@@ -1056,24 +1053,24 @@ public class Edit : MonoBehaviour
         }
         public void PositionPreCube()
         {
-            this.cve.transform.position = Field.GetPosition(GetZ(), GetX() + this.PreOffset);
+            this.pointCube.transform.position = Field.GetPosition(GetZ(), GetX() + this.PreOffset);
         }
         public void Mirror()
         {
-            this.ctm = this.ctm * -1;
-            this.cua = this.cua * -1;
-            this.cul = this.cul * -1;
-            this.cun = this.cun * -1;
-            this.cut = this.cut * -1;
-            this.cuv = this.cuv * -1;
+            this.x = this.x * -1;
+            this.upperX = this.upperX * -1;
+            this.childX = this.childX * -1;
+            this.childUpperX = this.childUpperX * -1;
+            this.child2X = this.child2X * -1;
+            this.child2UpperX = this.child2UpperX * -1;
             // The ExtraUpperX parameter is flipped only when it already exists. A lookup through
             // GetExtraParam would add a new one as a side effect.
-            if (this.cvf.Any((ExtraParam e) => e.ParamType == ExtraParamType.ExtraUpperX))
+            if (this.extra.Any((ExtraParam e) => e.ParamType == ExtraParamType.ExtraUpperX))
             {
-                this.cvf.First<ExtraParam>((ExtraParam e) => e.ParamType == ExtraParamType.ExtraUpperX).Value *= -1;
+                this.extra.First<ExtraParam>((ExtraParam e) => e.ParamType == ExtraParamType.ExtraUpperX).Value *= -1;
             }
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
-            this.cvk = true;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
+            this.NeedsRedraw = true;
         }
         /// <summary>
         /// Unlike Mirror(), this overload reflects about baseX and leaves the ExtraUpperX parameter
@@ -1081,53 +1078,53 @@ public class Edit : MonoBehaviour
         /// </summary>
         public override void Mirror(int baseX)
         {
-            this.ctm = (baseX * 2) - this.ctm;
-            this.cua = this.cua * -1;
-            this.cul = this.cul * -1;
-            this.cun = this.cun * -1;
-            this.cut = this.cut * -1;
-            this.cuv = this.cuv * -1;
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
-            this.cvk = true;
+            this.x = (baseX * 2) - this.x;
+            this.upperX = this.upperX * -1;
+            this.childX = this.childX * -1;
+            this.childUpperX = this.childUpperX * -1;
+            this.child2X = this.child2X * -1;
+            this.child2UpperX = this.child2UpperX * -1;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
+            this.NeedsRedraw = true;
         }
         public void SetImageRotateZ()
         {
-            if (this.cua != 0)
+            if (this.upperX != 0)
             {
                 // For these codes the tilt from cua wins and the method returns, so the fixed
                 // rotation from ctx below is never applied to them.
-                if (this.ctk == BelongsCodes.BelongsDonut || this.ctk == BelongsCodes.BelongsCrepe || this.ctk == BelongsCodes.BelongsCastella || this.cub == BelongsCodes.BelongsDonut || this.cub == BelongsCodes.BelongsCrepe || this.cub == BelongsCodes.BelongsCastella)
+                if (this.belongs == BelongsCodes.BelongsDonut || this.belongs == BelongsCodes.BelongsCrepe || this.belongs == BelongsCodes.BelongsCastella || this.type == BelongsCodes.BelongsDonut || this.type == BelongsCodes.BelongsCrepe || this.type == BelongsCodes.BelongsCastella)
                 {
                     // The tilt follows a horizontal offset of -cua over a fixed 288 units. For
                     // example, cua 288 gives Atan2(-288, 288), which is -45 degrees.
-                    float num = Mathf.Atan2(-this.cua, 288f) * Mathf.Rad2Deg;
-                    this.cvd.SetImageRotate(num);
+                    float num = Mathf.Atan2(-this.upperX, 288f) * Mathf.Rad2Deg;
+                    this.CubeView.SetImageRotate(num);
                     return;
                 }
             }
             // The image is rotated to ctx only when the stored value differs from the current one,
             // which avoids resetting the rotation when nothing changed.
-            if (this.ctk == BelongsCodes.BelongsCode410 || this.ctk == BelongsCodes.BelongsCode411)
+            if (this.belongs == BelongsCodes.BelongsCode410 || this.belongs == BelongsCodes.BelongsCode411)
             {
-                if (this.ctx != this.cvd.GetImageRotationZ())
+                if (this.rotation != this.CubeView.GetImageRotationZ())
                 {
-                    this.cvd.SetImageRotate(this.ctx);
+                    this.CubeView.SetImageRotate(this.rotation);
                 }
             }
         }
         public void UpdateSprites(Sprite sprite)
         {
-            this.cvd.Init(sprite, this.cub);
+            this.CubeView.Init(sprite, this.type);
             if (this.Children.Count > 0)
             {
                 foreach (var child in this.Children)
                 {
-                    child.cvd.Init(sprite, this.cub);
+                    child.CubeView.Init(sprite, this.type);
                     if (child.Children.Count > 0)
                     {
                         foreach (var grandChild in child.Children)
                         {
-                            grandChild.cvd.Init(sprite, this.cub);
+                            grandChild.CubeView.Init(sprite, this.type);
                         }
                     }
                 }
@@ -1136,15 +1133,15 @@ public class Edit : MonoBehaviour
             {
                 foreach (var preCube in this.Companions)
                 {
-                    preCube.cvd.Init(sprite, this.cub);
+                    preCube.CubeView.Init(sprite, this.type);
                 }
             }
         }
         public override void Activate(bool b)
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                this.cve.SetActive(b);
+                this.pointCube.SetActive(b);
             }
         }
         public override void AddEXUpperXValue(int value)
@@ -1246,14 +1243,14 @@ public class Edit : MonoBehaviour
             int currentType = type;
             if (!HasExtraParam(currentType))
             {
-                this.cvf.Add(new ExtraParam(currentType));
+                this.extra.Add(new ExtraParam(currentType));
             }
-            return this.cvf.FirstOrDefault<ExtraParam>((ExtraParam e) => e.ParamType == currentType);
+            return this.extra.FirstOrDefault<ExtraParam>((ExtraParam e) => e.ParamType == currentType);
         }
         public bool HasExtraParam(int type)
         {
             int currentType = type;
-            return cvf.Any((ExtraParam e) => e.ParamType == currentType);
+            return extra.Any((ExtraParam e) => e.ParamType == currentType);
         }
         public class ExtraParam
         {
@@ -1325,61 +1322,60 @@ public class Edit : MonoBehaviour
 
         public Laser(int z = 0, int x = 0, int upperX = 0, int size = 48, int belongs = 0)
         {
-            this.ctk = belongs;
-            this.ctl = z;
-            this.ctm = x;
-            this.cto = 0;
-            this.ctp = 0;
-            this.ctn = cvm;
-            this.cua = upperX;
-            this.cuc = size;
+            this.belongs = belongs;
+            this.z = z;
+            this.x = x;
+            this.offsetZ = 0;
+            this.offsetX = 0;
+            this.y = DefaultY;
+            this.upperX = upperX;
+            this.size = size;
             // The end points start half a size to the left and right of x. With x 0 and the
             // default size 48, they sit at -48 and 48.
             this.LeftPoint = new Point(z, x - size, false, true, 1, 1, 0, 0);
             this.RightPoint = new Point(z, x + size, false, true, 1, 1, 0, 0);
-            this.cue = 1;
-            this.cvj = false;
+            this.level = 1;
+            this.IsSelected = false;
             this.HasTrail = false;
             this.IsLast = false;
-            this.cvk = true;
-            this.cvl = false;
-            this.ctt = cvn;
-            this.ctv = cvq;
-            this.ctw = cvr;
+            this.NeedsRedraw = true;
+            this.curve = DefaultCurve;
+            this.width = DefaultWidth;
+            this.height = DefaultHeight;
         }
         public void CreatePointCube(GameObject prefab, GameObject childPrefab)
         {
             DeletePointCube();
-            this.cve = Instantiate(prefab);
-            this.LeftPoint.cve = Instantiate(childPrefab);
-            this.RightPoint.cve = Instantiate(childPrefab);
+            this.pointCube = Instantiate(prefab);
+            this.LeftPoint.pointCube = Instantiate(childPrefab);
+            this.RightPoint.pointCube = Instantiate(childPrefab);
             // The end markers are parented to the main marker. Their local offsets then follow it,
             // and destroying it takes them along.
-            this.LeftPoint.cve.transform.parent = this.cve.transform;
-            this.RightPoint.cve.transform.parent = this.cve.transform;
-            this.cvd = this.cve.GetComponent<EditNote>();
+            this.LeftPoint.pointCube.transform.parent = this.pointCube.transform;
+            this.RightPoint.pointCube.transform.parent = this.pointCube.transform;
+            this.CubeView = this.pointCube.GetComponent<EditNote>();
         }
         public override void PositionPointCube()
         {
             Vector3 pos = Field.GetPosition(GetZ(), GetX());
-            this.cve.transform.position = pos;
+            this.pointCube.transform.position = pos;
             // Offsets are local to the main marker, so the end points stay symmetric at plus or
             // minus the size.
-            this.LeftPoint.cve.transform.localPosition = new Vector3(-GetSize(), 0f, 0f);
-            this.RightPoint.cve.transform.localPosition = new Vector3(GetSize(), 0f, 0f);
+            this.LeftPoint.pointCube.transform.localPosition = new Vector3(-GetSize(), 0f, 0f);
+            this.RightPoint.pointCube.transform.localPosition = new Vector3(GetSize(), 0f, 0f);
         }
         public override void DeletePointCube()
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                Destroy(this.cve);
+                Destroy(this.pointCube);
             }
         }
         public override void DeleteLane()
         {
-            if (this.cuz != null)
+            if (this.LaneObject != null)
             {
-                Destroy(this.cuz);
+                Destroy(this.LaneObject);
             }
             if (this.LeftPoint != null)
             {
@@ -1392,28 +1388,28 @@ public class Edit : MonoBehaviour
         }
         public override void Delete()
         {
-            if (this.LeftPoint.cve)
+            if (this.LeftPoint.pointCube)
             {
-                Destroy(this.LeftPoint.cve);
+                Destroy(this.LeftPoint.pointCube);
             }
-            if (this.RightPoint.cve)
+            if (this.RightPoint.pointCube)
             {
-                Destroy(this.RightPoint.cve);
+                Destroy(this.RightPoint.pointCube);
             }
             DeletePointCube();
             DeleteLane();
         }
         public override void AddZX()
         {
-            this.ctl += this.cto;
-            this.ctm += this.ctp;
+            this.z += this.offsetZ;
+            this.x += this.offsetX;
             // Commits the pending size through GetSize before cud is cleared, then resyncs the end
             // points to the new z, x and size.
-            this.cuc = GetSize();
-            this.cto = 0;
-            this.ctp = 0;
-            this.cud = 0;
-            this.cvk = true;
+            this.size = GetSize();
+            this.offsetZ = 0;
+            this.offsetX = 0;
+            this.SizeDelta = 0;
+            this.NeedsRedraw = true;
             UpdateChildren();
         }
         /// <summary>
@@ -1421,20 +1417,20 @@ public class Edit : MonoBehaviour
         /// </summary>
         public override void UpdateSize(int size)
         {
-            this.cud = size;
-            this.cvk = true;
+            this.SizeDelta = size;
+            this.NeedsRedraw = true;
         }
         public void UpdateChildren()
         {
             if (this.LeftPoint != null)
             {
-                this.LeftPoint.ctl = GetZ();
-                this.LeftPoint.ctm = GetX() - GetSize();
+                this.LeftPoint.z = GetZ();
+                this.LeftPoint.x = GetX() - GetSize();
             }
             if (this.RightPoint != null)
             {
-                this.RightPoint.ctl = GetZ();
-                this.RightPoint.ctm = GetX() + GetSize();
+                this.RightPoint.z = GetZ();
+                this.RightPoint.x = GetX() + GetSize();
             }
         }
         public void SetLast(bool b)
@@ -1446,32 +1442,32 @@ public class Edit : MonoBehaviour
         /// </summary>
         public override void Mirror(int baseX)
         {
-            this.ctm = (baseX * 2) - this.ctm;
-            this.cua = this.cua * -1;
-            this.cve.transform.position = Field.GetPosition(ctl, ctm);
-            this.cvk = true;
+            this.x = (baseX * 2) - this.x;
+            this.upperX = this.upperX * -1;
+            this.pointCube.transform.position = Field.GetPosition(z, x);
+            this.NeedsRedraw = true;
         }
         public override void Activate(bool b)
         {
-            if (this.cve)
+            if (this.pointCube)
             {
-                this.cve.SetActive(b);
+                this.pointCube.SetActive(b);
             }
             // Each end point's trail is toggled only while its marker still exists.
-            if (this.LeftPoint.cve)
+            if (this.LeftPoint.pointCube)
             {
-                this.LeftPoint.cve.SetActive(b);
-                if (this.LeftPoint.cuz)
+                this.LeftPoint.pointCube.SetActive(b);
+                if (this.LeftPoint.LaneObject)
                 {
-                    this.LeftPoint.cuz.SetActive(b);
+                    this.LeftPoint.LaneObject.SetActive(b);
                 }
             }
-            if (this.RightPoint.cve)
+            if (this.RightPoint.pointCube)
             {
-                this.RightPoint.cve.SetActive(b);
-                if (this.RightPoint.cuz)
+                this.RightPoint.pointCube.SetActive(b);
+                if (this.RightPoint.LaneObject)
                 {
-                    this.RightPoint.cuz.SetActive(b);
+                    this.RightPoint.LaneObject.SetActive(b);
                 }
             }
         }
@@ -1493,11 +1489,11 @@ public class Edit : MonoBehaviour
                 Vector3 pos2 = Field.GetPosition(next.GetZ(), next.GetX());
                 // The lane width is twice the half-size, so it spans from the left end point to
                 // the right end point.
-                lane.SetPosition(0, pos1, GetSize() * 2, this.ctn, false, 0f, 2400);
-                lane.SetPosition(1, pos2, next.GetSize() * 2, next.ctn, false, 0f, 2400);
+                lane.SetPosition(0, pos1, GetSize() * 2, this.y, false, 0f, 2400);
+                lane.SetPosition(1, pos2, next.GetSize() * 2, next.y, false, 0f, 2400);
             }
             lane.Render();
-            this.cuz = lane.laneMeshs;
+            this.LaneObject = lane.laneMeshs;
         }
     }
 }

@@ -56,21 +56,21 @@ public class EditEvent : MonoBehaviour
     /// </summary>
     public void SetValue(Edit.Event eventNote, bool noLine)
     {
-        string text = eventNote.Value.ToString("0");
-        if(eventNote.Belongs == (int)BelongsCodes.BelongsCode501)
+        string text = eventNote.speed.ToString("0");
+        if(eventNote.belongs == (int)BelongsCodes.BelongsCode501)
         {
             text += " %";
         }
-        else if(eventNote.Belongs == (int)BelongsCodes.BelongsCode500)
+        else if(eventNote.belongs == (int)BelongsCodes.BelongsCode500)
         {
             text += " BPM";
         }
-        else if(eventNote.Belongs == (int)BelongsCodes.BelongsCode502)
+        else if(eventNote.belongs == (int)BelongsCodes.BelongsCode502)
         {
             // Values are in ticks at 48 per beat, so 72 reads as "1.50 beat".
-            text = (eventNote.Value / 48f).ToString("0.00") + " beat";
+            text = (eventNote.speed / 48f).ToString("0.00") + " beat";
         }
-        else if(eventNote.Belongs == (int)BelongsCodes.BelongsCode503)
+        else if(eventNote.belongs == (int)BelongsCodes.BelongsCode503)
         {
             // noLine is read only for this code; every other kind ignores it.
             if (noLine)
@@ -82,11 +82,11 @@ public class EditEvent : MonoBehaviour
                 text = "BAR LINE";
             }
         }
-        else if(eventNote.Belongs == (int)BelongsCodes.BelongsCode510)
+        else if(eventNote.belongs == (int)BelongsCodes.BelongsCode510)
         {
             text = "BOSS";
         }
-        else if(eventNote.Belongs == (int)BelongsCodes.BelongsCode520)
+        else if(eventNote.belongs == (int)BelongsCodes.BelongsCode520)
         {
             text = "PREVIEW";
         }

@@ -52,7 +52,7 @@ public class EditLaser : MonoBehaviour
         {
             if (Lasers[i].NeedsRedraw)
             {
-                if (Lasers[i].PointCube == null)
+                if (Lasers[i].pointCube == null)
                 {
                     Lasers[i].CreatePointCube(pointPrefab, childPrefab);
                 }
@@ -65,7 +65,7 @@ public class EditLaser : MonoBehaviour
 
                 // Every segment uses the material for the first point's level, so the path looks
                 // uniform.
-                var bodyMaterial = GetBodyMaterial(Lasers[0].Level);
+                var bodyMaterial = GetBodyMaterial(Lasers[0].level);
                 Lasers[i].DrawOneFieldLane(Lasers[(i + 1)], bodyMaterial);
                 Lasers[i].UpdateChildren();
                 Lasers[(i + 1)].UpdateChildren();
@@ -83,14 +83,14 @@ public class EditLaser : MonoBehaviour
     /// </summary>
     public Laser Insert(int z, int x)
     {
-        Laser p = Lasers.LastOrDefault(l => l.Position < z);
+        Laser p = Lasers.LastOrDefault(l => l.z < z);
         int index = Lasers.IndexOf(p);
         Laser note = new Laser(z, x, 0, 48, BelongsCodes.BelongsCode450);
         if (index != -1)
         {
-            note.LaserId = laserId;
-            note.Group = Lasers[index].Group;
-            note.Level = Lasers[0].Level;
+            note.belongsId = laserId;
+            note.belongsId = Lasers[index].belongsId;
+            note.level = Lasers[0].level;
             Lasers.Insert(index+1, note);
             Lasers[index].NeedsRedraw = true;
             // Index + 2 is the point after the inserted one, so this requires an existing point
@@ -124,7 +124,7 @@ public class EditLaser : MonoBehaviour
         {
             point.NeedsRedraw = true;
         }
-        Lasers = Lasers.OrderBy(p => p.Position).ToList();
+        Lasers = Lasers.OrderBy(p => p.z).ToList();
         Lasers.First().HasTrail = true;
         Lasers.Last().IsLast = true;
     }

@@ -210,6 +210,6 @@ public class EditLogger : MonoBehaviour
 			ClearLog();
 		}
 
-		UserdataCtrl.playerProp.configProp.diff_status_logger = ddLogging.value;
+		UserdataCtrl.playerProp.DisplayOptions.Offset = ddLogging.value;
 	}
 }

@@ -42,7 +42,7 @@ public class EditNote : MonoBehaviour
 	}
 
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
-	public void InitNoteColor(Color color, bool ex)
+	public void InitNoteColor(Color color, bool ex = false)
 	{
 		insideMesh.GetComponent<SpriteRenderer>().color = color;
 		// The icon image is shown only when ex is true.

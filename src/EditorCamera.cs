@@ -34,7 +34,7 @@ public class EditorCamera : MonoBehaviour
 
     void Start()
     {
-        SetSensitivitySliders(UserdataCtrl.playerProp.chy.cey, UserdataCtrl.playerProp.chy.cez, UserdataCtrl.playerProp.chy.cfa);
+        SetSensitivitySliders(UserdataCtrl.playerProp.DisplayOptions.Volume, UserdataCtrl.playerProp.DisplayOptions.MaxItems, UserdataCtrl.playerProp.DisplayOptions.PageSize);
     }
 
     public void CameraControl()

@@ -20,26 +20,26 @@ public partial class Field : MonoBehaviour
             float lanePosPerBPM = 0f;
             // The line is sampled prehomingFrame ticks before the note. For example, z = 960 and
             // prehomingFrame = 120 read the line at z = 840.
-            if (item.prehomingFrame > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z - item.prehomingFrame))
+            if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z - item.horming))
             {
-                lanePosPerBPM = GetLaneX(item.z - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                lanePosPerBPM = GetLaneX(item.z - item.horming, Edit.BelongsCodes.BelongsLane26);
             }
             // Items are built as copies with no game object, so deleting previews never touches
             // the note in SpeedItems. The cube is created later, in InstantiatePrehorming.
-            Edit.Item newItem = new Edit.Item(item.z, item.x, item.y, item.handY, null, item.type, item.prehomingFrame, item.moveX, item.bulletDir, 0);
+            Edit.Item newItem = new Edit.Item(item.z, item.x, item.speed, item.upperX, null, item.type, item.horming, item.size, item.level, 0);
             newItem.PreOffset = lanePosPerBPM;
-            newItem.prehomingRoop = item.prehomingRoop;
-            newItem.prehomingZ = item.prehomingZ;
-            newItem.prehomingX = item.prehomingX;
-            newItem.prehomingHandY = item.prehomingHandY;
-            newItem.prehomingY = item.prehomingY;
-            newItem.prehomingMove = item.prehomingMove;
-            newItem.prehomingTrans = item.prehomingTrans;
-            newItem.prehomingTransZ = item.prehomingTransZ;
-            newItem.prehomingTransX = item.prehomingTransX;
-            newItem.prehomingTransHandY = item.prehomingTransHandY;
-            newItem.prehomingTransY = item.prehomingTransY;
-            newItem.prehomingTransMove = item.prehomingTransMove;
+            newItem.children = item.children;
+            newItem.childZ = item.childZ;
+            newItem.childX = item.childX;
+            newItem.childUpperX = item.childUpperX;
+            newItem.childSpeed = item.childSpeed;
+            newItem.childSize = item.childSize;
+            newItem.children2 = item.children2;
+            newItem.child2Z = item.child2Z;
+            newItem.child2X = item.child2X;
+            newItem.child2UpperX = item.child2UpperX;
+            newItem.child2Speed = item.child2Speed;
+            newItem.child2Size = item.child2Size;
             // The copy is recorded before its cubes are created, so that ClearPrehorming can find
             // and delete everything this loop produced.
             removedItems.Add(newItem);
@@ -69,46 +69,46 @@ public partial class Field : MonoBehaviour
         {
             // Items without a prehoming frame keep their current positions and are skipped
             // entirely, including their repeats and transitions.
-            if (item.prehomingFrame > 0)
+            if (item.horming > 0)
             {
-                if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z - item.prehomingFrame))
+                if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z - item.horming))
                 {
-                    item.PreOffset = GetLaneX(item.z - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                    item.PreOffset = GetLaneX(item.z - item.horming, Edit.BelongsCodes.BelongsLane26);
                     item.PositionPreCube();
                 }
                 // Each repeat samples the line at its own z minus the shared prehomingFrame of the
                 // source item.
-                if (item.prehomingRoop > 0)
+                if (item.children > 0)
                 {
                     foreach (Edit.Item roop in item.Children)
                     {
-                        if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, roop.z - item.prehomingFrame))
+                        if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, roop.z - item.horming))
                         {
-                            roop.PreOffset = GetLaneX(roop.z - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                            roop.PreOffset = GetLaneX(roop.z - item.horming, Edit.BelongsCodes.BelongsLane26);
                             roop.PositionPreCube();
                         }
                         // Transitions hang under each repeat's Children as well as under the
                         // source's Companions. Both places are refreshed below.
-                        if (item.prehomingTrans > 0)
+                        if (item.children2 > 0)
                         {
                             foreach (Edit.Item trans in roop.Children)
                             {
-                                if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, trans.z - item.prehomingFrame))
+                                if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, trans.z - item.horming))
                                 {
-                                    trans.PreOffset = GetLaneX(trans.z - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                                    trans.PreOffset = GetLaneX(trans.z - item.horming, Edit.BelongsCodes.BelongsLane26);
                                     trans.PositionPreCube();
                                 }
                             }
                         }
                     }
                 }
-                if (item.prehomingTrans > 0)
+                if (item.children2 > 0)
                 {
                     foreach (Edit.Item trans in item.Companions)
                     {
-                        if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, trans.z - item.prehomingFrame))
+                        if (GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, trans.z - item.horming))
                         {
-                            trans.PreOffset = GetLaneX(trans.z - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                            trans.PreOffset = GetLaneX(trans.z - item.horming, Edit.BelongsCodes.BelongsLane26);
                             trans.PositionPreCube();
                         }
                     }
@@ -122,71 +122,71 @@ public partial class Field : MonoBehaviour
         // The base cube is placed before any children are created. Repeat and transition cubes are
         // parented to it, so they follow it when it moves.
         item.CreatePointCube(prehormingPrefab);
-        item.noteImage.Init(sprites.GetSprite(item.type, item.bulletDir, item.spriteIndex), item.type);
+        item.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
         item.SetImageRotateZ();
         item.pointCube.transform.localPosition = GetPosition(item.z, item.x + item.PreOffset);
-        if (item.prehomingRoop > 0)
+        if (item.children > 0)
         {
             item.Children = new List<Edit.Item>();
             // The loop runs prehomingRoop + 1 times, starting at 0, so the first repeat sits on
             // the source note's own z and x. For example, prehomingRoop = 2 and prehomingZ = 48
             // give repeats at z, z + 48 and z + 96.
-            for (int roop = 0; roop < item.prehomingRoop + 1; roop++)
+            for (int roop = 0; roop < item.children + 1; roop++)
             {
                 // All offsets grow linearly with the repeat index. With prehomingX = 2, repeat 3
                 // is shifted by 6 in x.
-                int addZ = item.prehomingZ * roop;
-                int addTrans = item.prehomingMove * roop;
-                int addX = item.prehomingX * roop;
-                int addY = item.prehomingY * roop;
-                int addHandY = item.prehomingHandY * roop;
+                int addZ = item.childZ * roop;
+                int addTrans = item.childSize * roop;
+                int addX = item.childX * roop;
+                int addY = item.childSpeed * roop;
+                int addHandY = item.childUpperX * roop;
                 float preLanePos = 0f;
-                if (item.prehomingFrame > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane13 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.prehomingFrame))
+                if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane13 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.horming))
                 {
-                    preLanePos = GetLaneX(item.z + addZ - item.prehomingFrame, Edit.BelongsCodes.BelongsLane13);
+                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane13);
                 }
-                Edit.Item preItem = new Edit.Item(item.z + addZ, item.x + addX, item.y + addY, item.handY + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.prehomingFrame, item.moveX + addTrans, item.bulletDir, 0);
-                preItem.beatCounter = item.beatCounter;
-                preItem.rail = item.rail;
+                Edit.Item preItem = new Edit.Item(item.z + addZ, item.x + addX, item.speed + addY, item.upperX + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.horming, item.size + addTrans, item.level, 0);
+                preItem.y = item.y;
+                preItem.rotation = item.rotation;
                 // Generated copies are set to prehomingRoop 0, so they never spawn repeats of
                 // their own.
-                preItem.prehomingRoop = 0;
+                preItem.children = 0;
                 item.Children.Add(preItem);
                 // Parenting is assigned after Instantiate has placed the cube in world space.
                 // Since the parent is changed with transform.parent, the cube keeps its world
                 // position.
                 preItem.pointCube.transform.parent = item.pointCube.transform;
-                preItem.noteImage = preItem.pointCube.GetComponent<EditNote>();
-                preItem.noteImage.Init(sprites.GetSprite(item.type, item.bulletDir, item.spriteIndex), item.type);
+                preItem.CubeView = preItem.pointCube.GetComponent<EditNote>();
+                preItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                 preItem.SetImageRotateZ();
             }
         }
-        if (item.prehomingTrans > 0)
+        if (item.children2 > 0)
         {
             item.Companions = new List<Edit.Item>();
             // Transitions start at 1, not 0, so no transition copy overlaps the note itself. For
             // example, prehomingTrans = 3 and prehomingTransZ = 24 give copies at z + 24, z + 48
             // and z + 72.
-            for (int trans = 1; trans < item.prehomingTrans + 1; trans++)
+            for (int trans = 1; trans < item.children2 + 1; trans++)
             {
-                int addZ = item.prehomingTransZ * trans;
-                int addTrans = item.prehomingTransMove * trans;
-                int addX = item.prehomingTransX * trans;
-                int addY = item.prehomingTransY * trans;
-                int addHandY = item.prehomingTransHandY * trans;
+                int addZ = item.child2Z * trans;
+                int addTrans = item.child2Size * trans;
+                int addX = item.child2X * trans;
+                int addY = item.child2Speed * trans;
+                int addHandY = item.child2UpperX * trans;
                 float preLanePos = 0f;
-                if (item.prehomingFrame > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.prehomingFrame))
+                if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.horming))
                 {
-                    preLanePos = GetLaneX(item.z + addZ - item.prehomingFrame, Edit.BelongsCodes.BelongsLane13);
+                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane13);
                 }
-                Edit.Item transItem = new Edit.Item(item.z + addZ, item.x + addX, item.y + addY, item.handY + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.prehomingFrame, item.moveX + addTrans, item.bulletDir, 0);
-                transItem.beatCounter = item.beatCounter;
-                transItem.rail = item.rail;
-                transItem.prehomingRoop = 0;
+                Edit.Item transItem = new Edit.Item(item.z + addZ, item.x + addX, item.speed + addY, item.upperX + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.horming, item.size + addTrans, item.level, 0);
+                transItem.y = item.y;
+                transItem.rotation = item.rotation;
+                transItem.children = 0;
                 item.Companions.Add(transItem);
                 transItem.pointCube.transform.parent = item.pointCube.transform;
-                transItem.noteImage = transItem.pointCube.GetComponent<EditNote>();
-                transItem.noteImage.Init(sprites.GetSprite(item.type, item.bulletDir, item.spriteIndex), item.type);
+                transItem.CubeView = transItem.pointCube.GetComponent<EditNote>();
+                transItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                 transItem.SetImageRotateZ();
             }
 
@@ -198,27 +198,27 @@ public partial class Field : MonoBehaviour
             {
                 Edit.Item roop = item.Children[index];
                 roop.Children = new List<Edit.Item>();
-                for (int trans = 1; trans < item.prehomingTrans + 1; trans++)
+                for (int trans = 1; trans < item.children2 + 1; trans++)
                 {
-                    int addZ = item.prehomingTransZ * trans;
-                    int addTrans = item.prehomingTransMove * trans;
-                    int addX = item.prehomingTransX * trans;
-                    int addY = item.prehomingTransY * trans;
-                    int addHandY = item.prehomingTransHandY * trans;
+                    int addZ = item.child2Z * trans;
+                    int addTrans = item.child2Size * trans;
+                    int addX = item.child2X * trans;
+                    int addY = item.child2Speed * trans;
+                    int addHandY = item.child2UpperX * trans;
                     float preLanePos = 0f;
                     
-                    if (item.prehomingFrame > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, roop.z + addZ - item.prehomingFrame))
+                    if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, roop.z + addZ - item.horming))
                     {
-                        preLanePos = GetLaneX(roop.z + addZ - item.prehomingFrame, Edit.BelongsCodes.BelongsLane26);
+                        preLanePos = GetLaneX(roop.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane26);
                     }
-                    Edit.Item transItem = new Edit.Item(roop.z + addZ, roop.x + addX, roop.y + addY, roop.handY + addHandY, Instantiate(prehormingPrefab, GetPosition(roop.z + addZ, roop.x + addX + preLanePos), Quaternion.identity), item.type, roop.prehomingFrame, roop.moveX + addTrans, roop.bulletDir, 0);
-                    transItem.beatCounter = roop.beatCounter;
-                    transItem.rail = item.rail;
-                    transItem.prehomingRoop = 0;
+                    Edit.Item transItem = new Edit.Item(roop.z + addZ, roop.x + addX, roop.speed + addY, roop.upperX + addHandY, Instantiate(prehormingPrefab, GetPosition(roop.z + addZ, roop.x + addX + preLanePos), Quaternion.identity), item.type, roop.horming, roop.size + addTrans, roop.level, 0);
+                    transItem.y = roop.y;
+                    transItem.rotation = item.rotation;
+                    transItem.children = 0;
                     roop.Children.Add(transItem);
                     transItem.pointCube.transform.parent = roop.pointCube.transform;
-                    transItem.noteImage = transItem.pointCube.GetComponent<EditNote>();
-                    transItem.noteImage.Init(sprites.GetSprite(item.type, item.bulletDir, item.spriteIndex), item.type);
+                    transItem.CubeView = transItem.pointCube.GetComponent<EditNote>();
+                    transItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                     transItem.SetImageRotateZ();
                 }
             }
@@ -254,8 +254,8 @@ public partial class Field : MonoBehaviour
         editLaser.Draw();
 
         // The ids can only be set after Init, because laserId comes from the EditLaser component.
-        startPoint.bid = editLaser.laserId;
-        endPoint.bid = editLaser.laserId;
+        startPoint.belongsId = editLaser.laserId;
+        endPoint.belongsId = editLaser.laserId;
         editObjects.Add(startPoint);
         editObjects.Add(endPoint);
         // Both points go into one history batch, so a single undo removes the whole new laser.
@@ -317,10 +317,10 @@ public partial class Field : MonoBehaviour
         List<TeamEntry> histories = new List<TeamEntry>();
         foreach (Edit.Laser point in newEditLaser)
         {
-            Edit.Laser newPoint = new Edit.Laser(point.z, point.x, point.handY, point.moveX, Edit.BelongsCodes.BelongsCode450);
-            newPoint.beatCounter = point.beatCounter;
-            newPoint.bulletDir = point.bulletDir;
-            newPoint.bid = eLaser.laserId;
+            Edit.Laser newPoint = new Edit.Laser(point.z, point.x, point.upperX, point.size, Edit.BelongsCodes.BelongsCode450);
+            newPoint.y = point.y;
+            newPoint.level = point.level;
+            newPoint.belongsId = eLaser.laserId;
             histories.Add(newPoint.CreateHistory(EditCommand.Create));
             laserPoint.Add(newPoint);
             editObjects.Add(newPoint);
@@ -343,7 +343,7 @@ public partial class Field : MonoBehaviour
             // example, x = 10 and moveX = 24 cover x from -14 to 34.
             foreach (Edit.Laser point in eLaser.Lasers.Where(p => p.z == target.position.z))
             {
-                if (point.x - point.moveX <= target.position.x && target.position.x <= point.x + point.moveX)
+                if (point.x - point.size <= target.position.x && target.position.x <= point.x + point.size)
                 {
                     return point;
                 }
@@ -360,7 +360,7 @@ public partial class Field : MonoBehaviour
             {
                 // Only the exact left edge, x - moveX, matches. The right-edge search below
                 // mirrors this rule.
-                if (point.x - point.moveX == target.position.x)
+                if (point.x - point.size == target.position.x)
                 {
                     return point;
                 }
@@ -375,7 +375,7 @@ public partial class Field : MonoBehaviour
         {
             foreach (Edit.Laser point in eLaser.Lasers.Where(p => p.z == target.position.z))
             {
-                if (target.position.x == point.x + point.moveX)
+                if (target.position.x == point.x + point.size)
                 {
                     return point;
                 }
@@ -439,7 +439,7 @@ public partial class Field : MonoBehaviour
         foreach (EditLaser eLaser in lasers)
         {
             // Only points with z between minSelectZ and maxSelectZ, inclusive, are selected.
-            foreach (Edit.Laser point in eLaser.Lasers.Where(p => p.z >= minSelectZ && p.z <= maxSelectZ))
+            foreach (Edit.Laser point in eLaser.Lasers.Where(p => p.z >= hoveredRow && p.z <= hoveredLane))
             {
                 point.Select();
                 selectLasers.Add(point);
@@ -507,12 +507,12 @@ public partial class Field : MonoBehaviour
         // on all their points.
         foreach (EditLaser eLaser in lasers)
         {
-            if (eLaser.Lasers.Any(p => p.isSelect))
+            if (eLaser.Lasers.Any(p => p.IsSelected))
             {
                 eLaser.Draw();
                 foreach (Edit.Laser point in eLaser.Lasers)
                 {
-                    point.isDraw = false;
+                    point.NeedsRedraw = false;
                 }
             }
         }
@@ -561,8 +561,8 @@ public partial class Field : MonoBehaviour
             List<Edit.Laser> laserPoint = new List<Edit.Laser>();
             foreach (Edit.Laser point in eLaser.Lasers)
             {
-                Edit.Laser newPoint = new Edit.Laser(point.z, point.x, point.handY, point.moveX, point.belongs);
-                newPoint.bulletDir = point.bulletDir;
+                Edit.Laser newPoint = new Edit.Laser(point.z, point.x, point.upperX, point.size, point.belongs);
+                newPoint.level = point.level;
                 newPoint.HasTrail = point.HasTrail;
                 newPoint.IsLast = point.IsLast;
                 laserPoint.Add(newPoint);
@@ -587,7 +587,7 @@ public partial class Field : MonoBehaviour
         }
     }
 
-    void PasteLasers(bool mirror)
+    void PasteLasers(bool mirror = false)
     {
         if (lasersBuffer.Count < 1)
         {
@@ -614,9 +614,9 @@ public partial class Field : MonoBehaviour
             {
                 // Mirroring flips the sign of x and handY about 0. Neither z nor moveX changes.
                 int x = mirror ? point.x * -1 : point.x;
-                int handY = mirror ? point.handY * -1 : point.handY;
-                Edit.Laser newPoint = new Edit.Laser(addZ + point.z, x, handY, point.moveX, point.belongs);
-                newPoint.bulletDir = point.bulletDir;
+                int handY = mirror ? point.upperX * -1 : point.upperX;
+                Edit.Laser newPoint = new Edit.Laser(addZ + point.z, x, handY, point.size, point.belongs);
+                newPoint.level = point.level;
                 laserPoint.Add(newPoint);
             }
             // The new lasers' history is collected into one batch, so a single undo removes the
@@ -651,12 +651,12 @@ public partial class Field : MonoBehaviour
         AddHistories(history);
         foreach (EditLaser eLaser in lasers)
         {
-            if (eLaser.Lasers.Any(p => p.isSelect))
+            if (eLaser.Lasers.Any(p => p.IsSelected))
             {
                 eLaser.Draw();
                 foreach(Edit.Laser point in eLaser.Lasers)
                 {
-                    point.isDraw = false;
+                    point.NeedsRedraw = false;
                 }
             }
         }
@@ -670,10 +670,10 @@ public partial class Field : MonoBehaviour
         List<System.Guid> redList = new List<System.Guid>();
         foreach (Edit.Laser laser in selectLasers)
         {
-            if (!redList.Contains(laser.bid))
+            if (!redList.Contains(laser.belongsId))
             {
-                Debug.Log($"laser.bid[{laser.bid}]");
-                redList.Add(laser.bid);
+                Debug.Log($"laser.bid[{laser.belongsId}]");
+                redList.Add(laser.belongsId);
             }
         }
         foreach (System.Guid bid in redList)

@@ -3,7 +3,7 @@ using System.Linq;
 using OPS.Obfuscator.Attribute;
 using UnityEngine;
 using TMPro;
-using Edit;
+using static Edit;
 using static Edit.Note;
 
 public partial class Field : MonoBehaviour
@@ -32,13 +32,13 @@ public partial class Field : MonoBehaviour
             // The title shows the lane number starting from one, while the index stays zero based.
             defTitle = $"Change Lane[{modeRail + 1}] color";
         }
-        else if (editUI.ModeDerection() && dev != -1)
+        else if (editUI.ModeDerection() && modeArt != -1)
         {
-            int_color = dev;
+            int_color = modeArt;
             int_R = Mathf.FloorToInt(artColors[int_color].r * 255);
             int_G = Mathf.FloorToInt(artColors[int_color].g * 255);
             int_B = Mathf.FloorToInt(artColors[int_color].b * 255);
-            defTitle = $"Change ArtLane[{dev + 1}] color";
+            defTitle = $"Change ArtLane[{modeArt + 1}] color";
         }
         else if (editUI.ModeFieldLeft())
         {
@@ -108,7 +108,7 @@ public partial class Field : MonoBehaviour
             item.DrawText(txt);
             // Child items are redrawn only when the item has children, measured as a count above
             // zero.
-            if (item.cuj > 0)
+            if (item.children > 0)
             {
                 foreach (var child in item.Children)
                 {
@@ -129,7 +129,7 @@ public partial class Field : MonoBehaviour
         SaveEditProp();
         playerData.SavePlayerProp();
         editSession = null;
-        FadeManager.igi.LoadScene("SelectScene", 1f);
+        FadeManager.Instance.LoadScene("SelectScene", 1f);
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -141,32 +141,32 @@ public partial class Field : MonoBehaviour
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
-    private void SaveEditProp()
+    public void SaveEditProp()
     {
         bool sw1 = editUI.switchAutoLoad.isOn;
-        UserdataCtrl.playerProp.chy.ces = sw1;
+        UserdataCtrl.playerProp.DisplayOptions.IsHidden = sw1;
         // The path is kept only when auto load is on, and cleared otherwise, so a stale path never
         // gets reopened.
         if (sw1)
         {
-            UserdataCtrl.playerProp.chy.cet = currentKngkPath;
+            UserdataCtrl.playerProp.DisplayOptions.FilePath = currentKngkPath;
         }
         else
         {
-            UserdataCtrl.playerProp.chy.cet = "";
+            UserdataCtrl.playerProp.DisplayOptions.FilePath = "";
         }
-        UserdataCtrl.playerProp.chy.cer = scrollSpeed;
-        UserdataCtrl.playerProp.chy.ceu = editUI.switchLimitX.isOn;
-        UserdataCtrl.playerProp.chy.cfb = editUI.switchHint.isOn;
-        UserdataCtrl.playerProp.chy.cfc = editUI.switchHelp1.isOn;
-        UserdataCtrl.playerProp.chy.cfd = editUI.switchHelp2.isOn;
+        UserdataCtrl.playerProp.DisplayOptions.Scale = scrollSpeed;
+        UserdataCtrl.playerProp.DisplayOptions.IsEnabled = editUI.switchLimitX.isOn;
+        UserdataCtrl.playerProp.DisplayOptions.IsAutoSave = editUI.switchHint.isOn;
+        UserdataCtrl.playerProp.DisplayOptions.IsDebug = editUI.switchHelp1.isOn;
+        UserdataCtrl.playerProp.DisplayOptions.IsWindowed = editUI.switchHelp2.isOn;
         // Slider values are floored to whole numbers, so 2.9 is saved as 2.
-        UserdataCtrl.playerProp.chy.cey = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
-        UserdataCtrl.playerProp.chy.cez = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
-        UserdataCtrl.playerProp.chy.cfa = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
+        UserdataCtrl.playerProp.DisplayOptions.Volume = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
+        UserdataCtrl.playerProp.DisplayOptions.MaxItems = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
+        UserdataCtrl.playerProp.DisplayOptions.PageSize = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
         // The running count is added to the stored total and then reset, so saving twice does not
         // count the same amount twice.
-        UserdataCtrl.playerProp.cgp += heightCount;
+        UserdataCtrl.playerProp.Medals += heightCount;
 
         setting.SaveLanguages();
 
@@ -186,75 +186,75 @@ public partial class Field : MonoBehaviour
                 // First throws when no edit object is selected, so callers must only ask while a
                 // selection exists. With several selected, only the first in list order is
                 // reported.
-                return editObjects.First(a => a.cth).ctn;
+                return editObjects.First(a => a.IsSelected).y;
 
             case "RelativeX":
                 // Stored X values are four times the displayed unit, so a stored 10 reads back as
                 // 2 because integer division drops the remainder.
-                return editObjects.First(a => a.cth).ctu / 4;
+                return editObjects.First(a => a.IsSelected).relativeX / 4;
 
             case "Width":
                 // Width and Height are read from notes rather than editObjects, so this needs a
                 // selected note even when a point is selected.
-                return notes.First(a => a.cth).ctv;
+                return notes.First(a => a.IsSelected).width;
 
             case "Height":
-                return notes.First(a => a.cth).ctw;
+                return notes.First(a => a.IsSelected).height;
 
             case "Rotation":
-                return editObjects.First(a => a.cth).ctx;
+                return editObjects.First(a => a.IsSelected).rotation;
 
             // FlickRotation reads the same field as Rotation.
             case "FlickRotation":
-                return editObjects.First(a => a.cth).ctx;
+                return editObjects.First(a => a.IsSelected).rotation;
 
             case "UpperX":
-                return editObjects.First(a => a.cth).cua / 4;
+                return editObjects.First(a => a.IsSelected).upperX / 4;
 
             case "Speed":
-                return editObjects.First(a => a.cth).ctz;
+                return editObjects.First(a => a.IsSelected).speed;
 
             case "Size":
-                return editObjects.First(a => a.cth).cuc;
+                return editObjects.First(a => a.IsSelected).size;
 
             case "Type":
-                return editObjects.First(a => a.cth).cub;
+                return editObjects.First(a => a.IsSelected).type;
 
             case "Level":
-                return editObjects.First(a => a.cth).cue;
+                return editObjects.First(a => a.IsSelected).level;
 
             case "Horming":
-                return editObjects.First(a => a.cth).cuf;
+                return editObjects.First(a => a.IsSelected).horming;
 
             case "Children":
-                return editObjects.First(a => a.cth).cuj;
+                return editObjects.First(a => a.IsSelected).children;
 
             case "ChildX":
-                return editObjects.First(a => a.cth).cul / 4;
+                return editObjects.First(a => a.IsSelected).childX / 4;
 
             case "ChildUpperX":
-                return editObjects.First(a => a.cth).cun / 4;
+                return editObjects.First(a => a.IsSelected).childUpperX / 4;
 
             case "ChildSpeed":
-                return editObjects.First(a => a.cth).cum;
+                return editObjects.First(a => a.IsSelected).childSpeed;
 
             case "ChildSize":
-                return editObjects.First(a => a.cth).cuo;
+                return editObjects.First(a => a.IsSelected).childSize;
 
             case "GrandChildren":
-                return editObjects.First(a => a.cth).cur;
+                return editObjects.First(a => a.IsSelected).children2;
 
             case "GrandChildX":
-                return editObjects.First(a => a.cth).cut / 4;
+                return editObjects.First(a => a.IsSelected).child2X / 4;
 
             case "GrandChildUpperX":
-                return editObjects.First(a => a.cth).cuv / 4;
+                return editObjects.First(a => a.IsSelected).child2UpperX / 4;
 
             case "GrandChildSpeed":
-                return editObjects.First(a => a.cth).cuu;
+                return editObjects.First(a => a.IsSelected).child2Speed;
 
             case "GrandChildSize":
-                return editObjects.First(a => a.cth).cuw;
+                return editObjects.First(a => a.IsSelected).child2Size;
 
             default:
                 return 0;
@@ -286,17 +286,17 @@ public partial class Field : MonoBehaviour
             {
                 // Guard applies only to points with these two belong codes. Other selected points
                 // are skipped and are not counted.
-                if (item.ctk == BelongsCodes.BelongsCode100 || item.ctk == BelongsCodes.BelongsCode101)
+                if (item.belongs == BelongsCodes.BelongsCode100 || item.belongs == BelongsCodes.BelongsCode101)
                 {
                     // Valid and Invalid change only points whose state differs, so count is the
                     // number of points actually changed. Toggle counts every eligible point.
-                    if (action == "Valid" && !item.cts)
+                    if (action == "Valid" && !item.guard)
                     {
                         historyList.Add(item.CreateHistory(EditCommand.ToggleGard, 0, 0, true));
                         item.SetGard(true);
                         count++;
                     }
-                    else if (action == "Invalid" && item.cts)
+                    else if (action == "Invalid" && item.guard)
                     {
                         historyList.Add(item.CreateHistory(EditCommand.ToggleGard, 0, 0, false));
                         item.SetGard(false);
@@ -306,8 +306,8 @@ public partial class Field : MonoBehaviour
                     {
                         // The toggle target is read from the current state before SetGard runs, so
                         // the history entry and the new state agree for each point.
-                        historyList.Add(item.CreateHistory(EditCommand.ToggleGard, 0, 0, !item.cts));
-                        item.SetGard(!item.cts);
+                        historyList.Add(item.CreateHistory(EditCommand.ToggleGard, 0, 0, !item.guard));
+                        item.SetGard(!item.guard);
                         count++;
                     }
                 }
@@ -319,7 +319,7 @@ public partial class Field : MonoBehaviour
                     // History stores the difference rather than the target, so undo can apply the
                     // opposite delta. Setting Y to 40 on a point at 25 records +15. The delta has
                     // to be taken before SetY, or it would always come out as zero.
-                    historyList.Add(item.CreateHistory(EditCommand.AddY, value - item.ctn));
+                    historyList.Add(item.CreateHistory(EditCommand.AddY, value - item.y));
                     item.SetY(value);
                     count++;
                 }
@@ -336,7 +336,7 @@ public partial class Field : MonoBehaviour
                 {
                     // The delta compares against the stored, already scaled value, so val is used
                     // here and not value.
-                    historyList.Add(item.CreateHistory(EditCommand.AddRelativeX, val - item.ctu));
+                    historyList.Add(item.CreateHistory(EditCommand.AddRelativeX, val - item.relativeX));
                     item.SetRelativeX(val);
                     count++;
                 }
@@ -409,7 +409,7 @@ public partial class Field : MonoBehaviour
         }
         // The selection is copied to a list before the loops, so the counts in the log messages
         // reflect the selection at the start of the call.
-        var list = notes.Where(a => a.cth == true).ToList();
+        var list = notes.Where(a => a.IsSelected == true).ToList();
 
         List<TeamEntry> historyList = new List<TeamEntry>();
 
@@ -424,7 +424,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (!item.cui)
+                            if (!item.ex)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, true));
                                 item.SetEX(true);
@@ -438,7 +438,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (item.cui)
+                            if (item.ex)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, false));
                                 item.SetEX(false);
@@ -450,8 +450,8 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            historyList.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, !item.cui));
-                            item.SetEX(!item.cui);
+                            historyList.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, !item.ex));
+                            item.SetEX(!item.ex);
                         }
                         PrintLog(EditLog.MessageKey.SET_PARAM_SUCCESS, $"Note({list.Count()})", "EX", "ON/OFF");
                     }
@@ -465,7 +465,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (!item.cug)
+                            if (!item.ignoreBpm)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, true));
                                 item.SetIgnoreBPM(true);
@@ -477,7 +477,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (item.cug)
+                            if (item.ignoreBpm)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, false));
                                 item.SetIgnoreBPM(false);
@@ -489,8 +489,8 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, !item.cug));
-                            item.SetIgnoreBPM(!item.cug);
+                            historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, !item.ignoreBpm));
+                            item.SetIgnoreBPM(!item.ignoreBpm);
                         }
                         PrintLog(EditLog.MessageKey.SET_PARAM_SUCCESS, $"Note({list.Count()})", "IgnoreBPM", "ON/OFF");
                     }
@@ -504,7 +504,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (!item.cuh)
+                            if (!item.ignoreSSpeed)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, true));
                                 item.SetIgnoreSSpeed(true);
@@ -516,7 +516,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            if (item.cuh)
+                            if (item.ignoreSSpeed)
                             {
                                 historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, false));
                                 item.SetIgnoreSSpeed(false);
@@ -528,8 +528,8 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, !item.cuh));
-                            item.SetIgnoreSSpeed(!item.cuh);
+                            historyList.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, !item.ignoreSSpeed));
+                            item.SetIgnoreSSpeed(!item.ignoreSSpeed);
                         }
                         PrintLog(EditLog.MessageKey.SET_PARAM_SUCCESS, $"Note({list.Count()})", "IgnoreScrollSpeed", "ON/OFF");
                     }
@@ -545,7 +545,7 @@ public partial class Field : MonoBehaviour
                         {
                             // The delta is computed from the old width before SetWidth runs, as
                             // with Y, so undo can reverse the change.
-                            historyList.Add(item.CreateHistory(EditCommand.AddWidth, value - item.ctv));
+                            historyList.Add(item.CreateHistory(EditCommand.AddWidth, value - item.width));
                             item.SetWidth(value);
                         }
                         // The log label says Point even though notes are being changed.
@@ -570,7 +570,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            historyList.Add(item.CreateHistory(EditCommand.AddHeight, value - item.ctw));
+                            historyList.Add(item.CreateHistory(EditCommand.AddHeight, value - item.height));
                             item.SetHeight(value);
                         }
                         PrintLog(EditLog.MessageKey.SET_PARAM_SUCCESS, $"Point({list.Count()})", type, value);
@@ -594,7 +594,7 @@ public partial class Field : MonoBehaviour
                     {
                         foreach (var item in list)
                         {
-                            historyList.Add(item.CreateHistory(EditCommand.AddRotation, value - item.ctx));
+                            historyList.Add(item.CreateHistory(EditCommand.AddRotation, value - item.rotation));
                             item.SetRotation(value);
                         }
                         PrintLog(EditLog.MessageKey.SET_PARAM_SUCCESS, $"Point({list.Count()})", type, value);

@@ -38,7 +38,7 @@ public partial class Field : MonoBehaviour
 
         // The list is materialized once, so every branch and the redraw loop below work on the
         // same items even while those items are being changed.
-        List<Item> items = GetCurrentItems().Where(x => x.cvj).ToList();
+        List<Item> items = GetCurrentItems().Where(x => x.IsSelected).ToList();
         List<TeamEntry> histories = new();
         if (action == "Set")
         {
@@ -51,7 +51,7 @@ public partial class Field : MonoBehaviour
                         // Add command. Undo can then reverse it by adding the negated delta. The
                         // history must be created before SetY, or the delta would read the new
                         // value and come out as zero.
-                        histories.Add(item.CreateHistory(EditCommand.AddY, value - item.ctn));
+                        histories.Add(item.CreateHistory(EditCommand.AddY, value - item.y));
                         item.SetY(value);
                     }
 
@@ -61,7 +61,7 @@ public partial class Field : MonoBehaviour
                     {
                         // Fields scaled by four keep the delta in the scaled unit. The history
                         // therefore compares changefineness, not value, against the stored field.
-                        histories.Add(item.CreateHistory(EditCommand.AddUpperX, changefineness - item.cua));
+                        histories.Add(item.CreateHistory(EditCommand.AddUpperX, changefineness - item.upperX));
                         item.SetUpperX(changefineness);
                     }
 
@@ -69,7 +69,7 @@ public partial class Field : MonoBehaviour
                 case "Speed":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddSpeed, value - item.ctz));
+                        histories.Add(item.CreateHistory(EditCommand.AddSpeed, value - item.speed));
                         item.SetSpeed(value);
                     }
 
@@ -77,7 +77,7 @@ public partial class Field : MonoBehaviour
                 case "Size":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddSize, value - item.cuc));
+                        histories.Add(item.CreateHistory(EditCommand.AddSize, value - item.size));
                         item.SetSize(value);
                     }
 
@@ -85,7 +85,7 @@ public partial class Field : MonoBehaviour
                 case "FlickRotation":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddRotation, value - item.ctx));
+                        histories.Add(item.CreateHistory(EditCommand.AddRotation, value - item.rotation));
                         item.SetRotation(value);
                     }
 
@@ -93,7 +93,7 @@ public partial class Field : MonoBehaviour
                 case "Horming":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddHorming, value - item.cuf));
+                        histories.Add(item.CreateHistory(EditCommand.AddHorming, value - item.horming));
                         item.SetHorming(value);
                     }
 
@@ -101,7 +101,7 @@ public partial class Field : MonoBehaviour
                 case "Children":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildren, value - item.cuj));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildren, value - item.children));
                         item.SetChildren(value);
                     }
 
@@ -109,7 +109,7 @@ public partial class Field : MonoBehaviour
                 case "ChildZ":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildZ, value - item.cuk));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildZ, value - item.childZ));
                         item.SetChildZ(value);
                     }
 
@@ -117,7 +117,7 @@ public partial class Field : MonoBehaviour
                 case "ChildX":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildX, changefineness - item.cul));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildX, changefineness - item.childX));
                         item.SetChildX(changefineness);
                     }
 
@@ -125,7 +125,7 @@ public partial class Field : MonoBehaviour
                 case "ChildUpperX":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildUpperX, changefineness - item.cun));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildUpperX, changefineness - item.childUpperX));
                         item.SetChildUpperX(changefineness);
                     }
 
@@ -133,7 +133,7 @@ public partial class Field : MonoBehaviour
                 case "ChildSpeed":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildSpeed, value - item.cum));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildSpeed, value - item.childSpeed));
                         item.SetChildSpeed(value);
                     }
 
@@ -141,7 +141,7 @@ public partial class Field : MonoBehaviour
                 case "ChildSize":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddChildSize, value - item.cuo));
+                        histories.Add(item.CreateHistory(EditCommand.AddChildSize, value - item.childSize));
                         item.SetChildSize(value);
                     }
 
@@ -150,7 +150,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildren":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildren, value - item.cur));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildren, value - item.children2));
                         item.SetGrandChildren(value);
                     }
 
@@ -158,7 +158,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildZ":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildZ, value - item.cus));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildZ, value - item.child2Z));
                         item.SetGrandZ(value);
                     }
 
@@ -166,7 +166,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildX":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildX, changefineness - item.cut));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildX, changefineness - item.child2X));
                         item.SetGrandX(changefineness);
                     }
 
@@ -174,7 +174,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildUpperX":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildUpperX, changefineness - item.cuv));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildUpperX, changefineness - item.child2UpperX));
                         item.SetGrandUpperX(changefineness);
                     }
 
@@ -182,7 +182,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildSpeed":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildSpeed, value - item.cuu));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildSpeed, value - item.child2Speed));
                         item.SetGrandSpeed(value);
                     }
 
@@ -190,7 +190,7 @@ public partial class Field : MonoBehaviour
                 case "GrandChildSize":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildSize, value - item.cuw));
+                        histories.Add(item.CreateHistory(EditCommand.AddGrandChildSize, value - item.child2Size));
                         item.SetGrandSize(value);
                     }
 
@@ -363,7 +363,7 @@ public partial class Field : MonoBehaviour
                 case "EX":
                     // Only items whose flag is currently off are touched. Items already on add no
                     // history entry and are not set again.
-                    foreach (var item in items.Where(x => !x.cui))
+                    foreach (var item in items.Where(x => !x.ex))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, true));
                         item.SetEX(true);
@@ -371,7 +371,7 @@ public partial class Field : MonoBehaviour
 
                     break;
                 case "IgnoreBPM":
-                    foreach (var item in items.Where(x => !x.cug))
+                    foreach (var item in items.Where(x => !x.ignoreBpm))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, true));
                         item.SetIgnoreBPM(true);
@@ -379,7 +379,7 @@ public partial class Field : MonoBehaviour
 
                     break;
                 case "IgnoreScrollSpeed":
-                    foreach (var item in items.Where(x => !x.cuh))
+                    foreach (var item in items.Where(x => !x.ignoreSSpeed))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, true));
                         item.SetIgnoreSSpeed(true);
@@ -398,7 +398,7 @@ public partial class Field : MonoBehaviour
                 case "EX":
                     // Only items whose flag is currently on are touched, mirroring the Valid
                     // branch.
-                    foreach (var item in items.Where(x => x.cui))
+                    foreach (var item in items.Where(x => x.ex))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, false));
                         item.SetEX(false);
@@ -406,7 +406,7 @@ public partial class Field : MonoBehaviour
 
                     break;
                 case "IgnoreBPM":
-                    foreach (var item in items.Where(x => x.cug))
+                    foreach (var item in items.Where(x => x.ignoreBpm))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, false));
                         item.SetIgnoreBPM(false);
@@ -414,7 +414,7 @@ public partial class Field : MonoBehaviour
 
                     break;
                 case "IgnoreScrollSpeed":
-                    foreach (var item in items.Where(x => x.cuh))
+                    foreach (var item in items.Where(x => x.ignoreSSpeed))
                     {
                         histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, false));
                         item.SetIgnoreSSpeed(false);
@@ -433,24 +433,24 @@ public partial class Field : MonoBehaviour
                     {
                         // Each item flips its own flag, so a mixed selection stays mixed with
                         // every state inverted. The target state is read before SetEX changes it.
-                        histories.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, !item.cui));
-                        item.SetEX(!item.cui);
+                        histories.Add(item.CreateHistory(EditCommand.ToggleEX, 0, 0, !item.ex));
+                        item.SetEX(!item.ex);
                     }
 
                     break;
                 case "IgnoreBPM":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, !item.cug));
-                        item.SetIgnoreBPM(!item.cug);
+                        histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreBpm, 0, 0, !item.ignoreBpm));
+                        item.SetIgnoreBPM(!item.ignoreBpm);
                     }
 
                     break;
                 case "IgnoreScrollSpeed":
                     foreach (var item in items)
                     {
-                        histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, !item.cuh));
-                        item.SetIgnoreSSpeed(!item.cuh);
+                        histories.Add(item.CreateHistory(EditCommand.ToggleIgnoreSSpeed, 0, 0, !item.ignoreSSpeed));
+                        item.SetIgnoreSSpeed(!item.ignoreSSpeed);
                     }
 
                     break;
@@ -460,10 +460,10 @@ public partial class Field : MonoBehaviour
 
         // This runs after every action. It re-instantiates each changed item whose cui is false
         // and clears its cvk. Items with cui set are left as they are.
-        foreach (var item in items.Where(x => !x.cui))
+        foreach (var item in items.Where(x => !x.ex))
         {
             InstantiateItem(item);
-            item.cvk = false;
+            item.NeedsRedraw = false;
         }
 
         // Histories are recorded only after all objects have been changed, in one call for the
@@ -478,7 +478,7 @@ public partial class Field : MonoBehaviour
     /// </summary>
     public Item.ExtraParam GetEXParam(string type)
     {
-        Item item = GetCurrentItems().FirstOrDefault(x => x.cvj);
+        Item item = GetCurrentItems().FirstOrDefault(x => x.IsSelected);
         int intType = 0;
         switch (type)
         {
@@ -499,9 +499,9 @@ public partial class Field : MonoBehaviour
 
         // Any is checked first so that a missing entry yields null explicitly rather than
         // depending on FirstOrDefault.
-        if (item.cvf.Any(x => x.csl == intType))
+        if (item.extra.Any(x => x.ParamType == intType))
         {
-            return item.cvf.FirstOrDefault(x => x.csl == intType);
+            return item.extra.FirstOrDefault(x => x.ParamType == intType);
         }
 
         return null;
@@ -521,7 +521,7 @@ public partial class Field : MonoBehaviour
         // X-like extra values are stored at four times the passed step, like the plain X fields.
         int changefineness = value * 4;
 
-        List<Item> items = GetCurrentItems().Where(x => x.cvj).ToList();
+        List<Item> items = GetCurrentItems().Where(x => x.IsSelected).ToList();
         List<TeamEntry> histories = new();
         switch (type)
         {
@@ -602,7 +602,7 @@ public partial class Field : MonoBehaviour
             return;
         }
 
-        List<Item> items = GetCurrentItems().Where(x => x.cvj).ToList();
+        List<Item> items = GetCurrentItems().Where(x => x.IsSelected).ToList();
         List<TeamEntry> histories = new();
         switch (type)
         {
@@ -672,7 +672,7 @@ public partial class Field : MonoBehaviour
                         }
                     }
 
-                    histories.Add(item.CreateHistory(EditCommand.AddZ, newValue - item.ctl));
+                    histories.Add(item.CreateHistory(EditCommand.AddZ, newValue - item.z));
                     item.SetZ(newValue);
                 }
 
@@ -723,7 +723,7 @@ public partial class Field : MonoBehaviour
                         }
                     }
 
-                    histories.Add(item.CreateHistory(EditCommand.AddX, newValue - item.ctm));
+                    histories.Add(item.CreateHistory(EditCommand.AddX, newValue - item.x));
                     item.SetX(newValue);
                 }
 
@@ -733,7 +733,7 @@ public partial class Field : MonoBehaviour
                 {
                     // UpperX is scaled by four like X but is never snapped to a grid.
                     int newValue = UnityEngine.Random.Range(min, max + 1) * 4;
-                    histories.Add(item.CreateHistory(EditCommand.AddUpperX, newValue - item.cua));
+                    histories.Add(item.CreateHistory(EditCommand.AddUpperX, newValue - item.upperX));
                     item.SetUpperX(newValue);
                 }
 
@@ -744,7 +744,7 @@ public partial class Field : MonoBehaviour
                     // Speed, size and rotation use the raw drawn value with no scaling and no
                     // snapping.
                     int newValue = UnityEngine.Random.Range(min, max + 1);
-                    histories.Add(item.CreateHistory(EditCommand.AddSpeed, newValue - item.ctz));
+                    histories.Add(item.CreateHistory(EditCommand.AddSpeed, newValue - item.speed));
                     item.SetSpeed(newValue);
                 }
 
@@ -753,7 +753,7 @@ public partial class Field : MonoBehaviour
                 foreach (Item item in items)
                 {
                     int newValue = UnityEngine.Random.Range(min, max + 1);
-                    histories.Add(item.CreateHistory(EditCommand.AddSize, newValue - item.cuc));
+                    histories.Add(item.CreateHistory(EditCommand.AddSize, newValue - item.size));
                     item.SetSize(newValue);
                 }
 
@@ -762,17 +762,17 @@ public partial class Field : MonoBehaviour
                 foreach (Item item in items)
                 {
                     int newValue = UnityEngine.Random.Range(min, max + 1);
-                    histories.Add(item.CreateHistory(EditCommand.AddRotation, newValue - item.ctx));
+                    histories.Add(item.CreateHistory(EditCommand.AddRotation, newValue - item.rotation));
                     item.SetRotation(newValue);
                 }
 
                 break;
         }
 
-        foreach (var item in items.Where(x => !x.cui))
+        foreach (var item in items.Where(x => !x.ex))
         {
             InstantiateItem(item);
-            item.cvk = false;
+            item.NeedsRedraw = false;
         }
 
         AddHistories(histories);
@@ -800,7 +800,7 @@ public partial class Field : MonoBehaviour
                 case "UpperX":
                     foreach (var laser in selectLasers)
                     {
-                        histories.Add(laser.CreateHistory(EditCommand.AddUpperX, changefineness - laser.cua));
+                        histories.Add(laser.CreateHistory(EditCommand.AddUpperX, changefineness - laser.upperX));
                         laser.SetUpperX(changefineness);
                     }
 
@@ -808,7 +808,7 @@ public partial class Field : MonoBehaviour
                 case "Size":
                     foreach (var laser in selectLasers)
                     {
-                        histories.Add(laser.CreateHistory(EditCommand.AddSize, value - laser.cuc));
+                        histories.Add(laser.CreateHistory(EditCommand.AddSize, value - laser.size));
                         laser.SetSize(value);
                     }
 
@@ -819,11 +819,11 @@ public partial class Field : MonoBehaviour
                     List<Guid> idCache = new();
                     foreach (var laser in selectLasers)
                     {
-                        histories.Add(laser.CreateHistory(EditCommand.AddLevel, value - laser.cue));
+                        histories.Add(laser.CreateHistory(EditCommand.AddLevel, value - laser.level));
                         laser.SetLevel(value);
-                        if (!idCache.Contains(laser.ctj))
+                        if (!idCache.Contains(laser.belongsId))
                         {
-                            idCache.Add(laser.ctj);
+                            idCache.Add(laser.belongsId);
                         }
                     }
                     // A level set on selected points also spreads to the unselected points of the
@@ -834,18 +834,18 @@ public partial class Field : MonoBehaviour
                     {
                         Debug.Log($"Level SET family bid[{id}]");
                         // Group ids that match no entry in lasers are skipped.
-                        if (lasers.Any(x => x.bid == id))
+                        if (lasers.Any(x => x.laserId == id))
                         {
-                            EditLaser editLaser = lasers.Find(x => x.bid == id);
+                            EditLaser editLaser = lasers.Find(x => x.laserId == id);
                             Debug.Log($"Level SET family found");
                             foreach (var l in editLaser.Lasers)
                             {
-                                Debug.Log($"Level SET family laser z[{l.ctl}] isSelect[{l.cvj} isUpdate[{l.cvk}]]");
+                                Debug.Log($"Level SET family laser z[{l.z}] isSelect[{l.IsSelected} isUpdate[{l.NeedsRedraw}]]");
                             }
-                            foreach (var line in editLaser.Lasers.Where(x => !x.cvj))
+                            foreach (var line in editLaser.Lasers.Where(x => !x.IsSelected))
                             {
                                 Debug.Log($"Level SET family point found");
-                                histories.Add(line.CreateHistory(EditCommand.AddLevel, value - line.cue));
+                                histories.Add(line.CreateHistory(EditCommand.AddLevel, value - line.level));
                                 line.SetLevel(value);
                             }
                         }
@@ -898,7 +898,7 @@ public partial class Field : MonoBehaviour
             return;
         }
 
-        List<Item> items = GetCurrentItems().Where(x => x.cvj).ToList();
+        List<Item> items = GetCurrentItems().Where(x => x.IsSelected).ToList();
         List<TeamEntry> histories = new();
 
         bool isChanged = false;
@@ -907,15 +907,15 @@ public partial class Field : MonoBehaviour
             // The flag is reset for each item, so only that item's own changes decide whether its
             // sprites are rebuilt.
             isChanged = false;
-            if (item.cub != type)
+            if (item.type != type)
             {
-                histories.Add(item.CreateHistory(EditCommand.AddType, type - item.cub));
+                histories.Add(item.CreateHistory(EditCommand.AddType, type - item.type));
                 item.SetType(type);
                 isChanged = true;
             }
-            if (item.cue != level)
+            if (item.level != level)
             {
-                histories.Add(item.CreateHistory(EditCommand.AddLevel, level - item.cue));
+                histories.Add(item.CreateHistory(EditCommand.AddLevel, level - item.level));
                 item.SetLevel(level);
                 isChanged = true;
             }
@@ -923,7 +923,7 @@ public partial class Field : MonoBehaviour
             {
                 // Sprites are looked up from the new type, level and cui after both setters have
                 // run. Items with no change keep their current sprites.
-                item.UpdateSprites(sprites.GetSprite(item.cub, item.cue, item.cui));
+                item.UpdateSprites(sprites.GetSprite(item.type, item.level, item.ex));
             }
         }
 

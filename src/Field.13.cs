@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
 using DG.Tweening;
-using Edit;
+using static Edit;
 
 public partial class Field : MonoBehaviour{
     [NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
@@ -73,37 +73,37 @@ public partial class Field : MonoBehaviour{
             }
 
             foreach(var note in notes.Where(MatchesNoteMode)){
-                note.item.InitNoteColor(newColor);
+                note.CubeView.InitNoteColor(newColor);
             }
 
             PrintLog(EditLog.MessageKey.COLORPICK_SUCCESS, $"Lane[{modeRail}]");
-        } else if(dev != -1) {
-            artColors[dev] = newColor;
+        } else if(modeArt != -1) {
+            artColors[modeArt] = newColor;
             
-            foreach(ArtRail artRail in RailGroups[dev]){
+            foreach(ArtRail artRail in RailGroups[modeArt]){
                 foreach(Point point in artRail.Points){
                     point.Update();
                 }
                 ReDrawArtRail(artRail);
             }
-            editUI.SetArtButtonColor(dev);
+            editUI.SetArtButtonColor(modeArt);
 
-            PrintLog(EditLog.MessageKey.COLORPICK_SUCCESS, $"Art lane[{dev}]");
+            PrintLog(EditLog.MessageKey.COLORPICK_SUCCESS, $"Art lane[{modeArt}]");
         } else {
             
             if(editUI.ModeFieldLeft()){
                 sideColors[0] = newColor;
                 editUI.InitSideButtons();
-                foreach(var note in notes.Where(n => n.fromPlayer)){
-                    note.item.InitNoteColor(newColor);
+                foreach(var note in notes.Where(n => n.IsSide())){
+                    note.CubeView.InitNoteColor(newColor);
                 }
                 
                 PrintLog(EditLog.MessageKey.COLORPICK_SUCCESS, "Field left");
             } else if(editUI.ModeFieldRight()){
                 sideColors[1] = newColor;
                 editUI.InitSideButtons();
-                foreach(var note in notes.Where(n => n.fromPlayer)){
-                    note.item.InitNoteColor(newColor);
+                foreach(var note in notes.Where(n => n.IsSide())){
+                    note.CubeView.InitNoteColor(newColor);
                 }
                 PrintLog(EditLog.MessageKey.COLORPICK_SUCCESS, "Field right");
             }
@@ -184,8 +184,8 @@ public partial class Field : MonoBehaviour{
         } else {
             
             //Art
-            if(dev != -1){
-                switch(dev){
+            if(modeArt != -1){
+                switch(modeArt){
                     case 0:
                         return KANGEKI.COLOR_NOTE_RED;
                     case 1:
@@ -220,7 +220,7 @@ public partial class Field : MonoBehaviour{
         var items = GetCurrentItems().Where(item => item != null).ToList();
         foreach(var item in items){
             // The offset is negated and scaled by belongsTo, so the sign follows the item's side.
-            item.SetUpperX((-1) * value * item.belongsTo);
+            item.SetUpperX((-1) * value * item.x);
         }
     }
 
@@ -233,7 +233,7 @@ public partial class Field : MonoBehaviour{
 		editUI.inputArtist.text = "";
 		editUI.inputGenre.text = "";
 		// The designer field is prefilled from the user's stored charter name rather than cleared.
-		editUI.inputDesigner.text = UserdataCtrl.playerProp.charter;
+		editUI.inputDesigner.text = UserdataCtrl.playerProp.PlayerName;
 		editUI.inputScoreTitle.text = "";
 		editUI.inputLv.text = "";
 		editUI.inputBPM.text = "";
@@ -249,9 +249,8 @@ public partial class Field : MonoBehaviour{
 		EraseField();
         ValidHispeed();
 
-        // Rebuilds the bar lines after the field has been erased; the field, ground and lanes are
-        // then re-initialised in that order.
-        InitBarLines(301, 0);
+        // EraseField has rebuilt the bar lines; the ground, field and lanes are then
+        // re-initialised in that order.
         FixGround();
         InitField();
         InitRails();
@@ -459,7 +458,7 @@ public partial class Field : MonoBehaviour{
         // The scale applied is read back from the UI, while the passed value is what gets stored
         // in the keyboard prefs.
         currentPointScale        = editUI.GetPointScale();
-        UserdataCtrl.playerProp.keyboard.pointScale = value;
+        UserdataCtrl.playerProp.DisplayOptions.Speed = value;
         foreach(Point point in leftPoints){
             point.Scale(currentPointScale);
         }
@@ -506,18 +505,18 @@ public partial class Field : MonoBehaviour{
     private Point[] PointObjFindByTarget(Transform pos){
         // Returns both lookups; either slot is null when the transform is not a handle on that
         // side.
-        var p1 = leftPoints.Find(p => p.point.transform == pos);
-        var p2 = rightPoints.Find(p => p.point.transform == pos);
+        var p1 = leftPoints.Find(p => p.pointCube.transform == pos);
+        var p2 = rightPoints.Find(p => p.pointCube.transform == pos);
         return new Point[]{p1, p2};
     }
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     private Point PointArtObjFindByTarget(Transform pos){
-        List<ArtRail> targetRails = RailGroups[dev];
+        List<ArtRail> targetRails = RailGroups[modeArt];
         foreach(ArtRail rail in targetRails){
             foreach(Point point in rail.Points){
                 // Exact float comparison on position; only active handles in the current art group
                 // are considered.
-                if(point.positionZ == pos.position.z && point.positionX == pos.position.x && point.point.activeInHierarchy){
+                if(point.z == pos.position.z && point.x == pos.position.x && point.pointCube.activeInHierarchy){
                     return point;
                 }
             }
@@ -527,7 +526,7 @@ public partial class Field : MonoBehaviour{
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     private Point GetRailHeadPoint(Transform pos){
         foreach(Point point in CurrentRailPoints()){
-            if(point.positionZ == pos.position.z && point.positionX == pos.position.x){
+            if(point.z == pos.position.z && point.x == pos.position.x){
                 int index = CurrentRailPoints().IndexOf(point);
                 // Walks backwards while the previous point is a reverse point, returning the first
                 // point of that run. A match at index 0, or a point reaching the last index,
@@ -537,9 +536,9 @@ public partial class Field : MonoBehaviour{
                         Debug.Log("Index is Last");
                         return railPoints[modeRail][0];
                     }
-                    if(!railPoints[modeRail][index - 1].revPoint){
+                    if(!railPoints[modeRail][index - 1].line){
                         return railPoints[modeRail][index];
-                    } else if(railPoints[modeRail][index - 1].revPoint){
+                    } else if(railPoints[modeRail][index - 1].line){
                         index--;
                     }
                 }
@@ -553,27 +552,27 @@ public partial class Field : MonoBehaviour{
     private Point FindRailPoint(Transform pos){
         // In lane mode only the current lane is searched, plus the alpha and beta lanes in
         // three-lane mode. Otherwise every lane is searched first, then the left and right field.
-        if(ModeRail()){
-            if(CurrentRailPoints().Any(p => p.point.transform == pos)){
-                return CurrentRailPoints().First(p => p.point.transform == pos);
+        if(fieldModeCtrl.ModeRail() != -1){
+            if(CurrentRailPoints().Any(p => p.pointCube.transform == pos)){
+                return CurrentRailPoints().First(p => p.pointCube.transform == pos);
             } else if(editUI.Mode3Rails()){
-                if(AlphaRailPoints().Any(p => p.point.transform == pos)){
-                    return AlphaRailPoints().First(p => p.point.transform == pos);
-                } else if(BetaRailPoints().Any(p => p.point.transform == pos)){
-                    return BetaRailPoints().First(p => p.point.transform == pos);
+                if(AlphaRailPoints().Any(p => p.pointCube.transform == pos)){
+                    return AlphaRailPoints().First(p => p.pointCube.transform == pos);
+                } else if(BetaRailPoints().Any(p => p.pointCube.transform == pos)){
+                    return BetaRailPoints().First(p => p.pointCube.transform == pos);
                 }
             }
         } else {
             foreach(List<Point> lanePoints in railPoints){
-                if(lanePoints.Any(p => p.point.transform == pos)){
-                    return lanePoints.First(p => p.point.transform == pos);
+                if(lanePoints.Any(p => p.pointCube.transform == pos)){
+                    return lanePoints.First(p => p.pointCube.transform == pos);
                 }
             }
 
-            if(leftPoints.Any(p => p.point.transform == pos)){
-                return leftPoints.First(p => p.point.transform == pos);
-            } else if(rightPoints.Any(p => p.point.transform == pos)){
-                return rightPoints.First(p => p.point.transform == pos);
+            if(leftPoints.Any(p => p.pointCube.transform == pos)){
+                return leftPoints.First(p => p.pointCube.transform == pos);
+            } else if(rightPoints.Any(p => p.pointCube.transform == pos)){
+                return rightPoints.First(p => p.pointCube.transform == pos);
             }
         }
         return null;
@@ -581,16 +580,16 @@ public partial class Field : MonoBehaviour{
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     private Item FindItem(Transform pos){
         // Matches selected items by their model transform; null if none matches.
-        if(GetCurrentItems().Any(item => item.model.transform == pos)){
-            return GetCurrentItems().First(item => item.model.transform == pos);
+        if(GetCurrentItems().Any(item => item.pointCube.transform == pos)){
+            return GetCurrentItems().First(item => item.pointCube.transform == pos);
         }
         return null;
     }
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     private Item FindTapioca(Transform pos){
         // Speed items are matched by their field-position transform instead of the model.
-        if(SpeedItems.Any(tap => tap.fieldPos.transform == pos)){
-            return SpeedItems.First(tap => tap.fieldPos.transform == pos);
+        if(SpeedItems.Any(tap => tap.pointCube.transform == pos)){
+            return SpeedItems.First(tap => tap.pointCube.transform == pos);
         }
         return null;
     }
@@ -638,7 +637,7 @@ public partial class Field : MonoBehaviour{
     }
 
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
-    private void SetActiveFieldLeft(bool b){
+    public void SetActiveFieldLeft(bool b){
         // Handles may always be hidden, but showing them is refused in note mode.
         if(editUI.ModeNote() && b) return;
         foreach(Point point in leftPoints){
@@ -646,21 +645,21 @@ public partial class Field : MonoBehaviour{
         }
     }
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
-    private void SetActiveFieldRight(bool b){
+    public void SetActiveFieldRight(bool b){
         if(editUI.ModeNote() && b) return;
         foreach(Point point in rightPoints){
             point.Activate(b);
         }
     }
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
-    private void SetActiveRail(int i, bool b){
+    public void SetActiveRail(int i, bool b){
         if(editUI.ModeNote() && b) return;
         foreach(Point point in railPoints[i]){
             point.Activate(b);
         }
     }
 	[NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
-    private void SetActive3Rail(bool b){
+    public void SetActive3Rail(bool b){
         if(editUI.ModeNote() && b) return;
 
 		// Showing or hiding the three-lane set is skipped when ModePBRail() is true.

@@ -17,10 +17,10 @@ public partial class Field : MonoBehaviour
 	{
 		foreach (Edit.Item item in NormalItems)
 		{
-			item.cuc = 100;
-			item.cua = 0;
-			item.ctz = 100;
-			item.cuf = 0;
+			item.size = 100;
+			item.upperX = 0;
+			item.speed = 100;
+			item.horming = 0;
 		}
 	}
 
@@ -40,11 +40,11 @@ public partial class Field : MonoBehaviour
 		array2[24] = value;
 		foreach (Edit.Point point in railPoints[12])
 		{
-			point.ctk = Edit.BelongsCodes.BelongsCode212;
+			point.belongs = Edit.BelongsCodes.BelongsCode212;
 		}
 		foreach (Edit.Point point2 in railPoints[24])
 		{
-			point2.ctk = Edit.BelongsCodes.BelongsCode224;
+			point2.belongs = Edit.BelongsCodes.BelongsCode224;
 		}
 	}
 
@@ -82,13 +82,13 @@ public partial class Field : MonoBehaviour
 		{
 			list.Add(new JPoint0400
 			{
-				x = point.ctm,
-				y = point.ctn,
-				z = point.ctl,
-				guard = point.cts,
-				line = point.ctr,
-				curve = point.ctt,
-				relativeX = point.ctu
+				x = point.x,
+				y = point.y,
+				z = point.z,
+				guard = point.guard,
+				line = point.line,
+				curve = point.curve,
+				relativeX = point.relativeX
 			});
 		}
 		editData.left = list.ToArray();
@@ -97,13 +97,13 @@ public partial class Field : MonoBehaviour
 		{
 			list2.Add(new JPoint0400
 			{
-				x = point2.ctm,
-				y = point2.ctn,
-				z = point2.ctl,
-				guard = point2.cts,
-				line = point2.ctr,
-				curve = point2.ctt,
-				relativeX = point2.ctu
+				x = point2.x,
+				y = point2.y,
+				z = point2.z,
+				guard = point2.guard,
+				line = point2.line,
+				curve = point2.curve,
+				relativeX = point2.relativeX
 			});
 		}
 		editData.right = list2.ToArray();
@@ -128,13 +128,13 @@ public partial class Field : MonoBehaviour
 			{
 				list4.Add(new JPoint0400
 				{
-					x = point3.ctm,
-					y = point3.ctn,
-					z = point3.ctl,
-					guard = point3.cts,
-					line = point3.ctr,
-					curve = point3.ctt,
-					relativeX = point3.ctu
+					x = point3.x,
+					y = point3.y,
+					z = point3.z,
+					guard = point3.guard,
+					line = point3.line,
+					curve = point3.curve,
+					relativeX = point3.relativeX
 				});
 			}
 			array[num] = new JRail0400();
@@ -166,13 +166,13 @@ public partial class Field : MonoBehaviour
 				{
 					list6.Add(new JPoint0400
 					{
-						x = point4.ctm,
-						y = point4.ctn,
-						z = point4.ctl,
-						guard = point4.cts,
+						x = point4.x,
+						y = point4.y,
+						z = point4.z,
+						guard = point4.guard,
 						line = true,
-						curve = point4.ctt,
-						relativeX = point4.ctu
+						curve = point4.curve,
+						relativeX = point4.relativeX
 					});
 				}
 				// The last point of each art rail gets line = false; the loader splits the flat
@@ -202,23 +202,23 @@ public partial class Field : MonoBehaviour
 		foreach (Edit.Item item in NormalItems.Union(BonusItems.Union(SpeedItems)))
 		{
 			JItem0400 jitem = new JItem0400();
-			jitem.x = item.ctm;
-			jitem.y = item.ctn;
-			jitem.z = item.ctl;
-			jitem.speed = item.ctz;
-			jitem.upperX = item.cua;
-			jitem.type = item.cub;
-			jitem.size = item.cuc;
-			jitem.rotation = item.ctx;
-			jitem.level = item.cue;
-			jitem.horming = item.cuf;
-			jitem.ignoreBpm = item.cug;
-			jitem.ignoreSSpeed = item.cuh;
-			jitem.ex = item.cui;
+			jitem.x = item.x;
+			jitem.y = item.y;
+			jitem.z = item.z;
+			jitem.speed = item.speed;
+			jitem.upperX = item.upperX;
+			jitem.type = item.type;
+			jitem.size = item.size;
+			jitem.rotation = item.rotation;
+			jitem.level = item.level;
+			jitem.horming = item.horming;
+			jitem.ignoreBpm = item.ignoreBpm;
+			jitem.ignoreSSpeed = item.ignoreSSpeed;
+			jitem.ex = item.ex;
 			List<JExtraParam> list8 = new List<JExtraParam>();
-			if (item.cvf.Count((Edit.Item.ExtraParam _) => true) > 0)
+			if (item.extra.Count((Edit.Item.ExtraParam _) => true) > 0)
 			{
-				foreach (Edit.Item.ExtraParam extraParam in item.cvf)
+				foreach (Edit.Item.ExtraParam extraParam in item.extra)
 				{
 					JExtraParam jextraParam = new JExtraParam();
 					jextraParam.type = extraParam.ParamType;
@@ -236,31 +236,31 @@ public partial class Field : MonoBehaviour
 			List<JChild0400> list9 = new List<JChild0400>();
 			// The second child set is written only when the first exists, so the children array
 			// holds at most two entries.
-			if (item.cuj > 0)
+			if (item.children > 0)
 			{
 				list9.Add(new JChild0400
 				{
-					children = item.cuj,
-					z = item.cuk,
-					x = item.cul,
-					speed = item.cum,
-					upperX = item.cun,
-					size = item.cuo,
-					easeZ = CurveEasing.Ease2String(item.cup),
-					easeX = CurveEasing.Ease2String(item.cuq)
+					children = item.children,
+					z = item.childZ,
+					x = item.childX,
+					speed = item.childSpeed,
+					upperX = item.childUpperX,
+					size = item.childSize,
+					easeZ = CurveEasing.Ease2String(item.childEaseZ),
+					easeX = CurveEasing.Ease2String(item.childEaseX)
 				});
-				if (item.cur > 0)
+				if (item.children2 > 0)
 				{
 					list9.Add(new JChild0400
 					{
-						children = item.cur,
-						z = item.cus,
-						x = item.cut,
-						speed = item.cuu,
-						upperX = item.cuv,
-						size = item.cuw,
-						easeZ = CurveEasing.Ease2String(item.cux),
-						easeX = CurveEasing.Ease2String(item.cuy)
+						children = item.children2,
+						z = item.child2Z,
+						x = item.child2X,
+						speed = item.child2Speed,
+						upperX = item.child2UpperX,
+						size = item.child2Size,
+						easeZ = CurveEasing.Ease2String(item.grandEaseZ),
+						easeX = CurveEasing.Ease2String(item.grandEaseX)
 					});
 				}
 				// list9 always has at least one entry here, since the first child was just added.
@@ -293,13 +293,13 @@ public partial class Field : MonoBehaviour
 		{
 			list11.Add(new JLaser0400
 			{
-				z = laser2.ctl,
-				x = laser2.ctm,
-				y = laser2.ctn,
-				upperX = laser2.cua,
-				size = laser2.cuc,
-				level = laser2.cue,
-				curve = laser2.ctt,
+				z = laser2.z,
+				x = laser2.x,
+				y = laser2.y,
+				upperX = laser2.upperX,
+				size = laser2.size,
+				level = laser2.level,
+				curve = laser2.curve,
 				isLast = laser2.IsLast
 			});
 		}
@@ -307,45 +307,45 @@ public partial class Field : MonoBehaviour
 		List<JEvent> list12 = new List<JEvent>();
 		// Events and notes are written in ascending z order.
 		foreach (Edit.Event @event in from n in events
-		orderby n.ctl
+		orderby n.z
 		select n)
 		{
 			list12.Add(new JEvent
 			{
-				z = @event.ctl,
-				value = @event.ctz,
-				type = @event.ctk
+				z = @event.z,
+				value = @event.speed,
+				type = @event.belongs
 			});
 		}
 		editData.events = list12.ToArray();
 		List<JNote> list13 = new List<JNote>();
 		foreach (Edit.Note note in from n in notes
-		orderby n.ctl
+		orderby n.z
 		select n)
 		{
 			int num2 = note.Lane();
 			// Only one note is written per start z and lane. End points of long notes (IsChild)
 			// are skipped because their z goes into the parent's zEnd. Lanes 26 and 27 are left
 			// out of the file.
-			if (!note.IsChild && !list13.Any((JNote n) => n.zBegin == note.ctl && n.lane == num2) && num2 != 26 && num2 != 27)
+			if (!note.IsChild && !list13.Any((JNote n) => n.zBegin == note.z && n.lane == num2) && num2 != 26 && num2 != 27)
 			{
-				int num3 = note.ctl;
+				int num3 = note.z;
 				// A note with no child is written with zEnd equal to zBegin; the loader treats
 				// zBegin != zEnd as a long note.
 				if (note.Child != null)
 				{
-					num3 = note.Child.ctl;
+					num3 = note.Child.z;
 				}
 				list13.Add(new JNote
 				{
-					zBegin = note.ctl,
+					zBegin = note.z,
 					zEnd = num3,
-					ex = note.cui,
+					ex = note.ex,
 					lane = num2,
 					align = 0,
-					width = note.ctv,
-					height = note.ctw,
-					rotation = note.ctx,
+					width = note.width,
+					height = note.height,
+					rotation = note.rotation,
 					speed = 100,
 					upperX = 0,
 					type = 0,
@@ -362,7 +362,7 @@ public partial class Field : MonoBehaviour
 		}
 		editData.traces = list14.ToArray();
 		editData.creationTime = creationTime;
-		editData.barDurations = barLines.Select((EditBar n) => n.db).ToArray<int>();
+		editData.barDurations = barLines.Select((EditBar n) => n.length).ToArray<int>();
 		try
 		{
 			// The previous file is copied to a fixed backup name before it is overwritten, so only
@@ -463,10 +463,10 @@ public partial class Field : MonoBehaviour
 				json = streamReader.ReadToEnd();
 				streamReader.Close();
 				// The header is parsed as the 1023 layout first, only to read the version.
-				// Versions 400 and above, except 1023, are read again by the 0400 loader. Older
-				// files and 1023 files are read here.
+				// Every version except 1023 is read again by the 0400 loader, which refuses files
+				// without its fields. 1023 files are read here.
 				EditData1023 editData = JsonUtility.FromJson<EditData1023>(json);
-				if (editData.version >= 400 && editData.version != 1023)
+				if (editData.version != 1023)
 				{
 					result = LoadKNGK0400(json, filePath);
 				}
@@ -550,7 +550,7 @@ public partial class Field : MonoBehaviour
 					foreach (JLaser0238 jlaser in editData.lasers)
 					{
 						Edit.Laser laser = new Edit.Laser(jlaser.z, jlaser.x, jlaser.upperX, jlaser.size, Edit.BelongsCodes.BelongsCode450);
-						laser.ctn = jlaser.y;
+						laser.y = jlaser.y;
 						list4.Add(laser);
 						if (jlaser.isLast)
 						{
@@ -564,9 +564,9 @@ public partial class Field : MonoBehaviour
 					{
 						Color color2 = new Color(editData.artColors[k].r, editData.artColors[k].g, editData.artColors[k].b);
 						artColors[k] = color2;
-						// dev holds the current art group while its rails are rebuilt, and is
+						// modeArt holds the current art group while its rails are rebuilt, and is
 						// reset to -1 after the loop.
-						dev = k;
+						modeArt = k;
 						RailGroups[k].Clear();
 						foreach (JPoint0238 jpoint4 in editData.artRails[k].points)
 						{
@@ -574,16 +574,16 @@ public partial class Field : MonoBehaviour
 							list5.Add(point8);
 							// A point with line false closes a rail. The points gathered so far
 							// become one ArtRail, and the buffer is cleared.
-							if (!point8.ctr)
+							if (!point8.line)
 							{
 								// A single-point run is thrown away without creating a rail.
 								if (list5.Count > 1)
 								{
-									Field.ArtRail artRail = new Field.ArtRail(artColors[dev], new GameObject());
+									Field.ArtRail artRail = new Field.ArtRail(artColors[modeArt], new GameObject());
 									foreach (Edit.Point point9 in list5)
 									{
-										Edit.Point point10 = new Edit.Point(point9.ctl, point9.ctm, point9.cts, point9.ctr, point9.ctt, point9.ctn, point9.ctu, 300 + k);
-										point10.ctj = artRail.Id;
+										Edit.Point point10 = new Edit.Point(point9.z, point9.x, point9.guard, point9.line, point9.curve, point9.y, point9.relativeX, 300 + k);
+										point10.belongsId = artRail.Id;
 										point10.SetArt(true);
 										point10.CreatePointCube(pointPrefab);
 										artRail.Points.Add(point10);
@@ -596,7 +596,7 @@ public partial class Field : MonoBehaviour
 							}
 						}
 					}
-					dev = -1;
+					modeArt = -1;
 					editUI.InitArtButtons();
 					foreach (List<Field.ArtRail> list6 in RailGroups)
 					{
@@ -623,16 +623,16 @@ public partial class Field : MonoBehaviour
 						{
 							// First throws if no event with code 510 exists; the outer catch
 							// reports this as a failed load.
-							Edit.Event event2 = events.First((Edit.Event n) => n.ctk == Edit.BelongsCodes.BelongsCode510);
-							event2.ctl = jevent.z;
-							event2.ctz = jevent.value;
+							Edit.Event event2 = events.First((Edit.Event n) => n.belongs == Edit.BelongsCodes.BelongsCode510);
+							event2.z = jevent.z;
+							event2.speed = jevent.value;
 							event2.SetPosition();
 						}
 						else if (jevent.type == Edit.BelongsCodes.BelongsCode520)
 						{
-							Edit.Event event3 = events.First((Edit.Event n) => n.ctk == Edit.BelongsCodes.BelongsCode520);
-							event3.ctl = jevent.z;
-							event3.ctz = jevent.value;
+							Edit.Event event3 = events.First((Edit.Event n) => n.belongs == Edit.BelongsCodes.BelongsCode520);
+							event3.z = jevent.z;
+							event3.speed = jevent.value;
 							event3.SetPosition();
 						}
 						else if (jevent.type == Edit.BelongsCodes.BelongsCode500 || jevent.type == Edit.BelongsCodes.BelongsCode501 || jevent.type == Edit.BelongsCodes.BelongsCode502 || jevent.type == Edit.BelongsCodes.BelongsCode503)
@@ -645,8 +645,8 @@ public partial class Field : MonoBehaviour
 					{
 						int num2 = Edit.Note.LaneToBelongs(jnote.lane);
 						Edit.Note note = new Edit.Note(jnote.zBegin, this.GetLaneX(jnote.zBegin, num2), jnote.ex, jnote.width, jnote.height, jnote.rotation, num2);
-						note.cug = jnote.ignoreBpm;
-						note.cuh = jnote.ignoreSSpeed;
+						note.ignoreBpm = jnote.ignoreBpm;
+						note.ignoreSSpeed = jnote.ignoreSSpeed;
 						bool flag = jnote.zBegin != jnote.zEnd;
 						this.InitNotePrefab(note, false);
 						notes.Add(note);
@@ -657,7 +657,7 @@ public partial class Field : MonoBehaviour
 						{
 							Edit.Note note2 = new Edit.Note(jnote.zEnd, this.GetLaneX(jnote.zEnd, num2), false, jnote.width, jnote.height, jnote.rotation, num2);
 							note2.IsChild = true;
-							note2.ctj = note.cti;
+							note2.belongsId = note.id;
 							note2.Parent = note;
 							note.Child = note2;
 							note.Update();

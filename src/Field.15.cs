@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DG.Tweening;
-using Edit;
+using static Edit;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
@@ -36,7 +36,7 @@ public partial class Field : MonoBehaviour
     private int defaultNoteType = BelongsCodes.BelongsLane0;
     private int bulletTextMode = 1;
 
-    private int modeArt = -1;
+    public int modeArt = -1;
 
     private int barCursor = -1;
     private List<EditBar> barLines = new List<EditBar>();
@@ -52,7 +52,7 @@ public partial class Field : MonoBehaviour
     private List<Vector3> rightMeshVertices = new List<Vector3>();
 
     private List<Vector3>[] railMeshVertices = new List<Vector3>[26];
-    private List<Event> events = new List<Event>();
+    public List<Event> events = new List<Event>();
 
     private List<LaneTrail>[] laneTrails = new List<LaneTrail>[26];
     private List<Point>[] railPoints = new List<Point>[RAILS];
@@ -216,7 +216,7 @@ public partial class Field : MonoBehaviour
                                 Point artPoint = new Point(def_point.z, def_point.x, def_point.guard,
                                     def_point.line, def_point.curve, def_point.y,
                                     def_point.relativeX, 300 + i);
-                                artPoint.parentGuid = trail.Id;
+                                artPoint.belongsId = trail.Id;
                                 artPoint.SetArt(true);
                                 artPoint.CreatePointCube(pointPrefab);
                                 artPoint.SetPointColor(artColor);
@@ -267,14 +267,14 @@ public partial class Field : MonoBehaviour
                     // added; First throws if one is missing.
                     var eventObject = events.First(x => x.belongs == BelongsCodes.BelongsCode510);
                     eventObject.z = jEvent.z;
-                    eventObject.value = jEvent.value;
+                    eventObject.speed = jEvent.value;
                     eventObject.SetPosition();
                 }
                 else if (jEvent.type == BelongsCodes.BelongsCode520)
                 {
                     var eventObject = events.First(x => x.belongs == BelongsCodes.BelongsCode520);
                     eventObject.z = jEvent.z;
-                    eventObject.value = jEvent.value;
+                    eventObject.speed = jEvent.value;
                     eventObject.SetPosition();
                 }
                 else if (jEvent.type == BelongsCodes.BelongsCode500 || jEvent.type == BelongsCodes.BelongsCode501 ||
@@ -313,7 +313,7 @@ public partial class Field : MonoBehaviour
                     Note endNote = new Note(jNote.zEnd, GetLaneX(jNote.zEnd, belongs), false, jNote.width, jNote.height,
                         jNote.rotation, belongs);
                     endNote.IsChild = true;
-                    endNote.parentGuid = note.noteGuid;
+                    endNote.belongsId = note.id;
                     endNote.Parent = note;
                     note.Child = endNote;
                     note.Update();
@@ -408,8 +408,8 @@ public partial class Field : MonoBehaviour
             edit.childUpperX = item.children[0].upperX;
             edit.childSpeed = item.children[0].speed;
             edit.childSize = item.children[0].size;
-            edit.childShiftZ = CurveEasing.String2Ease(item.children[0].easeZ);
-            edit.childShiftX = CurveEasing.String2Ease(item.children[0].easeX);
+            edit.childEaseZ = CurveEasing.String2Ease(item.children[0].easeZ);
+            edit.childEaseX = CurveEasing.String2Ease(item.children[0].easeX);
 
             if (item.children.Length >= 2)
             {
@@ -419,8 +419,8 @@ public partial class Field : MonoBehaviour
                 edit.child2UpperX = item.children[1].upperX;
                 edit.child2Speed = item.children[1].speed;
                 edit.child2Size = item.children[1].size;
-                edit.child2ShiftZ = CurveEasing.String2Ease(item.children[1].easeZ);
-                edit.child2ShiftX = CurveEasing.String2Ease(item.children[1].easeX);
+                edit.grandEaseZ = CurveEasing.String2Ease(item.children[1].easeZ);
+                edit.grandEaseX = CurveEasing.String2Ease(item.children[1].easeX);
             }
         }
 
@@ -447,8 +447,8 @@ public partial class Field : MonoBehaviour
             edit.childUpperX = item.children[0].upperX;
             edit.childSpeed = item.children[0].speed;
             edit.childSize = item.children[0].size;
-            edit.childShiftZ = CurveEasing.String2Ease(item.children[0].easeZ);
-            edit.childShiftX = CurveEasing.String2Ease(item.children[0].easeX);
+            edit.childEaseZ = CurveEasing.String2Ease(item.children[0].easeZ);
+            edit.childEaseX = CurveEasing.String2Ease(item.children[0].easeX);
 
             if (item.children.Length >= 2)
             {
@@ -458,8 +458,8 @@ public partial class Field : MonoBehaviour
                 edit.child2UpperX = item.children[1].upperX;
                 edit.child2Speed = item.children[1].speed;
                 edit.child2Size = item.children[1].size;
-                edit.child2ShiftZ = CurveEasing.String2Ease(item.children[1].easeZ);
-                edit.child2ShiftX = CurveEasing.String2Ease(item.children[1].easeX);
+                edit.grandEaseZ = CurveEasing.String2Ease(item.children[1].easeZ);
+                edit.grandEaseX = CurveEasing.String2Ease(item.children[1].easeX);
             }
         }
 
@@ -540,11 +540,11 @@ public partial class Field : MonoBehaviour
             {
                 // A tempo change at beat 0 is not added as an event; the starting tempo is taken
                 // from the BPM header field instead.
-                if (bpm.beatTime != 0)
+                if (bpm.Beat != 0)
                 {
                     // Tempo values are floored to whole numbers, so a BPM of 145.5 is stored as
                     // 145.
-                    Event eventObject = new Event(Mathf.FloorToInt(bpm.beatTime * 48f), Mathf.FloorToInt(bpm.bpm),
+                    Event eventObject = new Event(Mathf.FloorToInt(bpm.Beat * 48f), Mathf.FloorToInt(bpm.Bpm),
                         BelongsCodes.BelongsCode500);
                     AddNewEventNote(eventObject);
                 }
@@ -640,7 +640,7 @@ public partial class Field : MonoBehaviour
             bool isFrick = data.IsVisible && !data.IsActive;
             bool isTrack = !data.IsVisible && data.IsActive;
 
-            if (data.Track == NoteKind.Normal)
+            if (data.Track == NoteKind.Single)
             {
                 Note noteObj = new Note(beginZ, GetLaneX(beginZ, lane), aerial, 100, 100, 0, lane);
                 if (mode7key)
@@ -680,7 +680,7 @@ public partial class Field : MonoBehaviour
                 // The end note is linked both ways to its head and Update runs on the head before
                 // the prefabs are built, so the trail can be drawn between them.
                 endNoteObj.IsChild = true;
-                endNoteObj.parentGuid = noteObj.noteGuid;
+                endNoteObj.belongsId = noteObj.id;
                 noteObj.Child = endNoteObj ;
                 endNoteObj.Parent = noteObj ;
                 noteObj.Update();

@@ -39,30 +39,30 @@ public partial class Field : MonoBehaviour
     /// Matches an event whose ctl equals the target's z and whose ctk equals the current event
     /// owner; both must hold.
     /// </summary>
-    private bool MatchesEventTarget(Edit.Event e) => e.ctl == Target.z && e.ctk == CurrentEventBelongs();
-    private bool MatchesNoteTarget(Edit.Note n) => n.ctk == CurrentNoteBelongs() && Target.z == n.ctl;
+    private bool MatchesEventTarget(Edit.Event e) => e.z == Target.z && e.belongs == CurrentEventBelongs();
+    private bool MatchesNoteTarget(Edit.Note n) => n.belongs == CurrentNoteBelongs() && Target.z == n.z;
     /// <summary>
     /// Same test as MatchesNoteTarget, with the two conditions in the other order; a change to one
     /// must be copied to the other.
     /// </summary>
-    private bool IsNoteOnTarget(Edit.Note n) => n.ctk == CurrentNoteBelongs() && Target.z == n.ctl;
+    private bool IsNoteOnTarget(Edit.Note n) => n.belongs == CurrentNoteBelongs() && Target.z == n.z;
     /// <summary>
     /// Matches by the note's end rather than its start, so a long note whose start is elsewhere
     /// still counts when EndZis returns true for the target z.
     /// </summary>
-    private bool EndsAtTarget(Edit.Note n) => n.ctk == CurrentNoteBelongs() && n.EndZis(Target.z);
-    private bool EndsOnTarget(Edit.Note n) => n.ctk == CurrentNoteBelongs() && n.EndZis(Target.z);
-    private bool MatchesNoteStart(Edit.Note n) => n.ctk == CurrentNoteBelongs() && n.ctl == Target.z;
+    private bool EndsAtTarget(Edit.Note n) => n.belongs == CurrentNoteBelongs() && n.EndZis(Target.z);
+    private bool EndsOnTarget(Edit.Note n) => n.belongs == CurrentNoteBelongs() && n.EndZis(Target.z);
+    private bool MatchesNoteStart(Edit.Note n) => n.belongs == CurrentNoteBelongs() && n.z == Target.z;
     /// <summary>
     /// The expected ctk is modeRail offset by BelongsCode200, so points of each rail mode get their
     /// own code range.
     /// </summary>
-    private bool MatchesPointMode(Edit.Point p) => p.ctk == modeRail + Edit.BelongsCodes.BelongsCode200;
+    private bool MatchesPointMode(Edit.Point p) => p.belongs == modeRail + Edit.BelongsCodes.BelongsCode200;
     /// <summary>
     /// Notes take BelongsLane1 plus modeRail as their ctk, so switching modeRail changes which
     /// notes match.
     /// </summary>
-    private bool MatchesNoteMode(Edit.Note n) => n.ctk == Edit.BelongsCodes.BelongsLane1 + modeRail;
+    private bool MatchesNoteMode(Edit.Note n) => n.belongs == Edit.BelongsCodes.BelongsLane1 + modeRail;
     public class FieldSegment
     {
         private float start;

@@ -36,7 +36,7 @@ if( onceUpdated == false ){
     }
     
     // Load時の状態に設定
-    if( UserdataCtrl.playerProp.editor.limitX && editUI.switchLimitX.isOn == false ){
+    if( UserdataCtrl.playerProp.DisplayOptions.IsEnabled && editUI.switchLimitX.isOn == false ){
         // ToggleLimitX runs only when the saved setting is on and the switch is off. In every
         // other case the current switch state is applied as it stands.
         editUI.ToggleLimitX();
@@ -101,7 +101,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         int addX = Target.x - selectedLane;
         if( editUI.ModeField() && modeRail == -1 ){
             // EditObjectを操作
-            List<int> updateRail = editObjects.Where(eo => eo.Editing).Select(eo => eo.Belongs).Distinct().ToList();
+            List<int> updateRail = editObjects.Where(eo => eo.IsSelected).Select(eo => eo.belongs).Distinct().ToList();
             foreach( int r in updateRail ){
                 // These flags only mark what needs redrawing. The actual redraw happens once, near
                 // the end of the frame.
@@ -115,7 +115,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                     railEnabled[r - Edit.BelongsCodes.BelongsCode200] = true;
                 }
             }
-            foreach( var eo in editObjects.Where(eo => eo.Editing) ){
+            foreach( var eo in editObjects.Where(eo => eo.IsSelected) ){
                 // Each frame receives the total offset, so the preview position is recomputed
                 // rather than accumulated. Nothing is committed until AddZX runs on release.
                 eo.Update(addZ,addX);
@@ -123,22 +123,22 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         }else if( editUI.ModeFieldEdit() ){
             // The current field is redrawn before its points are updated in this frame.
             CurrentRedrawField(true);
-            List<Edit.Point> currentPoints = CurrentFieldPoints().Where(p => p.Editing).ToList();
+            List<Edit.Point> currentPoints = CurrentFieldPoints().Where(p => p.IsSelected).ToList();
             foreach( var point in currentPoints ){
                 point.Update(addZ,addX);
             }
             // In both-side mode the matching points on the other field follow the same offset.
             if( editUI.ModeBothSide() ){
                 AnotherRedrawField(true);
-                List<Edit.Point> anotherPoints = AnotherFieldPoints().Where(p => p.Editing).ToList();
+                List<Edit.Point> anotherPoints = AnotherFieldPoints().Where(p => p.IsSelected).ToList();
                 foreach( var point in anotherPoints ){
                     point.Update(addZ,addX);
                 }
             }
-        }else if( ModeRail() ){
+        }else if( fieldModeCtrl.ModeRail() != -1 ){
             // The dragged rail is marked for redraw even if none of its points are editing.
             railEnabled[modeRail] = true;
-            List<Edit.Point> curevPoints = CurrentRailPoints().Where(p => p.Editing).ToList();
+            List<Edit.Point> curevPoints = CurrentRailPoints().Where(p => p.IsSelected).ToList();
             foreach( var point in curevPoints ){
                 point.Update(addZ,addX);
             }
@@ -147,8 +147,8 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             if( editUI.Mode3Rails() ){
                 railEnabled[GetModeRailAlpha()] = true;
                 railEnabled[GetModeRailBeta()] = true;
-                List<Edit.Point> alphaPoints = AlphaRailPoints().Where(p => p.Editing).ToList();
-                List<Edit.Point> betaPoints = BetaRailPoints().Where(p => p.Editing).ToList();
+                List<Edit.Point> alphaPoints = AlphaRailPoints().Where(p => p.IsSelected).ToList();
+                List<Edit.Point> betaPoints = BetaRailPoints().Where(p => p.IsSelected).ToList();
                 foreach( var point in alphaPoints ){
                     point.Update(addZ,addX);
                 }
@@ -166,12 +166,12 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             var addZ = Mathf.Clamp( Target.z, 0 , MAX_FIELD_Z ) - laneCount;
             var addX = Target.x - selectedLane;
             if( editUI.ModeField() && fieldModeCtrl.ModeFree() ){
-                List<EditObject> eos = editObjects.Where(eo => eo.Editing).ToList();
+                List<EditObject> eos = editObjects.Where(eo => eo.IsSelected).ToList();
                 // Exactly one object, released where it started. Multiple selections or any
                 // displacement skip the curve change.
                 if( eos.Count() == 1 && addZ == 0 && addX == 0 ){
-                    Edit.Point pt = DoPoint(eos[0].Id,eos[0].Belongs);
-                    if( pt.Belongs == Edit.BelongsCodes.BelongsCode100 || pt.Belongs == Edit.BelongsCodes.BelongsCode101 ){ 
+                    Edit.Point pt = DoPoint(eos[0].id,eos[0].belongs);
+                    if( pt.belongs == Edit.BelongsCodes.BelongsCode100 || pt.belongs == Edit.BelongsCodes.BelongsCode101 ){ 
                         List<TeamEntry> addHs = new List<TeamEntry>();
                         addHs.AddRange( CurveFieldPoint(pt) );
                         isDirty = true;
@@ -179,21 +179,21 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                             // In both-side mode the point matching on the opposite field is curved
                             // as well. Both changes go into one history batch, so they undo
                             // together.
-                            if( pt.Belongs == Edit.BelongsCodes.BelongsCode100 && rightPoints.Any(p => p.Match(pt)) ){
+                            if( pt.belongs == Edit.BelongsCodes.BelongsCode100 && rightPoints.Any(p => p.Match(pt)) ){
                                 Edit.Point setPoint = rightPoints.FirstOrDefault(p => p.Match(pt));
                                 addHs.AddRange( CurveFieldPoint(setPoint) );
-                            }else if( pt.Belongs == Edit.BelongsCodes.BelongsCode101 && leftPoints.Any(p => p.Match(pt)) ){
+                            }else if( pt.belongs == Edit.BelongsCodes.BelongsCode101 && leftPoints.Any(p => p.Match(pt)) ){
                                 Edit.Point setPoint = leftPoints.FirstOrDefault(p => p.Match(pt));
                                 addHs.AddRange( CurveFieldPoint(setPoint) );
                             }
                         }
                         AddHistories(addHs);
-                    }else if( Edit.BelongsCodes.BelongsCode200 <= pt.Belongs && pt.Belongs <= Edit.BelongsCodes.BelongsCode225 ){ 
+                    }else if( Edit.BelongsCodes.BelongsCode200 <= pt.belongs && pt.belongs <= Edit.BelongsCodes.BelongsCode225 ){ 
                         // The current rail index is swapped to the clicked point's rail for the
                         // curve call, and restored afterwards. Later code then still sees the rail
                         // mode as it was before the click.
                         int bm = modeRail;
-                        modeRail = pt.Belongs - Edit.BelongsCodes.BelongsCode200;   
+                        modeRail = pt.belongs - Edit.BelongsCodes.BelongsCode200;   
                         List<TeamEntry> addHs = new List<TeamEntry>();
                         addHs.AddRange( CurveRailPoint(pt) );
                         if( editUI.Mode3Rails() ){
@@ -220,8 +220,8 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             }else if( editUI.ModeFieldEdit() ){
                 // Here the click only counts when exactly one point on the current field is
                 // editing. Otherwise the other field is tried in both-side mode.
-                if( CurrentFieldPoints().Count(p => p.Editing) == 1 && addZ == 0 && addX == 0 ){
-                    Edit.Point selectingPT = CurrentFieldPoints().First(p => p.Editing);
+                if( CurrentFieldPoints().Count(p => p.IsSelected) == 1 && addZ == 0 && addX == 0 ){
+                    Edit.Point selectingPT = CurrentFieldPoints().First(p => p.IsSelected);
                     List<TeamEntry> addHs = new List<TeamEntry>();
                     addHs.AddRange( CurveFieldPoint(selectingPT) );
                     isDirty = true;
@@ -231,8 +231,8 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                     }
                     AddHistories(addHs);
                 }else if( editUI.ModeBothSide() ){
-                    if( AnotherFieldPoints().Count(p => p.Editing) == 1 && addZ == 0 && addX == 0 ){
-                        Edit.Point selectingPT = AnotherFieldPoints().First(p => p.Editing);
+                    if( AnotherFieldPoints().Count(p => p.IsSelected) == 1 && addZ == 0 && addX == 0 ){
+                        Edit.Point selectingPT = AnotherFieldPoints().First(p => p.IsSelected);
                         List<TeamEntry> addHs = new List<TeamEntry>();
                         addHs.AddRange( CurveFieldPoint(selectingPT) );
                         isDirty = true;
@@ -243,9 +243,9 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                         AddHistories(addHs);
                     }
                 }
-            }else if( ModeRail() ){
-                if( CurrentRailPoints().Count(p => p.Editing) == 1 && addZ == 0 && addX == 0 ){
-                    Edit.Point selectingPT = CurrentRailPoints().First(p => p.Editing);
+            }else if( fieldModeCtrl.ModeRail() != -1 ){
+                if( CurrentRailPoints().Count(p => p.IsSelected) == 1 && addZ == 0 && addX == 0 ){
+                    Edit.Point selectingPT = CurrentRailPoints().First(p => p.IsSelected);
                     List<TeamEntry> addHs = new List<TeamEntry>();
                     addHs.AddRange( CurveRailPoint(selectingPT) );
                     if( editUI.Mode3Rails() ){
@@ -272,14 +272,14 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             
         }else if( editUI.ModeField() && modeRail == -1 ){
             List<TeamEntry> addHs = new List<TeamEntry>();
-            foreach( var eo in editObjects.Where(eo => eo.Editing) ){
-                addHs.Add( eo.CreateHistory( EditCommand.AddZ , eo.PosZ ) );
-                addHs.Add( eo.CreateHistory( EditCommand.AddX , eo.PosX ) );
+            foreach( var eo in editObjects.Where(eo => eo.IsSelected) ){
+                addHs.Add( eo.CreateHistory( EditCommand.AddZ , eo.offsetZ ) );
+                addHs.Add( eo.CreateHistory( EditCommand.AddX , eo.offsetX ) );
                 eo.AddZX();
             }
             // This query runs after AddZX. It selects on Editing and Belongs, not on position, so
             // it picks the same objects as the loop above.
-            foreach( int r in editObjects.Where(eo => eo.Editing).Select(eo => eo.Belongs).Distinct() ){
+            foreach( int r in editObjects.Where(eo => eo.IsSelected).Select(eo => eo.belongs).Distinct() ){
                 if( r == Edit.BelongsCodes.BelongsCode100 ){
                     isSelecting = true;
                     isDirty = true;
@@ -295,9 +295,9 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             // The move history is collected before the redraw. The redraw can shift coordinates
             // outside the selection, and those moves must also be recorded.
             List<TeamEntry> addHs = new List<TeamEntry>();	// カーブ自体には含まれない選択範囲前後の座標移動も記録
-            foreach( var point in CurrentFieldPoints().Where(p => p.Editing) ){
-                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ ) );
-                addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX ) );
+            foreach( var point in CurrentFieldPoints().Where(p => p.IsSelected) ){
+                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ ) );
+                addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX ) );
                 point.AddZX();
             }
             // The current field is redrawn after its points commit and before the other side is
@@ -305,30 +305,30 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             CurrentRedrawField(true);
             isDirty = true;
             if( editUI.ModeBothSide() ){
-                foreach( var point in AnotherFieldPoints().Where(p => p.Editing) ){
-                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ ) );
-                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX ) );
+                foreach( var point in AnotherFieldPoints().Where(p => p.IsSelected) ){
+                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ ) );
+                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX ) );
                     point.AddZX();
                 }
                 AnotherRedrawField(true);
             }
             AddHistories(addHs);
-        }else if( ModeRail() ){
+        }else if( fieldModeCtrl.ModeRail() != -1 ){
             List<TeamEntry> addHs = new List<TeamEntry>();
-            foreach( var point in CurrentRailPoints().Where(p => p.Editing) ){
-                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ ) );
-                addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX ) );
+            foreach( var point in CurrentRailPoints().Where(p => p.IsSelected) ){
+                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ ) );
+                addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX ) );
                 point.AddZX();
             }
             if( editUI.Mode3Rails() ){
-                foreach( var point in AlphaRailPoints().Where(p => p.Editing) ){
-                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ ) );
-                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX ) );
+                foreach( var point in AlphaRailPoints().Where(p => p.IsSelected) ){
+                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ ) );
+                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX ) );
                     point.AddZX();
                 }
-                foreach( var point in BetaRailPoints().Where(p => p.Editing) ){
-                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ ) );
-                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX ) );
+                foreach( var point in BetaRailPoints().Where(p => p.IsSelected) ){
+                    addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ ) );
+                    addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX ) );
                     point.AddZX();
                 }
             }
@@ -345,7 +345,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
     if ( Target.onChange ){
         var addZ = Mathf.Clamp( Target.z, 0 , MAX_FIELD_Z ) - laneCount;
         var addX = Target.x - selectedLane;
-        foreach( var item in GetCurrentItems().Where(it => it.Editing) ){
+        foreach( var item in GetCurrentItems().Where(it => it.IsSelected) ){
             item.Update(addZ,addX);
             item.PositionPointCube();
         }
@@ -358,16 +358,16 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         // A short press on flick items with one selected and no movement changes that item in
         // place and deselects it. Any longer press, or any other mode, commits the move instead.
         if( laserWidth < 0.2f && editUI.ModeFlick() ){
-            if( addItems.Count(it => it.Editing) == 1 && addZ == 0 && addX == 0 ){
-                Edit.Item addItem = addItems.First(it => it.Editing);
+            if( addItems.Count(it => it.IsSelected) == 1 && addZ == 0 && addX == 0 ){
+                Edit.Item addItem = addItems.First(it => it.IsSelected);
                 ChangeItem(addItem);
                 UnSelectItem(addItem);
             }
         }else{
             List<TeamEntry> addHs = new List<TeamEntry>();
-            foreach( var item in addItems.Where(it => it.Editing) ){
-                addHs.Add( item.CreateHistory( EditCommand.AddZ , item.PosZ ) );
-                addHs.Add( item.CreateHistory( EditCommand.AddX , item.PosX ) );
+            foreach( var item in addItems.Where(it => it.IsSelected) ){
+                addHs.Add( item.CreateHistory( EditCommand.AddZ , item.offsetZ ) );
+                addHs.Add( item.CreateHistory( EditCommand.AddX , item.offsetX ) );
                 item.AddZX();
             }
             AddHistories(addHs);
@@ -385,13 +385,13 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         // note is then retagged to defaultNoteType by its offset.
         if( isPointVisible ){
             UpdateNearBelongs();
-            foreach( var note in notes.Where(n => n.Editing) ){
+            foreach( var note in notes.Where(n => n.IsSelected) ){
                 note.Update(addZ,0);		// ロングノーツを平行移動させると判定レーンからおかしなことになるので先端のみ
                 if( note.GetBelongs() != defaultNoteType ){
                     // The offset makes GetBelongs return defaultNoteType while Belongs stays
                     // unchanged until AddZX. A changed type needs a new prefab: an end prefab for
                     // a child note, a normal one otherwise.
-                    note.BelongsOffset = defaultNoteType - note.Belongs;
+                    note.BelongsOffset = defaultNoteType - note.belongs;
                     if( note.IsChild ){
                         InitEndNotePrefab(note);
                     }else{
@@ -404,7 +404,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                 note.PositionPointCube();
             }
         }else{
-            foreach( var note in notes.Where(n => n.Editing) ){
+            foreach( var note in notes.Where(n => n.IsSelected) ){
                 note.Update(addZ,0);		// ロングノーツを平行移動させると判定レーンからおかしなことになるので先端のみ
                 note.BaseX = GetLaneX( note.GetZ() , note.GetBelongs() );
                 note.PositionPointCube();
@@ -414,23 +414,23 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
     if ( Input.GetMouseButtonUp(0) ){
         // Read before validation and history changes, because both can alter which notes are
         // editing.
-        bool addSingle = editUI.ModeCreate() && notes.Count(n => n.Editing) == 1;
+        bool addSingle = editUI.ModeCreate() && notes.Count(n => n.IsSelected) == 1;
         List<TeamEntry> addHs = new List<TeamEntry>();
         if( laserWidth < 0.2f ){
             ValidateNotes();
         }else{
             // Iterating over a copy means validation or removal side effects cannot change the
             // collection mid-loop.
-            foreach( var note in notes.ToList().Where(n => n.Editing).ToList() ){
+            foreach( var note in notes.ToList().Where(n => n.IsSelected).ToList() ){
                 List<TeamEntry> noteHs = new List<TeamEntry>();
                 List<EffectParams> noteAcs = new List<EffectParams>();
-                int ibelongs = note.Belongs;
-                int izrail = note.LaneZ;
+                int ibelongs = note.belongs;
+                int izrail = note.z;
                 note.AddZX();
                 // The deltas come from values captured before AddZX. Example: Belongs 3 becoming 5
                 // records +2, so undo can subtract it.
-                noteAcs.AddRange( note.CreateAction( EditCommand.AddBelongs , note.Belongs - ibelongs ) );
-                noteAcs.AddRange( note.CreateAction( EditCommand.AddZ , note.LaneZ - izrail ) );
+                noteAcs.AddRange( note.CreateAction( EditCommand.AddBelongs , note.belongs - ibelongs ) );
+                noteAcs.AddRange( note.CreateAction( EditCommand.AddZ , note.z - izrail ) );
                 noteHs.Add( note.CreateHistory(noteAcs) );
                 addHs.AddRange(noteHs);
             }
@@ -441,8 +441,8 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             // merge into one history item. The AddX action's level is negated first, and then the
             // validation actions are appended.
             if( addHs.Any(h => h == vh) ){
-                if( addHs.First(h => h == vh).Members.Any(a => a.Command == EditCommand.AddX) ){
-                    addHs.First(h => h == vh).Members.First(a => a.Command == EditCommand.AddX).Level *= -1;
+                if( addHs.First(h => h == vh).Members.Any(a => a.Actor == EditCommand.AddX) ){
+                    addHs.First(h => h == vh).Members.First(a => a.Actor == EditCommand.AddX).Level *= -1;
                 }
                 addHs.First(h => h == vh).Members.AddRange(vh.Members);
             }else{
@@ -456,7 +456,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             if( isCurveVisible ){
                 addHs.Clear();
                 if( validate.Count == 0 ){
-                    Edit.Note nt = notes.First(n => n.Editing);
+                    Edit.Note nt = notes.First(n => n.IsSelected);
                     addHs.Add( nt.CreateHistory( EditCommand.Create ) );
                     addHs.Add( nt.Parent.CreateHistory( EditCommand.CreateParent ) );
                 }else{
@@ -471,7 +471,7 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                 // is left empty.
                 addHs.Clear();
                 if( validate.Count == 0 ){
-                    Edit.Note nt = notes.First(n => n.Editing);
+                    Edit.Note nt = notes.First(n => n.IsSelected);
                     addHs.Add( nt.CreateHistory( EditCommand.Create ) );
                 }
                 isSideVisible = false;
@@ -493,15 +493,15 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         // right edge passes +addX.
         if( selectLasers.Count == 0 ){
             if( isTrailVisible ){
-                foreach( var lp in laser.Lasers.Where(l => l.Editing) ){
+                foreach( var lp in laser.Lasers.Where(l => l.IsSelected) ){
                     lp.UpdateSize(-addX);
                 }
             }else if( isShortcutVisible ){
-                foreach( var lp in laser.Lasers.Where(l => l.Editing) ){
+                foreach( var lp in laser.Lasers.Where(l => l.IsSelected) ){
                     lp.UpdateSize(addX);
                 }
             }else{
-                foreach( var lp in laser.Lasers.Where(l => l.Editing) ){
+                foreach( var lp in laser.Lasers.Where(l => l.IsSelected) ){
                     lp.Update(addZ,addX);
                 }
             }
@@ -522,9 +522,9 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
         if( laserWidth >= 0.2f ){
             List<TeamEntry> addHs = new List<TeamEntry>();
             if( selectLasers.Count == 0 ){
-                foreach( var lp in laser.Lasers.Where(l => l.Editing) ){
-                    addHs.Add( lp.CreateHistory( EditCommand.AddZ , lp.PosZ ) );
-                    addHs.Add( lp.CreateHistory( EditCommand.AddX , lp.PosX ) );
+                foreach( var lp in laser.Lasers.Where(l => l.IsSelected) ){
+                    addHs.Add( lp.CreateHistory( EditCommand.AddZ , lp.offsetZ ) );
+                    addHs.Add( lp.CreateHistory( EditCommand.AddX , lp.offsetX ) );
                     // SizeDelta is stored alongside position, so undo restores both the resize and
                     // the move.
                     addHs.Add( lp.CreateHistory( EditCommand.AddSize , lp.SizeDelta ) );
@@ -536,8 +536,8 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                 laser.Draw();
             }else{
                 foreach( var selectLaser in selectLasers ){
-                    addHs.Add( selectLaser.CreateHistory( EditCommand.AddZ , selectLaser.PosZ ) );
-                    addHs.Add( selectLaser.CreateHistory( EditCommand.AddX , selectLaser.PosX ) );
+                    addHs.Add( selectLaser.CreateHistory( EditCommand.AddZ , selectLaser.offsetZ ) );
+                    addHs.Add( selectLaser.CreateHistory( EditCommand.AddX , selectLaser.offsetX ) );
                     selectLaser.AddZX();
                 }
                 RedrawSelectLaser();
@@ -571,7 +571,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
         }
         // Only rails that contain an editing point are redrawn while dragging.
         foreach( var ds in CurrentArtRails() ){
-            if( ds.Points.Any(p => p.Editing) ){
+            if( ds.Points.Any(p => p.IsSelected) ){
                 ReDrawArtRail(ds);
             }
         }
@@ -585,7 +585,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
             if( movedPoints.Count == 1 && addZ == 0 && addX == 0 ){
                 AddHistories(ChangeArtCurve(movedPoints.First()));
                 foreach( var ds in CurrentArtRails() ){
-                    if( ds.Points.Any(p => p.Editing) ){
+                    if( ds.Points.Any(p => p.IsSelected) ){
                         ReDrawArtRail(ds);
                         break;
                     }
@@ -596,20 +596,20 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
             foreach( var point in movedPoints ){
                 // The point's index within its rail is stored in the history entry so undo can
                 // locate it again.
-                int dn = DoPoints(point.Belongs,point.Group).IndexOf(point);
-                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ , 0f, false , dn ) );
-                addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX , 0f, false , dn ) );
+                int dn = DoPoints(point.belongs,point.belongsId).IndexOf(point);
+                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ , 0f, false , dn ) );
+                addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX , 0f, false , dn ) );
                 point.AddZX();
             }
             foreach( var point in droppedPoints ){
-                int dn = DoPoints(point.Belongs,point.Group).IndexOf(point);
-                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.PosZ , 0f, false , dn ) );
-                addHs.Add( point.CreateHistory( EditCommand.AddX , point.PosX , 0f, false , dn ) );
+                int dn = DoPoints(point.belongs,point.belongsId).IndexOf(point);
+                addHs.Add( point.CreateHistory( EditCommand.AddZ , point.offsetZ , 0f, false , dn ) );
+                addHs.Add( point.CreateHistory( EditCommand.AddX , point.offsetX , 0f, false , dn ) );
                 point.AddZX();
             }
             AddHistories(addHs);
             foreach( var ds in CurrentArtRails() ){
-                if( ds.Points.Any(p => p.Editing) ){
+                if( ds.Points.Any(p => p.IsSelected) ){
                     ReDrawArtRail(ds);
                 }
             }
@@ -623,7 +623,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
     if ( Target.onChange ){
         int addZ = Mathf.Clamp( Target.z, 0 , MAX_FIELD_Z ) - laneCount;
         int addX = Target.x - selectedLane;
-        foreach( var evt in events.Where(e => e.Editing) ){
+        foreach( var evt in events.Where(e => e.IsSelected) ){
             evt.Update(addZ,addX);
             evt.SetPosition();
         }
@@ -631,17 +631,17 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
     if ( Input.GetMouseButtonUp(0) ){
         if( laserWidth < 0.2f ){
             if( editUI.ModeCreate() ){
-                Edit.Event selectingEvt = events.FirstOrDefault(e => e.Editing);
+                Edit.Event selectingEvt = events.FirstOrDefault(e => e.IsSelected);
                 // A short click in create mode reopens the event console, but only for the three
                 // belongs codes listed.
-                if( selectingEvt.Belongs == Edit.BelongsCodes.BelongsCode500 || selectingEvt.Belongs == Edit.BelongsCodes.BelongsCode501 || selectingEvt.Belongs == Edit.BelongsCodes.BelongsCode502 ){
+                if( selectingEvt.belongs == Edit.BelongsCodes.BelongsCode500 || selectingEvt.belongs == Edit.BelongsCodes.BelongsCode501 || selectingEvt.belongs == Edit.BelongsCodes.BelongsCode502 ){
                     console.EventOpen(selectingEvt,false);
                 }
             }
         }else{
             List<TeamEntry> addHs = new List<TeamEntry>();
-            foreach( var evt in events.Where(e => e.Editing) ){
-                addHs.Add( evt.CreateHistory( EditCommand.AddZ , evt.PosZ ) );
+            foreach( var evt in events.Where(e => e.IsSelected) ){
+                addHs.Add( evt.CreateHistory( EditCommand.AddZ , evt.offsetZ ) );
                 evt.AddZX();
                 evt.SetPosition();
                 // The value is refreshed after the move, because IsNoBar depends on the event's
@@ -700,7 +700,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
                 foreach( var lanes in lasers ){
                     // A laser is picked up if any part of its width overlaps the box, not only its
                     // centre.
-                    foreach( var areaLaser in lanes.Lasers.Where(l => areaZMin <= l.PosZ + l.HalfWidth && l.PosZ - l.HalfWidth <= areaZMax).ToList() ){
+                    foreach( var areaLaser in lanes.Lasers.Where(l => areaZMin <= l.z + l.size && l.z - l.size <= areaZMax).ToList() ){
                         areaLasers.Add(areaLaser);
                     }
                 }
@@ -710,13 +710,13 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
                 paramText.UpdateLaserParamText();
             }else if( editUI.ModeItem() && !laserSelecting ){	// 範囲選択アイテム
                 // Only items for which Appear is true can be box-selected.
-                selectedItems = GetCurrentItems().Where(it => areaZMin <= it.PosZ && it.PosZ < areaZMax && it.Appear() ).ToList();
+                selectedItems = GetCurrentItems().Where(it => areaZMin <= it.z && it.z < areaZMax && it.Appear() ).ToList();
                 if( selectedItems.Count != 0 ){
                     SelectItems(selectedItems);
                 }
                 paramText.UpdateItemParamText();
             }else if( editUI.ModeNote() ){		//範囲選択ノート
-                List<Edit.Note> areaNotes = notes.Where(n => areaZMin <= n.LaneZ && n.LaneZ <= areaZMax).ToList();
+                List<Edit.Note> areaNotes = notes.Where(n => areaZMin <= n.z && n.z <= areaZMax).ToList();
                 if( areaNotes.Count != 0 ){
                     SelectNotes(areaNotes);
                 }
@@ -726,13 +726,13 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
                 if( CanArtRailEdit() ){		//範囲選択アートレールポイント
                     List<Edit.Point> areaPoints = new List<Edit.Point>();
                     foreach( var ds in CurrentArtRails() ){
-                        areaPoints.AddRange( ds.Points.Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax).ToList() );
+                        areaPoints.AddRange( ds.Points.Where(p => areaZMin <= p.z && p.z <= areaZMax).ToList() );
                     }
                     if( areaPoints.Count != 0 ){
                         SelectPoints(areaPoints);
                     }
                 }else if( editUI.ModeBPM() || editUI.ModeSSpeed() || editUI.ModeWarp() || editUI.ModeExtraBarLine() ){	// 範囲選択演出イベント（BPM、加速、ワープ、追加バーライン）
-                    List<Edit.Event> areaEvents = events.Where(e => areaZMin <= e.PosZ && e.PosZ < areaZMax).ToList();
+                    List<Edit.Event> areaEvents = events.Where(e => areaZMin <= e.z && e.z < areaZMax).ToList();
                     if( areaEvents.Count != 0 ){
                         SelectEvents(areaEvents);
                     }
@@ -740,12 +740,12 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
             }else if( editUI.ModeField() ){
                 List<Edit.Point> areaPoints = new List<Edit.Point>();
                 if( editUI.ModeFieldEdit() ){	// 範囲選択フィールドポイント
-                    areaPoints = CurrentFieldPoints().Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear() ).ToList();
+                    areaPoints = CurrentFieldPoints().Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear() ).ToList();
                     if( areaPoints.Count != 0 ){
                         SelectPoints(areaPoints);
                     }
-                }else if( ModeRail() ){	// 範囲選択レールポイント
-                    areaPoints = CurrentRailPoints().Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear() ).ToList();
+                }else if( fieldModeCtrl.ModeRail() != -1 ){	// 範囲選択レールポイント
+                    areaPoints = CurrentRailPoints().Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear() ).ToList();
                     if( areaPoints.Count != 0 ){
                         SelectPoints(areaPoints);
                     }
@@ -754,7 +754,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
                     // flag is set only if at least one was hit.
                     Debug.Log($"add select point[{editObjects.Count(p => p.Appear())}]");
                     bool addPoint = false;
-                    foreach( var eo in editObjects.Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear()).ToList() ){
+                    foreach( var eo in editObjects.Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear()).ToList() ){
                         eo.Select();
                         addPoint = true;
                     }
@@ -766,16 +766,16 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
                 // In both-side or three-rail mode the same box also selects the matching points on
                 // the other field or on the alpha and beta rails.
                 if( editUI.ModeFieldEdit() && editUI.ModeBothSide() ){ // 範囲選択フィールドポイント（両レーン編集モードなら）
-                    areaPoints = AnotherFieldPoints().Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear()).ToList();
+                    areaPoints = AnotherFieldPoints().Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear()).ToList();
                     if( areaPoints.Count != 0 ){
                         SelectPoints(areaPoints);
                     }
-                }else if( ModeRail() && editUI.Mode3Rails() ){	// 範囲選択レールポイント（3レール編集モードなら）
-                    var alphaPoints = AlphaRailPoints().Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear()).ToList();
+                }else if( fieldModeCtrl.ModeRail() != -1 && editUI.Mode3Rails() ){	// 範囲選択レールポイント（3レール編集モードなら）
+                    var alphaPoints = AlphaRailPoints().Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear()).ToList();
                     if( alphaPoints.Count != 0 ){
                         SelectPoints(alphaPoints);
                     }
-                    var betaPoints = BetaRailPoints().Where(p => areaZMin <= p.PosZ && p.PosZ <= areaZMax && p.Appear()).ToList();
+                    var betaPoints = BetaRailPoints().Where(p => areaZMin <= p.z && p.z <= areaZMax && p.Appear()).ToList();
                     if( betaPoints.Count != 0 ){
                         SelectPoints(betaPoints);
                     }
@@ -815,10 +815,10 @@ if( left != 0 && PointerNotOnGUI() ){
         if ( editUI.ModeField() ) {
             Edit.Point selectingPoint = null;
             if( editUI.ModeFieldEdit() ){
-                if( CurrentFieldPoints().Any(p => p.Editing) ){
-                     selectingPoint = CurrentFieldPoints().First(p => p.Editing);
-                }else if( AnotherFieldPoints().Any(p => p.Editing) && editUI.ModeBothSide() ){
-                    selectingPoint = AnotherFieldPoints().First(p => p.Editing);
+                if( CurrentFieldPoints().Any(p => p.IsSelected) ){
+                     selectingPoint = CurrentFieldPoints().First(p => p.IsSelected);
+                }else if( AnotherFieldPoints().Any(p => p.IsSelected) && editUI.ModeBothSide() ){
+                    selectingPoint = AnotherFieldPoints().First(p => p.IsSelected);
                 }else{
                     selectingPoint = null;
                 }
@@ -892,7 +892,7 @@ if( left != 0 && PointerNotOnGUI() ){
                             }else if( editUI.ModeFieldEdit() ){
                                 // A new field edge point is only inserted when fewer than two
                                 // points are editing.
-                                if( CurrentFieldPoints().Count(p => p.Editing) < 2 ){
+                                if( CurrentFieldPoints().Count(p => p.IsSelected) < 2 ){
                                     // Create Field Edge-Point
                                     InsertFieldPoint(Target.z, Target.x);
                                     isDirty = true;
@@ -902,7 +902,7 @@ if( left != 0 && PointerNotOnGUI() ){
                                 // be created and a message is logged instead.
                                 if( modeRail == -1 ){
                                     PrintLog(EditLog.MessageKey.ACTION_FAILED_NOTMODERAIL);
-                                }else if( CurrentRailPoints().Count(p => p.Editing) < 2 ){
+                                }else if( CurrentRailPoints().Count(p => p.IsSelected) < 2 ){
                                     // Create RAIL-Edge-Point
                                     InsertRailPoint(Target.z, Target.x);
                                 }
@@ -1146,12 +1146,12 @@ if( left != 0 && PointerNotOnGUI() ){
                 isPreviewVisible = true;
                 // A click exactly on the left edge resizes from the left. A click exactly on the
                 // right edge resizes from the right. Anywhere else moves the whole laser.
-                if( selectingLaser.CenterX - selectingLaser.HalfWidth == Target.x ){
+                if( selectingLaser.x - selectingLaser.size == Target.x ){
                     selectingLaser.Select();
                     laser = FindEditLaser(selectingLaser);
                     DragBegin();
                     isTrailVisible = true;
-                }else if( selectingLaser.CenterX + selectingLaser.HalfWidth == Target.x ){
+                }else if( selectingLaser.x + selectingLaser.size == Target.x ){
                     selectingLaser.Select();
                     laser = FindEditLaser(selectingLaser);
                     DragBegin();

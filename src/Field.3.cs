@@ -24,14 +24,14 @@ public partial class Field : MonoBehaviour
 			Destroy(selectionMarker);
 		}
 		selectionMarker = Instantiate(multiSelectLinePrefab);
-		multiSelectLR = selectionMarker.GetComponent<LineRenderer>();
+		selectorLine = selectionMarker.GetComponent<LineRenderer>();
 
 		// All four line corners start on the target, so the selection box begins with zero size.
 		Vector3 tmp = new Vector3((float)Target.x, 1.25f, (float)Target.z);
 
 		for (int i = 0; i < 4; i++)
 		{
-			multiSelectLR.SetPosition(i, tmp);
+			selectorLine.SetPosition(i, tmp);
 		}
 	}
 
@@ -54,10 +54,10 @@ public partial class Field : MonoBehaviour
 	{
 		isItemVisible = true;
 		DragBegin();
-		IEnumerable<Edit.Note> drags = notes.Where(note => note.Drag == note.Z);
-		// The point display turns on only when every note whose Drag equals its Z has Belongs of 0
+		IEnumerable<Edit.Note> drags = notes.Where(note => note.IsSelected);
+		// The point display turns on only when every selected note has Belongs of 0
 		// or more, and all of those share one Belongs value.
-		isPointVisible = !drags.Any(note => note.Belongs < 0) && drags.GroupBy(note => note.Belongs).Count() == 1;
+		isPointVisible = !drags.Any(note => note.belongs < 0) && drags.GroupBy(note => note.belongs).Count() == 1;
 		editTarget.ActivatePreviewNote(false);
 	}
 	//ロングドラッグ終了
@@ -428,13 +428,13 @@ public partial class Field : MonoBehaviour
 
 		// A step holding any Other action is undone as a full remove pass followed by an insert
 		// pass, and returns early without the undo log or sound cue.
-		if(barLines2[pendingIndex].histories.Any(history => history.Members.Any(action => action.Actor == HistoryType.Other)))
+		if(barLines2[pendingIndex].histories.Any(history => history.Members.Any(action => action.Actor == EditCommand.Merge)))
 		{
 			// Reverse order by Rank: removals run from the highest Rank down, so objects with
 			// higher codes are taken out before the lower-coded objects they may hang from.
 			foreach (TeamEntry history in barLines2[pendingIndex].histories.OrderByDescending(history => history.Rank))
 			{
-				if (history.Members.Any(action => action.Actor == HistoryType.Remove))
+				if (history.Members.Any(action => action.Actor == EditCommand.Create))
 				{
 					EditObjectRemove(history.FirstId, history.Rank, history.SecondId, history.Stage);
 				}
@@ -445,7 +445,7 @@ public partial class Field : MonoBehaviour
 			// actions replayed.
 			foreach (TeamEntry history in barLines2[pendingIndex].histories.OrderBy(history => history.Rank))
 			{
-				if (history.Members.Any(action => action.Actor == HistoryType.Insert))
+				if (history.Members.Any(action => action.Actor == EditCommand.Delete))
 				{
 					EditObjectInsert(history.FirstId, history.Rank, history.SecondId, history.Stage);
 					foreach (EffectParams action in history.Members)
@@ -463,7 +463,7 @@ public partial class Field : MonoBehaviour
 			bool doRemove = false;
 			foreach(TeamEntry history in barLines2[pendingIndex].histories)
 			{
-				if (history.Members.Any(action => action.Actor == HistoryType.Remove))
+				if (history.Members.Any(action => action.Actor == EditCommand.Create))
 				{
 					// A removal with Rank in 300..399 stops the loop at once; all removals of this
 					// step are then done together, highest Rank first, after the loop.
@@ -477,7 +477,7 @@ public partial class Field : MonoBehaviour
 						EditObjectRemove(history.FirstId, history.Rank, history.SecondId, history.Stage);
 					}
 				}
-				else if (history.Members.Any(action => action.Actor == HistoryType.Insert))
+				else if (history.Members.Any(action => action.Actor == EditCommand.Delete))
 				{
 					EditObjectInsert(history.FirstId, history.Rank, history.SecondId, history.Stage);
 
@@ -490,14 +490,14 @@ public partial class Field : MonoBehaviour
 				{
 					editObjects.Find((editObject) =>
 					{
-						return editObject.EditType == history.Rank;
+						return editObject.belongs == history.Rank;
 					});
-					if (history.Members.Any(action => action.Actor == HistoryType.AddBelong))
+					if (history.Members.Any(action => action.Actor == EditCommand.AddBelongs))
 					{
-						EffectParams addBelong = history.Members.First(action => action.Actor == HistoryType.AddBelong);
+						EffectParams addBelong = history.Members.First(action => action.Actor == EditCommand.AddBelongs);
 						editObjects.First((editObject) =>
 						{
-							return editObject.EditType == history.Rank;
+							return editObject.id == history.FirstId;
 						}).AddBelongs(-addBelong.Level);
 					}
 					foreach (EffectParams action in history.Members)
@@ -513,7 +513,7 @@ public partial class Field : MonoBehaviour
 			{
 				foreach (TeamEntry history in barLines2[pendingIndex].histories.OrderByDescending(history => history.Rank))
 				{
-					if (history.Members.Any(action => action.Actor == HistoryType.Remove))
+					if (history.Members.Any(action => action.Actor == EditCommand.Create))
 					{
 						EditObjectRemove(history.FirstId, history.Rank, history.SecondId, history.Stage);
 					}
@@ -552,7 +552,7 @@ public partial class Field : MonoBehaviour
 		bool doRemove = false;
 		foreach (TeamEntry history in barLines2[pendingIndex].histories)
 		{
-			if (history.Members.Any(action => action.Actor == HistoryType.Insert) )
+			if (history.Members.Any(action => action.Actor == EditCommand.Create) )
 			{
 				EditObjectInsert(history.FirstId, history.Rank, history.SecondId, history.Stage);
 
@@ -562,7 +562,7 @@ public partial class Field : MonoBehaviour
 				}
 				CheckRedraw(history);
 			}
-			else if (history.Members.Any(action => action.Actor == HistoryType.Remove))
+			else if (history.Members.Any(action => action.Actor == EditCommand.Delete))
 			{
 				if (300 <= history.Rank && history.Rank < 400)
 				{
@@ -578,14 +578,14 @@ public partial class Field : MonoBehaviour
 			{
 				editObjects.Find((editObject) =>
 				{
-					return editObject.EditType == history.Rank;
+					return editObject.belongs == history.Rank;
 				});
-				if (history.Members.Any(action => action.Actor == HistoryType.AddBelong))
+				if (history.Members.Any(action => action.Actor == EditCommand.AddBelongs))
 				{
-					EffectParams addBelong = history.Members.First(action => action.Actor == HistoryType.AddBelong);
+					EffectParams addBelong = history.Members.First(action => action.Actor == EditCommand.AddBelongs);
 					editObjects.First((editObject) =>
 					{
-						return editObject.EditType == history.Rank;
+						return editObject.id == history.FirstId;
 					}).AddBelongs(addBelong.Level);
 				}
 				foreach (EffectParams action in history.Members)
@@ -599,7 +599,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (TeamEntry history in barLines2[pendingIndex].histories.OrderByDescending(history => history.Rank))
 			{
-				if (history.Members.Any(action => action.Actor == HistoryType.Remove))
+				if (history.Members.Any(action => action.Actor == EditCommand.Delete))
 				{
 					EditObjectRemove(history.FirstId, history.Rank, history.SecondId, history.Stage);
 				}
@@ -628,7 +628,7 @@ public partial class Field : MonoBehaviour
 	{
 		// Redraw runs only if at least one action is not Save. Save actions are handled separately
 		// at the end of the method.
-		if (history.Members.Any(action => action.Actor != HistoryType.Save))
+		if (history.Members.Any(action => action.Actor != EditCommand.Select))
 		{
 			// Rank ranges select the object kind: 100s field sides, 200s rails (Rank - 200 is the
 			// rail index), 300s art rails, 450 lasers, 500..520 events, 600..799 notes.
@@ -664,7 +664,7 @@ public partial class Field : MonoBehaviour
 			}
 			else if (history.Rank == Edit.BelongsCodes.BelongsCode450)
 			{
-				if (lasers.Any(laser => laser.ID == history.FirstId))
+				if (lasers.Any(laser => laser.laserId == history.FirstId))
 				{
 					EditLaser laser = DoLaser(history.FirstId, history.Rank, history.SecondId);
 					laser.OrderBy();
@@ -675,7 +675,7 @@ public partial class Field : MonoBehaviour
 			{
 				Edit.Event evn = events.FirstOrDefault(editObject =>
 				{
-					return editObject.EditType == history.Rank && editObject.ID == history.FirstId;
+					return editObject.belongs == history.Rank && editObject.id == history.FirstId;
 				});
 
 				if (evn != null)
@@ -694,7 +694,7 @@ public partial class Field : MonoBehaviour
 					// Returning here also skips the Save handling below for this history.
 					return;
 				}
-				if (history.Members.Any(action => action.Actor == HistoryType.Insert))
+				if (history.Members.Any(action => action.Actor == EditCommand.Create))
 				{
 					if (tmp.IsChild)
 					{
@@ -706,11 +706,11 @@ public partial class Field : MonoBehaviour
 					}
 				}
 				UpdateNoteX(tmp);
-				if (history.Members.Any(action => action.Actor == HistoryType.EndNote))
+				if (history.Members.Any(action => action.Actor == EditCommand.CreateParent))
 				{
 					// An EndNote action relinks the head note with its end note in both directions
 					// before the long trail is redrawn.
-					Edit.Note end = DoEndNote(tmp.EndID);
+					Edit.Note end = DoEndNote(tmp.id);
 					tmp.Child = end;
 					tmp.Child.IsChild = true;
 					tmp.Child.Parent = tmp;
@@ -723,27 +723,27 @@ public partial class Field : MonoBehaviour
 					{
 						// A child note whose parent link was lost is relinked through HeadID
 						// before Update.
-						tmp.Parent = DoNote(tmp.HeadID);
+						tmp.Parent = DoNote(tmp.belongsId);
 					}
 					tmp.Update(true);
 					RedrawLongTrails();
 				}
                 else
 				{
-					if(tmp.IsLong)
+					if(tmp.HasAnother())
 						RedrawLongTrails();
 				}
 
 			}
 		}
-		if (history.Members.Any(action => action.Actor == HistoryType.Save))
+		if (history.Members.Any(action => action.Actor == EditCommand.Select))
 		{
 			if (400 <= history.Rank && history.Rank < 500)
 			{
 				List<Edit.Item> tmps = DoItems(history.Rank);
-				if (tmps.Any(tmp => tmp.Type == tmp.preType))
+				if (tmps.Any(tmp => tmp.type == tmp.belongs))
 				{
-					InstantiateItem(tmps.FirstOrDefault(tmp => tmp.Type == tmp.preType));
+					InstantiateItem(tmps.FirstOrDefault(tmp => tmp.type == tmp.belongs));
 				}
 			}
 		}

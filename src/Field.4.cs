@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Edit;
+using static Edit;
 using OPS.Obfuscator.Attribute;
 using System;
 using System.Collections.Generic;
@@ -276,7 +276,7 @@ public partial class Field : MonoBehaviour
                     next.SetCurve(1);
                 }
 
-                if (point.isForSlide)
+                if (point.IsSelected)
                 {
                     UnSelectPoint(point);
                 }
@@ -329,7 +329,7 @@ public partial class Field : MonoBehaviour
                 droppedPoints.Clear();
                 artLane[0].DeleteLane();
 
-                if (dev == artLane[0].belongs - 300)
+                if (modeArt == artLane[0].belongs - 300)
                 {
                     artLane[0].Select();
                     movedPoints.Add(artLane[0]);
@@ -338,7 +338,7 @@ public partial class Field : MonoBehaviour
 
                 ReDrawArtRail(artRailObj);
             }
-            else if (artLane.Any(PredicateCache.Instance.IsPointEnabledFlag))
+            else if (artLane.Any(p => p.IsSelected))
             {
                 movedPoints.Clear();
                 droppedPoints.Clear();
@@ -356,7 +356,7 @@ public partial class Field : MonoBehaviour
         else if (belongs >= 400 && belongs < 450)
         {
             Item itemPoint = this.DoItem(id, belongs);
-            Destroy(itemPoint.itemObject);
+            Destroy(itemPoint.pointCube);
             this.DoItems(belongs).Remove(itemPoint);
             editObjects.Remove(itemPoint);
             return;
@@ -456,7 +456,7 @@ public partial class Field : MonoBehaviour
                     obj.AddType(-action.Level);
                     // For the other item groups only the sprite changes, chosen from the restored
                     // type and level.
-                    obj.item.Init(sprites.GetSprite(obj.type, obj.level, obj.frameOffset), obj.type);
+                    obj.CubeView.Init(sprites.GetSprite(obj.type, obj.level, obj.ex), obj.type);
                 }
 
                 return;
@@ -478,7 +478,7 @@ public partial class Field : MonoBehaviour
                     (obj.belongs >= BelongsCodes.BelongsDonut && obj.belongs <= BelongsCodes.BelongsBlossom))
                 {
                     obj.AddLevel(-action.Level);
-                    obj.item.Init(sprites.GetSprite(obj.type, obj.level, obj.frameOffset), obj.type);
+                    obj.CubeView.Init(sprites.GetSprite(obj.type, obj.level, obj.ex), obj.type);
                 }
                 else if (obj.belongs == BelongsCodes.BelongsCode450)
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Edit;
+using static Edit;
 using OPS.Obfuscator.Attribute;
 using UnityEngine;
 
@@ -78,7 +78,7 @@ public partial class Field : MonoBehaviour
 				item.AddType(action.Level);
 				// The sprite is rebuilt from type, level and variant after the change, so the view
 				// matches the new type.
-				item.view.Init(sprites.GetSprite(item.type, item.level, item.variant), item.type);
+				item.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
 			}
 			return;
 		}
@@ -96,7 +96,7 @@ public partial class Field : MonoBehaviour
 			if (BelongsCodes.BelongsPudding <= item.belongs && item.belongs <= BelongsCodes.BelongsClover || BelongsCodes.BelongsDonut <= item.belongs && item.belongs <= BelongsCodes.BelongsBlossom)
 			{
 				item.AddLevel(action.Level);
-				item.view.Init(sprites.GetSprite(item.type, item.level, item.variant), item.type);
+				item.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
 			}
 			else if (item.belongs == BelongsCodes.BelongsCode450)
 			{
@@ -149,10 +149,10 @@ public partial class Field : MonoBehaviour
 			editObjects.First((EditObject a) => a.id == id).AddGrandSize(action.Level);
 			return;
 		case EditCommand.AddGrandChildEaseZ:
-			editObjects.First((EditObject a) => a.id == id).childGrandEaseZ += action.Level;
+			editObjects.First((EditObject a) => a.id == id).grandEaseZ += action.Level;
 			return;
 		case EditCommand.AddGrandChildEaseX:
-			editObjects.First((EditObject a) => a.id == id).childGrandEaseX += action.Level;
+			editObjects.First((EditObject a) => a.id == id).grandEaseX += action.Level;
 			return;
 		case EditCommand.AddExtraUpperXValue:
 			editObjects.First((EditObject a) => a.id == id).AddEXUpperXValue(action.Level);
@@ -375,39 +375,39 @@ public partial class Field : MonoBehaviour
 	{
 		if (belongs == BelongsCodes.BelongsCode300)
 		{
-			return RailGroups[0].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[0].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode301)
 		{
-			return RailGroups[1].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[1].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode302)
 		{
-			return RailGroups[2].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[2].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode303)
 		{
-			return RailGroups[3].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[3].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode304)
 		{
-			return RailGroups[4].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[4].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode305)
 		{
-			return RailGroups[5].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[5].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode306)
 		{
-			return RailGroups[6].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[6].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode307)
 		{
-			return RailGroups[7].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[7].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		if (belongs == BelongsCodes.BelongsCode308)
 		{
-			return RailGroups[8].FirstOrDefault((ArtRail a) => a.id == bid)?.Points;
+			return RailGroups[8].FirstOrDefault((ArtRail a) => a.Id == bid)?.Points;
 		}
 		return null;
 	}
@@ -419,7 +419,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[0])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -429,7 +429,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[1])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -439,7 +439,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[2])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -449,7 +449,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[3])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -459,7 +459,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[4])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -469,7 +469,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[5])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -479,7 +479,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[6])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -489,7 +489,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[7])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -499,7 +499,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in RailGroups[8])
 			{
-				if (item.id == bid)
+				if (item.Id == bid)
 				{
 					return item;
 				}
@@ -563,9 +563,9 @@ public partial class Field : MonoBehaviour
     [NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     private Note DoEndNote(Guid bid)
 	{
-		if (notes.Any((Note a) => a.bid == bid))
+		if (notes.Any((Note a) => a.belongsId == bid))
 		{
-			return notes.First((Note a) => a.bid == bid);
+			return notes.First((Note a) => a.belongsId == bid);
 		}
 		return null;
 	}
@@ -782,7 +782,7 @@ public partial class Field : MonoBehaviour
 		{
 			foreach (var item in lasers)
 			{
-				if (item.id == bid)
+				if (item.laserId == bid)
 				{
 					return item;
 				}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
-using UniJSON;
 using OPS.Obfuscator.Attribute;
 
 using Point = Edit.Point;
@@ -16,7 +15,7 @@ public partial class Field : MonoBehaviour
         // The result is null when DoLaser finds no group.
         var yourEditLaser = DoLaser(id, belongs, bid);
         if (yourEditLaser != null)
-            return yourEditLaser.Lasers.First(x => x.uniqueId == id);
+            return yourEditLaser.Lasers.First(x => x.id == id);
         return null;
     }
 
@@ -65,12 +64,12 @@ public partial class Field : MonoBehaviour
         rightMeshVertices.Clear();
 
         foreach (var point in this.leftPoints) {
-            foreach (var item in point.visualPoints) {
+            foreach (var item in point.LanePoints) {
                 leftMeshVertices.Add(item);
             }
         }
         foreach (var point in this.rightPoints) {
-            foreach (var item in point.visualPoints) {
+            foreach (var item in point.LanePoints) {
                 rightMeshVertices.Add(item);
             }
         }
@@ -95,8 +94,8 @@ public partial class Field : MonoBehaviour
 
             // Last throws when no left or right point lies at or before currZ. These flags apply
             // to every segment added at this z.
-            gardL = this.leftPoints.Last(x => x.z <= currZ).gard;
-            gardR = this.rightPoints.Last(x => x.z <= currZ).gard;
+            gardL = this.leftPoints.Last(x => x.z <= currZ).guard;
+            gardR = this.rightPoints.Last(x => x.z <= currZ).guard;
             relativeXL = this.leftPoints.Last(x => x.z <= currZ).relativeX;
             relativeXR = this.rightPoints.Last(x => x.z <= currZ).relativeX;
 

@@ -211,7 +211,7 @@ public partial class Field : MonoBehaviour
             // and the first mismatch ends the scan; the sorted copy replaces the stored side list.
             if (points[i].GetZ() > points[i + 1].GetZ())
             {
-                points[i].OrderChange(true);
+                points[i].Update(true);
 
                 // This sort by z is replaced right after by a sort on x for the stored list.
                 points = points.OrderBy(p => p.GetZ()).ToList();
@@ -259,18 +259,18 @@ public partial class Field : MonoBehaviour
                 }
             }
 
-            if (points[i].dirty)
+            if (points[i].NeedsRedraw)
             {
                 // 最初
                 if (i == 0)
                 {
                     // The first point is pinned to z 0 and x 0 whenever it is redrawn.
-                    points[i].zPos = 0;
-                    points[i].originX = 0;
+                    points[i].z = 0;
+                    points[i].x = 0;
                 }
 
                 // オブジェクトが無かったら生成する
-                if (points[i].mainObject == null)
+                if (points[i].pointCube == null)
                 {
                     // The cube prefab follows the curve state and is rebuilt only when that state
                     // flips; a guard change alone just recolours.
@@ -330,11 +330,11 @@ public partial class Field : MonoBehaviour
                 }
 
                 // 現状をみて左右のファールを作り直す
-                if (points[i].sideOffset != 0)
+                if (points[i].relativeX != 0)
                 {
                     if (points[i].ChildPoints.Count == 0)
                     {
-                        Edit.Point added = new Edit.Point(points[i].zPos, points[i].xPos + points[i].sideOffset, points[i].guard, points[i].active, 1, 1, 0, 0);
+                        Edit.Point added = new Edit.Point(points[i].z, points[i].x + points[i].relativeX, points[i].guard, points[i].line, 1, 1, 0, 0);
                         added.CreatePointCube(curvePrefab);
                         added.PositionPointCube();
                         points[i].ChildPoints.Add(added);
@@ -343,7 +343,7 @@ public partial class Field : MonoBehaviour
                     {
                         points[i].ChildPoints[0].SetZ(points[i].GetZ());
                         // x 移設
-                        points[i].ChildPoints[0].SetX(points[i].GetX() + points[i].sideOffset);
+                        points[i].ChildPoints[0].SetX(points[i].GetX() + points[i].relativeX);
                         points[i].ChildPoints[0].PositionPointCube();
                     }
                 }
@@ -357,8 +357,8 @@ public partial class Field : MonoBehaviour
                 if (points[i].curve != 1 && i != 0 && i != cnt - 1)
                 {
                     // z=0ではなく、曲線の長さからいい感じに曲線をスケールさせたい
-                    int zz = points[i + 1].zPos - points[i - 1].zPos;
-                    int xx = Mathf.Abs(points[i + 1].xPos - points[i - 1].xPos);
+                    int zz = points[i + 1].z - points[i - 1].z;
+                    int xx = Mathf.Abs(points[i + 1].x - points[i - 1].x);
                     points[i].curve = Mathf.Clamp(zz / 4 + xx / 4, 5, MAX_FIELD_X);
                 }
 
@@ -375,9 +375,9 @@ public partial class Field : MonoBehaviour
                 {
                     points[i].DrawOneFieldLane(points[i + 1], points[i + 1], GetLaneMaterial(points[i]), Color.white);
                 }
-                points[i].dirty = false;
+                points[i].NeedsRedraw = false;
             }
-            else if (i != cnt - 1 && points[i + 1].dirty)
+            else if (i != cnt - 1 && points[i + 1].NeedsRedraw)
             {
                 if (points[i + 1].curve != 1)
                 {
@@ -395,15 +395,15 @@ public partial class Field : MonoBehaviour
         }
 
         // 末端判定
-        if (!points.Last().HasMainObj())
+        if (!points.Last().pointCube)
         {
             points.Last().CreatePointCube(pointPrefab);
         }
 
         // リスト書き換えているので最初に戻す
-        foreach (var item in points.Where(p => p.isSelected))
+        foreach (var item in points.Where(p => p.IsSelected))
         {
-            item.OrderChange(false);
+            item.Update(false);
         }
 
         if (side == "CENTER") CurrentRedrawField(false);
@@ -424,7 +424,7 @@ public partial class Field : MonoBehaviour
         return laneMaterial;
     }
 
-    public static Vector3 GetPosition(int z, int x, int y = 1)
+    public static Vector3 GetPosition(int z, int x = 0, int y = 1)
     {
         return new Vector3(x, y, (z * KANGEKI.EDIT_ZZ));
     }
@@ -489,13 +489,13 @@ public partial class Field : MonoBehaviour
     /// </summary>
     private TeamEntry InsertFieldPoint(Edit.Point target)
     {
-        if (target.zPos <= 0)
+        if (target.z <= 0)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_MINUSZ, "Point", EditLog.ActionKind.INSERT);
             PlaySE(SoundEffect.Failed);
             return null;
         }
-        else if (MAX_FIELD_Z <= target.zPos)
+        else if (MAX_FIELD_Z <= target.z)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_LIMITZ, "Point", MAX_FIELD_Z, EditLog.ActionKind.INSERT);
             PlaySE(SoundEffect.Failed);
@@ -506,7 +506,7 @@ public partial class Field : MonoBehaviour
 
         List<Edit.Point> points = CurrentFieldPoints();
         // index=0にはなりえない
-        int index = points.FindIndex(p => p.GetZ() > target.zPos);
+        int index = points.FindIndex(p => p.GetZ() > target.z);
         points.Insert(index, target);
         editObjects.Add(target);
 
@@ -520,7 +520,7 @@ public partial class Field : MonoBehaviour
     private List<TeamEntry> DeleteFieldPoint(Edit.Point target)
     {
         // 指定座標0は消せない、
-        if (target.zPos == 0)
+        if (target.z == 0)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_ZZERO, "Point", EditLog.ActionKind.DELETE);
             PlaySE(SoundEffect.Failed);
@@ -541,7 +541,7 @@ public partial class Field : MonoBehaviour
                 points[index + 1].SetCurve(1);
                 eh.Add(points[index + 1].CreateHistory(EditCommand.ToggleCurve, 0, 0, false, 0));
             }
-            if (points[index].isSelected) UnSelectPoint(points[index]);
+            if (points[index].IsSelected) UnSelectPoint(points[index]);
             eh.Add(points[index].CreateHistory(EditCommand.Delete, 0, 0, false, 0));
 
             // この行に入る前にdeleteのundoを突っ込んでおかなきゃだめ
@@ -574,7 +574,7 @@ public partial class Field : MonoBehaviour
             PlaySE(SoundEffect.Failed);
             return new List<TeamEntry>();  // 出て行け～
         }
-        Debug.Log(string.Format("point.z[{0}] index[{1}]", point.zPos, index));
+        Debug.Log(string.Format("point.z[{0}] index[{1}]", point.z, index));
 
         List<TeamEntry> ehlist = new List<TeamEntry>();
         // 曲線に切り替え

@@ -21,14 +21,14 @@ public partial class Field : MonoBehaviour
             case "LEFT":
                 for (int i = 0; i < leftPoints.Count; i++)
                 {
-                    Destroy(leftPoints[i].CubeObject);
+                    Destroy(leftPoints[i].pointCube);
                 }
                 isSelecting = false;
                 break;
             case "RIGHT":
                 for (int i = 0; i < rightPoints.Count; i++)
                 {
-                    Destroy(rightPoints[i].CubeObject);
+                    Destroy(rightPoints[i].pointCube);
                 }
                 endPointPlaced = false;
                 break;
@@ -323,7 +323,7 @@ public partial class Field : MonoBehaviour
             note.CreateChildCube(noteOffPrefab);
         }
         // The tail cube never uses the EX look, because it is passed false.
-        note.Child.CubeView.InitNoteColor(GetNoteColor(note.Belongs), false);
+        note.Child.CubeView.InitNoteColor(GetNoteColor(note.belongs), false);
 
         // The head is deselected and the new tail selected, so the drag moves the end and not the
         // start.
@@ -359,10 +359,10 @@ public partial class Field : MonoBehaviour
             }
         }
         // The head and its tail share the colour of their belongs code.
-        note.CubeView.InitNoteColor(GetNoteColor(note.GetBelongs()), note.IsEx);
+        note.CubeView.InitNoteColor(GetNoteColor(note.GetBelongs()), note.ex);
         if (withChild)
         {
-            note.Child.CubeView.InitNoteColor(GetNoteColor(note.GetBelongs()), note.IsEx);
+            note.Child.CubeView.InitNoteColor(GetNoteColor(note.GetBelongs()), note.ex);
         }
         //回転
         if (note.IsSide())
@@ -376,7 +376,7 @@ public partial class Field : MonoBehaviour
             }
         }
 
-        if (note.IsEx) {
+        if (note.ex) {
             note.SetEX(true);
         }
     }
@@ -403,7 +403,7 @@ public partial class Field : MonoBehaviour
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private void UpdateNoteX(Edit.Note note)
     {
-        note.BaseX = GetLaneX(note.Z, note.Belongs);
+        note.BaseX = GetLaneX(note.z, note.belongs);
         note.PositionPointCube();
     }
 
@@ -484,12 +484,12 @@ public partial class Field : MonoBehaviour
             // selected without its head is not copied.
             if (!note.IsChild)
             {
-                Edit.Note note1 = new Edit.Note(note.Z, note.BaseX, note.IsEx, note.Param1, note.Param2, note.Param3, note.Belongs);
+                Edit.Note note1 = new Edit.Note(note.z, note.BaseX, note.ex, note.width, note.height, note.rotation, note.belongs);
                 if (note.Child != null)
                 {
                     // The copied tail takes Param3 from the head, not from its own Param3.
-                    Edit.Note note2 = new Edit.Note(note.Child.Z, note.Child.BaseX, note.Child.IsEx, note.Child.Param1, note.Child.Param2, note.Param3, note.Child.Belongs);
-                    note2.ParentId = note1.Id;
+                    Edit.Note note2 = new Edit.Note(note.Child.z, note.Child.BaseX, note.Child.ex, note.Child.width, note.Child.height, note.rotation, note.Child.belongs);
+                    note2.belongsId = note1.id;
                     note2.IsChild = true;
                     note1.Child = note2;
                 }
@@ -502,7 +502,7 @@ public partial class Field : MonoBehaviour
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
-    private void PasteNotes(int z, bool mirror, int mirrorMode)
+    private void PasteNotes(int z, bool mirror, int mirrorMode = 0)
     {
         if (selectedNotes.Count == 0) 
         {
@@ -524,7 +524,7 @@ public partial class Field : MonoBehaviour
         List<Edit.Note> selected = new List<Edit.Note>();
 
         // Empty input was rejected above, so Min always has an element.
-        int minZ = selectedNotes.Min(note => note.Z);
+        int minZ = selectedNotes.Min(note => note.z);
         int successCount = 0;
 
 
@@ -533,9 +533,9 @@ public partial class Field : MonoBehaviour
         foreach (var base_a in selectedNotes)
         {
 
-            int pasteZ = z + base_a.Z - minZ;
+            int pasteZ = z + base_a.z - minZ;
             // 正鏡像: どちらを使うか
-            int belongs = mirror ? (mirrorMode == 3 ? base_a.MirrorBelongs() : base_a.Mirror6Belongs()) : base_a.Belongs;
+            int belongs = mirror ? (mirrorMode == 3 ? base_a.MirrorBelongs() : base_a.Mirror6Belongs()) : base_a.belongs;
 
             //ペースト可能かを判定
 
@@ -547,7 +547,7 @@ public partial class Field : MonoBehaviour
             {
                 pastable = true;
             }
-            else if (GetOnLine(belongs - Edit.BelongsCodes.BelongsLane1, pasteZ) && (base_a.Child == null || GetOnLine(belongs - Edit.BelongsCodes.BelongsLane1, z + base_a.Child.Z - minZ))) //ライン上にペーストできる
+            else if (GetOnLine(belongs - Edit.BelongsCodes.BelongsLane1, pasteZ) && (base_a.Child == null || GetOnLine(belongs - Edit.BelongsCodes.BelongsLane1, z + base_a.Child.z - minZ))) //ライン上にペーストできる
             {
                 pastable = true;
             }
@@ -555,14 +555,14 @@ public partial class Field : MonoBehaviour
             if (pastable)
             {
                 //.貼り付け
-                Edit.Note instance = new Edit.Note(pasteZ, GetLaneX(pasteZ, belongs), base_a.IsEx, base_a.Param1, base_a.Param2, base_a.Param3, belongs);
+                Edit.Note instance = new Edit.Note(pasteZ, GetLaneX(pasteZ, belongs), base_a.ex, base_a.width, base_a.height, base_a.rotation, belongs);
                 if (base_a.Child != null)
                 {
                     // The tail takes the head's mirrored belongs, not its own Belongs, so the pair
                     // stays on one lane.
-                    Edit.Note ins = new Edit.Note(z + base_a.Child.Z - minZ, GetLaneX(z + base_a.Child.Z - minZ, belongs), base_a.Child.IsEx, base_a.Child.Param1, base_a.Child.Param2, base_a.Child.Param3, belongs);
+                    Edit.Note ins = new Edit.Note(z + base_a.Child.z - minZ, GetLaneX(z + base_a.Child.z - minZ, belongs), base_a.Child.ex, base_a.Child.width, base_a.Child.height, base_a.Child.rotation, belongs);
                     ins.IsChild = true;
-                    ins.ParentId = instance.Id;
+                    ins.belongsId = instance.id;
 
                     instance.Child = ins;
                     ins.Parent = instance;
@@ -631,7 +631,7 @@ public partial class Field : MonoBehaviour
             // recorded as its own AddZ entry.
             note.AddZ(step);
             hists.Add(note.CreateHistory(EditCommand.AddZ, step));
-            note.BaseX = GetLaneX(note.Z, note.Belongs);
+            note.BaseX = GetLaneX(note.z, note.belongs);
             note.PositionPointCube();
         }
 
@@ -648,7 +648,7 @@ public partial class Field : MonoBehaviour
 
         // Every long-note head and tail that IsLongNote matches is collected first. They are
         // unlinked in a second loop so that notes is not changed while it is being enumerated.
-        foreach (var n in notes.Where(n => n.IsLongNote()))
+        foreach (var n in notes.Where(n => n.HasAnother()))
         {
             invalid.Add(n);
         }
@@ -737,7 +737,7 @@ public partial class Field : MonoBehaviour
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private void RedrawLongTrails()
     {
-        foreach (var note in notes.Where(note => note.IsLongNote()))
+        foreach (var note in notes.Where(note => note.HasAnother()))
         { //レーンを再生成して描写
             if (note.NeedsRedraw)
             {
@@ -748,13 +748,13 @@ public partial class Field : MonoBehaviour
                     // The child is marked as done, so the pair is not rebuilt a second time in
                     // this pass.
                     note.Child.NeedsRedraw = false;
-                    note.LanePoints.Add(new Vector3(note.BaseX, 0f, note.Z));
+                    note.LanePoints.Add(new Vector3(note.BaseX, 0f, note.z));
                     // The trail runs from the head, through the lane's mesh vertices beyond the
                     // head's Z, to the tail. When the tail is redrawn, the parent's trail is
                     // rebuilt.
-                    note.LanePoints.AddRange(GetLanePositions(note.Belongs).Where(o => note.Z < o.z).ToList());
-                    note.LanePoints.Add(new Vector3(note.Child.BaseX, 0f, note.Child.Z));
-                    note.DrawOneFieldLane(longTrailMaterial, GetNoteColor(note.Belongs));
+                    note.LanePoints.AddRange(GetLanePositions(note.belongs).Where(o => note.z < o.z).ToList());
+                    note.LanePoints.Add(new Vector3(note.Child.BaseX, 0f, note.Child.z));
+                    note.DrawOneFieldLane(longTrailMaterial, GetNoteColor(note.belongs));
                 }
                 else if (note.IsChild)
                 {
@@ -762,10 +762,10 @@ public partial class Field : MonoBehaviour
                     if (s == null) continue;
                     s.LanePoints.Clear();
                     s.DeleteLane();
-                    s.LanePoints.Add(new Vector3(s.BaseX, 0f, s.Z));
-                    s.LanePoints.AddRange(GetLanePositions(s.Belongs).Where(o => s.Z < o.z).ToList());
-                    s.LanePoints.Add(new Vector3(note.BaseX, 0f, note.Z));
-                    s.DrawOneFieldLane(longTrailMaterial, GetNoteColor(s.Belongs));
+                    s.LanePoints.Add(new Vector3(s.BaseX, 0f, s.z));
+                    s.LanePoints.AddRange(GetLanePositions(s.belongs).Where(o => s.z < o.z).ToList());
+                    s.LanePoints.Add(new Vector3(note.BaseX, 0f, note.z));
+                    s.DrawOneFieldLane(longTrailMaterial, GetNoteColor(s.belongs));
                 }
                 else
                 {
@@ -820,7 +820,7 @@ public partial class Field : MonoBehaviour
     /// <summary>
     /// Reports whether z lies on a lane's drawn extent. An exact match with a rail point counts.
     /// Otherwise the first point at or beyond z is found, and the segment leading to it counts only
-    /// if the point before it has iscurve set. A z before the first point (index 0) or past the
+    /// if the point before it draws a line. A z before the first point (index 0) or past the
     /// last point (no match, index -1) is off the lane.
     /// </summary>
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -836,7 +836,7 @@ public partial class Field : MonoBehaviour
         // Index 0 means z comes before the lane starts, so there is no preceding point to test.
         if (index < 1) return false;
 
-        return line[index - 1].iscurve;
+        return line[index - 1].line;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -897,7 +897,7 @@ public partial class Field : MonoBehaviour
         {
             // When leaving note mode, notes stay visible only if the global viewNotes setting is
             // on.
-            if (!EditUI.viewNotes)      //ノーツ入力な描写の有効化
+            if (!Field.viewingNotes)      //ノーツ入力な描写の有効化
             {
                 SetActiveNotes(false); //ノーツ描写
             }

@@ -42,7 +42,7 @@ public partial class Field : MonoBehaviour
         {
             // The index is read before the move so the history records where the point sat in its
             // rail.
-            var index = DoPoints(point.lane, point.railIndex).IndexOf(point);
+            var index = DoPoints(point.belongs, point.belongsId).IndexOf(point);
             switch (arrow)
             {
                 case "UP":
@@ -60,7 +60,7 @@ public partial class Field : MonoBehaviour
         AddHistories(historics);
         // Only rails holding a point that reports it can move are redrawn, which skips untouched
         // rails.
-        foreach (var rail in CurrentArtRails().Where(rail => rail.Points.Any(point => point.CheckMoveEnable())))
+        foreach (var rail in CurrentArtRails().Where(rail => rail.Points.Any(point => point.IsSelected)))
             ReDrawArtRail(rail);
         PlaySE(SoundEffect.Move);
     }
@@ -73,8 +73,8 @@ public partial class Field : MonoBehaviour
         var rail = FindSelectingArtRailObj();
         if (rail != null)
         {
-            var point = new Edit.Point(z, x, false, true, 1, 1, 0, rail.Points[0].lane);
-            point.railIndex = rail.Id;
+            var point = new Edit.Point(z, x, false, true, 1, 1, 0, rail.Points[0].belongs);
+            point.belongsId = rail.Id;
             point.SetArt();
             editObjects.Add(point);
 
@@ -134,7 +134,7 @@ public partial class Field : MonoBehaviour
                 CurrentArtRails().Remove(rail);
                 return list;
             }
-            if (point.isSelect)
+            if (point.IsSelected)
                 UnSelectArtRail(point);
 
             var index = rail.Points.IndexOf(point);
@@ -222,7 +222,7 @@ public partial class Field : MonoBehaviour
         foreach (var rail in raillist)
             foreach (var point in rail.Points)
             {
-                var index = DoPoints(point.lane, point.railIndex).IndexOf(point);
+                var index = DoPoints(point.belongs, point.belongsId).IndexOf(point);
                 list.Add(point.CreateHistory(EditCommand.Delete, 0, 0, false, index));
             }
         foreach (var rail in raillist)
@@ -234,7 +234,7 @@ public partial class Field : MonoBehaviour
                 hcount++;
             }
             Destroy(rail.Container);
-            RailGroups[editWorld].Remove(rail);
+            RailGroups[modeArt].Remove(rail);
         }
         AddHistories(list);
         PrintLog(EditLog.MessageKey.ACTION_SUCCESS, "Art point", hcount, EditLog.ActionKind.DELETE);
@@ -309,7 +309,7 @@ public partial class Field : MonoBehaviour
         // listed twice.
         foreach (var rail in raillist)
             foreach (var point in rail.Points)
-                if (!point.isSelect)
+                if (!point.IsSelected)
                     droppedPoints.Add(point);
 
         foreach (var point in droppedPoints)
@@ -347,12 +347,12 @@ public partial class Field : MonoBehaviour
         artRailsCache.Clear();
         foreach (var rail in raillist)
         {
-            var newrail = new ArtRail(artColors[editWorld], null);
+            var newrail = new ArtRail(artColors[modeArt], null);
             foreach (var point in rail.Points)
             {
                 // Clipboard points keep shape, offset and curve but take lane 0 and no rail
                 // object; the paste gives them a lane and object.
-                var clip = new Edit.Point(point.gridZ, point.gridX, point.floorOffset, point.isAltered, point.curve, 1, 0, 0);
+                var clip = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, 1, 0, 0);
                 newrail.Points.Add(clip);
                 clipboardCount++;
             }
@@ -387,7 +387,7 @@ public partial class Field : MonoBehaviour
         // Target.z 400 lands at 400 to 430.
         var minZ = 99999999;
         foreach (var rail in artRailsCache)
-            minZ = Mathf.Min(minZ, rail.Points.Min(point => point.gridZ));
+            minZ = Mathf.Min(minZ, rail.Points.Min(point => point.z));
 
         var addValueX = Target.z - minZ;
         var hdata = new List<TeamEntry>();
@@ -396,18 +396,18 @@ public partial class Field : MonoBehaviour
         foreach (var rail in artRailsCache)
         {
             count = 0;
-            var newrail = new ArtRail(artColors[editWorld], new GameObject());
+            var newrail = new ArtRail(artColors[modeArt], new GameObject());
             foreach (var point in rail.Points)
             {
                 // Mirroring negates X around 0 before the point is built.
-                var mirrorX = mirror ? point.gridX * -1 : point.gridX;
-                // Pasted points use lane editWorld + 300.
-                var apoint = new Edit.Point(addValueX + point.gridZ, mirrorX, point.floorOffset, point.isAltered, point.curve, 1, 0, editWorld + 300);
-                apoint.railIndex = newrail.Id;
+                var mirrorX = mirror ? point.x * -1 : point.x;
+                // Pasted points use lane modeArt + 300.
+                var apoint = new Edit.Point(addValueX + point.z, mirrorX, point.guard, point.line, point.curve, 1, 0, modeArt + 300);
+                apoint.belongsId = newrail.Id;
                 apoint.SetArt();
                 apoint.CreatePointCube(pointPrefab);
                 apoint.PositionPointCube();
-                apoint.SetPointColor(artColors[editWorld]);
+                apoint.SetPointColor(artColors[modeArt]);
                 apoint.Scale(currentPointScale);
                 newrail.Points.Add(apoint);
                 editObjects.Add(apoint);
@@ -418,7 +418,7 @@ public partial class Field : MonoBehaviour
             raillist.Add(newrail);
             ReDrawArtRail(newrail);
         }
-        RailGroups[editWorld].AddRange(raillist);
+        RailGroups[modeArt].AddRange(raillist);
         AddHistories(hdata);
         // The pasted points become the selection so they can be moved right away.
         foreach (var rail in raillist)
@@ -447,14 +447,14 @@ public partial class Field : MonoBehaviour
         var hCount = 0;
         foreach (var point in movedPoints.Concat(droppedPoints))
         {
-            var horigin = point.gridX;
+            var horigin = point.x;
             point.Mirror(x);
             // The history stores the X change, not the new X, so undo can subtract it.
-            histories.Add(point.CreateHistory(EditCommand.AddX, point.gridX - horigin));
+            histories.Add(point.CreateHistory(EditCommand.AddX, point.x - horigin));
             hCount++;
         }
         AddHistories(histories);
-        foreach (var rail in CurrentArtRails().Where(rail => rail.Points.Any(p => p.CheckMirrorEnable())))
+        foreach (var rail in CurrentArtRails().Where(rail => rail.Points.Any(p => p.IsSelected)))
             ReDrawArtRail(rail);
         PrintLog(EditLog.MessageKey.ACTION_SUCCESS, "Art point", hCount, EditLog.ActionKind.MIRROR);
         PlaySE(SoundEffect.Mirror);
@@ -501,8 +501,8 @@ public partial class Field : MonoBehaviour
                 if (betaTop)
                     foreach (var point in betaRail.Points)
                     {
-                        var npoint = new Edit.Point(point.gridZ, point.gridX, point.floorOffset, point.isAltered, point.curve, point.objNum, point.groupIndex, point.lane);
-                        npoint.railIndex = alphaRail.Id;
+                        var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
+                        npoint.belongsId = alphaRail.Id;
                         // Inserting each beta point at index 0 reverses beta's order, so when both
                         // tops meet, beta's far end becomes the new start of alpha.
                         alphaRail.Points.Insert(0, npoint);
@@ -512,8 +512,8 @@ public partial class Field : MonoBehaviour
                 else if (betaEnd)
                     foreach (var point in betaRail.Points.Reverse<Edit.Point>())
                     {
-                        var npoint = new Edit.Point(point.gridZ, point.gridX, point.floorOffset, point.isAltered, point.curve, point.objNum, point.groupIndex, point.lane);
-                        npoint.railIndex = alphaRail.Id;
+                        var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
+                        npoint.belongsId = alphaRail.Id;
                         alphaRail.Points.Insert(0, npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, 0));
@@ -524,8 +524,8 @@ public partial class Field : MonoBehaviour
                 if (betaTop)
                     foreach (var point in betaRail.Points)
                     {
-                        var npoint = new Edit.Point(point.gridZ, point.gridX, point.floorOffset, point.isAltered, point.curve, point.objNum, point.groupIndex, point.lane);
-                        npoint.railIndex = alphaRail.Id;
+                        var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
+                        npoint.belongsId = alphaRail.Id;
                         alphaRail.Points.Add(npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, alphaRail.Points.Count - 1));
@@ -533,8 +533,8 @@ public partial class Field : MonoBehaviour
                 else if (betaEnd)
                     foreach (var point in betaRail.Points.Reverse<Edit.Point>())
                     {
-                        var npoint = new Edit.Point(point.gridZ, point.gridX, point.floorOffset, point.isAltered, point.curve, point.objNum, point.groupIndex, point.lane);
-                        npoint.railIndex = alphaRail.Id;
+                        var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
+                        npoint.belongsId = alphaRail.Id;
                         alphaRail.Points.Add(npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, alphaRail.Points.Count - 1));
@@ -569,7 +569,7 @@ public partial class Field : MonoBehaviour
 
     void SliceArtRailPoint(Edit.Point point)
     {
-        var prail = DoRailObj(point.lane, point.railIndex);
+        var prail = DoRailObj(point.belongs, point.belongsId);
         var pathlist = prail.Points;
         var index = pathlist.IndexOf(point);
         // A rail can only be split at an interior point; the split point is copied into the new
@@ -582,7 +582,7 @@ public partial class Field : MonoBehaviour
         }
         var historylist = new List<TeamEntry>();
         historylist.Add(point.CreateHistory(EditCommand.Merge, 0, 0, false, 0));
-        var lrail = new ArtRail(artColors[editWorld], new GameObject());
+        var lrail = new ArtRail(artColors[modeArt], new GameObject());
         for (var num = 0; num < pathlist.Count; num++)
         {
             if (num >= index)
@@ -594,10 +594,10 @@ public partial class Field : MonoBehaviour
                     CurrentArtRails().Add(lrail);
                     pathlist[num].DeleteLane();
                 }
-                var lpoint = new Edit.Point(pathlist[num].gridZ, pathlist[num].gridX, pathlist[num].floorOffset, pathlist[num].isAltered, pathlist[num].curve, 1, 0, 0);
+                var lpoint = new Edit.Point(pathlist[num].z, pathlist[num].x, pathlist[num].guard, pathlist[num].line, pathlist[num].curve, 1, 0, 0);
                 lpoint.SetArt();
-                lpoint.railIndex = lrail.Id;
-                lpoint.lane = point.lane;
+                lpoint.belongsId = lrail.Id;
+                lpoint.belongs = point.belongs;
                 lrail.Points.Add(lpoint);
                 editObjects.Add(lpoint);
                 // The new rail's indices start at 0 from the split point, so the history index is
@@ -653,12 +653,12 @@ public partial class Field : MonoBehaviour
         if (movedPoints.Count == 1)
         {
             var p = movedPoints[0];
-            var rail = DoRailObj(p.lane, p.railIndex);
+            var rail = DoRailObj(p.belongs, p.belongsId);
             if (rail.Points.Count == 1)
             {
                 editObjects.Remove(p);
                 p.Delete();
-                DoArtRail(p.lane, rail.Id).Remove(rail);
+                DoArtRail(p.belongs, rail.Id).Remove(rail);
             }
             else
                 p.UnSelect();
@@ -706,68 +706,68 @@ public partial class Field : MonoBehaviour
     private void InstantiateItem(Edit.Item item)
     {
         item.CreatePointCube(itemPrefab);
-        item.cube.Init(sprites.GetSprite(item.type, item.itemIndex, item.imageRotate), item.type);
+        item.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
         // Only the two listed item types get the SetEx look when their image is rotated.
-        if (item.imageRotate)
+        if (item.ex)
             if (item.type == Edit.BelongsCodes.BelongsCode410 || item.type == Edit.BelongsCodes.BelongsCode411)
-                item.cube.SetEx();
+                item.CubeView.SetEx();
         item.SetImageRotateZ();
         item.Scale(currentPointScale);
-        if (item.isSelect)
-            item.cube.Select();
-        if (item.stackNum > 0)
+        if (item.IsSelected)
+            item.CubeView.Select();
+        if (item.children > 0)
         {
             item.Children = new List<Edit.Item>();
             // The loop runs stackNum + 1 times starting at num 0, so the first stack copy sits on
             // the item's own grid cell and offsets grow linearly: stackAddX 2 with stackNum 3
             // gives Z offsets 0, 2, 4 and 6.
-            for (var num = 0; num < item.stackNum + 1; num++)
+            for (var num = 0; num < item.children + 1; num++)
             {
-                var ax = item.stackAddX * num;
-                var ay = item.stackAddY * num;
-                var az = item.stackRandomZ * num;
-                var ar = item.stackRandomX * num;
-                var arz = item.stackRotate * num;
+                var ax = item.childZ * num;
+                var ay = item.childX * num;
+                var az = item.childUpperX * num;
+                var ar = item.childSpeed * num;
+                var arz = item.childSize * num;
                 // The grid Z and X sums feed both the Item fields and the spawn position, so the
                 // copy's data and its object agree before any easing moves it.
-                var stackItem = new Edit.Item(item.gridZ + ax, item.gridX + ay, item.offsetZ + ar, item.offsetX + az, Instantiate(itemPrefab, GetPosition(item.gridZ + ax, item.gridX + ay), Quaternion.identity), item.type, item.imageFlip, item.rotateZ + arz, item.itemIndex);
-                stackItem.objNum = item.objNum;
-                stackItem.toggleVisibility = item.toggleVisibility;
-                stackItem.stackNum = 0;
+                var stackItem = new Edit.Item(item.z + ax, item.x + ay, item.speed + ar, item.upperX + az, Instantiate(itemPrefab, GetPosition(item.z + ax, item.x + ay), Quaternion.identity), item.type, item.horming, item.size + arz, item.level);
+                stackItem.y = item.y;
+                stackItem.rotation = item.rotation;
+                stackItem.children = 0;
                 item.Children.Add(stackItem);
                 // Parenting under the item's object means moving or destroying the item carries
                 // every stack copy with it.
-                stackItem.gameObj.transform.parent = item.gameObj.transform;
-                stackItem.cube = stackItem.gameObj.GetComponent<EditNote>();
-                stackItem.cube.Init(sprites.GetSprite(item.type, item.itemIndex, item.imageRotate), item.type);
+                stackItem.pointCube.transform.parent = item.pointCube.transform;
+                stackItem.CubeView = stackItem.pointCube.GetComponent<EditNote>();
+                stackItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                 stackItem.SetImageRotateZ();
                 stackItem.Scale(currentPointScale);
-                stackItem.cube.SetChildMaterial();
+                stackItem.CubeView.SetChildMaterial();
             }
         }
-        if (item.groupNum > 0)
+        if (item.children2 > 0)
         {
             item.Companions = new List<Edit.Item>();
             // Group copies start at num 1, so the item itself is never duplicated; groupX 3 with
             // groupNum 2 puts companions at +3 and +6 on Z.
-            for (var num = 1; num < item.groupNum + 1; num++)
+            for (var num = 1; num < item.children2 + 1; num++)
             {
-                var gx = item.groupX * num;
-                var gy = item.groupY * num;
-                var gz = item.groupRandomZ * num;
-                var gr = item.groupRandomX * num;
-                var grz = item.groupRotateZ * num;
-                var groupItem = new Edit.Item(item.gridZ + gx, item.gridX + gy, item.offsetZ + gr, item.offsetX + gz, Instantiate(itemPrefab, GetPosition(item.gridZ + gx, item.gridX + gy), Quaternion.identity), item.type, item.imageFlip, item.rotateZ + grz, item.itemIndex);
-                groupItem.objNum = item.objNum;
-                groupItem.toggleVisibility = item.toggleVisibility;
-                groupItem.stackNum = 0;
+                var gx = item.child2Z * num;
+                var gy = item.child2X * num;
+                var gz = item.child2UpperX * num;
+                var gr = item.child2Speed * num;
+                var grz = item.child2Size * num;
+                var groupItem = new Edit.Item(item.z + gx, item.x + gy, item.speed + gr, item.upperX + gz, Instantiate(itemPrefab, GetPosition(item.z + gx, item.x + gy), Quaternion.identity), item.type, item.horming, item.size + grz, item.level);
+                groupItem.y = item.y;
+                groupItem.rotation = item.rotation;
+                groupItem.children = 0;
                 item.Companions.Add(groupItem);
-                groupItem.gameObj.transform.parent = item.gameObj.transform;
-                groupItem.cube = groupItem.gameObj.GetComponent<EditNote>();
-                groupItem.cube.Init(sprites.GetSprite(item.type, item.itemIndex, item.imageRotate), item.type);
+                groupItem.pointCube.transform.parent = item.pointCube.transform;
+                groupItem.CubeView = groupItem.pointCube.GetComponent<EditNote>();
+                groupItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                 groupItem.SetImageRotateZ();
                 groupItem.Scale(currentPointScale);
-                groupItem.cube.SetChildMaterial();
+                groupItem.CubeView.SetChildMaterial();
             }
             // Every stack copy gets its own row of group copies, stored in that copy's Children,
             // so a stack of 3 with a group of 2 adds 4 stack copies and 8 nested group copies.
@@ -775,24 +775,24 @@ public partial class Field : MonoBehaviour
             {
                 var stackItem = item.Children[stackDepth];
                 stackItem.Children = new List<Edit.Item>();
-                for (var num = 1; num < item.groupNum + 1; num++)
+                for (var num = 1; num < item.children2 + 1; num++)
                 {
-                    var gx = item.groupX * num;
-                    var gy = item.groupY * num;
-                    var gz = item.groupRandomZ * num;
-                    var gr = item.groupRandomX * num;
-                    var grz = item.groupRotateZ * num;
-                    var groupItem = new Edit.Item(stackItem.gridZ + gx, stackItem.gridX + gy, stackItem.offsetZ + gr, stackItem.offsetX + gz, Instantiate(itemPrefab, GetPosition(stackItem.gridZ + gx, stackItem.gridX + gy), Quaternion.identity), item.type, stackItem.imageFlip, stackItem.rotateZ + grz, stackItem.itemIndex);
-                    groupItem.objNum = stackItem.objNum;
-                    groupItem.toggleVisibility = item.toggleVisibility;
-                    groupItem.stackNum = 0;
+                    var gx = item.child2Z * num;
+                    var gy = item.child2X * num;
+                    var gz = item.child2UpperX * num;
+                    var gr = item.child2Speed * num;
+                    var grz = item.child2Size * num;
+                    var groupItem = new Edit.Item(stackItem.z + gx, stackItem.x + gy, stackItem.speed + gr, stackItem.upperX + gz, Instantiate(itemPrefab, GetPosition(stackItem.z + gx, stackItem.x + gy), Quaternion.identity), item.type, stackItem.horming, stackItem.size + grz, stackItem.level);
+                    groupItem.y = stackItem.y;
+                    groupItem.rotation = item.rotation;
+                    groupItem.children = 0;
                     stackItem.Children.Add(groupItem);
-                    groupItem.gameObj.transform.parent = stackItem.gameObj.transform;
-                    groupItem.cube = groupItem.gameObj.GetComponent<EditNote>();
-                    groupItem.cube.Init(sprites.GetSprite(item.type, item.itemIndex, item.imageRotate), item.type);
+                    groupItem.pointCube.transform.parent = stackItem.pointCube.transform;
+                    groupItem.CubeView = groupItem.pointCube.GetComponent<EditNote>();
+                    groupItem.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
                     groupItem.SetImageRotateZ();
                     groupItem.Scale(currentPointScale);
-                    groupItem.cube.SetChildMaterial();
+                    groupItem.CubeView.SetChildMaterial();
                 }
             }
         }
@@ -803,14 +803,14 @@ public partial class Field : MonoBehaviour
     {
         // When all four easings are Linear the evenly spaced positions set during creation already
         // hold, so nothing is moved.
-        if (item.stackEasing == CurveEasing.Linear && item.groupEasing == CurveEasing.Linear && item.groupStackEasing == CurveEasing.Linear && item.groupGroupEasing == CurveEasing.Linear)
+        if (item.childEaseZ == CurveEasing.Linear && item.childEaseX == CurveEasing.Linear && item.grandEaseZ == CurveEasing.Linear && item.grandEaseX == CurveEasing.Linear)
             return;
-        if (item.stackNum > 0)
+        if (item.children > 0)
         {
-            float startZ = item.gridZ;
-            float endZ = item.gridZ + item.stackNum * item.stackAddX;
-            float startX = item.gridX;
-            float endX = item.gridX + item.stackNum * item.stackAddY;
+            float startZ = item.z;
+            float endZ = item.z + item.children * item.childZ;
+            float startX = item.x;
+            float endX = item.x + item.children * item.childX;
 
             int num = 1;
             foreach (var sitem in item.Children)
@@ -818,39 +818,39 @@ public partial class Field : MonoBehaviour
                 // Stack copies are placed by progress num / stackNum between the item's cell and
                 // the last copy's cell; with stackNum 4 the fractions are 0.25, 0.5, 0.75 and 1.0.
                 // Z uses stackEasing and X uses groupEasing.
-                var pos = GetPosition(CurveEasing.GetEasingPosition(item.stackEasing, startZ, endZ, (float)num / (float)item.stackNum), CurveEasing.GetEasingPosition(item.groupEasing, startX, endX, (float)num / (float)item.stackNum));
-                sitem.gameObj.transform.position = pos;
-                if (item.groupNum > 0)
+                var pos = GetPosition(CurveEasing.GetEasingPosition(item.childEaseZ, startZ, endZ, (float)num / (float)item.children), CurveEasing.GetEasingPosition(item.childEaseX, startX, endX, (float)num / (float)item.children));
+                sitem.pointCube.transform.position = pos;
+                if (item.children2 > 0)
                 {
                     // Each stack copy's group row is eased from that copy's already eased world
                     // position, not its grid cell, so the group follows the stack curve.
                     float gstartZ = pos.z;
-                    float gendZ = pos.z + item.groupX * item.groupNum;
+                    float gendZ = pos.z + item.child2Z * item.children2;
                     float gstartX = pos.x;
-                    float gendX = pos.x + item.groupY * item.groupNum;
+                    float gendX = pos.x + item.child2X * item.children2;
                     int num2 = 1;
                     foreach (var gsitem in sitem.Children)
                     {
-                        gsitem.gameObj.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.groupStackEasing, gstartZ, gendZ, (float)num2 / (float)item.groupNum), CurveEasing.GetEasingPosition(item.groupGroupEasing, gstartX, gendX, (float)num2 / (float)item.groupNum));
+                        gsitem.pointCube.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.grandEaseZ, gstartZ, gendZ, (float)num2 / (float)item.children2), CurveEasing.GetEasingPosition(item.grandEaseX, gstartX, gendX, (float)num2 / (float)item.children2));
                         num2++;
                     }
                 }
                 num++;
             }
 
-            if (item.groupNum > 0)
+            if (item.children2 > 0)
             {
                 // The companions of the base item are eased from its live transform position,
                 // using the same two group easings as the nested rows.
-                Vector3 spos = item.gameObj.transform.position;
+                Vector3 spos = item.pointCube.transform.position;
                 float gstartZ = spos.z;
-                float gendZ = spos.z + item.groupX * item.groupNum;
+                float gendZ = spos.z + item.child2Z * item.children2;
                 float gstartX = spos.x;
-                float gendX = spos.x + item.groupY * item.groupNum;
+                float gendX = spos.x + item.child2X * item.children2;
                 int num2 = 1;
                 foreach (var gitem in item.Companions)
                 {
-                    gitem.gameObj.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.groupStackEasing, gstartZ, gendZ, (float)num2 / (float)item.groupNum), CurveEasing.GetEasingPosition(item.groupGroupEasing, gstartX, gendX, (float)num2 / (float)item.groupNum));
+                    gitem.pointCube.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.grandEaseZ, gstartZ, gendZ, (float)num2 / (float)item.children2), CurveEasing.GetEasingPosition(item.grandEaseX, gstartX, gendX, (float)num2 / (float)item.children2));
                     num2++;
                 }
             }

@@ -10,7 +10,7 @@ public partial class Field : MonoBehaviour
     [OPS.Obfuscator.Attribute.NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public bool AnySelecting()
     {
-        return editObjects.Any(x => x.IsSelecting());
+        return editObjects.Any(x => x.IsSelected);
     }
 
     [OPS.Obfuscator.Attribute.NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -33,7 +33,7 @@ public partial class Field : MonoBehaviour
         if (editObjects.Any(x => x.IsPoint()))
         {
             List<Edit.Point> points = new List<Edit.Point>();
-            foreach (Edit.Point point in editObjects.Where(x => x.IsSelecting()))
+            foreach (Edit.Point point in editObjects.Where(x => x.IsSelected))
             {
                 points.Add(point);
             }
@@ -89,22 +89,22 @@ public partial class Field : MonoBehaviour
         {
             // The flag is cleared only after the last selected point in the relevant list has been
             // unselected.
-            if (CurrentFieldPoints().Count(x => x.IsSelecting()) == 0)
+            if (CurrentFieldPoints().Count(x => x.IsSelected) == 0)
             {
                 pointSelecting = false;
             }
         }
-        else if (ModeRail())
+        else if (fieldModeCtrl.ModeRail() != -1)
         {
             // In three-rail mode the point flag clears only when the current, alpha and beta rails
             // all have no selection left.
             if (editUI.Mode3Rails())
             {
-                if (CurrentRailPoints().Count(x => x.IsSelecting()) == 0)
+                if (CurrentRailPoints().Count(x => x.IsSelected) == 0)
                 {
-                    if (AlphaRailPoints().Count(x => x.IsSelecting()) == 0)
+                    if (AlphaRailPoints().Count(x => x.IsSelected) == 0)
                     {
-                        if (BetaRailPoints().Count(x => x.IsSelecting()) == 0)
+                        if (BetaRailPoints().Count(x => x.IsSelected) == 0)
                         {
                             pointSelecting = false;
                         }
@@ -113,7 +113,7 @@ public partial class Field : MonoBehaviour
             }
             else
             {
-                if (CurrentRailPoints().Count(x => x.IsSelecting()) == 0)
+                if (CurrentRailPoints().Count(x => x.IsSelected) == 0)
                 {
                     pointSelecting = false;
                 }
@@ -126,7 +126,7 @@ public partial class Field : MonoBehaviour
     [OPS.Obfuscator.Attribute.NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private void UnSelectPoints()
     {
-        foreach (EditObject point in editObjects.Where(x => x.IsSelecting()))
+        foreach (EditObject point in editObjects.Where(x => x.IsSelected))
         {
             point.UnSelect();
         }
@@ -160,7 +160,7 @@ public partial class Field : MonoBehaviour
     private void UnSelectNote(Edit.Note note)
     {
         note.UnSelect();
-        if (!notes.Any(x => x.IsSelecting()))
+        if (!notes.Any(x => x.IsSelected))
         {
             noteSelecting = false;
         }
@@ -171,7 +171,7 @@ public partial class Field : MonoBehaviour
     [OPS.Obfuscator.Attribute.NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private void UnSelectNotes()
     {
-        foreach (Edit.Note note in notes.Where(x => x.IsSelecting()))
+        foreach (Edit.Note note in notes.Where(x => x.IsSelected))
         {
             note.UnSelect();
         }
@@ -185,7 +185,7 @@ public partial class Field : MonoBehaviour
     {
         // This resets every selection flag and both moved and dropped point lists. laserSelecting
         // and eventSelecting are left unchanged.
-        foreach (EditObject editObject in editObjects.Where(x => x.IsSelecting()))
+        foreach (EditObject editObject in editObjects.Where(x => x.IsSelected))
         {
             editObject.UnSelect();
         }
@@ -206,7 +206,7 @@ public partial class Field : MonoBehaviour
         {
             // Only points with division 1, which are plain rather than curve points, are
             // unselected here.
-            foreach (Edit.Point point2 in point.Where(x => x.division == 1))
+            foreach (Edit.Point point2 in point.Where(x => x.curve == 1))
             {
                 point2.UnSelect();
             }
@@ -226,11 +226,11 @@ public partial class Field : MonoBehaviour
             return;
         }
         selectedPoints.Clear();
-        foreach (Edit.Point point in editObjects.Where(x => x.IsSelecting()))
+        foreach (Edit.Point point in editObjects.Where(x => x.IsSelected))
         {
             // Each point is deep-copied so that later edits to the originals do not alter the
             // clipboard.
-            Edit.Point cloneP = new Edit.Point(point.z, point.x, point.firstFlag, point.secondFlag, point.division, point.extra, point.subX, point.belongs);
+            Edit.Point cloneP = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
             selectedPoints.Add(cloneP);
         }
         PrintLog(EditLog.MessageKey.ACTION_SUCCESS, "Point", selectedPoints.Count, EditLog.ActionKind.COPY);
@@ -268,11 +268,11 @@ public partial class Field : MonoBehaviour
             // points land on the opposite side.
             int belongs = mirror ? target.MirrorBelongs() : target.belongs;
             int x = mirror ? -target.x : target.x;
-            int x2 = mirror ? -target.subX : target.subX;
-            Edit.Point paster = new Edit.Point(z + target.z - z0, x, target.firstFlag, target.secondFlag, target.division, target.extra, x2, belongs);
+            int x2 = mirror ? -target.relativeX : target.relativeX;
+            Edit.Point paster = new Edit.Point(z + target.z - z0, x, target.guard, target.line, target.curve, target.y, x2, belongs);
             // Undo records are gathered during the loop and committed together, so a single undo
             // reverts the whole batch.
-            paster.secondFlag = target.secondFlag;
+            paster.line = target.line;
             pasters.Add(paster);
         }
         // The old selection is cleared before inserting, so the pasted points can later be
@@ -428,7 +428,7 @@ public partial class Field : MonoBehaviour
         List<TeamEntry> actions = new List<TeamEntry>();
         // This loop casts every selected object to Edit.Point, so it assumes that only points are
         // selected while pointSelecting is set.
-        foreach (Edit.Point point in editObjects.Where(x => x.IsSelecting()))
+        foreach (Edit.Point point in editObjects.Where(x => x.IsSelected))
         {
             switch (arrow)
             {
@@ -460,11 +460,11 @@ public partial class Field : MonoBehaviour
         }
         List<TeamEntry> actions = new List<TeamEntry>();
         int count = 0;
-        if (editObjects.Any(x => (x.IsField() || x.IsArtField()) && x.IsSelecting()))
+        if (editObjects.Any(x => (x.IsField() || x.IsArtField()) && x.IsSelected))
         {
             // The check above also matches art field points, but only plain field points are
             // deleted. ToList takes a snapshot because deletion changes editObjects.
-            foreach (EditObject point in editObjects.Where(x => x.IsField() && x.IsSelecting()).ToList())
+            foreach (EditObject point in editObjects.Where(x => x.IsField() && x.IsSelected).ToList())
             {
                 actions.AddRange(DeleteFieldPoint(DoPoint(point.id, point.belongs)));
                 count++;
@@ -472,10 +472,10 @@ public partial class Field : MonoBehaviour
             CurrentRedrawField(true);
             isDirty = true;
         }
-        if (editObjects.Any(x => (x.IsRail() || x.IsArtRail()) && x.IsSelecting()))
+        if (editObjects.Any(x => (x.IsRail() || x.IsArtRail()) && x.IsSelected))
         {
             // Rail points are deleted in order of x and then z, from a snapshot of the selection.
-            foreach (EditObject point in editObjects.Where(x => x.IsRail() && x.IsSelecting()).OrderBy(x => x.x).ThenBy(x => x.z).ToList())
+            foreach (EditObject point in editObjects.Where(x => x.IsRail() && x.IsSelected).OrderBy(x => x.x).ThenBy(x => x.z).ToList())
             {
                 Edit.Point p = DoPoint(point.id, point.belongs);
                 Debug.Log(p);
@@ -500,16 +500,16 @@ public partial class Field : MonoBehaviour
         }
         List<TeamEntry> actions = new List<TeamEntry>();
         int count = 0;
-        foreach (EditObject point in editObjects.Where(o => o.IsSelecting()))
+        foreach (EditObject point in editObjects.Where(o => o.IsSelected))
         {
             List<EffectParams> track = new List<EffectParams>();
             // The old x and subX are kept so that the history records the deltas the mirror
             // produced.
             int x2 = point.x;
-            int x3 = point.subX;
+            int x3 = point.relativeX;
             point.Mirror(x);
             track.AddRange(point.CreateAction(EditCommand.AddX, point.x - x2));
-            track.AddRange(point.CreateAction(EditCommand.AddX, point.subX - x3));
+            track.AddRange(point.CreateAction(EditCommand.AddX, point.relativeX - x3));
             actions.Add(point.CreateHistory(track, 0));
             count++;
         }
@@ -524,7 +524,7 @@ public partial class Field : MonoBehaviour
     {
         if (fieldModeCtrl.ModeFree())
         {
-            foreach (EditObject point in editObjects.Where(x => x.IsSelecting()))
+            foreach (EditObject point in editObjects.Where(x => x.IsSelected))
             {
                 if (point.IsField())
                 {
@@ -545,18 +545,18 @@ public partial class Field : MonoBehaviour
                 }
             }
         }
-        else if (ModeRail())
+        else if (fieldModeCtrl.ModeRail() != -1)
         {
             // In rail mode the current rail is always flagged for redraw, while the alpha and beta
             // rails are flagged only when they hold selected points.
             railEnabled[modeRail] = true;
             if (editUI.Mode3Rails())
             {
-                if (AlphaRailPoints().Any(x => x.IsSelecting()))
+                if (AlphaRailPoints().Any(x => x.IsSelected))
                 {
                     railEnabled[GetModeRailAlpha()] = true;
                 }
-                if (BetaRailPoints().Any(x => x.IsSelecting()))
+                if (BetaRailPoints().Any(x => x.IsSelected))
                 {
                     railEnabled[GetModeRailBeta()] = true;
                 }
@@ -564,7 +564,7 @@ public partial class Field : MonoBehaviour
         }
         else if (editUI.ModeFieldEdit())
         {
-            if (CurrentFieldPoints().Any(x => x.IsSelecting()))
+            if (CurrentFieldPoints().Any(x => x.IsSelected))
             {
                 CurrentRedrawField(true);
                 isDirty = true;
@@ -589,11 +589,11 @@ public partial class Field : MonoBehaviour
         Color color = artColors[artpoints[0].belongs - 300];
         for (int j = 0; j < count; j++)
         {
-            if (artpoints[j].needsRedraw)
+            if (artpoints[j].NeedsRedraw)
             {
-                if (artpoints[j].cube == null)
+                if (artpoints[j].pointCube == null)
                 {
-                    if (artpoints[j].division == 1)
+                    if (artpoints[j].curve == 1)
                     {
                         artpoints[j].isCurveCube = false;
                         artpoints[j].CreatePointCube(pointPrefab);
@@ -606,14 +606,14 @@ public partial class Field : MonoBehaviour
                     artpoints[j].SetPointColor(color);
                     artpoints[j].Scale(currentPointScale);
                 }
-                else if (artpoints[j].division == 1 && artpoints[j].isCurveCube)
+                else if (artpoints[j].curve == 1 && artpoints[j].isCurveCube)
                 {
                     artpoints[j].isCurveCube = false;
                     artpoints[j].CreatePointCube(pointPrefab);
                     artpoints[j].SetPointColor(color);
                     artpoints[j].Scale(currentPointScale);
                 }
-                else if (artpoints[j].division != 1 && !artpoints[j].isCurveCube)
+                else if (artpoints[j].curve != 1 && !artpoints[j].isCurveCube)
                 {
                     artpoints[j].isCurveCube = true;
                     artpoints[j].CreatePointCube(curvePrefab);
@@ -628,18 +628,18 @@ public partial class Field : MonoBehaviour
                     artpoints[j].DeleteLane();
                     return;
                 }
-                if (artpoints[j].division != 1 && j != 0 && j != count - 1)
+                if (artpoints[j].curve != 1 && j != 0 && j != count - 1)
                 {
                     // For an interior curve point, the division is recomputed from its neighbours'
                     // spread: z span 40 and x span 12 give 40/4 + 12/4 = 13, and the result is
                     // clamped to 5..MAX_FIELD_X.
                     int num3 = Math.Abs(artpoints[j + 1].z - artpoints[j - 1].z);
                     int num4 = Math.Abs(artpoints[j + 1].x - artpoints[j - 1].x);
-                    artpoints[j].division = Mathf.Clamp((num3 / 4) + (num4 / 4), 5, MAX_FIELD_X);
+                    artpoints[j].curve = Mathf.Clamp((num3 / 4) + (num4 / 4), 5, MAX_FIELD_X);
                 }
                 // When the next point is a curve point, it handles the segment itself, so this
                 // point only triggers its update instead of drawing a lane.
-                if (j != count - 1 && artpoints[j + 1].division != 1)
+                if (j != count - 1 && artpoints[j + 1].curve != 1)
                 {
                     artpoints[j + 1].Update();
                 }
@@ -653,11 +653,11 @@ public partial class Field : MonoBehaviour
                     // neighbours.
                     artpoints[j].DrawOneFieldLane(artpoints[j + 1], artpoints[j + 1], laneMaterial, artColors[index]);
                 }
-                artpoints[j].needsRedraw = false;
+                artpoints[j].NeedsRedraw = false;
             }
-            else if (j != count - 1 && artpoints[j + 1].needsRedraw)
+            else if (j != count - 1 && artpoints[j + 1].NeedsRedraw)
             {
-                if (artpoints[j + 1].division != 1)
+                if (artpoints[j + 1].curve != 1)
                 {
                     artpoints[j].DeleteLane();
                 }
@@ -713,15 +713,15 @@ public partial class Field : MonoBehaviour
     private void CreateArtRailPoint(int z, int x)
     {
         // A new art rail starts with a single plain point of division 1. Its belongs value is
-        // currentArtRail + 300, matching the offset that ReDrawArtRail subtracts.
-        Edit.Point target = new Edit.Point(z, x, false, true, 1, 1, 0, currentArtRail + 300);
+        // modeArt + 300, matching the offset that ReDrawArtRail subtracts.
+        Edit.Point target = new Edit.Point(z, x, false, true, 1, 1, 0, modeArt + 300);
         target.SetArt(true);
         target.CreatePointCube(pointPrefab);
         target.PositionPointCube();
-        target.SetPointColor(artColors[currentArtRail]);
+        target.SetPointColor(artColors[modeArt]);
         target.Scale(currentPointScale);
-        ArtRail artRail = new ArtRail(artColors[currentArtRail], new GameObject());
-        target.railId = artRail.Id;
+        ArtRail artRail = new ArtRail(artColors[modeArt], new GameObject());
+        target.belongsId = artRail.Id;
         artRail.Points.Add(target);
         editObjects.Add(target);
         // The point is recorded in history and then selected, so the new rail becomes the active

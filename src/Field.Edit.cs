@@ -22,10 +22,10 @@ public partial class Field
         List<TeamEntry> histories = new List<TeamEntry>();
         Edit.Point nowPoint = CurrentRailPoints()[index];
         // 終端
-        if (nowPoint.ctl == 0)
+        if (nowPoint.z == 0)
         {
             nowPoint.ToggleLine();
-            histories.Add(nowPoint.CreateHistory(EditCommand.ToggleLine, 0, 0, nowPoint.ctr));
+            histories.Add(nowPoint.CreateHistory(EditCommand.ToggleLine, 0, 0, nowPoint.line));
             railEnabled[modeRail] = true;
             PlaySE(SoundEffect.Curve);
             return histories;
@@ -35,10 +35,10 @@ public partial class Field
 
         // A straight point that draws a line: the line is turned off, and a curved next point is
         // set back to straight first so no curve is left attached.
-        if (nowPoint.ctr && nowPoint.ctt == 1)
+        if (nowPoint.line && nowPoint.curve == 1)
         {
             // 補助レーン消す
-            if (nextPoint.ctt != 1)
+            if (nextPoint.curve != 1)
             {
                 nextPoint.SetCurve(1);
                 histories.Add(nextPoint.CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
@@ -46,10 +46,10 @@ public partial class Field
             nowPoint.SetLine(false);
             histories.Add(nowPoint.CreateHistory(EditCommand.ToggleLine, 0, 0, false));
         }
-        else if (!nowPoint.ctr && nowPoint.ctt == 1)
+        else if (!nowPoint.line && nowPoint.curve == 1)
         {
             // 補助レーン作る
-            if (prevPoint.ctt != 1)
+            if (prevPoint.curve != 1)
             {
                 prevPoint.SetCurve(1);
                 histories.Add(prevPoint.CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
@@ -60,7 +60,7 @@ public partial class Field
             histories.Add(nowPoint.CreateHistory(EditCommand.ToggleCurve, 0, 0, true));
 
         }
-        else if (nowPoint.ctr && nowPoint.ctt != 1)
+        else if (nowPoint.line && nowPoint.curve != 1)
         {
             nowPoint.SetLine(true);
             histories.Add(nowPoint.CreateHistory(EditCommand.ToggleLine, 0, 0, true));
@@ -80,7 +80,7 @@ public partial class Field
     private List<TeamEntry> DeleteRailPoint(Edit.Point target)
     {
         List<TeamEntry> histories = new List<TeamEntry>();
-        List<Edit.Point> rails = DoPoints(target.ctk);
+        List<Edit.Point> rails = DoPoints(target.belongs);
         // 間の線も届しないといけない
         int index = rails.IndexOf(target);
 
@@ -90,7 +90,7 @@ public partial class Field
         {
             Edit.Point nextPoint = rails[index + 1];
             // 補助レーン消す
-            if (nextPoint.ctt != 1 && !nextPoint.cvj)
+            if (nextPoint.curve != 1 && !nextPoint.IsSelected)
             {
                 nextPoint.SetCurve(1);
                 histories.Add(nextPoint.CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
@@ -104,12 +104,12 @@ public partial class Field
             rails[index - 1].Update();
             rails.RemoveAt(index);
             editObjects.Remove(target);
-            railEnabled[target.ctk - Edit.BelongsCodes.BelongsCode200] = true;
+            railEnabled[target.belongs - Edit.BelongsCodes.BelongsCode200] = true;
 
             PlaySE(SoundEffect.Delete);
 
             // Selection mode ends once no selected object remains.
-            if (!editObjects.Any(p => p.cvj)) pointSelecting = false;
+            if (!editObjects.Any(p => p.IsSelected)) pointSelecting = false;
 
         }
 
@@ -119,7 +119,7 @@ public partial class Field
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private List<TeamEntry> DeleteClickRailPoint(Edit.Point target)
     {
-        if (target.ctl == 0)
+        if (target.z == 0)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_ZZERO, "Point", EditLog.ActionKind.DELETE);
             PlaySE(SoundEffect.Failed);
@@ -132,7 +132,7 @@ public partial class Field
         List<TeamEntry> histories = new List<TeamEntry>();
         if (noRail)
         {
-            modeRail = target.ctk - Edit.BelongsCodes.BelongsCode200;
+            modeRail = target.belongs - Edit.BelongsCodes.BelongsCode200;
         }
 
         if (editUI.Mode3Rails())
@@ -149,13 +149,13 @@ public partial class Field
                 if (0 < index && index < alpha.Count - 1)
                 {
                     // 補助レーン消す
-                    if (alpha[index + 1].ctt != 1)
+                    if (alpha[index + 1].curve != 1)
                     {
                         alpha[index + 1].SetCurve(1);
                         histories.Add(alpha[index + 1].CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
                     }
 
-                    if (alpha[index].cvj) UnSelectPoint(alpha[index]);
+                    if (alpha[index].IsSelected) UnSelectPoint(alpha[index]);
 
                     histories.Add(alpha[index].CreateHistory(EditCommand.Delete));
                     alpha[index].Delete();
@@ -174,13 +174,13 @@ public partial class Field
                 if (0 < index && index < beta.Count - 1)
                 {
                     // 補助レーン消す
-                    if (beta[index + 1].ctt != 1)
+                    if (beta[index + 1].curve != 1)
                     {
                         beta[index + 1].SetCurve(1);
                         histories.Add(beta[index + 1].CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
                     }
 
-                    if (beta[index].cvj) UnSelectPoint(beta[index]);
+                    if (beta[index].IsSelected) UnSelectPoint(beta[index]);
 
                     histories.Add(beta[index].CreateHistory(EditCommand.Delete));
                     beta[index].Delete();
@@ -199,14 +199,14 @@ public partial class Field
 
         if ((0 < index2) && (index2 < CurrentRailPoints().Count - 1))
         {
-            if (CurrentRailPoints()[index2 + 1].ctt != 1)
+            if (CurrentRailPoints()[index2 + 1].curve != 1)
             {
                 CurrentRailPoints()[index2 + 1].SetCurve(1);
                 histories.Add(CurrentRailPoints()[index2 + 1].CreateHistory(EditCommand.ToggleCurve, 0, 0, false));
             }
 
             // 削除前に選択解除
-            if (target.cvj) UnSelectPoint(target);
+            if (target.IsSelected) UnSelectPoint(target);
 
             histories.Add(target.CreateHistory(EditCommand.Delete));
             target.Delete();
@@ -293,14 +293,14 @@ public partial class Field
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private List<TeamEntry> InsertRailPoint(Edit.Point target)
     {
-        if (target.ctl <= 0)
+        if (target.z <= 0)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_MINUSZ, "Point", EditLog.ActionKind.INSERT);
             PlaySE(SoundEffect.Failed);
             return null;
         }
         // MAX_FIELD_Z is the Z limit for inserting; at or past it, the insert is refused.
-        if (MAX_FIELD_Z <= target.ctl)
+        if (MAX_FIELD_Z <= target.z)
         {
             PrintLog(EditLog.MessageKey.ACTION_FAILED_LIMITZ, "Point", MAX_FIELD_Z, EditLog.ActionKind.INSERT);
             PlaySE(SoundEffect.Failed);
@@ -313,7 +313,7 @@ public partial class Field
         int index = rails.FindIndex(p => p.GetZ() > target.GetZ());
 
 
-        target.ctk = modeRail + Edit.BelongsCodes.BelongsCode200;
+        target.belongs = modeRail + Edit.BelongsCodes.BelongsCode200;
         rails.Insert(index, target);
         editObjects.Add(target);
         histories.Add(target.CreateHistory(EditCommand.Create));
@@ -332,7 +332,7 @@ public partial class Field
                 int index2 = alpha.FindIndex(p => p.GetZ() > target.GetZ());
                 // The copy keeps the target's shape, shifted in X by c3 for every rail step
                 // between alpha and the current rail.
-                Edit.Point newPoint = new Edit.Point(target.ctl, target.ctm + c3 * (GetModeRailAlpha() - modeRail), target.cts, target.ctr, target.ctt, target.ctn, target.ctu, GetModeRailAlpha() + Edit.BelongsCodes.BelongsCode200);
+                Edit.Point newPoint = new Edit.Point(target.z, target.x + c3 * (GetModeRailAlpha() - modeRail), target.guard, target.line, target.curve, target.y, target.relativeX, GetModeRailAlpha() + Edit.BelongsCodes.BelongsCode200);
                 alpha.Insert(index2, newPoint);
                 editObjects.Add(newPoint);
                 histories.Add(newPoint.CreateHistory(EditCommand.Create));
@@ -343,7 +343,7 @@ public partial class Field
             if (beta.Count(p => p.GetZ() == target.GetZ()) < 2)
             {
                 int index2 = beta.FindIndex(p => p.GetZ() > target.GetZ());
-                Edit.Point newPoint = new Edit.Point(target.ctl, target.ctm + c3 * (GetModeRailBeta() - modeRail), target.cts, target.ctr, target.ctt, target.ctn, target.ctu, GetModeRailBeta() + Edit.BelongsCodes.BelongsCode200);
+                Edit.Point newPoint = new Edit.Point(target.z, target.x + c3 * (GetModeRailBeta() - modeRail), target.guard, target.line, target.curve, target.y, target.relativeX, GetModeRailBeta() + Edit.BelongsCodes.BelongsCode200);
                 beta.Insert(index2, newPoint);
                 editObjects.Add(newPoint);
                 histories.Add(newPoint.CreateHistory(EditCommand.Create));
@@ -401,7 +401,7 @@ public partial class Field
             // 前が後より大きい
             if (railPoints[modeRail][i].GetZ() > railPoints[modeRail][i + 1].GetZ())
             {
-                railPoints[modeRail][i].OrderChange(true);
+                railPoints[modeRail][i].Update(true);
                 // Sorting runs only when an adjacent pair is out of Z order; OrderChange(true) is
                 // called on the first out-of-order point before the list is rebuilt, and the new
                 // list replaces the one held in railPoints.
@@ -413,11 +413,11 @@ public partial class Field
 
         int minWaitZ = 0;
         int maxWaitZ = 0;
-        bool contain = rails.Any(p => p.cvk == true);
+        bool contain = rails.Any(p => p.NeedsRedraw == true);
         if (contain)
         {
-            Edit.Point first = rails.Where(p => p.cvk == true).OrderBy(p => p.GetZ()).FirstOrDefault();
-            Edit.Point end = rails.Where(p => p.cvk == true).OrderBy(p => p.GetZ()).LastOrDefault();
+            Edit.Point first = rails.Where(p => p.NeedsRedraw == true).OrderBy(p => p.GetZ()).FirstOrDefault();
+            Edit.Point end = rails.Where(p => p.NeedsRedraw == true).OrderBy(p => p.GetZ()).LastOrDefault();
 
             // レーンのCheck始め 
             int checkFirst = Math.Max(1, rails.IndexOf(first));
@@ -427,10 +427,10 @@ public partial class Field
             // minWaitZ steps back one more point when the point before checkFirst is curved, so
             // notes under the whole curved span are moved. The max(1, ...) keeps checkFirst - 1 at
             // zero or above.
-            minWaitZ = rails[checkFirst - 1].ctt <= 1 ? rails[checkFirst - 1].ctl : rails[checkFirst - 2].ctl;
+            minWaitZ = rails[checkFirst - 1].curve <= 1 ? rails[checkFirst - 1].z : rails[checkFirst - 2].z;
             // maxWaitZ reaches the next point's Z when the last changed point draws a line onward;
             // clamping checkLast to Count - 2 keeps checkLast + 1 in range.
-            maxWaitZ = rails[checkLast].ctr ? rails[checkLast + 1].ctl : rails[checkLast].ctl;
+            maxWaitZ = rails[checkLast].line ? rails[checkLast + 1].z : rails[checkLast].z;
         }
 
 
@@ -443,54 +443,54 @@ public partial class Field
                 rails[i].Update();
                 // Two curved points in a row are not kept; the current one is set back to straight
                 // (1) when the next is also curved.
-                if (rails[i].ctt != 1 && i != length - 1 && rails[i + 1].ctt != 1)
+                if (rails[i].curve != 1 && i != length - 1 && rails[i + 1].curve != 1)
                 {
                     rails[i].SetCurve(1);
                 }
             }
 
             // 変更されているポイントをスライダなどから取ってくる
-            if (rails[i].cvk)
+            if (rails[i].NeedsRedraw)
             {
                 if (i == 0)
                 {
                     // The first point of a rail is always pinned to Z 0.
-                    rails[i].ctl = 0;
-                    rails[i].cto = 0;
+                    rails[i].z = 0;
+                    rails[i].offsetZ = 0;
                 }
 
                 // 参照が失われていた場合
-                if (!rails[i].cve)
+                if (!rails[i].pointCube)
                 {
-                    if (rails[i].ctt == 1)
+                    if (rails[i].curve == 1)
                     {
-                        rails[i].cvi = false;
+                        rails[i].isCurveCube = false;
                         rails[i].CreatePointCube(pointPrefab);
                     }
                     else
                     {
-                        rails[i].cvi = true;
+                        rails[i].isCurveCube = true;
                         rails[i].CreatePointCube(curvePrefab);
                     }
 
-                    rails[i].SetPointColor(GetPointColor(rails[i].ctk));
+                    rails[i].SetPointColor(GetPointColor(rails[i].belongs));
                     rails[i].Scale(currentPointScale);
 
                 }
-                else if (rails[i].ctt == 1 && rails[i].cvi)
+                else if (rails[i].curve == 1 && rails[i].isCurveCube)
                 {
                     // カーブ型から直線型に変更する場合
-                    rails[i].cvi = false;
+                    rails[i].isCurveCube = false;
                     rails[i].CreatePointCube(pointPrefab);
-                    rails[i].SetPointColor(GetPointColor(rails[i].ctk));
+                    rails[i].SetPointColor(GetPointColor(rails[i].belongs));
                     rails[i].Scale(currentPointScale);
                 }
-                else if (rails[i].ctt != 1 && !rails[i].cvi)
+                else if (rails[i].curve != 1 && !rails[i].isCurveCube)
                 {
                     // 直線型からカーブ型に変更する場合
-                    rails[i].cvi = true;
+                    rails[i].isCurveCube = true;
                     rails[i].CreatePointCube(curvePrefab);
-                    rails[i].SetPointColor(GetPointColor(rails[i].ctk));
+                    rails[i].SetPointColor(GetPointColor(rails[i].belongs));
                     rails[i].Scale(currentPointScale);
                 }
 
@@ -498,14 +498,14 @@ public partial class Field
                 rails[i].PositionPointCube();
 
                 // 線点の位置更新
-                if (rails[i].ctu != 0)
+                if (rails[i].relativeX != 0)
                 {
                     // The guide point is created once; later passes only move it to the parent's Z
                     // and X + ctu.
                     if (rails[i].ChildPoints.Count == 0)
                     {
                         // 中に入れる
-                        Edit.Point zPoint = new Edit.Point(rails[i].ctl, rails[i].ctm + rails[i].ctu, rails[i].cts, rails[i].ctr, 1, 1, 0, 0);
+                        Edit.Point zPoint = new Edit.Point(rails[i].z, rails[i].x + rails[i].relativeX, rails[i].guard, rails[i].line, 1, 1, 0, 0);
                         zPoint.CreatePointCube(curvePrefab);
                         zPoint.PositionPointCube();
                         rails[i].Scale(currentPointScale);
@@ -515,7 +515,7 @@ public partial class Field
                     {
                         // 中で位置更新
                         rails[i].ChildPoints[0].SetZ(rails[i].GetZ());
-                        rails[i].ChildPoints[0].SetX(rails[i].GetX() + rails[i].ctu);
+                        rails[i].ChildPoints[0].SetX(rails[i].GetX() + rails[i].relativeX);
                         rails[i].ChildPoints[0].PositionPointCube();
                     }
                 }
@@ -529,7 +529,7 @@ public partial class Field
                 }
 
                 // カーブが不確かなら計算で出す
-                if (rails[i].ctt != 1)
+                if (rails[i].curve != 1)
                 {
                     if (i != 0 && i != length - 1)
                     {
@@ -539,40 +539,40 @@ public partial class Field
                         //     　  |          
                         //   m-1          m+1
 
-                        int L = rails[i + 1].ctl - rails[i - 1].ctl;
-                        int R = Math.Abs(rails[i + 1].ctm - rails[i - 1].ctm);
+                        int L = rails[i + 1].z - rails[i - 1].z;
+                        int R = Math.Abs(rails[i + 1].x - rails[i - 1].x);
                         // For example, neighbours 120 apart in Z and 36 apart in X give 120/12 +
                         // 36/12 = 13 segments. Integer division truncates each part separately,
                         // and the result is clamped to at least 5 and at most MAX_FIELD_X.
-                        rails[i].ctt = Mathf.Clamp(L / 12 + R / 12, 5, Field.MAX_FIELD_X);
+                        rails[i].curve = Mathf.Clamp(L / 12 + R / 12, 5, Field.MAX_FIELD_X);
                     }
                 }
 
                 // レーン描画
-                if (rails[i].ctr)
+                if (rails[i].line)
                 {
                     // 先のポイントにカーブ描画の参照を渡す
-                    if (rails[i + 1].ctt != 1) rails[i + 1].Update();
+                    if (rails[i + 1].curve != 1) rails[i + 1].Update();
                     else DrawOneLane(i);
                 }
                 else
                 {
                     rails[i].DeleteLane();
                 }
-                rails[i].cvk = false;
+                rails[i].NeedsRedraw = false;
             }
             else if (i != length - 1
-            && rails[i + 1].cvk)
+            && rails[i + 1].NeedsRedraw)
             {
                 // 先のレーンでカーブが変更されていた場合
-                if (rails[i + 1].ctt != 1)
+                if (rails[i + 1].curve != 1)
                 {
 
                     // When the next point turns curved, the lane from this point is removed,
                     // because the curve drawn from the next point covers it.
                     rails[i].DeleteLane();
                 }
-                else if (rails[i].ctr)
+                else if (rails[i].line)
                 {
                     DrawOneLane(i);
                 }
@@ -581,9 +581,9 @@ public partial class Field
         }
 
         // 表示順の変更があったらソートするついでに先頭にやる
-        foreach (Edit.Point z in rails.Where(p => p.cce))
+        foreach (Edit.Point z in rails.Where(p => p.IsSelected))
         {
-            z.OrderChange(false);
+            z.Update(false);
         }
 
         // 現在編集中のに、最新の配置情報を渡す
@@ -592,8 +592,8 @@ public partial class Field
         {
             // Points that draw a line add their sampled vertices; other points add only their own
             // position, so the vertex list follows rail order.
-            if (point.ctr) railMeshVertices[modeRail].AddRange(point.cvc);
-            else railMeshVertices[modeRail].Add(GetPosition(point.ctl, point.ctm));
+            if (point.line) railMeshVertices[modeRail].AddRange(point.LanePoints);
+            else railMeshVertices[modeRail].Add(GetPosition(point.z, point.x));
         }
 
         // Clearing the flag marks this rail as redrawn; edit methods set it again to request the
@@ -611,19 +611,19 @@ public partial class Field
         {
             // Only notes between minWaitZ and maxWaitZ are moved; both stay 0 when no point was
             // changed.
-            foreach (Edit.Note targetNote in notes.Where(p => minWaitZ <= p.ctl && p.ctl <= maxWaitZ))
+            foreach (Edit.Note targetNote in notes.Where(p => minWaitZ <= p.z && p.z <= maxWaitZ))
             {
                 targetNote.Update();
 
                 // レーンの描画方法が曲線に変わっているため、ノーツの位置をレーンの現在の位置まで下げる
-                targetNote.BaseX = GetLaneX(targetNote.ctl, targetNote.ctk);
+                targetNote.BaseX = GetLaneX(targetNote.z, targetNote.belongs);
                 targetNote.PositionPointCube();
 
                 if (targetNote.Child != null)
                 {
                     // The child's lane X uses the parent note's ctk, so both ends stay on the
                     // parent's lane.
-                    targetNote.Child.BaseX = GetLaneX(targetNote.Child.ctl, targetNote.ctk);
+                    targetNote.Child.BaseX = GetLaneX(targetNote.Child.z, targetNote.belongs);
                     targetNote.Child.PositionPointCube();
                 }
             }
@@ -637,12 +637,12 @@ public partial class Field
     private void DrawOneLane(int index)
     {
         railPoints[modeRail][index].DeleteLane();
-        int curve = railPoints[modeRail][index].ctt;
+        int curve = railPoints[modeRail][index].curve;
         // A lane with curve segments needs curve + 1 vertices.
         Lane lane = new Lane(curve + 1);
         lane.SetEditMode(true);
         lane.SetMaterial(laneMaterial);
-        lane.SetColor(GetRailColor(modeRail, railPoints[modeRail][index].ctn < 0));
+        lane.SetColor(GetRailColor(modeRail, railPoints[modeRail][index].y < 0));
         string laneName = "EditLaneLane";
         lane.SetName(laneName);
         lane.SetY(1);
@@ -653,9 +653,9 @@ public partial class Field
         {
             Vector3 start = GetPosition(railPoints[modeRail][index].GetZ(), railPoints[modeRail][index].GetX());
             Vector3 end = GetPosition(railPoints[modeRail][index + 1].GetZ(), railPoints[modeRail][index + 1].GetX());
-            railPoints[modeRail][index].cvc.Add(start);
-            lane.SetPosition(0, start, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index].ctn, false);
-            lane.SetPosition(1, end, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index + 1].ctn, false);
+            railPoints[modeRail][index].LanePoints.Add(start);
+            lane.SetPosition(0, start, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index].y, false);
+            lane.SetPosition(1, end, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index + 1].y, false);
         }
         else
         {
@@ -666,16 +666,16 @@ public partial class Field
             {
                 // The divisor is read again from the point; it matches curve, which is read at the
                 // start of this method.
-                Vector3 point = CurvePoints(railPoints[modeRail][index - 1], railPoints[modeRail][index], railPoints[modeRail][index + 1], (float)i / (float)railPoints[modeRail][index].ctt);
-                lane.SetPosition(i, point, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index - 1].ctn, false);
+                Vector3 point = CurvePoints(railPoints[modeRail][index - 1], railPoints[modeRail][index], railPoints[modeRail][index + 1], (float)i / (float)railPoints[modeRail][index].curve);
+                lane.SetPosition(i, point, KANGEKI.EDIT_RAIL_WIDTH, railPoints[modeRail][index - 1].y, false);
                 // The last sample is skipped so it is not added twice when the following segment
                 // starts there.
-                if (i != curve) railPoints[modeRail][index - 1].cvc.Add(point);
+                if (i != curve) railPoints[modeRail][index - 1].LanePoints.Add(point);
             }
         }
 
         lane.Render();
-        railPoints[modeRail][index].cuz = lane.laneMeshs;
+        railPoints[modeRail][index].LaneObject = lane.laneMeshs;
     }
 
 
@@ -741,7 +741,7 @@ public partial class Field
 
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
-    private bool CanArtRailEdit() { return editUI.ModeDerection() && !(dev == -1); }
+    private bool CanArtRailEdit() { return editUI.ModeDerection() && !(modeArt == -1); }
 
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -770,7 +770,7 @@ public partial class Field
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private ref List<ArtRail> CurrentArtRails()
     {
-        return ref RailGroups[dev];
+        return ref RailGroups[modeArt];
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -781,7 +781,7 @@ public partial class Field
         {
             // A rail counts only when exactly one of its points is selected; the result is
             // returned only when exactly one rail qualifies.
-            if (a.Points.Count(o => o.cvj == true) == 1)
+            if (a.Points.Count(o => o.IsSelected == true) == 1)
             {
                 findRails.Add(a);
             }
@@ -797,7 +797,7 @@ public partial class Field
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private List<Edit.Point> CurrentArtRailPoints()
     {
-        return RailGroups[dev][barCursor].Points;
+        return RailGroups[modeArt][barCursor].Points;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -824,14 +824,14 @@ public partial class Field
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private bool GetReDrawRail()
     {
-        return ModeRail()
+        return fieldModeCtrl.ModeRail() != -1
             && railEnabled[modeRail];
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     private bool PointSelecting()
     {
-        if (editObjects.Any(p => p.Selected()))
+        if (editObjects.Any(p => p.IsSelected))
         {
             return true;
         }

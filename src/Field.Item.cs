@@ -14,33 +14,33 @@ public partial class Field : MonoBehaviour {
         }
 
         Edit.Item item = new Edit.Item(0, 0, 100, 0, null, 0, 0, 100, 1, 0);
-        item.ctl = Target.z;
-        item.ctm = Target.x;
+        item.z = Target.z;
+        item.x = Target.x;
         // For these types only, Alt places cua at -ctm and Shift at -2*ctm. For example ctm=3
         // gives -3 or -6. Other types keep cua=0.
         if(type == Edit.BelongsCodes.BelongsPudding || type == Edit.BelongsCodes.BelongsDonut || type == Edit.BelongsCodes.BelongsCrepe || type == Edit.BelongsCodes.BelongsCastella || type == Edit.BelongsCodes.BelongsBlossom || type == Edit.BelongsCodes.BelongsCode450)
         {
             if (GetKeyOnlyAlt())
             {
-                item.cua = item.ctm * -1;
+                item.upperX = item.x * -1;
             }
             else if (GetKeyOnlyShift())
             {
-                item.cua = item.ctm * -2;
+                item.upperX = item.x * -2;
             }
         }
-        item.cui = editUI.ModeEX();
-        item.cug = editUI.ModeIgnoreBPM();
-        item.cuh = editUI.ModeIgnoreSSpeed();
-        item.cub = type;
-        item.ctk = ItemType2Belongs(type);
+        item.ex = editUI.ModeEX();
+        item.ignoreBpm = editUI.ModeIgnoreBPM();
+        item.ignoreSSpeed = editUI.ModeIgnoreSSpeed();
+        item.type = type;
+        item.belongs = ItemType2Belongs(type);
         item.CreatePointCube(itemPrefab);
-        item.cvd.Init(sprites.GetSprite(item.cub, item.cue, item.cui), item.cub);
-        if (item.cui)
+        item.CubeView.Init(sprites.GetSprite(item.type, item.level, item.ex), item.type);
+        if (item.ex)
         {
-            if (item.cub == Edit.BelongsCodes.BelongsCode410 || item.cub == Edit.BelongsCodes.BelongsCode411)
+            if (item.type == Edit.BelongsCodes.BelongsCode410 || item.type == Edit.BelongsCodes.BelongsCode411)
             {
-                item.cvd.SetEx();
+                item.CubeView.SetEx();
             }
         }
         item.SetImageRotateZ();
@@ -56,7 +56,7 @@ public partial class Field : MonoBehaviour {
     private void LoadCreateItem(Edit.Item item)
     {
         InstantiateItem(item);
-        GetItems(item.cub).Add(item);
+        GetItems(item.type).Add(item);
         editObjects.Add(item);
     }
 
@@ -65,17 +65,17 @@ public partial class Field : MonoBehaviour {
     {
         // Pudding has no type cycle, so it is left as is; GetChangeType would map it back to
         // Pudding anyway.
-        if(item.cub == Edit.BelongsCodes.BelongsPudding)
+        if(item.type == Edit.BelongsCodes.BelongsPudding)
         {
             return;
         }
-        int oldValue = item.cub;
+        int oldValue = item.type;
         item.Delete();
-        item.cub = GetChangeType(item.cub);
+        item.type = GetChangeType(item.type);
         InstantiateItem(item);
         // The change is stored as a difference of type codes, so undo depends on the code values
         // and not on the cycle order.
-        AddHistory(item.CreateHistory(EditCommand.AddType, item.cub - oldValue));
+        AddHistory(item.CreateHistory(EditCommand.AddType, item.type - oldValue));
         PlaySE(Field.SoundEffect.Curve);
     }
 
@@ -107,7 +107,7 @@ public partial class Field : MonoBehaviour {
         // The list is snapshotted with ToList because GrowUpItem adds items to the lists being
         // queried. Only items with ctz > 0 are expanded, and count includes parents whose cuj is 0
         // even though they spawn nothing.
-        foreach (var item in GetCurrentItems().Where(i => i.ctz > 0).ToList())
+        foreach (var item in GetCurrentItems().Where(i => i.speed > 0).ToList())
         {
             histories.AddRange(GrowUpItem(item));
             count++;
@@ -127,34 +127,34 @@ public partial class Field : MonoBehaviour {
         List<TeamEntry> temp = new List<TeamEntry>();
         if (parent == null) { return temp; }
         // With no children pending, nothing changes and no history is written.
-        if (parent.cuj < 1) { return temp; }
+        if (parent.children < 1) { return temp; }
         List<Edit.Item> tempItems = new List<Edit.Item>();
-        for (int n = 1; n <= parent.cuj; n++)
+        for (int n = 1; n <= parent.children; n++)
         {
             // Child n of cuj lands on an eased curve from the parent's position to parent plus
             // cuk*cuj on z; t runs n/cuj, so child cuj sits exactly at the end. With ctl=0,
             // cuk=100, cuj=4 and linear easing, the children fall at z 100, 200, 300, 400.
-            int z = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cup, parent.ctl, parent.ctl + parent.cuk * parent.cuj, n / (float)parent.cuj));
-            int x = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cuq, parent.ctm, parent.ctm + parent.cul * parent.cuj, n / (float)parent.cuj));
+            int z = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.childEaseZ, parent.z, parent.z + parent.childZ * parent.children, n / (float)parent.children));
+            int x = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.childEaseX, parent.x, parent.x + parent.childX * parent.children, n / (float)parent.children));
             Edit.Item child = new Edit.Item(z,
                                              x,
-                                             parent.ctz + parent.cum * n,
-                                             parent.cua + parent.cun * n,
+                                             parent.speed + parent.childSpeed * n,
+                                             parent.upperX + parent.childUpperX * n,
                                              null,
-                                             parent.cub,
-                                             parent.cuf,
-                                             parent.cuc + parent.cuo * n,
-                                             parent.cue,
-                                             parent.ctk);
-            if (parent.cvf.Any())
+                                             parent.type,
+                                             parent.horming,
+                                             parent.size + parent.childSize * n,
+                                             parent.level,
+                                             parent.belongs);
+            if (parent.extra.Any())
             {
-                foreach(var e in parent.cvf)
+                foreach(var e in parent.extra)
                 {
-                    child.cvf.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                    child.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
                 }
             }
 
-            if (parent.cur > 0)
+            if (parent.children2 > 0)
             {
                 int y = 1;
                 // The Companions collection sets how many times this runs, and y counts 1, 2, …
@@ -164,23 +164,23 @@ public partial class Field : MonoBehaviour {
                 {
                     // Grandchildren are spaced from this child's z/x, not the parent's, using the
                     // grandchild step cus/cut over cur steps, with t = y/cur.
-                    int gz = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cux, z, z + parent.cus * parent.cur, y / (float)parent.cur));
-                    int gx = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cuy, x, x + parent.cut * parent.cur, y / (float)parent.cur));
+                    int gz = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.grandEaseZ, z, z + parent.child2Z * parent.children2, y / (float)parent.children2));
+                    int gx = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.grandEaseX, x, x + parent.child2X * parent.children2, y / (float)parent.children2));
                     Edit.Item gchild = new Edit.Item(gz,
                                                      gx,
-                                                     parent.ctz + parent.cum * n + parent.cuu * y,
-                                                     parent.cua + parent.cun * n + parent.cuv * y,
+                                                     parent.speed + parent.childSpeed * n + parent.child2Speed * y,
+                                                     parent.upperX + parent.childUpperX * n + parent.child2UpperX * y,
                                                      null,
-                                                     parent.cub,
-                                                     parent.cuf,
-                                                     parent.cuc + parent.cuo * n + parent.cuw * y,
-                                                     parent.cue,
-                                                     parent.ctk);
-                    if (parent.cvf.Any())
+                                                     parent.type,
+                                                     parent.horming,
+                                                     parent.size + parent.childSize * n + parent.child2Size * y,
+                                                     parent.level,
+                                                     parent.belongs);
+                    if (parent.extra.Any())
                     {
-                        foreach (var e in parent.cvf)
+                        foreach (var e in parent.extra)
                         {
-                            gchild.cvf.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                            gchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
                         }
                     }
                     tempItems.Add(gchild);
@@ -191,33 +191,33 @@ public partial class Field : MonoBehaviour {
         }
         // The undo entries carry negated deltas, so replaying them brings back cuj, cur and each
         // step value before they are zeroed below.
-        temp.Add(parent.CreateHistory(EditCommand.AddChildren, -parent.cuj));
+        temp.Add(parent.CreateHistory(EditCommand.AddChildren, -parent.children));
 
-        if (parent.cur > 0)
+        if (parent.children2 > 0)
         {
-            temp.Add(parent.CreateHistory(EditCommand.AddGrandChildren, -parent.cur));
+            temp.Add(parent.CreateHistory(EditCommand.AddGrandChildren, -parent.children2));
             int i = 1;
             // This row of grandchildren hangs off the parent itself, at n = 0, so the parent gets
             // the same spread its children get.
             foreach (Edit.Item _ in parent.Companions)
             {
-                int pz = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cux, parent.ctl, parent.ctl + parent.cus * parent.cur, i / (float)parent.cur));
-                int px = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.cuy, parent.ctm, parent.ctm + parent.cut * parent.cur, i / (float)parent.cur));
+                int pz = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.grandEaseZ, parent.z, parent.z + parent.child2Z * parent.children2, i / (float)parent.children2));
+                int px = Mathf.RoundToInt(CurveEasing.GetEasingPosition(parent.grandEaseX, parent.x, parent.x + parent.child2X * parent.children2, i / (float)parent.children2));
                 Edit.Item pchild = new Edit.Item(pz,
                                                  px,
-                                                 parent.ctz + parent.cuu * i,
-                                                 parent.cua + parent.cuv * i,
+                                                 parent.speed + parent.child2Speed * i,
+                                                 parent.upperX + parent.child2UpperX * i,
                                                  null,
-                                                 parent.cub,
-                                                 parent.cuf,
-                                                 parent.cuc + parent.cuw * i,
-                                                 parent.cue,
-                                                 parent.ctk);
-                if (parent.cvf.Any())
+                                                 parent.type,
+                                                 parent.horming,
+                                                 parent.size + parent.child2Size * i,
+                                                 parent.level,
+                                                 parent.belongs);
+                if (parent.extra.Any())
                 {
-                    foreach (var e in parent.cvf)
+                    foreach (var e in parent.extra)
                     {
-                        pchild.cvf.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                        pchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
                     }
                 }
                 tempItems.Add(pchild);
@@ -227,24 +227,24 @@ public partial class Field : MonoBehaviour {
         // Each step field is logged and then cleared only when nonzero. This keeps the history
         // free of no-op entries, and it must happen before the reset so the logged value is the
         // real one.
-        if (parent.cuk != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildZ, -parent.cuk)); parent.cuk = 0; }
-        if (parent.cul != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildX, -parent.cul)); parent.cul = 0; }
-        if (parent.cun != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildUpperX, -parent.cun)); parent.cun = 0; }
-        if (parent.cum != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildSpeed, -parent.cum)); parent.cum = 0; }
-        if (parent.cuo != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildSize, -parent.cuo)); parent.cuo = 0; }
-        if (parent.cup != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildEaseZ, -parent.cup)); parent.cup = 0; }
-        if (parent.cuq != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildEaseX, -parent.cuq)); parent.cuq = 0; }
-        if (parent.cus != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildZ, -parent.cus)); parent.cus = 0; }
-        if (parent.cut != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildX, -parent.cut)); parent.cut = 0; }
-        if (parent.cuv != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildUpperX, -parent.cuv)); parent.cuv = 0; }
-        if (parent.cuu != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildSpeed, -parent.cuu)); parent.cuu = 0; }
-        if (parent.cuw != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildSize, -parent.cuw)); parent.cuw = 0; }
-        if (parent.cux != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildEaseZ, -parent.cux)); parent.cux = 0; }
-        if (parent.cuy != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildEaseX, -parent.cuy)); parent.cuy = 0; }
+        if (parent.childZ != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildZ, -parent.childZ)); parent.childZ = 0; }
+        if (parent.childX != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildX, -parent.childX)); parent.childX = 0; }
+        if (parent.childUpperX != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildUpperX, -parent.childUpperX)); parent.childUpperX = 0; }
+        if (parent.childSpeed != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildSpeed, -parent.childSpeed)); parent.childSpeed = 0; }
+        if (parent.childSize != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildSize, -parent.childSize)); parent.childSize = 0; }
+        if (parent.childEaseZ != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildEaseZ, -parent.childEaseZ)); parent.childEaseZ = 0; }
+        if (parent.childEaseX != 0) { temp.Add(parent.CreateHistory(EditCommand.AddChildEaseX, -parent.childEaseX)); parent.childEaseX = 0; }
+        if (parent.child2Z != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildZ, -parent.child2Z)); parent.child2Z = 0; }
+        if (parent.child2X != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildX, -parent.child2X)); parent.child2X = 0; }
+        if (parent.child2UpperX != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildUpperX, -parent.child2UpperX)); parent.child2UpperX = 0; }
+        if (parent.child2Speed != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildSpeed, -parent.child2Speed)); parent.child2Speed = 0; }
+        if (parent.child2Size != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildSize, -parent.child2Size)); parent.child2Size = 0; }
+        if (parent.grandEaseZ != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildEaseZ, -parent.grandEaseZ)); parent.grandEaseZ = 0; }
+        if (parent.grandEaseX != 0) { temp.Add(parent.CreateHistory(EditCommand.AddGrandChildEaseX, -parent.grandEaseX)); parent.grandEaseX = 0; }
         // Counts are zeroed after all spawns are built because the loops above read cuj and cur.
         // Resetting them first would produce nothing.
-        parent.cuj = 0;
-        parent.cur = 0;
+        parent.children = 0;
+        parent.children2 = 0;
         // The preview children are removed and the parent is rebuilt so its visual no longer shows
         // pending spawns. The real items are then created from tempItems.
         parent.DeleteChildren();
@@ -282,9 +282,9 @@ public partial class Field : MonoBehaviour {
     {
         var items = GetCurrentItems();
         // No sound is played and itemSelecting is not set here.
-        if (items.Any(x => x.cuz == false))
+        if (items.Any(x => x.IsSelected == false))
         {
-            foreach(var item in items.Where(x => x.cuz == false))
+            foreach(var item in items.Where(x => x.IsSelected == false))
             {
                 item.Select();
             }
@@ -297,7 +297,7 @@ public partial class Field : MonoBehaviour {
         item.UnSelect();
 
         // The flag is cleared only when no item in any list is still selected.
-        if (AllItems().Count(i => i.cuz) == 0)
+        if (AllItems().Count(i => i.IsSelected) == 0)
         {
             itemSelecting = false;
         }
@@ -307,7 +307,7 @@ public partial class Field : MonoBehaviour {
     //アイテムの選択を全て解除
     public void UnSelectItems()
     {
-        foreach (var item in AllItems().Where(i => i.cuz))
+        foreach (var item in AllItems().Where(i => i.IsSelected))
         {
             item.UnSelect();
         }
@@ -327,7 +327,7 @@ public partial class Field : MonoBehaviour {
         List<TeamEntry> histories = new List<TeamEntry>();
         // Only the current mode's items move, although the selection flag is global. Each item's
         // history entry is recorded before its move, with the same signed grid step.
-        foreach (var item in GetCurrentItems().Where(i => i.cuz))
+        foreach (var item in GetCurrentItems().Where(i => i.IsSelected))
         {
             switch (arrow)
             {
@@ -367,40 +367,40 @@ public partial class Field : MonoBehaviour {
             return;
         }
         clipboardItems.Clear();
-        foreach (Edit.Item item in GetCurrentItems().Where(i => i.cuz))
+        foreach (Edit.Item item in GetCurrentItems().Where(i => i.IsSelected))
         {
             // The clipboard copy gets ctk 0. PasteItems recomputes ctk from cub.
-            Edit.Item newItem = new Edit.Item(item.ctl, item.ctm, item.ctz, item.cua, null, item.cub, item.cuf, item.cuc, item.cue, 0);
-            newItem.ctn = item.ctn;
-            newItem.ctx = item.ctx;
-            newItem.cug = item.cug;
-            newItem.cui = item.cui;
+            Edit.Item newItem = new Edit.Item(item.z, item.x, item.speed, item.upperX, null, item.type, item.horming, item.size, item.level, 0);
+            newItem.y = item.y;
+            newItem.rotation = item.rotation;
+            newItem.ignoreBpm = item.ignoreBpm;
+            newItem.ex = item.ex;
 
-            newItem.cuj = item.cuj;
-            newItem.cuk = item.cuk;
-            newItem.cul = item.cul;
-            newItem.cun = item.cun;
-            newItem.cum = item.cum;
-            newItem.cuo = item.cuo;
-            newItem.cup = item.cup;
-            newItem.cuq = item.cuq;
+            newItem.children = item.children;
+            newItem.childZ = item.childZ;
+            newItem.childX = item.childX;
+            newItem.childUpperX = item.childUpperX;
+            newItem.childSpeed = item.childSpeed;
+            newItem.childSize = item.childSize;
+            newItem.childEaseZ = item.childEaseZ;
+            newItem.childEaseX = item.childEaseX;
 
-            newItem.cur = item.cur;
-            newItem.cus = item.cus;
-            newItem.cut = item.cut;
-            newItem.cuv = item.cuv;
-            newItem.cuu = item.cuu;
-            newItem.cuw = item.cuw;
-            newItem.cux = item.cux;
-            newItem.cuy = item.cuy;
+            newItem.children2 = item.children2;
+            newItem.child2Z = item.child2Z;
+            newItem.child2X = item.child2X;
+            newItem.child2UpperX = item.child2UpperX;
+            newItem.child2Speed = item.child2Speed;
+            newItem.child2Size = item.child2Size;
+            newItem.grandEaseZ = item.grandEaseZ;
+            newItem.grandEaseX = item.grandEaseX;
 
             // The clipboard gets fresh ExtraParam instances, so later edits to the source do not
             // reach it.
-            if (item.cvf.Count() > 0)
+            if (item.extra.Count() > 0)
             {
-                foreach (var point in item.cvf)
+                foreach (var point in item.extra)
                 {
-                    newItem.cvf.Add(new Edit.Item.ExtraParam(point.ParamType, point.Value, point.Begin, point.Duration));
+                    newItem.extra.Add(new Edit.Item.ExtraParam(point.ParamType, point.Value, point.Begin, point.Duration));
                 }
             }
             clipboardItems.Add(newItem);
@@ -410,7 +410,7 @@ public partial class Field : MonoBehaviour {
     }
 
     //アイテムの貼り付
-    private void PasteItems(int z, int x, bool mirror)
+    private void PasteItems(int z, int x, bool mirror = false)
     {
         if (clipboardItems.Count == 0)
         {
@@ -428,15 +428,15 @@ public partial class Field : MonoBehaviour {
         {
             // In Pudding mode, only items whose ctk lies in the Pudding..Clover code range are
             // pasted. This relies on those codes being contiguous.
-            copiedItemsTemp = clipboardItems.Where(i => i.ctk >= Edit.BelongsCodes.BelongsPudding && i.ctk <= Edit.BelongsCodes.BelongsClover).ToList();
+            copiedItemsTemp = clipboardItems.Where(i => i.belongs >= Edit.BelongsCodes.BelongsPudding && i.belongs <= Edit.BelongsCodes.BelongsClover).ToList();
         }
         else if (editUI.ModeFlick())
         {
-            copiedItemsTemp = clipboardItems.Where(i => i.ctk == Edit.BelongsCodes.BelongsCode410 || i.ctk == Edit.BelongsCodes.BelongsCode411).ToList();
+            copiedItemsTemp = clipboardItems.Where(i => i.belongs == Edit.BelongsCodes.BelongsCode410 || i.belongs == Edit.BelongsCodes.BelongsCode411).ToList();
         }
         else if (editUI.ModeTapioca())
         {
-            copiedItemsTemp = clipboardItems.Where(i => i.ctk == Edit.BelongsCodes.BelongsCode450).ToList();
+            copiedItemsTemp = clipboardItems.Where(i => i.belongs == Edit.BelongsCodes.BelongsCode450).ToList();
         }
 
         if (copiedItemsTemp.Count == 0)
@@ -450,48 +450,48 @@ public partial class Field : MonoBehaviour {
         // The offset uses the earliest z of the whole clipboard, even items the mode filter
         // dropped, so relative timing is kept. For example, clipboard z 500 and 700 pasted at
         // z=1000 land at 1000 and 1200.
-        int firstZ = clipboardItems.Min(i => i.ctl);
+        int firstZ = clipboardItems.Min(i => i.z);
         foreach (Edit.Item copyItem in copiedItemsTemp)
         {
-            var newItem = new Edit.Item(z + copyItem.ctl - firstZ,
-                                        mirror? copyItem.ctm * -1: copyItem.ctm,
-                                        copyItem.ctz,
-                                        mirror ? copyItem.cua * -1 : copyItem.cua,
+            var newItem = new Edit.Item(z + copyItem.z - firstZ,
+                                        mirror? copyItem.x * -1: copyItem.x,
+                                        copyItem.speed,
+                                        mirror ? copyItem.upperX * -1 : copyItem.upperX,
                                         null,
-                                        copyItem.cub,
-                                        copyItem.cuf,
-                                        copyItem.cuc,
-                                        copyItem.cue, 0);
+                                        copyItem.type,
+                                        copyItem.horming,
+                                        copyItem.size,
+                                        copyItem.level, 0);
 
-            newItem.cvj = false;
-            newItem.ctn = copyItem.ctn;
-            newItem.ctx = copyItem.ctx;
-            newItem.cug = copyItem.cug;
-            newItem.cui = copyItem.cui;
+            newItem.IsSelected = false;
+            newItem.y = copyItem.y;
+            newItem.rotation = copyItem.rotation;
+            newItem.ignoreBpm = copyItem.ignoreBpm;
+            newItem.ex = copyItem.ex;
 
-            newItem.cuj = copyItem.cuj;
-            newItem.cuk = copyItem.cuk;
-            newItem.cul = mirror ? copyItem.cul * -1 : copyItem.cul;
-            newItem.cun = mirror ? copyItem.cun * -1 : copyItem.cun;
-            newItem.cum = copyItem.cum;
-            newItem.cuo = copyItem.cuo;
-            newItem.cup = copyItem.cup;
-            newItem.cuq = copyItem.cuq;
+            newItem.children = copyItem.children;
+            newItem.childZ = copyItem.childZ;
+            newItem.childX = mirror ? copyItem.childX * -1 : copyItem.childX;
+            newItem.childUpperX = mirror ? copyItem.childUpperX * -1 : copyItem.childUpperX;
+            newItem.childSpeed = copyItem.childSpeed;
+            newItem.childSize = copyItem.childSize;
+            newItem.childEaseZ = copyItem.childEaseZ;
+            newItem.childEaseX = copyItem.childEaseX;
 
-            newItem.cur = copyItem.cur;
-            newItem.cus = copyItem.cus;
-            newItem.cut = mirror ? copyItem.cut * -1 : copyItem.cut;
-            newItem.cuv = mirror ? copyItem.cuv * -1 : copyItem.cuv;
-            newItem.cuu = copyItem.cuu;
-            newItem.cuw = copyItem.cuw;
-            newItem.cux = copyItem.cux;
-            newItem.cuy = copyItem.cuy;
+            newItem.children2 = copyItem.children2;
+            newItem.child2Z = copyItem.child2Z;
+            newItem.child2X = mirror ? copyItem.child2X * -1 : copyItem.child2X;
+            newItem.child2UpperX = mirror ? copyItem.child2UpperX * -1 : copyItem.child2UpperX;
+            newItem.child2Speed = copyItem.child2Speed;
+            newItem.child2Size = copyItem.child2Size;
+            newItem.grandEaseZ = copyItem.grandEaseZ;
+            newItem.grandEaseX = copyItem.grandEaseX;
 
-            if (copyItem.cvf.Count() > 0)
+            if (copyItem.extra.Count() > 0)
             {
-                foreach (var point in copyItem.cvf)
+                foreach (var point in copyItem.extra)
                 {
-                    newItem.cvf.Add(new Edit.Item.ExtraParam(point.ParamType, point.Value, point.Begin, point.Duration));
+                    newItem.extra.Add(new Edit.Item.ExtraParam(point.ParamType, point.Value, point.Begin, point.Duration));
                 }
             }
 
@@ -499,11 +499,11 @@ public partial class Field : MonoBehaviour {
             // their layout is preserved.
             if (copiedItemsTemp.Count == 1)
             {
-                newItem.ctm = mirror ? x * -1 : x;
+                newItem.x = mirror ? x * -1 : x;
             }
 
-            newItem.ctk = ItemType2Belongs(newItem.cub);
-            CreateItem(newItem, copyItem.cub);
+            newItem.belongs = ItemType2Belongs(newItem.type);
+            CreateItem(newItem, copyItem.type);
             tempItems.Add(newItem);
             histories.Add(newItem.CreateHistory(EditCommand.Create));
         }
@@ -529,10 +529,10 @@ public partial class Field : MonoBehaviour {
         int count = 0;
         // Deletion covers selected items in every list, not only the current mode, and is
         // snapshotted because Delete removes from those lists.
-        foreach (Edit.Item item in AllItems().Where(i => i.cuz).ToList())
+        foreach (Edit.Item item in AllItems().Where(i => i.IsSelected).ToList())
         {
             histories.Add(item.CreateHistory(EditCommand.Delete));
-            item.Delete(GetItems(item.cub));
+            item.Delete(GetItems(item.type));
             editObjects.Remove(item);
             count++;
         }
@@ -557,11 +557,11 @@ public partial class Field : MonoBehaviour {
         clipboardItems.Clear();
         // The cut items themselves go to the clipboard, not copies, and no undo history is
         // recorded for a cut.
-        var selected = GetCurrentItems().Where(i => i.cuz).ToList();
+        var selected = GetCurrentItems().Where(i => i.IsSelected).ToList();
         foreach (Edit.Item item in selected)
         {
             clipboardItems.Add(item);
-            item.Delete(GetItems(item.cub));
+            item.Delete(GetItems(item.type));
             editObjects.Remove(item);
         }
 
@@ -583,25 +583,25 @@ public partial class Field : MonoBehaviour {
         List<TeamEntry> histories = new List<TeamEntry>();
 
         int count = 0;
-        foreach (Edit.Item item in GetCurrentItems().Where(i => i.cuz))
+        foreach (Edit.Item item in GetCurrentItems().Where(i => i.IsSelected))
         {
-            int oldValue = item.ctm;
-            int oldType = item.cub;
+            int oldValue = item.x;
+            int oldType = item.type;
             // 410/411 swap type when mirrored, and the item is reselected because rebuilding it
             // drops the selection. The type entry is logged before the x entry.
-            if (item.cub == Edit.BelongsCodes.BelongsCode410 || item.cub == Edit.BelongsCodes.BelongsCode411)
+            if (item.type == Edit.BelongsCodes.BelongsCode410 || item.type == Edit.BelongsCodes.BelongsCode411)
             {
                 item.Delete();
-                item.cub = GetChangeType(item.cub);
+                item.type = GetChangeType(item.type);
                 InstantiateItem(item);
                 item.Select();
-                histories.Add(item.CreateHistory(EditCommand.AddType, item.cub - oldType));
+                histories.Add(item.CreateHistory(EditCommand.AddType, item.type - oldType));
                 
             }
             item.Mirror(x);
             // The x history stores the actual shift, new ctm minus old ctm, whatever Mirror does
             // with x.
-            histories.Add(item.CreateHistory(EditCommand.AddX, item.ctm - oldValue));
+            histories.Add(item.CreateHistory(EditCommand.AddX, item.x - oldValue));
 
             // Children and easing previews are refreshed after the parent moves, so they follow
             // the new position.
@@ -647,9 +647,9 @@ public partial class Field : MonoBehaviour {
     //アイテムが属するリストを取得
     private List<Edit.Item> GetItemList(Edit.Item item)
     {
-        if(item.ctk >= Edit.BelongsCodes.BelongsPudding && item.ctk <= Edit.BelongsCodes.BelongsClover) { return NormalItems; }
-        if(item.ctk == Edit.BelongsCodes.BelongsDonut || item.ctk == Edit.BelongsCodes.BelongsCrepe || item.ctk == Edit.BelongsCodes.BelongsCastella || item.ctk == Edit.BelongsCodes.BelongsBlossom) { return SpeedItems; }
-        if(item.ctk == Edit.BelongsCodes.BelongsCode410 || item.ctk == Edit.BelongsCodes.BelongsCode411) { return BonusItems; }
+        if(item.belongs >= Edit.BelongsCodes.BelongsPudding && item.belongs <= Edit.BelongsCodes.BelongsClover) { return NormalItems; }
+        if(item.belongs == Edit.BelongsCodes.BelongsDonut || item.belongs == Edit.BelongsCodes.BelongsCrepe || item.belongs == Edit.BelongsCodes.BelongsCastella || item.belongs == Edit.BelongsCodes.BelongsBlossom) { return SpeedItems; }
+        if(item.belongs == Edit.BelongsCodes.BelongsCode410 || item.belongs == Edit.BelongsCodes.BelongsCode411) { return BonusItems; }
         return new List<Edit.Item>();
     }
 
@@ -685,7 +685,7 @@ public partial class Field : MonoBehaviour {
         {
             // Every item that shares z and x with another is marked, which includes the first of
             // each group. The count check is quadratic in the list size.
-            if (SpeedItems.Count(i => i.ctl == item.ctl && i.ctm == item.ctm) > 1 && !removeList.Contains(item))
+            if (SpeedItems.Count(i => i.z == item.z && i.x == item.x) > 1 && !removeList.Contains(item))
             {
                 removeList.Add(item);
             }

@@ -4,8 +4,6 @@ using System.IO;
 using TMPro;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using VRMShaders;
-using UniGLTF;
 using Newtonsoft.Json;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
@@ -38,13 +36,13 @@ public partial class Field : MonoBehaviour
         editObjects = new List<EditObject>();
         this.playerData.LoadPlayerProp();
         this.playerData.InitPlayTime();
-        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.editorProp.volume);
-        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.editorProp.pointScale);
-        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.editorProp.cursorThickness);
+        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.DisplayOptions.Scale);
+        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.DisplayOptions.Speed);
+        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.DisplayOptions.Quality);
         // The scale is read back from the UI after the dropdown is set, so the static value always
         // matches what the control shows.
         Field.currentPointScale = this.editUI.GetPointScale();
-        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.editorProp.logging;
+        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.DisplayOptions.Offset;
         Field.viewingNotes = true;
         Field.viewingPuddings = true;
         Field.viewingFlicks = true;
@@ -67,18 +65,18 @@ public partial class Field : MonoBehaviour
             this.playerData.InitPlayerOption(ref Field.editSession);
         }
         this.spreview.SetMasterVolume(editSession.NoteVolume);
-        this.spreview.SetBGMVolume(UserdataCtrl.playerProp.bgmVolume);
-        this.spreview.SetTickVolume(UserdataCtrl.playerProp.tickVolume);
-        this.spreview.SetNoteVolume(UserdataCtrl.playerProp.noteVolume);
-        this.spreview.SetPuddingVolume(UserdataCtrl.playerProp.puddingVolume);
-        this.spreview.SetJudgeOrange(UserdataCtrl.playerProp.judgeOrange);
-        this.spreview.SetJudgeBlue(UserdataCtrl.playerProp.judgeBlue);
-        this.spreview.SetPitch(UserdataCtrl.playerProp.pitch);
-        this.spreview.SetCameraPosAtStop(UserdataCtrl.playerProp.cameraPosAtStop);
+        this.spreview.SetBGMVolume(UserdataCtrl.playerProp.TargetFps);
+        this.spreview.SetTickVolume(UserdataCtrl.playerProp.MusicVolume);
+        this.spreview.SetNoteVolume(UserdataCtrl.playerProp.EffectVolume);
+        this.spreview.SetPuddingVolume(UserdataCtrl.playerProp.VoiceVolume);
+        this.spreview.SetJudgeOrange(UserdataCtrl.playerProp.NoteSpeed);
+        this.spreview.SetJudgeBlue(UserdataCtrl.playerProp.JudgeScale);
+        this.spreview.SetPitch(UserdataCtrl.playerProp.Sensitivity);
+        this.spreview.SetCameraPosAtStop(UserdataCtrl.playerProp.Tickets);
         this.editUI.SetHispeedSlider(editSession.Speed);
         this.editUI.SetInvincible(editSession.Invincible);
         this.editUI.SetCenterLine(editSession.ShowCombo);
-        this.editUI.SetZombie(UserdataCtrl.playerProp.zombie);
+        this.editUI.SetZombie(UserdataCtrl.playerProp.IsFullscreen);
         this.editUI.SetPlayerControlDDValue(editSession.Control);
         this.editUI.SetRivalControlDDValue(editSession.Anchor);
         this.leftPoints = new List<Edit.Point>();
@@ -99,14 +97,14 @@ public partial class Field : MonoBehaviour
         // 192. EraseField puts them back at these same positions.
         GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.editEventPrefab);
         Edit.Event @event = new Edit.Event(384, 100, Edit.BelongsCodes.BelongsCode510);
-        @event.instanceObject = gameObject;
+        @event.pointCube = gameObject;
         @event.Behaviour = gameObject.GetComponent<EditEvent>();
         @event.Behaviour.Init(@event.belongs);
         @event.SetValue(false);
         @event.SetPosition();
         GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.editEventPrefab);
         Edit.Event event2 = new Edit.Event(192, 100, Edit.BelongsCodes.BelongsCode520);
-        event2.instanceObject = gameObject2;
+        event2.pointCube = gameObject2;
         event2.Behaviour = gameObject2.GetComponent<EditEvent>();
         event2.Behaviour.Init(event2.belongs);
         event2.SetValue(false);
@@ -117,14 +115,14 @@ public partial class Field : MonoBehaviour
         Field.editObjects.Add(event2);
         // Builds the 301 bar lines. EraseField rebuilds the same count.
         this.InitBarLines(301, 0);
-        this.autoLoad = UserdataCtrl.playerProp.editorProp.autoLoad;
+        this.autoLoad = UserdataCtrl.playerProp.DisplayOptions.IsHidden;
         if (this.autoLoad)
         {
             // A saved path is used only if the file is still there.
-            if (File.Exists(UserdataCtrl.playerProp.editorProp.autoLoadPath))
+            if (File.Exists(UserdataCtrl.playerProp.DisplayOptions.FilePath))
             {
-                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.editorProp.autoLoadPath);
-                this.LoadKNGK(UserdataCtrl.playerProp.editorProp.autoLoadPath);
+                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.DisplayOptions.FilePath);
+                this.LoadKNGK(UserdataCtrl.playerProp.DisplayOptions.FilePath);
                 // A loaded chart may leave some rails without points. Each such rail gets a
                 // default shape: points at Z 0, MAX_FIELD_Z - 1 (57791, the only one with the
                 // fourth flag set) and MAX_FIELD_Z (57792).
@@ -160,13 +158,13 @@ public partial class Field : MonoBehaviour
                 // Auto-load is switched off and its path cleared in the stored settings, so a
                 // missing file is not tried again on the next start. The field then starts empty,
                 // as in the branch below.
-                UserdataCtrl.playerProp.editorProp.autoLoad = false;
-                UserdataCtrl.playerProp.editorProp.autoLoadPath = "";
+                UserdataCtrl.playerProp.DisplayOptions.IsHidden = false;
+                UserdataCtrl.playerProp.DisplayOptions.FilePath = "";
                 this.autoLoad = false;
                 this.InitField();
                 this.InitRails();
                 this.editUI.conAudioOffset.Init(0f);
-                this.editUI.inputDesigner.text = UserdataCtrl.playerProp.designer;
+                this.editUI.inputDesigner.text = UserdataCtrl.playerProp.PlayerName;
             }
         }
         else
@@ -174,7 +172,7 @@ public partial class Field : MonoBehaviour
             this.InitField();
             this.InitRails();
             this.editUI.conAudioOffset.Init(0f);
-            this.editUI.inputDesigner.text = UserdataCtrl.playerProp.designer;
+            this.editUI.inputDesigner.text = UserdataCtrl.playerProp.PlayerName;
         }
 
         // Stored view options are applied only while the cursor is locked. Otherwise the defaults
@@ -264,7 +262,7 @@ public partial class Field : MonoBehaviour
             while (enumerator3.MoveNext())
             {
                 Edit.Item item = enumerator3.Current;
-                UnityEngine.Object.Destroy(item.instanceObject);
+                UnityEngine.Object.Destroy(item.pointCube);
             }
         }
         this.NormalItems.Clear();
@@ -273,7 +271,7 @@ public partial class Field : MonoBehaviour
             while (enumerator3.MoveNext())
             {
                 Edit.Item item2 = enumerator3.Current;
-                UnityEngine.Object.Destroy(item2.instanceObject);
+                UnityEngine.Object.Destroy(item2.pointCube);
             }
         }
         this.BonusItems.Clear();
@@ -282,7 +280,7 @@ public partial class Field : MonoBehaviour
             while (enumerator3.MoveNext())
             {
                 Edit.Item item3 = enumerator3.Current;
-                UnityEngine.Object.Destroy(item3.instanceObject);
+                UnityEngine.Object.Destroy(item3.pointCube);
             }
         }
         this.SpeedItems.Clear();
@@ -330,13 +328,13 @@ public partial class Field : MonoBehaviour
         {
             if (event4.belongs == Edit.BelongsCodes.BelongsCode510)
             {
-                event4.posZ = 384;
+                event4.z = 384;
                 event4.SetPosition();
                 event2 = event4;
             }
             else if (event4.belongs == Edit.BelongsCodes.BelongsCode520)
             {
-                event4.posZ = 192;
+                event4.z = 192;
                 event4.SetPosition();
                 event3 = event4;
             }
@@ -348,6 +346,7 @@ public partial class Field : MonoBehaviour
         // The event list is rebuilt so that it holds only the two default events, 510 first and
         // 520 second.
         this.events.Clear();
+        Field.editObjects.Clear();
         this.events.Add(event2);
         this.events.Add(event3);
         Field.editObjects.Add(event2);
@@ -358,6 +357,5 @@ public partial class Field : MonoBehaviour
         // Both creation time counters go back to zero.
         this.creationTime2 = 0f;
         this.creationTime = 0;
-        Field.editObjects.Clear();
     }
 }

@@ -365,16 +365,16 @@ public class FieldLoader : MonoBehaviour
 		{
 			if (options.Mirror)
 			{
-				// Lasers use type 99 and level 1. Mirroring negates both X values. waitChange is
+				// Lasers use type 99 and level 1. Mirroring negates both X values. NextIndex is
 				// -1 only on the last laser.
 				BulletNote itm = new BulletNote(m.z, 0, m.upperX * -1, m.x * -1, 99, 0, m.size, 1, false);
-				itm.waitChange = m.isLast ? -1 : 0;
+				itm.NextIndex = m.isLast ? -1 : 0;
 				laserProps.Add(itm);
 			}
 			else
 			{
 				BulletNote itm = new BulletNote(m.z, 0, m.upperX, m.x, 99, 0, m.size, 1, false);
-				itm.waitChange = m.isLast ? -1 : 0;
+				itm.NextIndex = m.isLast ? -1 : 0;
 				laserProps.Add(itm);
 			}
 		}
@@ -631,13 +631,13 @@ public class FieldLoader : MonoBehaviour
 			if (mirror)
 			{
 				BulletNote itm = new BulletNote(m.z, 0, m.upperX * -1, m.x * -1, 99, 0, m.size, 1, false);
-				itm.waitChange = m.isLast ? -1 : 0;
+				itm.NextIndex = m.isLast ? -1 : 0;
 				laserProps.Add(itm);
 			}
 			else
 			{
 				BulletNote itm = new BulletNote(m.z, 0, m.upperX, m.x, 99, 0, m.size, 1, false);
-				itm.waitChange = m.isLast ? -1 : 0;
+				itm.NextIndex = m.isLast ? -1 : 0;
 				laserProps.Add(itm);
 			}
 		}

@@ -1,5 +1,3 @@
-using Common.UI.Footer;
-using Common.Utility;
 using DG.Tweening;
 using System;
 using System.Collections;

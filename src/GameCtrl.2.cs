@@ -96,27 +96,27 @@ public partial class GameCtrl : MonoBehaviour
 					}
 					BpmChange currentBpmChange = GetCurrentBpmChange();
 					currentBpm = GetCurrentJusticeBPM();
-					currentSpd = currentBpmChange.Speed;
+					currentSpd = currentBpmChange.Scroll;
 					// stopTimer caches BPM times speed times 100, floored, so the player animation
 					// is only reset when that product changes. For example BPM 150 at speed 0.5
 					// gives 7500; a later change to BPM 75 at speed 1 also gives 7500 and is not
 					// treated as a change.
-					if (Mathf.FloorToInt(currentBpmChange.Bpm * currentBpmChange.Speed * 100f) != stopTimer) {
-						if (currentBpmChange.Speed == 0f) {
+					if (Mathf.FloorToInt(currentBpmChange.Bpm * currentBpmChange.Scroll * 100f) != stopTimer) {
+						if (currentBpmChange.Scroll == 0f) {
 							PlayerAnimateStop();
 						} else {
 							SetPlayerAnimateParams(Mathf.Abs(GetCurrentSpd()));
 						}
 						// A negative speed turns on auto play and reverses the animation; the
 						// first non-negative speed after that turns auto play off again.
-						if (currentBpmChange.Speed < 0f) {
+						if (currentBpmChange.Scroll < 0f) {
 							isAutoPlay = true;
 							PlayerAnimateReverse();
-						} else if (currentBpmChange.Speed >= 0f && isAutoPlay) {
+						} else if (currentBpmChange.Scroll >= 0f && isAutoPlay) {
 							isAutoPlay = false;
 							PlayerAnimateForward();
 						}
-						stopTimer = Mathf.FloorToInt(currentBpmChange.Bpm * currentBpmChange.Speed * 100f);
+						stopTimer = Mathf.FloorToInt(currentBpmChange.Bpm * currentBpmChange.Scroll * 100f);
 					}
 					player.ManualUpdate();
 					bossCtrl.ManualUpdate();
@@ -188,7 +188,7 @@ public partial class GameCtrl : MonoBehaviour
 			} else if (InputCtrl.pushMenu2) {
 				F2Panel(true);
 			}
-		} else if (f2TriggerOn) {
+		} else if (isF2PanelOpen) {
 			if (Input.GetKeyUp(KeyCode.F2) || InputCtrl.pushMenu2) {
 				F2Panel(false);
 				ValidateMouseMode(false);
@@ -232,16 +232,16 @@ public partial class GameCtrl : MonoBehaviour
 		float lineStart = -99f;
 		float lineEnd = -99f;
 		List<NoteSpec> list = new List<NoteSpec>();
-		foreach (NoteState item in beatmap.Notes.Where((NoteState x) => (int)x.Rotation == lane)) {
+		foreach (NoteState item in beatmap.Notes.Where((NoteState x) => x.Kind == lane)) {
 			if (lineStart == -99f && lineEnd == -99f) {
 				lineEnd = item.Position;
 				lineStart = Mathf.Max(0f, lineEnd - KANGEKI.SIDE_LANE_NOTIFICATION_LENGTH);
 			}
-			if (beatmap.Notes.Any((NoteState x) => x.Position > lineStart && (int)x.Rotation == lane)) {
-				NoteState lastNote = beatmap.Notes.Last((NoteState x) => x.Position > lineStart && (int)x.Rotation == lane);
+			if (beatmap.Notes.Any((NoteState x) => x.Position > lineStart && x.Kind == lane)) {
+				NoteState lastNote = beatmap.Notes.Last((NoteState x) => x.Position > lineStart && x.Kind == lane);
 				lineEnd = lastNote.Position;
 			} else {
-				global::NoteType nt = ((lane == LANE_LEFT) ? global::NoteType.CloseStart : global::NoteType.CloseEnd);
+				global::NoteType nt = ((lane == LANE_LEFT) ? global::NoteType.Left : global::NoteType.Right);
 				NoteSpec startSpec = new NoteSpec(lineStart, GetLaneX(lane, lineStart, false), true, false, lane, nt, 0, 0f);
 				startSpec.Speed = Chart.ToSec(startSpec.Position, beatmap.JusticeBpmChanges);
 				// If the lane already has a point at the run start, no synthetic start point is

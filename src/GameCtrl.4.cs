@@ -82,7 +82,7 @@ public partial class GameCtrl : MonoBehaviour
                 
                 if (noteProp.Kind == LANE_LEFT || noteProp.Kind == LANE_RIGHT)
                 {
-                    if (noteProp.Track == NoteKind.Normal)
+                    if (noteProp.Track == NoteKind.Single)
                     {
                         if (Mathf.RoundToInt(UnityEngine.Random.value) == 0)
                         {
@@ -157,8 +157,8 @@ public partial class GameCtrl : MonoBehaviour
                     // Position and the lane has no entry at this Position that meets the height
                     // test.
                     noteProp.KeyStates[i] = !beatmap.Lanes[i + 1].Any(d =>
-                                            d.cdk == noteProp.Position &&
-                                            (100 * d.cdo - noteProp.Height) < 50)
+                                            d.Position == noteProp.Position &&
+                                            (100 * d.Scale - noteProp.Height) < 50)
                                             &&
                                             !GetLaneIsEnd(i + 1, noteProp.Position);
                 }
@@ -214,8 +214,8 @@ public partial class GameCtrl : MonoBehaviour
                                 var end = l[0].Height;
                                 isLeftNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
-                                        d.cdk == col &&
-                                        (d.cdo * 100 - (end + 300)) > 50
+                                        d.Position == col &&
+                                        (d.Scale * 100 - (end + 300)) > 50
                                     ) 
                                     && 
                                     !GetLaneIsEnd(noteProp.Kind, col);
@@ -227,8 +227,8 @@ public partial class GameCtrl : MonoBehaviour
                                 var end = r[0].Height;
                                 isRightNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
-                                        d.cdk == col &&
-                                        (d.cdo * 100 - (end + 300)) > 50
+                                        d.Position == col &&
+                                        (d.Scale * 100 - (end + 300)) > 50
                                     ) 
                                     && 
                                     !GetLaneIsEnd(noteProp.Kind, col);
@@ -259,7 +259,7 @@ public partial class GameCtrl : MonoBehaviour
                         {
                             if (lanePositions[i + 1].Any(d => 
                                     d[0] == noteProp.Position &&
-                                    (d[1] + 0 * 100) < noteProp.cdk))
+                                    (d[1] + 0 * 100) < noteProp.Rotation))
                             {
                                 noteProp.KeyStates[i] = false;
                             }
@@ -359,7 +359,7 @@ public partial class GameCtrl : MonoBehaviour
             // only side-swapped; it is never scattered to the inner lanes.
             bool checkLane = noteProp.Kind == LANE_LEFT || noteProp.Kind == LANE_RIGHT;
 
-            if (noteProp.Track == NoteKind.Normal)
+            if (noteProp.Track == NoteKind.Single)
             {
                 if (options.RandomMacaron)
                 {
@@ -550,9 +550,9 @@ public partial class GameCtrl : MonoBehaviour
                     noteProp.IsSelected = true;
                 }
             }
-            else if (noteProp.Track == NoteKind.Normal)
+            else if (noteProp.Track == NoteKind.Single)
             {
-                var sameTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position && n.Track == NoteKind.Normal);
+                var sameTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position && n.Track == NoteKind.Single);
                 if (sameTiming.Count() > 1)
                 {
                     foreach (NoteState sameNote in sameTiming) sameNote.IsSelected = true;
@@ -578,7 +578,7 @@ public partial class GameCtrl : MonoBehaviour
 
         foreach (NoteState noteProp in noteProps)
         {
-            if (noteProp.Track == NoteKind.Normal)
+            if (noteProp.Track == NoteKind.Single)
             {
                 var sameLongTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position);
                 if (sameLongTiming.Count() > 1)
@@ -598,7 +598,7 @@ public partial class GameCtrl : MonoBehaviour
     /// </summary>
     private void FixDuplicationSingleNotes(List<NoteState> noteProps)
     {
-        List<NoteState> dupes = noteProps.Where(n => n.Track == NoteKind.Normal && n.IsSelected).OrderBy(n => n.Position).ToList();
+        List<NoteState> dupes = noteProps.Where(n => n.Track == NoteKind.Single && n.IsSelected).OrderBy(n => n.Position).ToList();
 
         foreach (NoteState dupe in dupes)
         {

@@ -326,72 +326,20 @@ public partial class GameCtrl : MonoBehaviour
                 }
 
         /// <summary>
-        /// Plays the end sequence and then always shows the result. The mode with id 10101 skips
-        /// the movies and only fades a lane object, creating that object on first use.
+        /// Plays the end sequence and then the win or lose sequence that ends on the result.
         /// </summary>
         IEnumerator EndEffect()
                 {
                 yield return new WaitForSeconds(0.5f);
 
-                player.FinishGame();
-                scorer.hidden = true;
-
-                if (OptionModes.Any(m => m.id == 10101))
-                        {
-                        LockAllOption();
-
-                        if (outlane == null)
-                                {
-                                outlane = new GameObject("outlane");
-                                outlane.AddComponent<LaneCtrl>();
-                }
-
-                        outlane.GetComponent<LaneCtrl>().LaneEnd();
-                        outlane.GetComponent<LaneCtrl>().SetLaneOpacity(35);
-                        }
-                else
-                        {
-                        // On a win, a ResultLabel other than "checker game clear" plays the clear
-                        // movie with the big clear move. That exact label plays the game-over
-                        // movie with the plain clear move instead.
-                        if (scorer.win)
+                        if (isODTime && !Scorer.isZombie)
                                 {
                                 yield return new WaitForSeconds(2);
-                                if (!(options.ResultLabel == "checker game clear"))
-                                        {
-                                        TriggerMovie(MOVIE_TYPE.ForceTrigger, END_TRIGGER);
-                                        curResultObj = ResultGameClearMovie();
-                                        SetMovement(PlayerManager.PlayerMovement.ClearBig);
-                                }
-                                else
-                                        {
-                                        TriggerMovie(MOVIE_TYPE.ForceTrigger, END_TRIGGER);
-                                        curResultObj = ResultGameOverMovie();
-                                        SetMovement(PlayerManager.PlayerMovement.Clear);
-                                        }
                                 PlayerAnimateStop();
-
-                                playerAnimator.gameObject.transform.SetParent(player.transform);
-                                playerAnimator.gameObject.transform.localPosition = new Vector3(-0.9f, 0, 0.5f);
-                                playerAnimator.gameObject.transform.DORotate(new Vector3(0,5,-15),0.2f);
-
-                                // If ActiveEmotion throws, only a log line is written, so the
-                                // camera and animation steps below still run.
-                                try
-                                        {
-                                        ActiveEmotion(0, true);
-                                        }
-                                catch
-                                        {
-                                        UnityEngine.Debug.Log("VRMNull");
-                                        }
 
                                 SetPlayerAnimateParams(0.1f);
 
                                 PlayerAnimateForward();
-                                prefabManager.SetCameraPosition(prefabManager.cameraPosition + new Vector3(0.5f, 0.25f, 0), 0.5f, false);
-                                prefabManager.SetCameraFov(45, 0.5f);
-                                prefabManager.SetPostProcess(false, 1f, 12f, new Color32(14, 13, 18, 255));
 
                                 // The waits set the pacing of the clear scene: 2 s forward, 10 s
                                 // reversed, then forward again before the animation slows.
@@ -405,38 +353,19 @@ public partial class GameCtrl : MonoBehaviour
                         else
                                 {
                                 yield return new WaitForSeconds(0.5f);
-                                TriggerMovie(MOVIE_TYPE.ForceTriggerBoot, END_TRIGGER);
-                                curResultObj = ResultGameOverMovie();
                                 }
                         PlayerAnimateStop();
 
                         yield return new WaitForSeconds(1f);
-                        }
 
-                ShowResult();
+                StartCoroutine(CloseToMainMenu());
                 }
 
         IEnumerator LoseEffect()
                 {
-                player.minFriction = 0.9999f;
-                player.UseRigidbodyForMovement = true;
-
-                scorer.hidden = true;
-
-                if (prefabManager.assetInstances.Exists(x => x.name == "ReStartPlayerAnimator"))
-                        prefabManager.assetInstances.Find(x => x.name == "ReStartPlayerAnimator").GetComponent<Animator>().SetTrigger("dead");
-
-
                 yield return new WaitForSeconds(3);
-                // Stopping time here freezes the scene 3 s after the loss effect starts.
-                // WaitForSeconds uses scaled time, so the final wait lasts until timeScale is
-                // raised again.
-                Time.timeScale = 0;
 
-                TriggerMovie(MOVIE_TYPE.ForceTriggerBoot, END_TRIGGER);
-                curResultObj = ResultGameOverMovie();
-
-                ShowResult();
+                StartCoroutine(new LoseEffectIterator(0) { Owner = this });
 
                 yield return new WaitForSeconds(1f);
                 }
@@ -819,9 +748,9 @@ public partial class GameCtrl : MonoBehaviour
 
         public float GetFieldLeftWithGard(float beat)
                 {
-                // While the left guard is on, the stored currentFieldLeft is used. Otherwise the
-                // field edge is pushed out to at least 96 units left, scaled by NoteWidthUnit.
-                return GetFieldLeftGard(beat) ? currentFieldLeft : Mathf.Min(GetFieldLeft(beat), -96f / Chart.NoteWidthUnit);
+                // While the left guard is on, the lane edge is used as is. Otherwise it is
+                // widened to at least 96 units left, scaled by NoteWidthUnit.
+                return GetFieldLeftGard(beat) ? GetFieldLeft(beat) : Mathf.Min(GetFieldLeft(beat), -96f / Chart.NoteWidthUnit);
                 }
 
         public float GetFieldRightWithGard(float beat)

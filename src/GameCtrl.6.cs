@@ -43,9 +43,9 @@ public partial class GameCtrl : MonoBehaviour
         // A note whose span covers the beat takes priority, and the first one that matches decides
         // the result. Otherwise the last note that starts at or before the beat decides. If no
         // note has started yet, the lane is treated as active.
-        if (laneList.Any(t => beat >= t.Position && beat <= t.endTime))
+        if (laneList.Any(t => beat >= t.Position && beat <= t.Length))
         {
-            return laneList.First(t => beat >= t.Position && beat <= t.endTime).IsHold;
+            return laneList.First(t => beat >= t.Position && beat <= t.Length).IsHold;
         }
         else
         {
@@ -68,41 +68,41 @@ public partial class GameCtrl : MonoBehaviour
     {
         // Before the first tempo change, that first entry's value is used, so there is always a
         // tempo. An empty change list throws here.
-        if (currentJusticeBeat < beatmap.BpmChanges[0].beat)
+        if (currentJusticeBeat < beatmap.BpmChanges[0].Beat)
         {
-            return beatmap.BpmChanges[0].bpm;
+            return beatmap.BpmChanges[0].Bpm;
         }
-        return beatmap.BpmChanges.Where(t => t.beat <= currentJusticeBeat).Last().bpm;
+        return beatmap.BpmChanges.Where(t => t.Beat <= currentJusticeBeat).Last().Bpm;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public float GetCurrentJusticeBPM()
     {
-        if (currentJusticeBeat < beatmap.JusticeBpmChanges[0].beat)
+        if (currentJusticeBeat < beatmap.JusticeBpmChanges[0].Beat)
         {
-            return beatmap.JusticeBpmChanges[0].bpm;
+            return beatmap.JusticeBpmChanges[0].Bpm;
         }
-        return beatmap.JusticeBpmChanges.Where(t => t.beat <= currentJusticeBeat).Last().bpm;
+        return beatmap.JusticeBpmChanges.Where(t => t.Beat <= currentJusticeBeat).Last().Bpm;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public float GetCurrentSpd()
     {
-        if (currentJusticeBeat < beatmap.BpmChanges[0].beat)
+        if (currentJusticeBeat < beatmap.BpmChanges[0].Beat)
         {
-            return beatmap.BpmChanges[0].spd;
+            return beatmap.BpmChanges[0].Scroll;
         }
-        return beatmap.BpmChanges.Where(t => t.beat <= currentJusticeBeat).Last().spd;
+        return beatmap.BpmChanges.Where(t => t.Beat <= currentJusticeBeat).Last().Scroll;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public BpmChange GetCurrentBpmChange()
     {
-        if (currentJusticeBeat < beatmap.BpmChanges[0].beat)
+        if (currentJusticeBeat < beatmap.BpmChanges[0].Beat)
         {
             return beatmap.BpmChanges[0];
         }
-        return beatmap.BpmChanges.Where(t => t.beat <= currentJusticeBeat).Last();
+        return beatmap.BpmChanges.Where(t => t.Beat <= currentJusticeBeat).Last();
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -110,7 +110,7 @@ public partial class GameCtrl : MonoBehaviour
     {
         // Unlike the beat-less overload, there is no fallback before the first change. A beat
         // earlier than every entry makes Last() throw.
-        return beatmap.JusticeBpmChanges.Where(t => t.beat <= beat).Last().bpm;
+        return beatmap.JusticeBpmChanges.Where(t => t.Beat <= beat).Last().Bpm;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -167,7 +167,7 @@ public partial class GameCtrl : MonoBehaviour
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public static bool IsWarpZone(float z)
     {
-        return beatmap.Warps.Any(t => t.beat <= z && t.endTime > z);
+        return beatmap.Warps.Any(t => t.Position <= z && t.Height > z);
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -176,11 +176,11 @@ public partial class GameCtrl : MonoBehaviour
         // This compares the speed of the first change before z with the speed of the latest change
         // before z. It returns true when their signs differ, which means scrolling has reversed at
         // some point before z. A speed of exactly zero on either side never counts as a turn.
-        if (beatmap.BpmChanges.Any(t => t.beat < z))
+        if (beatmap.BpmChanges.Any(t => t.Beat < z))
         {
-            BpmChange beat = beatmap.BpmChanges.FirstOrDefault(t => t.beat < z);
-            BpmChange next = beatmap.BpmChanges.LastOrDefault(t => t.beat < z);
-            if (next != null && ((next.spd < 0 && beat.spd > 0) || (next.spd > 0 && beat.spd < 0)))
+            BpmChange beat = beatmap.BpmChanges.FirstOrDefault(t => t.Beat < z);
+            BpmChange next = beatmap.BpmChanges.LastOrDefault(t => t.Beat < z);
+            if (next != null && ((next.Scroll < 0 && beat.Scroll > 0) || (next.Scroll > 0 && beat.Scroll < 0)))
             {
                 return true;
             }
@@ -317,7 +317,7 @@ public partial class GameCtrl : MonoBehaviour
         // profile, so changing the format here does not change what is stored.
         textJudgeOffset.text = (judgeOffset * 1000).ToString("+0;-0") + "ms";
 
-        UserdataCtrl.playerProp.judgeOffset = judgeOffset;
+        UserdataCtrl.playerProp.Contrast = judgeOffset;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -463,18 +463,18 @@ public partial class GameCtrl : MonoBehaviour
         // points.
         for (int i = 0; i < leftProps.Count - 1; i++)
         {
-            if (leftLane.points[i].primary != null)
-                leftLane.points[i].primary.transform.parent = laneObjects[LANE_LEFT].transform;
-            if (rightLane.points[i].primary != null)
-                rightLane.points[i].primary.transform.parent = laneObjects[LANE_RIGHT].transform;
-            if (leftLane.points[i].primarySide != null)
-                leftLane.points[i].primarySide.transform.parent = laneObjects[LANE_LEFT].transform;
-            if (rightLane.points[i].primarySide != null)
-                rightLane.points[i].primarySide.transform.parent = laneObjects[LANE_RIGHT].transform;
-            if (leftLane.points[i].secondary != null)
-                leftLane.points[i].secondary.transform.parent = laneObjects[LANE_LEFT].transform;
-            if (rightLane.points[i].secondary != null)
-                rightLane.points[i].secondary.transform.parent = laneObjects[LANE_RIGHT].transform;
+            if (leftLane.points[i].MeshObject != null)
+                leftLane.points[i].MeshObject.transform.parent = laneObjects[LANE_LEFT].transform;
+            if (rightLane.points[i].MeshObject != null)
+                rightLane.points[i].MeshObject.transform.parent = laneObjects[LANE_RIGHT].transform;
+            if (leftLane.points[i].InsideWallObject != null)
+                leftLane.points[i].InsideWallObject.transform.parent = laneObjects[LANE_LEFT].transform;
+            if (rightLane.points[i].InsideWallObject != null)
+                rightLane.points[i].InsideWallObject.transform.parent = laneObjects[LANE_RIGHT].transform;
+            if (leftLane.points[i].OutsideWallObject != null)
+                leftLane.points[i].OutsideWallObject.transform.parent = laneObjects[LANE_LEFT].transform;
+            if (rightLane.points[i].OutsideWallObject != null)
+                rightLane.points[i].OutsideWallObject.transform.parent = laneObjects[LANE_RIGHT].transform;
         }
 
         leftLane.laneMeshs.transform.parent = laneObjects[0].transform;
@@ -702,16 +702,16 @@ public partial class GameCtrl : MonoBehaviour
         var timelist = new List<float>();
         if (existingNotes.Any())
         {
-            timelist.Add(existingNotes.Max(t => t.noteEndTime));
-            timelist.Add(existingNotes.Max(t => t.noteTime));
+            timelist.Add(existingNotes.Max(t => t.noteProp.Scale));
+            timelist.Add(existingNotes.Max(t => t.noteProp.Alpha));
         }
         if (existingBullets.Any())
         {
-            timelist.Add(existingBullets.Max(t => Chart.ToTime(t.noteProp.actionBeat, beatmap.BpmChanges)));
+            timelist.Add(existingBullets.Max(t => Chart.ToSec(t.bulletProp.Beat, beatmap.BpmChanges)));
         }
         if (existingLasers.Any())
         {
-            timelist.Add(existingLasers.Max(t => Chart.ToTime(t.noteProp.endBeat, beatmap.BpmChanges)));
+            timelist.Add(existingLasers.Max(t => Chart.ToSec(t.laserPoints[t.laserPoints.Count - 1].Beat, beatmap.BpmChanges)));
         }
         // If the chart has no notes, bullets or lasers, the song is taken to end at the intro
         // length.
@@ -768,14 +768,9 @@ public partial class GameCtrl : MonoBehaviour
             {
                 // The song name is the name of the folder that holds the audio file.
                 var songname = Path.GetFileName(Path.GetDirectoryName(filePath));
-                audioClip = DownloadHandlerAudioClip.GetContent(www);
-                audioClip.name = songname;
+                audioSource.clip = DownloadHandlerAudioClip.GetContent(www);
+                audioSource.clip.name = songname;
                 Debug.Log($"ロードしました {filePath}");
-
-                // Playback waits until downloadIndex matches the number of streamings, so the song
-                // starts only after the other streams have loaded.
-                yield return new WaitUntil(() => downloadIndex == StreamingMusic.GetStreamings().Count);
-                StreamingMusic.StreamingMusicPlay(songname);
             }
         }
     }
@@ -804,9 +799,9 @@ public partial class GameCtrl : MonoBehaviour
         float a = 0f;
         float b = 0f;
 
-        if (beatmap.Notes.Any(t => t.inputKind == CGBCEnum.NOTE_INPUT_HOLD))
+        if (beatmap.Notes.Any(t => t.Track == NoteKind.Long))
         {
-            foreach (var item in beatmap.Notes.Where(t => t.inputKind == CGBCEnum.NOTE_INPUT_HOLD))
+            foreach (var item in beatmap.Notes.Where(t => t.Track == NoteKind.Long))
             {
                 var x = GetLaneX(item.Kind, currentJusticeBeat, true);
                 // This is a running pairwise average, not a plain mean: later holds weigh more.
@@ -831,7 +826,7 @@ public partial class GameCtrl : MonoBehaviour
         f1Panel.SetActive(b);
         // Opening the F1 panel closes the F2 panel, so only one of them is shown at a time.
         // Closing F1 does not restore scoring permission.
-        if (b && isF2Panel)
+        if (b && isF2PanelOpen)
         {
             F2Panel(false);
         }

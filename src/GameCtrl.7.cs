@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DG.Tweening;
-using Kaede.ActionCalls;
 using OPS.Obfuscator.Attribute;
 using TMPro;
 using UnityEngine;
@@ -32,7 +31,7 @@ public partial class GameCtrl : MonoBehaviour
 	[NotObfuscated]
 	public void ValidateMouseMode(bool b)
 	{
-		if (options.Control != Key.Mouse)
+		if (options.Control != PlayOptions.ControlMode.Mouse)
 		{
 			return;
 		}
@@ -314,39 +313,39 @@ public partial class GameCtrl : MonoBehaviour
 		scorer.HoldStop();
 		if (skipTime > 0f)
 		{
-			foreach (var item in existingNotes.Where(nc => nc.timing <= currentJusticeSec + skipTime))
+			foreach (var item in existingNotes.Where(nc => nc.noteProp.Alpha <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in existingBullets.Where(nb => nb.timing <= currentJusticeSec + skipTime))
+			foreach (var item in existingBullets.Where(nb => nb.bulletProp.Time <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in allLasers.Where(la => la.noteProp.notesStatus == NotesStatus.Active))
+			foreach (var item in allLasers.Where(la => la.isAlertingAlpha && !la.isDestroy))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in existingLasers.Where(la => la.lastTiming <= currentJusticeSec + skipTime))
+			foreach (var item in existingLasers.Where(la => la.laserPoints[la.laserPoints.Count - 1].Time <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in allShutterNotes.Where(ns => ns.timing <= currentJusticeSec + skipTime))
+			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.Alpha <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
 		}
 		else
 		{
-			foreach (var item in allNotes.Where(nc => nc.timing <= currentJusticeSec + 1f))
+			foreach (var item in allNotes.Where(nc => nc.noteProp.Alpha <= currentJusticeSec + 1f))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in allNotes.Where(nc => nc.timing > currentJusticeSec + skipTime))
+			foreach (var item in allNotes.Where(nc => nc.noteProp.Alpha > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 				if (item.noteProp.Track != NoteKind.Long)
@@ -355,18 +354,18 @@ public partial class GameCtrl : MonoBehaviour
 				}
 			}
 
-			foreach (var item in allBullets.Where(nb => nb.timing > currentJusticeSec + skipTime))
+			foreach (var item in allBullets.Where(nb => nb.bulletProp.Time > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 				item.InitPosition();
 			}
 
-			foreach (var item in allLasers.Where(la => la.noteProp.notesStatus == NotesStatus.Active))
+			foreach (var item in allLasers.Where(la => la.isAlertingAlpha && !la.isDestroy))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in allLasers.Where(la => la.timing > currentJusticeSec + skipTime))
+			foreach (var item in allLasers.Where(la => la.laserPoints[0].Time > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
@@ -374,20 +373,19 @@ public partial class GameCtrl : MonoBehaviour
 			foreach (var item in allNotes.Where(delegate(NoteControllerBase nc)
 			{
 				var noteProp = nc.noteProp;
-				return noteProp.Track == NoteKind.Long && ((noteProp.curveStatus == CurvedNotesStatus.Right || noteProp.curveStatus == CurvedNotesStatus.Left) &&
-				                                        nc.transform.parent == null || noteProp.notesStatus == NotesStatus.Active);
+				return noteProp.Track == NoteKind.Long && nc.isProcessed;
 			}))
 			{
 				item.CancelAttract();
 				item.InitPosition();
 			}
 
-			foreach (var item in allBarLines.Where((BarLineCtrl bl) => bl.timing > currentJusticeSec + skipTime))
+			foreach (var item in allBarLines.Where((BarLineCtrl bl) => bl.noteProp.Alpha > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
 
-			foreach (var item in allWarpNotes.Where((NoteCtrlWarp wn) => wn.timing > currentJusticeSec + skipTime))
+			foreach (var item in allWarpNotes.Where((NoteCtrlWarp wn) => wn.noteProp.Alpha > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
@@ -400,7 +398,7 @@ public partial class GameCtrl : MonoBehaviour
 				}
 			}
 
-			foreach (var item in allShutterNotes.Where(ns => ns.timing > currentJusticeSec + skipTime))
+			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.Alpha > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
@@ -525,7 +523,7 @@ public partial class GameCtrl : MonoBehaviour
 			playerData.SavePlayerProp();
 			playerData.SaveOption(options);
 			scorer.ResultButton();
-			if (UserdataCtrl.playerProp.saveRecord && phase != GamePhase.Escape)
+			if (UserdataCtrl.playerProp.IsLocked && phase != GamePhase.Escape)
 			{
 				SaveJSON();
 			}

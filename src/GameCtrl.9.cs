@@ -106,10 +106,10 @@ public partial class GameCtrl : MonoBehaviour
             jacketRight.texture = textureRight;
             bossCtrl.SetJacket(textureBoss);
             playerCard.Init(texturePlayer);
-            playerCard.Activate(UserdataCtrl.playerProp.ShowCard);
+            playerCard.Activate(UserdataCtrl.playerProp.IsFirstRun);
             readyCtrl.Init();
             enterBossBeat = beatmap.BossTimingBeat;
-            enterBossSec = beatmap.Boss.EnterSec;
+            enterBossSec = beatmap.Boss.AppearSec;
 
             InitCamera();
             noteSoundCtrl.InitVolumeSliders(options);
@@ -173,13 +173,13 @@ public partial class GameCtrl : MonoBehaviour
             
             // Side notes are the ones on the outer wall lanes, picked out by the two lane
             // constants.
-            sideNotes = allNotes.Where(n => n.noteProp.LaneIndex == LANE_LEFT || n.noteProp.LaneIndex == LANE_RIGHT).ToList();
+            sideNotes = allNotes.Where(n => n.noteProp.Kind == LANE_LEFT || n.noteProp.Kind == LANE_RIGHT).ToList();
             // Colour groups follow the lane index modulo 3 over lanes 1 to 24: 1 is red, 2 is
             // green, 3 is blue, then the pattern repeats, so lane 4 is red again. Lanes 0 and 25
             // fall into none of the three groups.
-            redNotes = allNotes.Where(n => n.noteProp.LaneIndex == 1 || n.noteProp.LaneIndex == 4 || n.noteProp.LaneIndex == 7 || n.noteProp.LaneIndex == 10 || n.noteProp.LaneIndex == 13 || n.noteProp.LaneIndex == 16 || n.noteProp.LaneIndex == 19 || n.noteProp.LaneIndex == 22).ToList();
-            greenNotes = allNotes.Where(n => n.noteProp.LaneIndex == 2 || n.noteProp.LaneIndex == 5 || n.noteProp.LaneIndex == 8 || n.noteProp.LaneIndex == 11 || n.noteProp.LaneIndex == 14 || n.noteProp.LaneIndex == 17 || n.noteProp.LaneIndex == 20 || n.noteProp.LaneIndex == 23).ToList();
-            blueNotes = allNotes.Where(n => n.noteProp.LaneIndex == 3 || n.noteProp.LaneIndex == 6 || n.noteProp.LaneIndex == 9 || n.noteProp.LaneIndex == 12 || n.noteProp.LaneIndex == 15 || n.noteProp.LaneIndex == 18 || n.noteProp.LaneIndex == 21 || n.noteProp.LaneIndex == 24).ToList();
+            redNotes = allNotes.Where(n => n.noteProp.Kind == 1 || n.noteProp.Kind == 4 || n.noteProp.Kind == 7 || n.noteProp.Kind == 10 || n.noteProp.Kind == 13 || n.noteProp.Kind == 16 || n.noteProp.Kind == 19 || n.noteProp.Kind == 22).ToList();
+            greenNotes = allNotes.Where(n => n.noteProp.Kind == 2 || n.noteProp.Kind == 5 || n.noteProp.Kind == 8 || n.noteProp.Kind == 11 || n.noteProp.Kind == 14 || n.noteProp.Kind == 17 || n.noteProp.Kind == 20 || n.noteProp.Kind == 23).ToList();
+            blueNotes = allNotes.Where(n => n.noteProp.Kind == 3 || n.noteProp.Kind == 6 || n.noteProp.Kind == 9 || n.noteProp.Kind == 12 || n.noteProp.Kind == 15 || n.noteProp.Kind == 18 || n.noteProp.Kind == 21 || n.noteProp.Kind == 24).ToList();
 
             var colors = new Color[26];
             for (var index = 0; index < 26; ++index)
@@ -194,8 +194,8 @@ public partial class GameCtrl : MonoBehaviour
             currentSpd = GetCurrentSpd();
             scorer.Init(colors);
             uiCtrl.Init();
-            fieldOffset = UserdataCtrl.playerProp.FieldOffset;
-            judgeOffset = UserdataCtrl.playerProp.JudgeOffset;
+            fieldOffset = UserdataCtrl.playerProp.Brightness;
+            judgeOffset = UserdataCtrl.playerProp.Contrast;
             UpdateFieldOffset();
             UpdateJudgeOffset();
             fieldOuting = false;
@@ -227,10 +227,9 @@ public partial class GameCtrl : MonoBehaviour
                 new Keyframe(1f, KANGEKI.PUDDING_MAXSIZE, 0.0f, 0.0f));
             inputCtrl.Init();
             // Runs as a coroutine, so the clip is usually not assigned yet when the next line
-            // reads it; the length stays 0 unless a clip was already set on the source.
-            StartCoroutine(LoadAudioFile(beatmap.AudioFilePath));
-            // When the clip is still null the max time shown is 0, because the loaded clip's
-            // length is never written back here.
+            // reads it; the loader writes the clip's length once it has loaded.
+            StartCoroutine(new AudioClipLoader(0) { Owner = this, FilePath = beatmap.AudioFilePath });
+            // Until then the max time shown is 0.
             playingBGMLength = audioSource.clip != null ? audioSource.clip.length : 0.0f;
             uiCtrl.SetMusicMaxTime(playingBGMLength);
             playerData.AddPlayTrack(1);
@@ -302,7 +301,7 @@ public partial class GameCtrl : MonoBehaviour
       }
     }
 
-    private async void AnimatedInit()
+    private async void InitCamera()
     {
         SetCameraAngle(options.ScrollDistance);
         SetCameraPosX(options.Delay);
@@ -398,30 +397,5 @@ public partial class GameCtrl : MonoBehaviour
         }
         // The captured position is restored so the shake leaves no drift.
         mainCamera.transform.localPosition = baseCameraPosition;
-    }
-
-    private IEnumerator LoadAudioFile(string path)
-    {
-        using (var request = UnityWebRequestMultimedia.GetAudioClip($"{SfxUtil.MUSIC_NIKECHAN_DIR}/{path}", AudioType.MPEG))
-        {
-            yield return request.SendWebRequest();
-            // On a network error the clip stays unset and the music never starts.
-            if (request.isNetworkError)
-            {
-                Debug.Log(request.error);
-            }
-            else
-            {
-                var clip = DownloadHandlerAudioClip.GetContent(request);
-                audioSource.clip = clip;
-                // In edit mode the music is loaded but not started, and no play time is recorded.
-                if (!fromEditMode)
-                {
-                    playerData.AddAllPlayTime();
-                    playerData.SavePlayerProp();
-                    StartCoroutine(StartBGM());
-                }
-            }
-        }
     }
 }

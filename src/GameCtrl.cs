@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.Localization;
 using TMPro;
 using UnityEngine.Networking;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 

@@ -1,6 +1,3 @@
-using Common.Sound;
-using Common.UI.Footer;
-using Common.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

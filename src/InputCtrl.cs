@@ -396,67 +396,67 @@ public class InputCtrl : MonoBehaviour
         {
             case KANGEKI.ButtonId.RED1:
             case KANGEKI.ButtonId.RED2:
-                if (!GameCtrl.options.ckv)
+                if (!GameCtrl.options.AutoMacaron)
                 {
                     // Any and First use the same predicate, so First never throws here. A press
                     // with no note in the window does nothing.
-                    if(GameCtrl.redNotes.Any(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.redNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
                         // Hits only the first note in list order that is uncelled, not yet hit and
                         // within judgeWidth seconds of the current time. It is not necessarily the
                         // closest in time, and a press hits at most one note.
-                        GameCtrl.redNotes.First(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.redNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
 
             case KANGEKI.ButtonId.GREEN1:
             case KANGEKI.ButtonId.GREEN2:
-                if (!GameCtrl.options.ckv)
+                if (!GameCtrl.options.AutoMacaron)
                 {
-                    if(GameCtrl.greenNotes.Any(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.greenNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
-                        GameCtrl.greenNotes.First(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.greenNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
 
             case KANGEKI.ButtonId.BLUE1:
             case KANGEKI.ButtonId.BLUE2:
-                if (!GameCtrl.options.ckv)
+                if (!GameCtrl.options.AutoMacaron)
                 {
-                    if(GameCtrl.blueNotes.Any(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.blueNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
-                        GameCtrl.blueNotes.First(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.blueNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
 
             case KANGEKI.ButtonId.SIDE1:
             case KANGEKI.ButtonId.SIDE2:
-                // The side buttons are gated by the ckw option, while the colour buttons are gated
-                // by ckv.
-                if (!GameCtrl.options.ckw)
+                // The side buttons are gated by the AutoSide option, while the colour buttons are gated
+                // by AutoMacaron.
+                if (!GameCtrl.options.AutoSide)
                 {
                     // 分離
-                    if (GameCtrl.options.ckm)
+                    if (GameCtrl.options.DistinguishSide)
                     {
                         // In separated mode SIDE1 judges only the left-lane side notes and SIDE2
                         // only the right-lane ones. Otherwise either side button takes the first
                         // matching side note.
                         int channel = input == KANGEKI.ButtonId.SIDE1 ? GameCtrl.LANE_LEFT : GameCtrl.LANE_RIGHT;
 
-                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.cel && !n.hitted && n.noteProp.cdq == channel && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth))
+                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
                         {
-                            GameCtrl.sideNotes.First(n => !n.noteProp.cel && !n.hitted && n.noteProp.cdq == channel && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                            GameCtrl.sideNotes.First(n => !n.noteProp.IsPaused && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                         }
                     }
                     // 非分離
                     else
                     {
-                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth))
+                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
                         {
-                            GameCtrl.sideNotes.First(n => !n.noteProp.cel && !n.hitted && Mathf.Abs(n.noteProp.cdn - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                            GameCtrl.sideNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                         }
                     }
                 }
@@ -580,7 +580,7 @@ public class InputCtrl : MonoBehaviour
             case 0:
                 // In separated mode each side lane follows only its own side button. Otherwise
                 // either side button holds both side lanes.
-                if (GameCtrl.options.ckm)
+                if (GameCtrl.options.DistinguishSide)
                 {
                     return holdSide1;
                 }
@@ -620,7 +620,7 @@ public class InputCtrl : MonoBehaviour
                 return holdBlue1 || holdBlue2;
 
             case 25:
-                if (GameCtrl.options.ckm)
+                if (GameCtrl.options.DistinguishSide)
                 {
                     return holdSide2;
                 }
@@ -636,7 +636,7 @@ public class InputCtrl : MonoBehaviour
     
     /// <summary>
     /// Lanes use the same mapping as HoldButton, but side lanes 0 and 25 always report only their
-    /// own side button, whatever the ckm option is.
+    /// own side button, whatever the DistinguishSide option is.
     /// </summary>
     public static bool UpButton(int lane)
     {

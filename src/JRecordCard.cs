@@ -16,10 +16,10 @@ public class JRecordCard
 		this.attribute = (int)prop.attribute;
 		this.type = (int)prop.type;
 		this.jewelBonus = prop.jewelBonus;
-		this.mainSkill = (int)prop.mainSkill;
-		this.mainSkillValue = prop.mainSkillValue;
-		this.subSkill = (int)prop.subSkill;
-		this.subSkillValue = prop.subSkillValue;
+		this.mainSkill = (int)prop.skillMain;
+		this.mainSkillValue = prop.skillMainValue;
+		this.subSkill = (int)prop.skillSub;
+		this.subSkillValue = prop.skillSubValue;
 		this.rarity = prop.rarity;
 	}
 

@@ -43,7 +43,7 @@ public class JNote
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
     public bool ignoreSSpeed;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
-    public bool IsExtended;
+    public bool ex;
 }
 
 
@@ -60,9 +60,9 @@ public class JChild1023
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
     public int children;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
-    public int DepthZ;
+    public int z;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
-    public int PositionX;
+    public int x;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
     public int speed;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
@@ -82,7 +82,7 @@ public class JChild1023
 
 
 /// <summary>
-/// Three ints and nothing more. DepthZ, value and type carry no range checks here, and a missing
+/// Three ints and nothing more. z, value and type carry no range checks here, and a missing
 /// key reads as zero.
 /// </summary>
 [System.Serializable]
@@ -91,7 +91,7 @@ public class JChild1023
 public class JEvent
 {
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
-    public int DepthZ;
+    public int z;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
     public int value;
     [NotObfuscatedCauseAttribute("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]

@@ -35,7 +35,7 @@ public class JudgeText : MonoBehaviour
 	public bool tweening;
 	private Sequence sequence;
 	public static Dictionary<JudgeType, string> JudgeString = new Dictionary<JudgeType, string>{
-		{ JudgeType.KoK, "KANGEKI" },
+		{ JudgeType.Knockout, "KANGEKI" },
 		{ JudgeType.Kangeki, "KANGEKI" },
 		{ JudgeType.Geki, "GEKI" },
 		{ JudgeType.Hit, "HIT" },
@@ -55,7 +55,7 @@ public class JudgeText : MonoBehaviour
 	/// each preset the combo text sits one combo font size below the judge text.
 	/// </summary>
 	public void InitFontSize(){
-		if(GameCtrl.options.Judge == PlayOptions.JudgeScale.Kanna){
+		if(GameCtrl.options.Judge == PlayOptions.JudgeScale.Kaede){
 			judgeText.fontSize = 0.28f;
 			comboText.fontSize = 0.36f;
 			comboTransform.localPosition = new Vector3(0f, -0.36f, 0f);
@@ -185,7 +185,7 @@ public class JudgeText : MonoBehaviour
 	/// </summary>
 	public string GetJudgeName(JudgeType type){
 		switch(type){
-		case JudgeType.KoK:
+		case JudgeType.Knockout:
 			if(GameCtrl.options.ShowEffect){
 				return "KANGEKI";
 			}
@@ -213,7 +213,7 @@ public class JudgeText : MonoBehaviour
 	}
 	public VertexGradient GetTextColorGra(JudgeType type){
 		switch(type){
-		case JudgeType.KoK:
+		case JudgeType.Knockout:
 			return KANGEKI.GRAD_KOK;
 		case JudgeType.Kangeki:
 			return KANGEKI.GRAD_KANGEKI;

@@ -11,8 +11,8 @@ public class Judger : MonoBehaviour{
 	/// offset. A missing key throws KeyNotFoundException.
 	/// </summary>
 	public static JudgeType GetJudgeType(float dSec){
-		if(dSec <= JudgeWidth[JudgeType.KoK]){
-			return JudgeType.KoK;
+		if(dSec <= JudgeWidth[JudgeType.Knockout]){
+			return JudgeType.Knockout;
 		}
 		if(dSec <= JudgeWidth[JudgeType.Kangeki]){
 			return JudgeType.Kangeki;
@@ -31,10 +31,10 @@ public class Judger : MonoBehaviour{
 	/// </summary>
 	private NoteControllerBase GetNearestNoteInLane(int lane){
 		IEnumerable<NoteControllerBase> enumerable = from x in GameCtrl.existingNotes
-			where x.noteProp.cdq == lane
+			where x.noteProp.Kind == lane
 			select x;
 		if(enumerable.Any()){
-			return enumerable.OrderBy((NoteControllerBase x) => Mathf.Abs(x.noteProp.cdj - GameCtrl.currentBeat)).First();
+			return enumerable.OrderBy((NoteControllerBase x) => Mathf.Abs(x.noteProp.Position - GameCtrl.currentBeat)).First();
 		}
 		return null;
 	}
@@ -43,10 +43,10 @@ public class Judger : MonoBehaviour{
 	/// </summary>
 	private NoteControllerBase GetProcessedNoteInLane(int lane){
 		IEnumerable<NoteControllerBase> enumerable = from x in GameCtrl.existingNotes
-			where x.noteProp.cdq == lane && x.isProcessed
+			where x.noteProp.Kind == lane && x.isProcessed
 			select x;
 		if(enumerable.Any()){
-			return enumerable.OrderBy((NoteControllerBase x) => Mathf.Abs(x.noteProp.cdj - GameCtrl.currentBeat)).First();
+			return enumerable.OrderBy((NoteControllerBase x) => Mathf.Abs(x.noteProp.Position - GameCtrl.currentBeat)).First();
 		}
 		return null;
 	}

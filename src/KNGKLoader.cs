@@ -266,8 +266,8 @@ public class KNGKLoader : MonoBehaviour
                         float childSpeed = item.children[0].speed * k;
                         float childSize = item.children[0].size * k;
 
-                        var nextZ = CurveEasing.GetEasingPosition(item.children[0].easeZ, startZ, endZ, (float)k / (float)item.children[0].children);
-                        var nextX = CurveEasing.GetEasingPosition(item.children[0].easeX, startX, endX, (float)k / (float)item.children[0].children);
+                        var nextZ = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[0].easeZ), startZ, endZ, (float)k / (float)item.children[0].children);
+                        var nextX = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[0].easeX), startX, endX, (float)k / (float)item.children[0].children);
 
                         if (item.children.Length > 1)
                         {
@@ -285,8 +285,8 @@ public class KNGKLoader : MonoBehaviour
                                 // Inner positions use (l + 1) / n rather than l / n, so the first
                                 // inner bullet is one step past the outer sample, not on top of
                                 // it.
-                                float nextInnerZ = CurveEasing.GetEasingPosition(item.children[1].easeZ, startInnerZ, endInnerZ, (float)(l + 1) / (float)item.children[1].children);
-                                float nextInnerX = CurveEasing.GetEasingPosition(item.children[1].easeX, startInnerX, endInnerX, (float)(l + 1) / (float)item.children[1].children);
+                                float nextInnerZ = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[1].easeZ), startInnerZ, endInnerZ, (float)(l + 1) / (float)item.children[1].children);
+                                float nextInnerX = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[1].easeX), startInnerX, endInnerX, (float)(l + 1) / (float)item.children[1].children);
 
                                 var innerChild = new BulletNote(nextInnerZ, speed + childSpeed + innerChildSpeed, item.upperX + childUpperX + innerChildUpperX, nextInnerX, eType, item.horming, item.size + childSize + innerChildSize, eLevel, item.ex);
                                 bulletProps.Add(innerChild);
@@ -320,32 +320,32 @@ public class KNGKLoader : MonoBehaviour
         }
         if (bulletProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, bulletProps.Max(b => b.bPosZ) / 48f);
+            maxBeat = Mathf.Max(maxBeat, bulletProps.Max(b => b.Beat) / 48f);
         }
         #endregion
 
         #region レーザー情報を読み込む
         foreach (var laser in load.lasers)
         {
-            // Mirror negates both laser x values. Type 99 marks a laser, and extraParam -1 marks
+            // Mirror negates both laser x values. Type 99 marks a laser, and NextIndex -1 marks
             // the last segment.
             if (options.Mirror)
             {
                 var cgn = new BulletNote(laser.z, 0, laser.upperX * -1f, laser.x * -1f, 99, 0, laser.size, 1, false);
-                cgn.extraParam = laser.isLast ? -1 : 0;
+                cgn.NextIndex = laser.isLast ? -1 : 0;
                 laserProps.Add(cgn);
             }
             else
             {
                 var cgn = new BulletNote(laser.z, 0, laser.upperX, laser.x, 99, 0, laser.size, 1, false);
-                cgn.extraParam = laser.isLast ? -1 : 0;
+                cgn.NextIndex = laser.isLast ? -1 : 0;
                 laserProps.Add(cgn);
             }
         }
 
         if (laserProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, laserProps.Max(b => b.bPosZ) / 48f);
+            maxBeat = Mathf.Max(maxBeat, laserProps.Max(b => b.Beat) / 48f);
         }
         #endregion
 
@@ -373,7 +373,7 @@ public class KNGKLoader : MonoBehaviour
             else if (ev.type == Edit.BelongsCodes.BelongsCode500)
             {
                 bpmJusticeChanges.Add(new BpmChange(barPos, ev.value, 1f));
-                bpmChanges.Add(new BpmChange(ev.value / 48f, ev.value, 1f));
+                bpmChanges.Add(new BpmChange(barPos, ev.value, 1f));
                 ++eventCount;
             }
             else if (ev.type == Edit.BelongsCodes.BelongsCode502)
@@ -747,8 +747,8 @@ public class KNGKLoader : MonoBehaviour
                         float childSpeed = item.children[0].speed * k;
                         float childSize = item.children[0].size * k;
 
-                        var nextZ = CurveEasing.GetEasingPosition(item.children[0].easeZ, startZ, endZ, (float)k / (float)item.children[0].children);
-                        var nextX = CurveEasing.GetEasingPosition(item.children[0].easeX, startX, endX, (float)k / (float)item.children[0].children);
+                        var nextZ = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[0].easeZ), startZ, endZ, (float)k / (float)item.children[0].children);
+                        var nextX = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[0].easeX), startX, endX, (float)k / (float)item.children[0].children);
 
                         if (item.children.Length > 1)
                         {
@@ -766,8 +766,8 @@ public class KNGKLoader : MonoBehaviour
                                 // Inner positions use (l + 1) / n rather than l / n, so the first
                                 // inner bullet is one step past the outer sample, not on top of
                                 // it.
-                                float nextInnerZ = CurveEasing.GetEasingPosition(item.children[1].easeZ, startInnerZ, endInnerZ, (float)(l + 1) / (float)item.children[1].children);
-                                float nextInnerX = CurveEasing.GetEasingPosition(item.children[1].easeX, startInnerX, endInnerX, (float)(l + 1) / (float)item.children[1].children);
+                                float nextInnerZ = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[1].easeZ), startInnerZ, endInnerZ, (float)(l + 1) / (float)item.children[1].children);
+                                float nextInnerX = CurveEasing.GetEasingPosition(CurveEasing.String2Ease(item.children[1].easeX), startInnerX, endInnerX, (float)(l + 1) / (float)item.children[1].children);
 
                                 var innerChild = new BulletNote(nextInnerZ, item.speed + childSpeed + innerChildSpeed, item.upperX + childUpperX + innerChildUpperX, nextInnerX, eType, item.horming, item.size + childSize + innerChildSize, eLevel, item.ex);
                                 if (item.extra.Count() > 0)
@@ -836,7 +836,7 @@ public class KNGKLoader : MonoBehaviour
         }
         if (bulletProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, bulletProps.Max(b => b.bPosZ) / 48f);
+            maxBeat = Mathf.Max(maxBeat, bulletProps.Max(b => b.Beat) / 48f);
         }
         #endregion
 
@@ -846,22 +846,22 @@ public class KNGKLoader : MonoBehaviour
             if (options.Mirror)
             {
                 var cgn = new BulletNote(laser.z, 0, laser.upperX * -1f, laser.x * -1f, 99, 0, laser.size, 1, false);
-                cgn.extraParam = laser.isLast ? -1 : 0;
-                cgn.darkness = laser.level;
+                cgn.NextIndex = laser.isLast ? -1 : 0;
+                cgn.SpriteLevel = laser.level;
                 laserProps.Add(cgn);
             }
             else
             {
                 var cgn = new BulletNote(laser.z, 0, laser.upperX, laser.x, 99, 0, laser.size, 1, false);
-                cgn.extraParam = laser.isLast ? -1 : 0;
-                cgn.darkness = laser.level;
+                cgn.NextIndex = laser.isLast ? -1 : 0;
+                cgn.SpriteLevel = laser.level;
                 laserProps.Add(cgn);
             }
         }
 
         if (laserProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, laserProps.Max(b => b.bPosZ) / 48f);
+            maxBeat = Mathf.Max(maxBeat, laserProps.Max(b => b.Beat) / 48f);
         }
         #endregion
 
@@ -886,7 +886,7 @@ public class KNGKLoader : MonoBehaviour
             else if (ev.type == Edit.BelongsCodes.BelongsCode500)
             {
                 bpmJusticeChanges.Add(new BpmChange(barPos, ev.value, 1f));
-                bpmChanges.Add(new BpmChange(ev.value / 48f, ev.value, 1f));
+                bpmChanges.Add(new BpmChange(barPos, ev.value, 1f));
                 ++eventCount;
             }
             else if (ev.type == Edit.BelongsCodes.BelongsCode502)

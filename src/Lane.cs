@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Lane : MonoBehaviour {
+public class Lane {
   public class Point {
     public GameObject MeshObject;
     public GameObject InsideWallObject;
@@ -106,7 +106,7 @@ public class Lane : MonoBehaviour {
   }
 
   public void Delete() {
-    if (laneMeshs) { Destroy(laneMeshs); }
+    if (laneMeshs) { Object.Destroy(laneMeshs); }
   }
 
   /// <summary>
@@ -362,7 +362,7 @@ public class Lane : MonoBehaviour {
   /// <summary>内壁・外壁を作成するユーティリティメソッド</summary>
   private GameObject CreateWallMesh(List<Vector3> vertices, int y, int renderY) {
     // The prefab must already carry a MeshFilter and a MeshRenderer.
-    GameObject gameObject = Instantiate(prefab);
+    GameObject gameObject = Object.Instantiate(prefab);
     gameObject.name = layerName;
     Mesh mesh = gameObject.GetComponent<MeshFilter>().mesh;
     MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();

@@ -51,28 +51,28 @@ public class NoteCtrlFlick : NoteControllerBase
 		this.kangekiFlicked = false;
 		this.gekiFlicked = false;
 		this.hitFlicked = false;
-		base.noteProp.cel = false;
+		base.noteProp.IsPaused = false;
 		this.arrowSpeed = KANGEKI.FLICK_ANIMATE_SPEED;
 		this.SetTransform();
-		// Starting arrow shift in [0, 1). For example, cdj 2.3 gives 0.3.
-		float arrowOffset = Mathf.Repeat(base.noteProp.cdj, 1f);
-		if (base.noteProp.cdq == 31) {
+		// Starting arrow shift in [0, 1). For example, Position 2.3 gives 0.3.
+		float arrowOffset = Mathf.Repeat(base.noteProp.Position, 1f);
+		if (base.noteProp.Kind == 31) {
 			foreach (Transform arrow in this.arrows) {
 				Vector3 localPosition = arrow.localPosition;
 				localPosition.x -= arrowOffset;
 				arrow.localPosition = localPosition;
 			}
-		} else if (base.noteProp.cdq == 32) {
+		} else if (base.noteProp.Kind == 32) {
 			foreach (Transform arrow in this.arrows) {
 				Vector3 localPosition = arrow.localPosition;
 				localPosition.x += arrowOffset;
 				arrow.localPosition = localPosition;
 			}
 		}
-		if (base.noteProp.cdw != 0f) {
-			// Yaw by -cdw and roll by an eighth of it. For example, cdw 16 gives -16 and 2
+		if (base.noteProp.Spread != 0f) {
+			// Yaw by -Spread and roll by an eighth of it. For example, Spread 16 gives -16 and 2
 			// degrees.
-			this.noteTransform.Rotate(0f, -base.noteProp.cdw, base.noteProp.cdw / 8f);
+			this.noteTransform.Rotate(0f, -base.noteProp.Spread, base.noteProp.Spread / 8f);
 		}
 		this.noteTransform.localScale = new Vector3(KANGEKI.FLICK_WIDTH, 1f, KANGEKI.FLICK_HEIGHT);
 		this.macaron.localScale = new Vector3(0.465f * KANGEKI.FLICK_MACARON_WIDTH, 0.4f * KANGEKI.FLICK_MACARON_HEIGHT, 1f);
@@ -81,21 +81,21 @@ public class NoteCtrlFlick : NoteControllerBase
 	private void Update()
 	{
 		this.SetTransform();
-		if (GameCtrl.options.cla) {
+		if (GameCtrl.options.HideHud) {
 			this.Simulate();
-		} else if (GameCtrl.options.ckx) {
+		} else if (GameCtrl.options.AutoFlick) {
 			this.AllPerfect();
 		} else {
 			this.Playing();
 		}
-		// Only cdq 31 and 32 animate arrows; any other value leaves them still.
-		if (base.noteProp.cdq == 31) {
+		// Only Kind 31 and 32 animate arrows; any other value leaves them still.
+		if (base.noteProp.Kind == 31) {
 			foreach (Transform tf in this.arrows) {
 				this.SetLeftArrow(tf);
 			}
 			return;
 		}
-		if (base.noteProp.cdq == 32) {
+		if (base.noteProp.Kind == 32) {
 			foreach (Transform tf2 in this.arrows) {
 				this.SetRightArrow(tf2);
 			}
@@ -145,53 +145,53 @@ public class NoteCtrlFlick : NoteControllerBase
 	
 	private void SetTransform()
 	{
-		// z is fieldOffset exactly at beat cdk. For example, cdk 10, beat 8, hiSpeed 3, extraSpeed
+		// z is fieldOffset exactly at beat Rotation. For example, Rotation 10, beat 8, hiSpeed 3, extraSpeed
 		// 1 and offset 0 give z = 6.
-		this.noteTransform.localPosition = new Vector3(base.noteProp.cdr, KANGEKI.FLICK_Y, (base.noteProp.cdk - GameCtrl.currentBeat) * GameCtrl.hiSpeed * this.extraSpeed + GameCtrl.fieldOffset);
+		this.noteTransform.localPosition = new Vector3(base.noteProp.Delay, KANGEKI.FLICK_Y, (base.noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * this.extraSpeed + GameCtrl.fieldOffset);
 	}
 
 	private void AllPerfect()
 	{
-		if (!base.noteProp.cel && base.noteProp.cdn <= GameCtrl.currentJusticeSec) {
-			this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+		if (!base.noteProp.IsPaused && base.noteProp.Alpha <= GameCtrl.currentJusticeSec) {
+			this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 			this.DestroyNote();
 		}
 	}
 
 	/// <summary>
 	/// Lower grades wait longer before scoring, so a swipe that keeps growing can still reach a
-	/// higher grade. Knockout scores at cdn, Kangeki after the Knockout width, and so on. With no
+	/// higher grade. Knockout scores at Alpha, Kangeki after the Knockout width, and so on. With no
 	/// grade at all, the note misses after the Flick width.
 	/// </summary>
 	private void Playing()
 	{
 		if (this.knockoutFlicked) {
-			if (base.noteProp.cdn <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Knockout, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+			if (base.noteProp.Alpha <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Knockout, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.kangekiFlicked) {
-			if (base.noteProp.cdn + Judger.JudgeWidth[JudgeType.Knockout] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Knockout] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.gekiFlicked) {
-			if (base.noteProp.cdn + Judger.JudgeWidth[JudgeType.Kangeki] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Geki, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Kangeki] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Geki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.hitFlicked) {
-			if (base.noteProp.cdn + Judger.JudgeWidth[JudgeType.Geki] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Hit, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Geki] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Hit, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 				this.DestroyNote();
 			}
-		} else if (base.noteProp.cdn + Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
-			this.scorer.OnHit(JudgeType.Miss, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+		} else if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
+			this.scorer.OnHit(JudgeType.Miss, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 			this.DestroyNote();
 		}
-		// Swipes are read from the Flick width before cdn. This also runs on the frame the note
+		// Swipes are read from the Flick width before Alpha. This also runs on the frame the note
 		// scores.
-		if (base.noteProp.cdn - Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
+		if (base.noteProp.Alpha - Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
 			this.JudgeFlickValue();
 		}
 	}
@@ -203,9 +203,9 @@ public class NoteCtrlFlick : NoteControllerBase
 		if (this.knockoutFlicked) {
 			return;
 		}
-		if (base.noteProp.cdq == 31) {
-			// When cec is set, any swipe of the opposite sign counts as Knockout.
-			if (base.noteProp.cec && InputCtrl.totalLeft > 0f) {
+		if (base.noteProp.Kind == 31) {
+			// When IsEnabled is set, any swipe of the opposite sign counts as Knockout.
+			if (base.noteProp.IsEnabled && InputCtrl.totalLeft > 0f) {
 				this.knockoutFlicked = true;
 				return;
 			}
@@ -225,8 +225,8 @@ public class NoteCtrlFlick : NoteControllerBase
 				this.hitFlicked = true;
 				return;
 			}
-		} else if (base.noteProp.cdq == 32) {
-			if (base.noteProp.cec && InputCtrl.totalRight < 0f) {
+		} else if (base.noteProp.Kind == 32) {
+			if (base.noteProp.IsEnabled && InputCtrl.totalRight < 0f) {
 				this.knockoutFlicked = true;
 				return;
 			}
@@ -251,14 +251,14 @@ public class NoteCtrlFlick : NoteControllerBase
 	public override void Hit()
 	{
 		JudgeType type;
-		// cec notes always score Knockout. Others are graded by their absolute time offset from
-		// cdn.
-		if (base.noteProp.cec) {
+		// IsEnabled notes always score Knockout. Others are graded by their absolute time offset from
+		// Alpha.
+		if (base.noteProp.IsEnabled) {
 			type = JudgeType.Knockout;
 		} else {
-			type = Judger.GetJudgeType(Math.Abs(base.noteProp.cdn - GameCtrl.currentJusticeSec));
+			type = Judger.GetJudgeType(Math.Abs(base.noteProp.Alpha - GameCtrl.currentJusticeSec));
 		}
-		this.scorer.OnHit(type, this.noteTransform.position, base.noteProp.cdq, base.noteProp.cec, base.noteProp.cem, base.noteProp.cdw, 0f);
+		this.scorer.OnHit(type, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
 		this.DestroyNote();
 	}
 	private float arrowSpeed = 0.02f;

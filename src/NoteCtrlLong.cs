@@ -44,11 +44,11 @@ public class NoteCtrlLong : NoteControllerBase
 			isSideLane = false;
 		}
 		// Each note decides auto-play once, here, from the options for its own lane group.
-		if (GameCtrl.options.AutoPlayCenter && !isSideLane)
+		if (GameCtrl.options.AutoMacaron && !isSideLane)
 		{
 			isAutoPlay = true;
 		}
-		else if (GameCtrl.options.AutoPlaySide && isSideLane)
+		else if (GameCtrl.options.AutoSide && isSideLane)
 		{
 			isAutoPlay = true;
 		}
@@ -142,7 +142,7 @@ public class NoteCtrlLong : NoteControllerBase
 		if (!noteProp.IsPaused)
 		{
 			SetTransform();
-			if (GameCtrl.options.Simulation)
+			if (GameCtrl.options.HideHud)
 			{
 				Simulate();
 			}
@@ -235,7 +235,7 @@ public class NoteCtrlLong : NoteControllerBase
 	{
 		if (!isProcessed && noteProp.Alpha <= GameCtrl.currentJusticeSec)
 		{
-			if (GameCtrl.options.NoteColorBomb)
+			if (GameCtrl.options.ColorfulMacaron)
 			{
 				scorer.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
@@ -250,7 +250,7 @@ public class NoteCtrlLong : NoteControllerBase
 		// next frames.
 		if (isProcessed && judgeCount > 0 && judgeCount > judgedTrailCount && trailJudgeSecs[judgedTrailCount] <= GameCtrl.currentJusticeSec)
 		{
-			if (GameCtrl.options.NoteColorBomb)
+			if (GameCtrl.options.ColorfulMacaron)
 			{
 				scorer.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
@@ -259,7 +259,7 @@ public class NoteCtrlLong : NoteControllerBase
 		}
 		if (isProcessed && noteProp.Scale <= GameCtrl.currentJusticeSec)
 		{
-			if (GameCtrl.options.NoteColorBomb)
+			if (GameCtrl.options.ColorfulMacaron)
 			{
 				scorer.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
@@ -284,7 +284,7 @@ public class NoteCtrlLong : NoteControllerBase
 		// Kangeki.
 		if (isProcessed && judgeCount > 0 && judgeCount > judgedTrailCount && trailJudgeSecs[judgedTrailCount] <= GameCtrl.currentJusticeSec)
 		{
-			scorer.OnHit(JudgeType.KoK, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
+			scorer.OnHit(JudgeType.Knockout, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
 			judgedTrailCount++;
 		}
 		if (isProcessed && noteProp.Scale <= GameCtrl.currentJusticeSec)
@@ -300,7 +300,7 @@ public class NoteCtrlLong : NoteControllerBase
 		// When IsEnabled is set the head always scores KoK, whatever the timing.
 		if (noteProp.IsEnabled)
 		{
-			judgeType = JudgeType.KoK;
+			judgeType = JudgeType.Knockout;
 		}
 		else
 		{
@@ -336,9 +336,9 @@ public class NoteCtrlLong : NoteControllerBase
 		// or head miss is scored.
 		if (noteProp.Scale <= GameCtrl.currentJusticeSec)
 		{
-			if (releaseTime <= Judger.JudgeWidth[JudgeType.KoK])
+			if (releaseTime <= Judger.JudgeWidth[JudgeType.Knockout])
 			{
-				scorer.OnHit(JudgeType.KoK, endPosition, noteProp.Kind, false, NoteKind.HoldEnd, 0f, 0f);
+				scorer.OnHit(JudgeType.Knockout, endPosition, noteProp.Kind, false, NoteKind.HoldEnd, 0f, 0f);
 			}
 			else if (releaseTime <= Judger.JudgeWidth[JudgeType.Kangeki])
 			{
@@ -367,9 +367,9 @@ public class NoteCtrlLong : NoteControllerBase
 		}
 		else if (0 < judgeCount && judgedTrailCount < judgeCount && trailJudgeSecs[judgedTrailCount] <= GameCtrl.currentJusticeSec)
 		{
-			if (releaseTime <= Judger.JudgeWidth[JudgeType.KoK])
+			if (releaseTime <= Judger.JudgeWidth[JudgeType.Knockout])
 			{
-				scorer.OnHit(JudgeType.KoK, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
+				scorer.OnHit(JudgeType.Knockout, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
 			}
 			else if (releaseTime <= Judger.JudgeWidth[JudgeType.Kangeki])
 			{
@@ -649,7 +649,7 @@ public class NoteCtrlLong : NoteControllerBase
 		}
 		// When the point after next is flipped, and this segment's start or end is also flipped,
 		// the start is pulled back by one corner depth.
-		if (beyond != null && beyond.IsFlipped && (begin.IsFlipped || end.IsFlipped))
+		if (beyond != null && beyond.Flag && (begin.Flag || end.Flag))
 		{
 			beginZ -= depth;
 		}
@@ -689,8 +689,8 @@ public class NoteCtrlLong : NoteControllerBase
 					};
 					// The direction value picks the corner's UVs in MakeCorner: 458 mirror, 254
 					// right, 658 left, anything else default.
-					beginCorner = MakeCorner(begin.IsFlipped ? 256 : 658, beginCornerVertices, begin, end, isReverse);
-					endCorner = MakeCorner(254, endCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
+					beginCorner = MakeCorner(begin.Flag ? 256 : 658, beginCornerVertices, begin, end, isReverse);
+					endCorner = MakeCorner(254, endCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
 				}
 				else
 				{
@@ -708,8 +708,8 @@ public class NoteCtrlLong : NoteControllerBase
 						new Vector3(end.X + width, height, beginZ + depth),
 						new Vector3(end.X + width, height, beginZ)
 					};
-					beginCorner = MakeCorner(begin.IsFlipped ? 658 : 256, beginCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
-					endCorner = MakeCorner(458, endCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
+					beginCorner = MakeCorner(begin.Flag ? 658 : 256, beginCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
+					endCorner = MakeCorner(458, endCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
 				}
 				// Tells the next segment built in this loop to start one depth later, past the
 				// corner. The flag carries over between calls.
@@ -740,8 +740,8 @@ public class NoteCtrlLong : NoteControllerBase
 						new Vector3(end.X + width, height, beginZ),
 						new Vector3(end.X + width, height, beginZ + depth)
 					};
-					beginCorner = MakeCorner(begin.IsFlipped ? 254 : 458, beginCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
-					endCorner = MakeCorner(256, endCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
+					beginCorner = MakeCorner(begin.Flag ? 254 : 458, beginCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
+					endCorner = MakeCorner(256, endCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
 				}
 				else
 				{
@@ -759,8 +759,8 @@ public class NoteCtrlLong : NoteControllerBase
 						new Vector3(end.X + width, height, beginZ + depth),
 						new Vector3(end.X + width, height, beginZ)
 					};
-					beginCorner = MakeCorner(begin.IsFlipped ? 458 : 254, beginCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
-					endCorner = MakeCorner(658, endCornerVertices, begin, end, begin.IsFlipped ? (!isReverse) : isReverse);
+					beginCorner = MakeCorner(begin.Flag ? 458 : 254, beginCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
+					endCorner = MakeCorner(658, endCornerVertices, begin, end, begin.Flag ? (!isReverse) : isReverse);
 				}
 				cornerShifted = true;
 			}

@@ -15,14 +15,14 @@ public class NoteCtrlShutter : NoteControllerBase
 
 	private void Update()
 	{
-		if (noteProp.timing <= GameCtrl.currentJusticeSec)
+		if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
 		{
-			float time = noteProp.timeEnd - noteProp.timing;
-			if (noteProp.type == 38)
+			float time = noteProp.Scale - noteProp.Alpha;
+			if (noteProp.Kind == 38)
 			{
 				mGameCtrl.CloseField(time);
 			}
-			else if (noteProp.type == 39)
+			else if (noteProp.Kind == 39)
 			{
 				mGameCtrl.OpenField(time);
 			}

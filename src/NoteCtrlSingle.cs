@@ -22,20 +22,20 @@ public class NoteCtrlSingle : NoteControllerBase
 	public override void Init(Scorer score)
 	{
 		myTransform = base.transform;
-		noteProp.judged = false;
+		noteProp.IsPaused = false;
 		mScore = score;
 		InitPosition();
-		myTransform.localScale = new Vector3(noteProp.width * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.height * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
+		myTransform.localScale = new Vector3(noteProp.Multiplier * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.Amplitude * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
 		// Only one of the shift flags set moves the note; both or neither leaves shift at zero.
-		if (noteProp.rightShift && !noteProp.leftShift)
+		if (noteProp.IsVisible && !noteProp.IsActive)
 		{
-			shift = KANGEKI.MACARON_WIDTH * (noteProp.width - 1f) * 0.4f;
+			shift = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * 0.4f;
 		}
-		if (noteProp.leftShift && !noteProp.rightShift)
+		if (noteProp.IsActive && !noteProp.IsVisible)
 		{
-			shift = KANGEKI.MACARON_WIDTH * (noteProp.width - 1f) * -0.4f;
+			shift = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * -0.4f;
 		}
-		if (noteProp.type == GameCtrl.LANE_LEFT || noteProp.type == GameCtrl.LANE_RIGHT)
+		if (noteProp.Kind == GameCtrl.LANE_LEFT || noteProp.Kind == GameCtrl.LANE_RIGHT)
 		{
 			isSideNote = true;
 		}
@@ -43,13 +43,13 @@ public class NoteCtrlSingle : NoteControllerBase
 		{
 			isSideNote = false;
 		}
-		// Dummy notes, centre notes under butw or side notes under sidew, are scored as Kangeki
+		// Dummy notes, centre notes under AutoMacaron or side notes under AutoSide, are scored as Kangeki
 		// automatically at their timing.
-		if (GameCtrl.options.butw && !isSideNote)
+		if (GameCtrl.options.AutoMacaron && !isSideNote)
 		{
 			dummy = true;
 		}
-		else if (GameCtrl.options.sidew && isSideNote)
+		else if (GameCtrl.options.AutoSide && isSideNote)
 		{
 			dummy = true;
 		}
@@ -62,7 +62,7 @@ public class NoteCtrlSingle : NoteControllerBase
 	private void Update()
 	{
 		SetTransform();
-		if (GameCtrl.options.replay)
+		if (GameCtrl.options.HideHud)
 		{
 			Simulate();
 		}
@@ -79,35 +79,35 @@ public class NoteCtrlSingle : NoteControllerBase
 	private void SetTransform()
 	{
 		Vector3 localPosition = default(Vector3);
-		localPosition.x = noteProp.n + parentLane.currentRelativeX + shift;
+		localPosition.x = noteProp.Delay + parentLane.currentRelativeX + shift;
 		localPosition.x *= GameCtrl.currentFieldScaleX;
 		localPosition.y = KANGEKI.MACARON_Y;
 		// Z comes from seconds, judged beats, or scroll beats in that priority; only the
 		// scroll-beat form applies extraSpeed.
-		if (noteProp.timingIsSec)
+		if (noteProp.IsReady)
 		{
-			localPosition.z = (noteProp.timing - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.Alpha - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
-		else if (noteProp.timingIsBeat)
+		else if (noteProp.IsLocked)
 		{
-			localPosition.z = (noteProp.timingbeat - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.Position - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
 		else
 		{
-			localPosition.z = (noteProp.scrollbeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * extraSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * extraSpeed + GameCtrl.fieldOffset;
 		}
 		myTransform.localPosition = localPosition;
 	}
 
 	private void AllPerfect()
 	{
-		if (!noteProp.auto && !noteProp.judged && noteProp.timing < GameCtrl.currentJusticeSec)
+		if (!noteProp.IsFinished && !noteProp.IsPaused && noteProp.Alpha < GameCtrl.currentJusticeSec)
 		{
-			if (GameCtrl.options.BombColorChangeValue)
+			if (GameCtrl.options.ColorfulMacaron)
 			{
-				mScore.SetBombColor(noteProp.type, noteProp.firstColor.colorDefault);
+				mScore.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
-			mScore.OnHit(JudgeType.Kangeki, myTransform.position, noteProp.type, noteProp.shortnote, noteProp.isSpecial, 0f, 0f);
+			mScore.OnHit(JudgeType.Kangeki, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
 			DestroyNote();
 		}
 	}
@@ -115,9 +115,9 @@ public class NoteCtrlSingle : NoteControllerBase
 	private void Playing()
 	{
 		// A note not hit within the Hit judge width after its timing counts as Miss.
-		if (!noteProp.auto && !noteProp.judged && noteProp.timing - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
+		if (!noteProp.IsFinished && !noteProp.IsPaused && noteProp.Alpha - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
 		{
-			mScore.OnHit(JudgeType.Miss, myTransform.position, noteProp.type, noteProp.shortnote, noteProp.isSpecial, 0f, 0f);
+			mScore.OnHit(JudgeType.Miss, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
 			DestroyNote();
 		}
 	}
@@ -125,12 +125,12 @@ public class NoteCtrlSingle : NoteControllerBase
 	public override void Hit()
 	{
 		// Positive offsets are late, negative early, after adding judgeOffset.
-		float time_offset = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.timing;
+		float time_offset = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.Alpha;
 		JudgeType judgeType;
 		// Short notes always receive KoK regardless of offset, but the offset is still recorded.
-		if (noteProp.shortnote)
+		if (noteProp.IsEnabled)
 		{
-			judgeType = JudgeType.KoK;
+			judgeType = JudgeType.Knockout;
 		}
 		else
 		{
@@ -138,11 +138,11 @@ public class NoteCtrlSingle : NoteControllerBase
 		}
 		mScore.UpdateJudgeSlider(time_offset);
 		mScore.AggregateJudgeTime(time_offset);
-		if (GameCtrl.options.BombColorChangeValue)
+		if (GameCtrl.options.ColorfulMacaron)
 		{
-			mScore.SetBombColor(noteProp.type, noteProp.firstColor.colorDefault);
+			mScore.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 		}
-		mScore.OnHit(judgeType, myTransform.position, noteProp.type, noteProp.shortnote, noteProp.isSpecial, 0f, time_offset);
+		mScore.OnHit(judgeType, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, time_offset);
 		DestroyNote();
 	}
 }

@@ -14,7 +14,7 @@ public class NoteCtrlStartCount : NoteControllerBase
 
 	private void Update()
 	{
-		if (GameCtrl.phase == GameCtrl.GamePhase.Play && noteProp.timingbeat <= GameCtrl.currentJusticeBeat)
+		if (GameCtrl.phase == GameCtrl.GamePhase.Play && noteProp.Position <= GameCtrl.currentJusticeBeat)
 		{
 			scorer.PlayTick();
 			Object.Destroy(base.gameObject);

@@ -14,13 +14,13 @@ public class NoteCtrlWarp : NoteControllerBase
 	private void Start()
 	{
 		mGameCtrl = GameObject.Find("GameCtrl").GetComponent<GameCtrl>();
-		currentTime = noteProp.timeEnd - noteProp.timing;
+		currentTime = noteProp.Scale - noteProp.Alpha;
 		_initialTime = currentTime;
 	}
 
 	private void Update()
 	{
-		if (noteProp.timing <= GameCtrl.currentJusticeSec)
+		if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
 		{
 			mGameCtrl.Warp(currentTime);
 			DestroyNote();
@@ -34,7 +34,7 @@ public class NoteCtrlWarp : NoteControllerBase
 	public override void Revive()
 	{
 		base.gameObject.SetActive(value: true);
-		noteProp.judged = false;
+		noteProp.IsPaused = false;
 		currentTime = _initialTime;
 		mGameCtrl.Warp(currentTime * -1f);
 	}

@@ -219,25 +219,25 @@ public class NoteSoundCtrl : MonoBehaviour
             shotSEX[fs] = 999999f;
         }
 
-        clipMacaron = noteSoundManager.GetClip(GameCtrl.options.cmd.cia);
-        clipMacaronGeki = noteSoundManager.GetClip(GameCtrl.options.cmd.cib);
-        clipMacaronEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cic);
-        clipLeftSide = noteSoundManager.GetClip(GameCtrl.options.cmd.cif);
-        clipLeftSideEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cig);
-        clipRightSide = noteSoundManager.GetClip(GameCtrl.options.cmd.cih);
-        clipRightSideEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cii);
-        clipLeftFlick = noteSoundManager.GetClip(GameCtrl.options.cmd.cij);
-        clipRightFlick = noteSoundManager.GetClip(GameCtrl.options.cmd.cik);
-        clipHoldEnd = noteSoundManager.GetClip(GameCtrl.options.cmd.cie);
-        clipPudding = noteSoundManager.GetClip(GameCtrl.options.cmd.cil);
-        clipDodge = noteSoundManager.GetClip(GameCtrl.options.cmd.cim);
-        clipGraze = noteSoundManager.GetClip(GameCtrl.options.cmd.cio);
-        clipDamage = noteSoundManager.GetClip(GameCtrl.options.cmd.cip);
-        clipLaser = noteSoundManager.GetClip(GameCtrl.options.cmd.cin);
-        clipTick = noteSoundManager.GetClip(GameCtrl.options.cmd.ciq);
+        clipMacaron = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Macaron);
+        clipMacaronGeki = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.MacaronGeki);
+        clipMacaronEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.MacaronEx);
+        clipLeftSide = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Left);
+        clipLeftSideEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.LeftEx);
+        clipRightSide = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Right);
+        clipRightSideEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.RightEx);
+        clipLeftFlick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.FlickLeft);
+        clipRightFlick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.FlickRight);
+        clipHoldEnd = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.HoldEnd);
+        clipPudding = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Pudding);
+        clipDodge = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Dodge);
+        clipGraze = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Graze);
+        clipDamage = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Damage);
+        clipLaser = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Laser);
+        clipTick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Tick);
 
         // The hold sound goes on the looping source itself rather than being played one-shot.
-        audioSourceHold.clip = noteSoundManager.GetClip(GameCtrl.options.cmd.cid);
+        audioSourceHold.clip = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Hold);
 
         // The fixed pans run from -1 to +1 in sixths. Play only picks among them and never changes
         // a pan, so the distance slider moves band edges, not pans.
@@ -264,7 +264,7 @@ public class NoteSoundCtrl : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
-        if(GameCtrl.phase == GameCtrl.ewg.end)
+        if(GameCtrl.phase == GameCtrl.GamePhase.OFF)
         {
             return;
         }
@@ -567,52 +567,52 @@ public class NoteSoundCtrl : MonoBehaviour
             switch (fileName)
             {
                 case "macaron.wav":
-                    clipMacaron = noteSoundManager.GetClip(GameCtrl.options.cmd.cia);
+                    clipMacaron = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Macaron);
                     break;
                 case "macaron_g.wav":
-                    clipMacaronGeki = noteSoundManager.GetClip(GameCtrl.options.cmd.cib);
+                    clipMacaronGeki = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.MacaronGeki);
                     break;
                 case "macaron_ex.wav":
-                    clipMacaronEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cic);
+                    clipMacaronEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.MacaronEx);
                     break;
                 // A single side file covers both the left and right side clips.
                 case "side.wav":
-                    clipLeftSide = noteSoundManager.GetClip(GameCtrl.options.cmd.cif);
-                    clipRightSide = noteSoundManager.GetClip(GameCtrl.options.cmd.cih);
+                    clipLeftSide = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Left);
+                    clipRightSide = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Right);
                     break;
                 case "side_ex.wav":
-                    clipLeftSideEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cig);
-                    clipRightSideEx = noteSoundManager.GetClip(GameCtrl.options.cmd.cii);
+                    clipLeftSideEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.LeftEx);
+                    clipRightSideEx = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.RightEx);
                     break;
                 case "flick_left.wav":
-                    clipLeftFlick = noteSoundManager.GetClip(GameCtrl.options.cmd.cij);
+                    clipLeftFlick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.FlickLeft);
                     break;
                 case "flick_right.wav":
-                    clipRightFlick = noteSoundManager.GetClip(GameCtrl.options.cmd.cik);
+                    clipRightFlick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.FlickRight);
                     break;
                 case "hold.wav":
-                    audioSourceHold.clip = noteSoundManager.GetClip(GameCtrl.options.cmd.cid);
+                    audioSourceHold.clip = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Hold);
                     break;
                 case "hold_end.wav":
-                    clipHoldEnd = noteSoundManager.GetClip(GameCtrl.options.cmd.cie);
+                    clipHoldEnd = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.HoldEnd);
                     break;
                 case "pudding.wav":
-                    clipPudding = noteSoundManager.GetClip(GameCtrl.options.cmd.cil);
+                    clipPudding = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Pudding);
                     break;
                 case "dodge.wav":
-                    clipDodge = noteSoundManager.GetClip(GameCtrl.options.cmd.cim);
+                    clipDodge = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Dodge);
                     break;
                 case "graze.wav":
-                    clipGraze = noteSoundManager.GetClip(GameCtrl.options.cmd.cio);
+                    clipGraze = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Graze);
                     break;
                 case "damage.wav":
-                    clipDamage = noteSoundManager.GetClip(GameCtrl.options.cmd.cip);
+                    clipDamage = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Damage);
                     break;
                 case "laser.wav":
-                    clipLaser = noteSoundManager.GetClip(GameCtrl.options.cmd.cin);
+                    clipLaser = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Laser);
                     break;
                 case "tick.wav":
-                    clipTick = noteSoundManager.GetClip(GameCtrl.options.cmd.ciq);
+                    clipTick = noteSoundManager.GetClip(GameCtrl.options.DefaultClips.Tick);
                     break;
             }
             yield break;

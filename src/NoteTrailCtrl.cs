@@ -100,7 +100,7 @@ public class NoteTrailCtrl : NoteControllerBase
             // 5, ratio is 0.5, so the near edge sits halfway along length.
             float ratio = (GameCtrl.currentBeat - beginTrailProp.Y) / (endTrailProp.Y - beginTrailProp.Y);
 
-            float currentX = GameCtrl.GetLaneCurrentX(noteProp.laneNumber, isSideLane);
+            float currentX = GameCtrl.GetLaneCurrentX(noteProp.Kind, isSideLane);
             float diff = 0;
             float yCood = 0;
             float trailWidth = KANGEKI.TRAIL_WIDTH;
@@ -162,10 +162,10 @@ public class NoteTrailCtrl : NoteControllerBase
         pos.y = 0;
         // The note decides which clock scrolls the trail: judged seconds, judged beat, or the raw
         // current beat.
-        if (noteProp.isSec)
+        if (noteProp.IsReady)
         {
             pos.z = (0 - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed;
-        }else if (noteProp.isB)
+        }else if (noteProp.IsLocked)
         {
             pos.z = (0 - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed;
         }

@@ -217,7 +217,7 @@ public class PlayOptions
 		}
 		// This flag comes from the player's stored profile, not from these options, so it appears
 		// even though PlayOptions has no field for it.
-		if (UserdataCtrl.playerProp.Zombie)
+		if (UserdataCtrl.playerProp.IsFullscreen)
 		{
 			text += "\nZombie";
 		}
@@ -540,6 +540,8 @@ public class PlayOptions
 
 	public PlayOptions.ClipSet DefaultClips;
 
+	public string ResultLabel = "";
+
 	/// <summary>
 	/// A clip set is chosen per mode; NormalClips gives separate Left and Right sounds and a
 	/// distinct hold-end sound, unlike DefaultClips.
@@ -688,7 +690,9 @@ public class PlayOptions
 		Pale,
 		[NotObfuscatedCause("Because of the 'Obfuscate enum values' setting.")]
 		[NotObfuscatedCause("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
-		None
+		None,
+		[NotObfuscatedCause("Because of the 'Obfuscate enum values' setting.")]
+		Default
 	}
 
 	[NotObfuscatedCause("Namespace: Obfuscator Free is used.")]

@@ -48,29 +48,29 @@ public class PlayerCard : MonoBehaviour
     {
         face.texture = facetex;
 
-        name = UserdataCtrl.playerProp.cge;
-        title = UserdataCtrl.playerProp.cgf;
-        titleGrade = UserdataCtrl.playerProp.cgg;
-        titleColor = UserdataCtrl.playerProp.cgh;
-        titleFontMaterial = UserdataCtrl.playerProp.cgi;
-        titleFontLightness = UserdataCtrl.playerProp.cgj;
-        rating = UserdataCtrl.playerProp.cgl;
+        name = UserdataCtrl.playerProp.PlayerName;
+        title = UserdataCtrl.playerProp.Greeting;
+        titleGrade = UserdataCtrl.playerProp.Rank;
+        titleColor = UserdataCtrl.playerProp.Score;
+        titleFontMaterial = UserdataCtrl.playerProp.Combo;
+        titleFontLightness = UserdataCtrl.playerProp.MaxCombo;
+        rating = UserdataCtrl.playerProp.Money;
 
         // Clamped so class thresholds and the five-digit display stay in range; a stored 120000
         // becomes 99999.
-        bp = Mathf.Clamp(UserdataCtrl.playerProp.cgk, 0, 99999);
+        bp = Mathf.Clamp(UserdataCtrl.playerProp.Coins, 0, 99999);
 
         // At 37 and above the plate sprite and material are also replaced; between 1 and 36 only
         // the name font changes. Below 1 nothing here is assigned, so the serialized defaults
         // remain.
-        if (UserdataCtrl.playerProp.cha >= 37)
+        if (UserdataCtrl.playerProp.Flags >= 37)
         {
             tmpName.fontMaterial = materialRainbow37;
             imgNamePlate.sprite = plateImage37;
             // Needs titleGradeMaterials to hold at least 9 entries.
             imgNamePlate.material = titleGradeMaterials[8];
         }
-        else if (UserdataCtrl.playerProp.cha >= 1)
+        else if (UserdataCtrl.playerProp.Flags >= 1)
         {
             tmpName.fontMaterial = materialRainbow1;
         }
@@ -230,8 +230,8 @@ public class PlayerCard : MonoBehaviour
     [NotObfuscated]
     void UpdateIntimacy()
     {
-        float intimacyPercent = UserdataCtrl.playerProp.cgr;
-        int intimacyLevel = UserdataCtrl.playerProp.cgq;
+        float intimacyPercent = UserdataCtrl.playerProp.IntimacyProgress;
+        int intimacyLevel = UserdataCtrl.playerProp.IntimacyLevel;
 
         // Each full 1000 levels lights one star, and the remainder is shown as the level. For
         // example, 2350 lights two stars and shows 350. Nothing here turns stars or leaf off, so a

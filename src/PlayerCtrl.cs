@@ -132,7 +132,7 @@ public class PlayerCtrl : MonoBehaviour
         }
         // Mouse lock is only allowed in the title and play phases; elsewhere the cursor is always
         // freed.
-        if (GameCtrl.phase != GameCtrl.GamePhase.Title && GameCtrl.phase != GameCtrl.GamePhase.Play)
+        if (GameCtrl.phase != GameCtrl.GamePhase.Ready && GameCtrl.phase != GameCtrl.GamePhase.Play)
         {
             b = false;
         }

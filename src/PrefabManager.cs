@@ -1,7 +1,7 @@
 using UnityEngine;
 using TMPro;
 using DG.Tweening;
-using Edit;
+using static Edit;
 
 /// <summary>
 /// プレファブマネージャー

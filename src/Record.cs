@@ -28,7 +28,7 @@ public class Record : JRecord
 	{
 		this.playCount = count;
 		this.version = Application.version;
-		this.pkangeki = Scorer.judgeCounts[JudgeType.KoK];
+		this.pkangeki = Scorer.judgeCounts[JudgeType.Knockout];
 		this.kangeki = Scorer.judgeCounts[JudgeType.Kangeki];
 		this.geki = Scorer.judgeCounts[JudgeType.Geki];
 		this.hit = Scorer.judgeCounts[JudgeType.Hit];
@@ -171,7 +171,7 @@ public class Record : JRecord
 		this.autoPudding = instance.AutoPudding;
 		this.invincible = instance.Invincible;
 		this.pscore = instance.Hidden;
-		this.gauge = instance.Gauge.cbd;
+		this.gauge = instance.Gauge.Value;
 		// Local time with a fixed pattern, so records sort correctly as strings but hold no time
 		// zone.
 		this.date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");

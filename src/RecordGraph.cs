@@ -119,7 +119,7 @@ public class RecordGraph : MonoBehaviour
             if (diff.FirstPart > 0)
             {
                 end += diff.FirstPart / Max;
-                barCharts.Add(CreateBar(Count, begin, end, JudgeType.KoK));
+                barCharts.Add(CreateBar(Count, begin, end, JudgeType.Knockout));
                 begin = end;
             }
 
@@ -203,7 +203,7 @@ public class RecordGraph : MonoBehaviour
             JudgeType.Hit => KANGEKI.COLOR_NOTE_CYAN,
             JudgeType.Geki => KANGEKI.COLOR_NOTE_GREEN,
             JudgeType.Kangeki => KANGEKI.COLOR_PRIMARY,
-            JudgeType.KoK => KANGEKI.COLOR_BASE,
+            JudgeType.Knockout => KANGEKI.COLOR_BASE,
             _ => KANGEKI.COLOR_NOTE_RED
         };
 

@@ -136,7 +136,7 @@ public class ResultCtrl : MonoBehaviour
     {
         baseResult.transform.localScale = Vector3.zero;
         isFrontShown = true;
-        var bsg = GameCtrl.beatmap.bsg;
+        var bsg = GameCtrl.beatmap.Headers;
         textTitle.text = bsg["TITLE"];
         textScoreTitle.text = UICtrl.scoreName;
         textScoreTitle.colorGradient = UICtrl.scoreTextGradient;
@@ -152,16 +152,16 @@ public class ResultCtrl : MonoBehaviour
         textLevelPlus.text = GameCtrl.textLevelPlus;
         var jc = Scorer.judgeCounts;
         int kangekiCount = 0;
-        // With clc on, KoK gets its own row and the Kangeki row counts only Kangeki. With clc off,
+        // With Hidden on, KoK gets its own row and the Kangeki row counts only Kangeki. With Hidden off,
         // KoK judgements are folded into Kangeki, and vKoK is left as it was.
-        if (GameCtrl.options.clc)
+        if (GameCtrl.options.Hidden)
         {
             kangekiCount = jc[JudgeType.Kangeki];
-            vKoK.text = jc[JudgeType.KoK].ToString("N0");
+            vKoK.text = jc[JudgeType.Knockout].ToString("N0");
         }
         else
         {
-            kangekiCount = jc[JudgeType.KoK] + jc[JudgeType.Kangeki];
+            kangekiCount = jc[JudgeType.Knockout] + jc[JudgeType.Kangeki];
         }
         vKangeki.text = kangekiCount.ToString("N0");
         vGeki.text = jc[JudgeType.Geki].ToString("N0");
@@ -192,7 +192,7 @@ public class ResultCtrl : MonoBehaviour
         {
             // Each percentage is count / totalCombo * 100 with two decimals; for example, 150 of
             // 600 notes shows "(25.00%)".
-            pKoK.text = "(" + (jc[JudgeType.KoK] / (float)Scorer.totalCombo * 100f).ToString("0.00") + "%)";
+            pKoK.text = "(" + (jc[JudgeType.Knockout] / (float)Scorer.totalCombo * 100f).ToString("0.00") + "%)";
             pKangeki.text = "(" + (kangekiCount / (float)Scorer.totalCombo * 100f).ToString("0.00") + "%)";
             pGeki.text = "(" + (jc[JudgeType.Geki] / (float)Scorer.totalCombo * 100f).ToString("0.00") + "%)";
             pHit.text = "(" + (jc[JudgeType.Hit] / (float)Scorer.totalCombo * 100f).ToString("0.00") + "%)";
@@ -278,13 +278,13 @@ public class ResultCtrl : MonoBehaviour
             // "95.12%" and is compared after dividing by 100.
             bestPScore.text = (GameCtrl.bestRecord.pScoreRate / 100f).ToString("0.00") + "%";
             // "New record" badges show only for permitted plays that beat the stored best. The
-            // platinum-rate and second technical badges also require clc. With no stored best,
+            // platinum-rate and second technical badges also require Hidden. With no stored best,
             // every badge is hidden and the bests read zero.
             if (Scorer.permitted)
             {
-                newPRate.SetActive(GameCtrl.options.clc && GameCtrl.bestRecord.pScoreRate / 100f < pScoreRate);
+                newPRate.SetActive(GameCtrl.options.Hidden && GameCtrl.bestRecord.pScoreRate / 100f < pScoreRate);
                 newTScore.SetActive(GameCtrl.bestRecord.tScore < tScore);
-                newTScore2.SetActive(GameCtrl.options.clc && GameCtrl.bestRecord.tScore < tScore);
+                newTScore2.SetActive(GameCtrl.options.Hidden && GameCtrl.bestRecord.tScore < tScore);
             }
             else
             {
@@ -303,7 +303,7 @@ public class ResultCtrl : MonoBehaviour
             newTScore2.SetActive(false);
         }
             
-        if (GameCtrl.options.clc)
+        if (GameCtrl.options.Hidden)
         {
             nomalScores.SetActive(false);
             platinumScores.SetActive(true);
@@ -338,14 +338,14 @@ public class ResultCtrl : MonoBehaviour
             vJewelRun.text = "0";
             vJewelBonus.text = "0";
         }
-        vJewelBoost.text = "x " + GameCtrl.options.cis.ToString("0");
-        // The earned jewels and money are multiplied by the cis option, which is also shown as the
+        vJewelBoost.text = "x " + GameCtrl.options.BoostMultiplier.ToString("0");
+        // The earned jewels and money are multiplied by the BoostMultiplier option, which is also shown as the
         // boost factor.
-        vGotJewel.text = (Scorer.gotJewel * GameCtrl.options.cis).ToString("0");
-        vGotMoney.text = (Scorer.gotMoney * GameCtrl.options.cis).ToString("0");
-        if (GameCtrl.options.clq.IsEnabled)
+        vGotJewel.text = (Scorer.gotJewel * GameCtrl.options.BoostMultiplier).ToString("0");
+        vGotMoney.text = (Scorer.gotMoney * GameCtrl.options.BoostMultiplier).ToString("0");
+        if (GameCtrl.options.Gauge.IsEnabled)
         {
-            textGauge.text = GameCtrl.options.clq.Title;
+            textGauge.text = GameCtrl.options.Gauge.Title;
         }
         else
         {

@@ -60,7 +60,7 @@ public class Scorer : MonoBehaviour {
   public static readonly float maxScorePudding = (float)KANGEKI.TOTAL_PUDDING_SCORE;
 
   private static readonly Dictionary<JudgeType, int> SCORE_VALUE = new Dictionary<JudgeType, int>() {
-    {JudgeType.KoK, 100},
+    {JudgeType.Knockout, 100},
     {JudgeType.Kangeki, 100},
     {JudgeType.Geki, 90},
     {JudgeType.Hit, 60},
@@ -68,7 +68,7 @@ public class Scorer : MonoBehaviour {
   };
 
   private static readonly Dictionary<JudgeType, float> SCORE_PERSENT = new Dictionary<JudgeType, float>() {
-    {JudgeType.KoK, 1.0f},
+    {JudgeType.Knockout, 1.0f},
     {JudgeType.Kangeki, 1.0f},
     {JudgeType.Geki, 0.9f},
     {JudgeType.Hit, 0.6f},
@@ -76,7 +76,7 @@ public class Scorer : MonoBehaviour {
   };
 
   private static readonly Dictionary<JudgeType, float> SCORE_PERSENT_TAPIOCA = new Dictionary<JudgeType, float>() {
-    {JudgeType.KoK, 1.0f},
+    {JudgeType.Knockout, 1.0f},
     {JudgeType.Kangeki, 1.0f},
     {JudgeType.Geki, 0.9f},
     {JudgeType.Hit, 0.2f},
@@ -84,7 +84,7 @@ public class Scorer : MonoBehaviour {
   };
 
   private static readonly Dictionary<JudgeType, int> SCORE_VALUE_PUDDING = new Dictionary<JudgeType, int>() {
-    {JudgeType.KoK, 3},
+    {JudgeType.Knockout, 3},
     {JudgeType.Kangeki, 2},
     {JudgeType.Geki, 1},
     {JudgeType.Hit, 0},
@@ -371,7 +371,7 @@ public class Scorer : MonoBehaviour {
   private static int currentJudgeTextIndex = 0;
 
   private static Dictionary<JudgeType, int> judgeTimeCountCollector = new Dictionary<JudgeType, int>() {
-    { JudgeType.KoK, 0 },
+    { JudgeType.Knockout, 0 },
     { JudgeType.Kangeki, 0 },
     { JudgeType.Geki, 0 },
     { JudgeType.Hit, 0 },
@@ -543,7 +543,7 @@ public class Scorer : MonoBehaviour {
     invincibleCount = -1f;
     isZombie = false;
 
-    judgeCounts[JudgeType.KoK] = 0;
+    judgeCounts[JudgeType.Knockout] = 0;
     judgeCounts[JudgeType.Kangeki] = 0;
     judgeCounts[JudgeType.Geki] = 0;
     judgeCounts[JudgeType.Hit] = 0;
@@ -555,7 +555,7 @@ public class Scorer : MonoBehaviour {
     
     currentJudging = JudgeRank.Miss;
     totalCombo = GameCtrl.allNotes.Sum(n => n.noteProp.Repeat);
-    iMaxScore = totalCombo * SCORE_VALUE[JudgeType.KoK];
+    iMaxScore = totalCombo * SCORE_VALUE[JudgeType.Knockout];
     // An empty chart would make the division below divide by zero, so both shares are set to zero
     // instead.
     if (totalCombo == 0) {
@@ -583,7 +583,7 @@ public class Scorer : MonoBehaviour {
       totalRoundPudding = Mathf.FloorToInt(maxScorePudding) - totalEachPudding * totalPudding;
     }
 
-    totalPScore = (totalCombo + totalPudding) * SCORE_VALUE_PUDDING[JudgeType.KoK];
+    totalPScore = (totalCombo + totalPudding) * SCORE_VALUE_PUDDING[JudgeType.Knockout];
     float centerAlpha = GameCtrl.options.Shade == PlayOptions.NoteTone.None ? 0f
         : GameCtrl.options.Shade == PlayOptions.NoteTone.Pale ? .1f
         : GameCtrl.options.Shade == PlayOptions.NoteTone.Bright ? .175f
@@ -602,7 +602,7 @@ public class Scorer : MonoBehaviour {
     foreach (var fr in flickRightBomb)
       fr.SetColor();
 
-    bossTiming = bossProp.lastReachPoint;
+    bossTiming = bossProp.AppearSec;
     // Weighted note count before the boss appears, in half units: centre singles 2, side singles
     // 4, centre hold ticks 1, side hold ticks 2, flicks 10, halved at the end. It sizes cat HP and
     // the per-note damage share.
@@ -654,9 +654,9 @@ public class Scorer : MonoBehaviour {
     for (var i = 0; i < cardProps.Length; i++) {
       // Only cards whose second skill is EASEFUL get a slash value; the rest stay at the zero set
       // above.
-      if (cardProps[i].skill2SkillType == CardData.EASEFUL)
-        slashValues[i] = cardProps[i].skill2value1;
-      cardProps[i].attrCoe = GetAttrCoe(cardProps[i].colorType, bossProp.attrType);
+      if (cardProps[i].skillSub == CardData.SKILL_ATTACK_SLASH)
+        slashValues[i] = cardProps[i].skillSubValue;
+      cardProps[i].attrCoe = GetAttrCoe(cardProps[i].attribute, bossProp.attr);
       cardProps[i].SetPlusAtk(catAtks[i], odAtks[i], reachedAtks[i]);
     }
     // The damage tables are built after SetPlusAtk, so they take in the scene bonuses from GetAtk.
@@ -681,9 +681,9 @@ public class Scorer : MonoBehaviour {
     guardBossValues[2] = GetGardValues(LAST, 3);
     // Heal skills add percentage points, e.g. card values 10 and 5 give healRatio 1.15.
     healRatio = 1f + (HealValue(cardProps[0]) + HealValue(cardProps[1]) + HealValue(cardProps[2])) / 100f;
-    hasAttackSkill = cardProps.Any(c => c.skill1SkillType == CardData.EASY || c.skill2SkillType == CardData.EASY);
-    hasGrazeSkill = cardProps.Any(c => c.skill1SkillType == CardData.GRAZE || c.skill2SkillType == CardData.GRAZE);
-    hasHpSkill = cardProps.Any(c => c.skill1SkillType == CardData.HIT || c.skill2SkillType == CardData.HIT);
+    hasAttackSkill = cardProps.Any(c => c.skillMain == CardData.SKILL_ATTACK_TRUST || c.skillSub == CardData.SKILL_ATTACK_TRUST);
+    hasGrazeSkill = cardProps.Any(c => c.skillMain == CardData.SKILL_ATTACK_GRAZE || c.skillSub == CardData.SKILL_ATTACK_GRAZE);
+    hasHpSkill = cardProps.Any(c => c.skillMain == CardData.SKILL_ATTACK_SURROUND || c.skillSub == CardData.SKILL_ATTACK_SURROUND);
     // Skills that depend on star count are fixed for the run, so they are applied once here; graze
     // and HP skills update when those events happen.
     if (hasAttackSkill)
@@ -694,8 +694,8 @@ public class Scorer : MonoBehaviour {
     uiCtrl.hpunit = isCountGauge ? "" : "%";
     uiCtrl.MelonUpdate();
 
-    totalBonus = cardProps.Sum(c => c.stLiftPlus);
-    bossCtrl.Init(KANGEKI.CARD_ATTRIBUTE_COLORS[bossProp.attrType], cardProps[0].attrCoe,
+    totalBonus = cardProps.Sum(c => c.jewelBonus);
+    bossCtrl.Init(KANGEKI.CARD_ATTRIBUTE_COLORS[bossProp.attr], cardProps[0].attrCoe,
       cardProps[1].attrCoe, cardProps[2].attrCoe);
     bossCtrl.InitSlash(slashValues.Sum());
     foreach (var text in judgeTexts) {
@@ -796,7 +796,7 @@ public class Scorer : MonoBehaviour {
     if (aggregateStep < 100 && aggregateTimeLine[aggregateStep] < GameCtrl.currentJusticeSec) {
       lifeChartPoints.Add(playerHp / playerMaxHp);
       musicbarElements.Add(new ScoreBreakdown(
-        judgeTimeCountCollector[JudgeType.KoK],
+        judgeTimeCountCollector[JudgeType.Knockout],
         judgeTimeCountCollector[JudgeType.Kangeki],
         judgeTimeCountCollector[JudgeType.Geki],
         judgeTimeCountCollector[JudgeType.Hit],
@@ -809,7 +809,7 @@ public class Scorer : MonoBehaviour {
   }
 
   private void JudgeCountGraphZero() {
-    judgeTimeCountCollector[JudgeType.KoK] = 0;
+    judgeTimeCountCollector[JudgeType.Knockout] = 0;
     judgeTimeCountCollector[JudgeType.Kangeki] = 0;
     judgeTimeCountCollector[JudgeType.Geki] = 0;
     judgeTimeCountCollector[JudgeType.Hit] = 0;
@@ -846,7 +846,7 @@ public class Scorer : MonoBehaviour {
       return;
     // KoK only exists in Hidden mode; otherwise it is demoted to Kangeki before any counting, so
     // every later table sees Kangeki.
-    if (!GameCtrl.options.Hidden && judgetype == JudgeType.KoK) {
+    if (!GameCtrl.options.Hidden && judgetype == JudgeType.Knockout) {
       judgetype = JudgeType.Kangeki;
     }
     if (judgetype == JudgeType.Miss) {
@@ -865,7 +865,7 @@ public class Scorer : MonoBehaviour {
     // currentJudging keeps the worst rank judged so far; enum order puts KoK lowest and Miss
     // highest, and Miss doubles as the unset starting value from Init, so the first hit always
     // replaces it.
-    if (judgetype == JudgeType.KoK && currentJudging == JudgeRank.Miss)
+    if (judgetype == JudgeType.Knockout && currentJudging == JudgeRank.Miss)
       currentJudging = JudgeRank.KoK;
     else if (judgetype == JudgeType.Kangeki && (currentJudging == JudgeRank.Miss || currentJudging < JudgeRank.Kangeki))
       currentJudging = JudgeRank.Kangeki;
@@ -879,7 +879,7 @@ public class Scorer : MonoBehaviour {
     var sideFlag = lane == GameCtrl.LANE_LEFT || lane == GameCtrl.LANE_RIGHT;
     // Per-note accuracy in points out of 100, matching SCORE_VALUE; these feed the per-category
     // technical ratios below.
-    var plusMills = judgetype == JudgeType.KoK || judgetype == JudgeType.Kangeki ? 100
+    var plusMills = judgetype == JudgeType.Knockout || judgetype == JudgeType.Kangeki ? 100
       : judgetype == JudgeType.Geki ? 90
       : judgetype == JudgeType.Hit ? 60
       : 0;
@@ -914,7 +914,7 @@ public class Scorer : MonoBehaviour {
       iScore += SCORE_VALUE[judgetype];
       toScore += totalEach * SCORE_PERSENT[judgetype];
       pScore += SCORE_VALUE_PUDDING[judgetype];
-      pMaxScore += SCORE_VALUE_PUDDING[JudgeType.KoK];
+      pMaxScore += SCORE_VALUE_PUDDING[JudgeType.Knockout];
     }
 
     // トータルスコアを更新する
@@ -934,7 +934,7 @@ public class Scorer : MonoBehaviour {
         playerHp = 0f;
       } else {
         int change = 0;
-        if (judgetype == JudgeType.KoK)
+        if (judgetype == JudgeType.Knockout)
           change = GameCtrl.options.Gauge.Bonus;
         else if (judgetype == JudgeType.Kangeki)
           change = GameCtrl.options.Gauge.Penalty;
@@ -1307,7 +1307,7 @@ public class Scorer : MonoBehaviour {
     playerHp = 0f;
     // With the zombie option set, the first loss turns the player into a zombie and play goes on;
     // after that this is never treated as a real loss.
-    if (UserdataCtrl.playerProp.isZombie && !isZombie) {
+    if (UserdataCtrl.playerProp.IsFullscreen && !isZombie) {
       isZombie = true;
       gameCtrl.Zombie();
       pMaxScore = totalPScore;
@@ -1448,12 +1448,12 @@ public class Scorer : MonoBehaviour {
       var a = 0;
       var b = 0;
       var d = 0;
-      if (cardProps[0].skill2SkillType == CardData.EASEFUL)
-        a = Mathf.FloorToInt(2 * totalBoss * (cardProps[0].skill2value1 / 100f));
-      if (cardProps[1].skill2SkillType == CardData.EASEFUL)
-        b = Mathf.FloorToInt(2 * totalBoss * (cardProps[1].skill2value1 / 100f));
-      if (cardProps[2].skill2SkillType == CardData.EASEFUL)
-        d = Mathf.FloorToInt(2 * totalBoss * (cardProps[2].skill2value1 / 100f));
+      if (cardProps[0].skillSub == CardData.SKILL_ATTACK_SLASH)
+        a = Mathf.FloorToInt(2 * totalBoss * (cardProps[0].skillSubValue / 100f));
+      if (cardProps[1].skillSub == CardData.SKILL_ATTACK_SLASH)
+        b = Mathf.FloorToInt(2 * totalBoss * (cardProps[1].skillSubValue / 100f));
+      if (cardProps[2].skillSub == CardData.SKILL_ATTACK_SLASH)
+        d = Mathf.FloorToInt(2 * totalBoss * (cardProps[2].skillSubValue / 100f));
       bossDamage += a + b + d;
       if (!GameCtrl.isODTime) {
         if (bossDamage / bossHp >= 1f) {
@@ -1561,10 +1561,10 @@ public class Scorer : MonoBehaviour {
   public void GetItemOnDefeat(bool startOD = false) {
     // Jewel chance rises with boss level, from 25 percent at level 0 up to 100 percent at level
     // 75.
-    float percentMADO = Mathf.Clamp((bossProp.bossLevel + 25) / 100f, .25f, 1f);
+    float percentMADO = Mathf.Clamp((bossProp.level + 25) / 100f, .25f, 1f);
     // Money per kill rises with boss level with ±random spread; boss kills double it and from the
     // fourth cat kill it doubles per kill, e.g. catDefeat 4 gives ×4.
-    int moneyBase = Mathf.FloorToInt((bossProp.bossLevel + 10) * UnityEngine.Random.Range(.95f, 1.1f));
+    int moneyBase = Mathf.FloorToInt((bossProp.level + 10) * UnityEngine.Random.Range(.95f, 1.1f));
     if (GameCtrl.isBossTime) {
       moneyBase *= 2;
     } else if (!GameCtrl.isBossTime && !GameCtrl.isODTime
@@ -1641,64 +1641,64 @@ public class Scorer : MonoBehaviour {
   private float GetGuardValue(CardData card, string scene, int level) {
     // Only cards whose first skill has the FULLNESS boost type give any guard; others return 1, no
     // reduction.
-    if (card.skill1BoostType != CardData.FULLNESS) {
+    if (card.type != CardData.GUARD) {
       return 1f;
     }
     var coe = 1.0f;
     switch (scene) {
       case CAT:
-        if (card.skill1SkillType == CardData.GUARD_ALL) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == CardData.SKILL_GUARD) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
-        if (card.skill1SkillType == 2 && level == 2) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == 2 && level == 2) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
-        if (card.skill1SkillType == 3 && level >= 2) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == 3 && level >= 2) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
         break;
       case FIRST:
       case LAST: 
-        if (card.skill1SkillType == CardData.GUARD_ALL) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == CardData.SKILL_GUARD) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
-        if (card.skill1SkillType == CardData.GUARD_BOSS) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == CardData.SKILL_GUARD_BOSS) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
-        if (card.skill1SkillType == 2 && level == 2) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == 2 && level == 2) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
-        if (card.skill1SkillType == 3 && level >= 2) {
-          coe *= 1.0f - (card.skill1value1 / 100f);
+        if (card.skillMain == 3 && level >= 2) {
+          coe *= 1.0f - (card.skillMainValue / 100f);
         }
         break;
     }
 
     switch (scene) {
       case CAT:
-        if (card.skill2SkillType == CardData.GUARD_ALL) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == CardData.SKILL_GUARD) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
-        if (card.skill2SkillType == 2 && level == 2) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == 2 && level == 2) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
-        if (card.skill2SkillType == 3 && level >= 2) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == 3 && level >= 2) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
         break;
       case FIRST:
       case LAST: 
-        if (card.skill2SkillType == CardData.GUARD_ALL) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == CardData.SKILL_GUARD) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
-        if (card.skill2SkillType == CardData.GUARD_BOSS) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == CardData.SKILL_GUARD_BOSS) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
-        if (card.skill2SkillType == 2 && level == 2) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == 2 && level == 2) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
-        if (card.skill2SkillType == 3 && level >= 2) {
-          coe *= 1.0f - (card.skill2value1 / 100f);
+        if (card.skillSub == 3 && level >= 2) {
+          coe *= 1.0f - (card.skillSubValue / 100f);
         }
         break;
     }
@@ -1835,19 +1835,19 @@ public class Scorer : MonoBehaviour {
   private int AttackToPAtk(CardData card, string scene) {
     var value = 0;
 
-    if (card.skill1BoostType == CardData.ATTACK) {
-      if (AttackEnable(scene, card.skill1SkillType)) {
-        value += card.skill1value1;
+    if (card.type == CardData.ATTACK) {
+      if (AttackEnable(scene, card.skillMain)) {
+        value += card.skillMainValue;
       }
     }
 
     // A second skill below 1 adds no attack.
-    if (card.skill2value1 < 1) {
+    if (card.skillSubValue < 1) {
       return value;
     }
 
-    if (AttackEnable(scene, card.skill2SkillType)) {
-      value += card.skill2value1;
+    if (AttackEnable(scene, card.skillSub)) {
+      value += card.skillSubValue;
     }
     return value;
   }
@@ -1855,19 +1855,19 @@ public class Scorer : MonoBehaviour {
   private bool AttackEnable(string scene, int skill) {
     switch (scene) {
       case CAT:
-        return skill == CardData.CATCH || skill == CardData.PLUS;
+        return skill == CardData.SKILL_ATTACK || skill == CardData.SKILL_ATTACK_FIRST;
       case FIRST:{
-        if (skill == CardData.CATCH || skill == CardData.PLUS) {
+        if (skill == CardData.SKILL_ATTACK || skill == CardData.SKILL_ATTACK_FIRST) {
           return true;
-        } else if (skill == CardData.CASH) {
+        } else if (skill == CardData.SKILL_ATTACK_BOSS) {
           return true;
         }
         return false;
       }
       case LAST: {
-        if (skill == CardData.CATCH || skill == CardData.SECOND) {
+        if (skill == CardData.SKILL_ATTACK || skill == CardData.SKILL_ATTACK_AFTER) {
           return true;
-        } else if (skill == CardData.CASH) {
+        } else if (skill == CardData.SKILL_ATTACK_BOSS) {
           return true;
         }
         return false;
@@ -1879,27 +1879,27 @@ public class Scorer : MonoBehaviour {
 
   private int BoostToPAtk(CardData card, CardData pair, string scene) {
     // A pair card only lends attack when its first skill is a BOOST with a positive value.
-    if (pair.skill1BoostType != CardData.BOOST) {
+    if (pair.type != CardData.BOOST) {
       return 0;
-    } else if (pair.skill1value1 < 1) {
+    } else if (pair.skillMainValue < 1) {
       return 0;
     }
 
     var value = 0;
-    if (card.skill1BoostType == CardData.ATTACK) {
+    if (card.type == CardData.ATTACK) {
       switch (scene) {
         case CAT: {
-          if (pair.skill1SkillType == CardData.CLAP) {
-            value += pair.skill1value1;
+          if (pair.skillMain == CardData.SKILL_BOOST) {
+            value += pair.skillMainValue;
           }
-          if (pair.skill1SkillType == CardData.FLY) {
-            value += pair.skill1value1;
+          if (pair.skillMain == CardData.SKILL_BOOST_ALL) {
+            value += pair.skillMainValue;
           }
           break;
         }
         case FIRST:
         case LAST: {
-          value += pair.skill1value1;
+          value += pair.skillMainValue;
           break;
         }
         default:
@@ -1908,21 +1908,21 @@ public class Scorer : MonoBehaviour {
       return value;
     }
      
-    if (card.skill1BoostType == CardData.BOOST || card.skill1BoostType == CardData.IMMUTABLE) {
+    if (card.type == CardData.BOOST || card.type == CardData.GUARD) {
       switch (scene) {
         case CAT: {
-          if (pair.skill1SkillType == CardData.FLY) {
-            value += pair.skill1value1;
+          if (pair.skillMain == CardData.SKILL_BOOST_ALL) {
+            value += pair.skillMainValue;
           }
           break;
         }
         case FIRST:
         case LAST: {
-          if (pair.skill1SkillType == CardData.FLY) {
-            value += pair.skill1value1;
+          if (pair.skillMain == CardData.SKILL_BOOST_ALL) {
+            value += pair.skillMainValue;
           }
-          if (pair.skill1SkillType == CardData.FLYS) {
-            value += pair.skill1value1;
+          if (pair.skillMain == CardData.SKILL_BOOST_BOSS_ALL) {
+            value += pair.skillMainValue;
           }
           break;
         }
@@ -1936,27 +1936,27 @@ public class Scorer : MonoBehaviour {
   }
 
   private int SelfBoostToPAtk(CardData card, string scene) {
-    if (card.skill1BoostType != CardData.BOOST) {
+    if (card.type != CardData.BOOST) {
       return 0;
-    } else if (card.skill1value1 < 1) {
+    } else if (card.skillMainValue < 1) {
       return 0;
     }
 
     var value = 0;
     switch (scene) {
       case CAT: {
-        if (card.skill1SkillType == CardData.FLY) {
-          value += card.skill1value1;
+        if (card.skillMain == CardData.SKILL_BOOST_ALL) {
+          value += card.skillMainValue;
         }
         break;
       }
       case FIRST:
       case LAST: {
-        if (card.skill1SkillType == CardData.FLY) {
-          value += card.skill1value1;
+        if (card.skillMain == CardData.SKILL_BOOST_ALL) {
+          value += card.skillMainValue;
         }
-        if (card.skill1SkillType == CardData.FLYS) {
-          value += card.skill1value1;
+        if (card.skillMain == CardData.SKILL_BOOST_BOSS_ALL) {
+          value += card.skillMainValue;
         }
         break;
       }
@@ -1968,11 +1968,11 @@ public class Scorer : MonoBehaviour {
 
   private int CalcSPAtk(int skill, int value) {
     var total = 0;
-    if (skill == CardData.EASY) {
-      total += Mathf.FloorToInt(UserdataCtrl.playerProp.star * value / 100f);
-    } else if (skill == CardData.GRAZE) {
+    if (skill == CardData.SKILL_ATTACK_TRUST) {
+      total += Mathf.FloorToInt(UserdataCtrl.playerProp.IntimacyLevel * value / 100f);
+    } else if (skill == CardData.SKILL_ATTACK_GRAZE) {
       total += judgeCounts[JudgeType.Graze] + value;
-    } else if (skill == CardData.HIT) {
+    } else if (skill == CardData.SKILL_ATTACK_SURROUND) {
       // Here ^ is bitwise XOR, not a power.
       total += Mathf.FloorToInt(1f - playerHp / playerMaxHp) ^ 2 + value;
     }
@@ -1980,8 +1980,8 @@ public class Scorer : MonoBehaviour {
   }
 
   private float CalcSPAtk(CardData card) {
-    var value1 = CalcSPAtk(card.skill1SkillType, card.skill1value1);
-    var value2 = CalcSPAtk(card.skill2SkillType , card.skill2value1);
+    var value1 = CalcSPAtk(card.skillMain, card.skillMainValue);
+    var value2 = CalcSPAtk(card.skillSub , card.skillSubValue);
     // Skill values are percent points, e.g. 10 and 5 give a multiplier of 1.15.
     return 1.0f + ((value1 + value2) / 100f);
   }
@@ -2000,11 +2000,11 @@ public class Scorer : MonoBehaviour {
 
   private int HealValue(CardData card) {
     var value = 0;
-    if (card.skill1SkillType == CardData.HEAL) {
-      value += card.skill1value1;
+    if (card.skillMain == CardData.SKILL_HEAL) {
+      value += card.skillMainValue;
     }
-    if (card.skill2SkillType == CardData.HEAL) {
-      value += card.skill2value1;
+    if (card.skillSub == CardData.SKILL_HEAL) {
+      value += card.skillSubValue;
     }
     return value;
   }
@@ -2087,7 +2087,7 @@ public class Scorer : MonoBehaviour {
     }
     // Card attack scale grows with boss level and difficulty, e.g. level 1 on difficulty 2 gives
     // 200 × 1.15 × 100 / 3, about 7667.
-    return (199 + bossProp.bossLevel) * coe * 100 / 3;
+    return (199 + bossProp.level) * coe * 100 / 3;
   }
 
   private NoteSoundCtrl.SoundCue GetSEType(int lane, NoteKind type, bool ex, JudgeType judge) {

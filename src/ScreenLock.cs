@@ -1,6 +1,6 @@
 using System.Threading;
 using DG.Tweening;
-using Edit;
+using static Edit;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -35,18 +35,18 @@ public class Setting : MonoBehaviour {
 		// "ja", else index 0, so AvailableLocales must list the other language first and Japanese
 		// second.
 		if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EditScene") {
-			int i = (UserdataCtrl.playerProp.chc == "ja") ? 1 : 0;
+			int i = (UserdataCtrl.playerProp.FallbackLanguage == "ja") ? 1 : 0;
 			LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[i];
 		}
 	}
 
 	private void Start	() {
 		ddScreenSize.value	= GetCurrentDDValue();
-		ddVsync.value		= (int)UserdataCtrl.playerProp.chj;
+		ddVsync.value		= (int)UserdataCtrl.playerProp.VSyncMode;
 		// Applies the stored mode right away, not only when the dropdown changes.
 		ChangeVSync();
-		SetDDLanguage(UserdataCtrl.playerProp.chb);
-		SetDDLanguageUI(UserdataCtrl.playerProp.chc);
+		SetDDLanguage(UserdataCtrl.playerProp.Language);
+		SetDDLanguageUI(UserdataCtrl.playerProp.FallbackLanguage);
 	}
 
 	public void OnChange() {
@@ -75,9 +75,9 @@ public class Setting : MonoBehaviour {
 	public void SaveVSync() {
 		// An index not defined in FrameRateMode is stored as VSYNC.
 		if(System.Enum.IsDefined(typeof(FrameRateMode), ddVsync.value)) {
-			UserdataCtrl.playerProp.chj = (FrameRateMode)(ddVsync.value);
+			UserdataCtrl.playerProp.VSyncMode = (FrameRateMode)(ddVsync.value);
 		} else {
-			UserdataCtrl.playerProp.chj = FrameRateMode.VSYNC;
+			UserdataCtrl.playerProp.VSyncMode = FrameRateMode.VSYNC;
 		}
 	}
 
@@ -156,10 +156,10 @@ public class Setting : MonoBehaviour {
 	public void SaveLanguages() {
 		if(ddLanguage != null) {
 			// Index 1 saves "ja" and any other index saves "en".
-			UserdataCtrl.playerProp.chb = (ddLanguage.value	== 1) ? "ja" : "en";
+			UserdataCtrl.playerProp.Language = (ddLanguage.value	== 1) ? "ja" : "en";
 		}
 		if(ddLanguageUI != null) {
-			UserdataCtrl.playerProp.chc = (ddLanguageUI.value == 1) ? "ja" : "en";
+			UserdataCtrl.playerProp.FallbackLanguage = (ddLanguageUI.value == 1) ? "ja" : "en";
 		}
 	}
 

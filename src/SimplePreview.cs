@@ -97,7 +97,7 @@ public class SimplePreview : MonoBehaviour
         bpmChanges = changes;
 
         foreach (BpmChange k in bpmChanges) {
-            Debug.Log(string.Format("beat[{0}] bpm[{1}] spd[{2}]",k.bvw,k.bvx,k.bvy));
+            Debug.Log(string.Format("beat[{0}] bpm[{1}] spd[{2}]",k.Beat,k.Bpm,k.Scroll));
         }
     }
 
@@ -155,7 +155,7 @@ public class SimplePreview : MonoBehaviour
         editUI.SliderChangeVolume();
         target.ActivateLines(true);
 
-        UserdataCtrl.playerProp.cht = ddCameraPos.value;
+        UserdataCtrl.playerProp.Tickets = ddCameraPos.value;
     }
 
     public void SkipSec(float value)
@@ -308,7 +308,7 @@ public class SimplePreview : MonoBehaviour
         }
 
         // Warp lengths are stored in ticks (48 per beat).
-        warpBeat = warpEvents.Where(n => n.ctl < current).Sum(n => n.ctz) / 48f;
+        warpBeat = warpEvents.Where(n => n.z < current).Sum(n => n.speed) / 48f;
         return warpBeat;
     }
 
@@ -480,32 +480,32 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangeBGMVolume()
     {
-        UserdataCtrl.playerProp.chm = slBGM.value;
+        UserdataCtrl.playerProp.TargetFps = slBGM.value;
         bgmVolume = slBGM.value / 100;
         previewSource.volume = masterVolume * bgmVolume;
     }
 
     public void OnChangeTickVolume()
     {
-        UserdataCtrl.playerProp.chn = slTick.value;
+        UserdataCtrl.playerProp.MusicVolume = slTick.value;
         tickVolume = slTick.value / 100;
     }
 
     public void OnChangeNoteVolume()
     {
-        UserdataCtrl.playerProp.cho = slNote.value;
+        UserdataCtrl.playerProp.EffectVolume = slNote.value;
         noteVolume = slNote.value / 100;
     }
 
     public void OnChangePuddingVolume()
     {
-        UserdataCtrl.playerProp.chp = slPudding.value;
+        UserdataCtrl.playerProp.VoiceVolume = slPudding.value;
         puddingVolume = slPudding.value / 100;
     }
 
     public void OnChangeJudgeOrange()
     {
-        UserdataCtrl.playerProp.chq = slJudgeOrange.value;
+        UserdataCtrl.playerProp.NoteSpeed = slJudgeOrange.value;
         var c = judgeOrange.color;
         c.a = slJudgeOrange.value / 100;
         judgeOrange.color = c;
@@ -513,7 +513,7 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangeJudgeBlue()
     {
-        UserdataCtrl.playerProp.chr = slJudgeBlue.value;
+        UserdataCtrl.playerProp.JudgeScale = slJudgeBlue.value;
         var c = judgeBlue.color;
         c.a = slJudgeBlue.value / 100;
         judgeBlue.color = c;
@@ -582,7 +582,7 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangePitch()
     {
-        UserdataCtrl.playerProp.chs = slPitch.value;
+        UserdataCtrl.playerProp.Sensitivity = slPitch.value;
         // The slider holds pitch times ten, so a value of 10 plays at normal speed.
         var p = slPitch.value / 10;
         textPitch.text = p.ToString("0.0");

@@ -1,4 +1,4 @@
-using Edit;
+using static Edit;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

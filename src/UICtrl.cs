@@ -347,9 +347,9 @@ public class UICtrl : MonoBehaviour
         MelonUpdate();
 
 
-        if (gOption.Gauge.isDJAauto)
+        if (gOption.Gauge.IsEnabled)
         {
-            gaugeName.text = gOption.Gauge.djaaName;
+            gaugeName.text = gOption.Gauge.Title;
         }
         else {
             gaugeName.text = "";
@@ -458,54 +458,54 @@ public class UICtrl : MonoBehaviour
     /// </summary>
     public void InitDeckText(CardData[] cardProps, int[] pAttacks, int[] pBoosts)
     {
-        leftCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[0].attr];
-        centerCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[1].attr];
-        rightCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[2].attr];
+        leftCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[0].attribute];
+        centerCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[1].attribute];
+        rightCardPanel.color = KANGEKI.CARD_ATTRIBUTE_PANEL_COLORS[cardProps[2].attribute];
 
         leftCardUI.Init(cardProps[0], "LEFT");
         // The plus figure is the bonus over base attack, scaled by the lane's SP multiplier. For
         // example, a total of 1200 on a base of 1000 with SP 1.5 shows "(+300)".
-        float leftPlusAtk = cardProps[0].atkTotal - cardProps[0].atkVal;
+        float leftPlusAtk = cardProps[0].catAtk - cardProps[0].atk;
         leftPlus.text = AtkText(leftPlusAtk * Scorer.leftAtkSP);
 
         centerCardUI.Init(cardProps[1], "CENTER");
-        float centerPlusAtk = cardProps[1].atkTotal - cardProps[1].atkVal;
+        float centerPlusAtk = cardProps[1].catAtk - cardProps[1].atk;
         centerPlus.text = AtkText(centerPlusAtk * Scorer.centerAtkSP);
 
         rightCardUI.Init(cardProps[2], "RIGHT");
-        float rightPlusAtk = cardProps[2].atkTotal - cardProps[2].atkVal;
+        float rightPlusAtk = cardProps[2].catAtk - cardProps[2].atk;
         rightPlus.text = AtkText(rightPlusAtk * Scorer.rightAtkSP);
 
-        leftBaseAtk.text = cardProps[0].atkVal.ToString("0");
-        centerBaseAtk.text = cardProps[1].atkVal.ToString("0");
-        rightBaseAtk.text = cardProps[2].atkVal.ToString("0");
+        leftBaseAtk.text = cardProps[0].atk.ToString("0");
+        centerBaseAtk.text = cardProps[1].atk.ToString("0");
+        rightBaseAtk.text = cardProps[2].atk.ToString("0");
 
         // pAttacks is a percentage of base attack. For example, a base of 1000, 120 and SP 1 gives
         // 1200. Boost below is not scaled by SP.
-        leftAttack.text = ((cardProps[0].atkVal * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
-        centerAttack.text = ((cardProps[1].atkVal * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
-        rightAttack.text = ((cardProps[2].atkVal * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
+        leftAttack.text = ((cardProps[0].atk * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
+        centerAttack.text = ((cardProps[1].atk * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
+        rightAttack.text = ((cardProps[2].atk * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
 
-        leftBoost.text = ((cardProps[0].atkVal * pBoosts[0] / 100.0f)).ToString("0");
-        centerBoost.text = ((cardProps[1].atkVal * pBoosts[1] / 100.0f)).ToString("0");
-        rightBoost.text = ((cardProps[2].atkVal * pBoosts[2] / 100.0f)).ToString("0");
+        leftBoost.text = ((cardProps[0].atk * pBoosts[0] / 100.0f)).ToString("0");
+        centerBoost.text = ((cardProps[1].atk * pBoosts[1] / 100.0f)).ToString("0");
+        rightBoost.text = ((cardProps[2].atk * pBoosts[2] / 100.0f)).ToString("0");
 
         // atkAttr is a percentage of base attack. For example, 1000 at 15 gives 150.
-        leftAttr.text = (cardProps[0].atkVal * ((cardProps[0].atkAttr) / 100.0f)).ToString("0");
-        centerAttr.text = (cardProps[1].atkVal * ((cardProps[1].atkAttr) / 100.0f)).ToString("0");
-        rightAttr.text = (cardProps[2].atkVal * ((cardProps[2].atkAttr) / 100.0f)).ToString("0");
+        leftAttr.text = (cardProps[0].atk * ((cardProps[0].attrCoe) / 100.0f)).ToString("0");
+        centerAttr.text = (cardProps[1].atk * ((cardProps[1].attrCoe) / 100.0f)).ToString("0");
+        rightAttr.text = (cardProps[2].atk * ((cardProps[2].attrCoe) / 100.0f)).ToString("0");
 
         leftSlash.text = Scorer.slashValues[0].ToString("0");
         centerSlash.text = Scorer.slashValues[1].ToString("0");
         rightSlash.text = Scorer.slashValues[2].ToString("0");
 
-        leftTotalAtk.text = (cardProps[0].atkTotal * Scorer.leftAtkSP).ToString("0");
-        centerTotalAtk.text = (cardProps[1].atkTotal * Scorer.centerAtkSP).ToString("0");
-        rightTotalAtk.text = (cardProps[2].atkTotal * Scorer.rightAtkSP).ToString("0");
+        leftTotalAtk.text = (cardProps[0].catAtk * Scorer.leftAtkSP).ToString("0");
+        centerTotalAtk.text = (cardProps[1].catAtk * Scorer.centerAtkSP).ToString("0");
+        rightTotalAtk.text = (cardProps[2].catAtk * Scorer.rightAtkSP).ToString("0");
 
         // This is the sum of the raw atkTotal values, without the per-lane SP multipliers used for
         // the lane totals.
-        totalAtk.text = (cardProps[0].atkTotal + cardProps[1].atkTotal + cardProps[2].atkTotal).ToString("0");
+        totalAtk.text = (cardProps[0].catAtk + cardProps[1].catAtk + cardProps[2].catAtk).ToString("0");
 
         // healRatio is held in hundredths, so 340 shows as "3".
         totalHeal.text = ((float)Scorer.healRatio / 100.0f).ToString("0");
@@ -533,25 +533,25 @@ public class UICtrl : MonoBehaviour
     /// </summary>
     public void BossDeckText(CardData[] cardProps, int[] pAttacks, int[] pBoosts)
     {
-        float leftPlusAtk = cardProps[0].atkAP - cardProps[0].atkVal;
-        float centerPlusAtk = cardProps[1].atkAP - cardProps[1].atkVal;
-        float rightPlusAtk = cardProps[2].atkAP - cardProps[2].atkVal;
+        float leftPlusAtk = cardProps[0].bossAtk - cardProps[0].atk;
+        float centerPlusAtk = cardProps[1].bossAtk - cardProps[1].atk;
+        float rightPlusAtk = cardProps[2].bossAtk - cardProps[2].atk;
 
         leftPlus.text = AtkText(leftPlusAtk * Scorer.leftAtkSP);
         centerPlus.text = AtkText(centerPlusAtk * Scorer.centerAtkSP);
         rightPlus.text = AtkText(rightPlusAtk * Scorer.rightAtkSP);
 
-        leftAttack.text = ((cardProps[0].atkVal * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
-        centerAttack.text = ((cardProps[1].atkVal * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
-        rightAttack.text = ((cardProps[2].atkVal * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
+        leftAttack.text = ((cardProps[0].atk * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
+        centerAttack.text = ((cardProps[1].atk * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
+        rightAttack.text = ((cardProps[2].atk * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
 
-        leftBoost.text = ((cardProps[0].atkVal * pBoosts[0] / 100.0f)).ToString("0");
-        centerBoost.text = ((cardProps[1].atkVal * pBoosts[1] / 100.0f)).ToString("0");
-        rightBoost.text = ((cardProps[2].atkVal * pBoosts[2] / 100.0f)).ToString("0");
+        leftBoost.text = ((cardProps[0].atk * pBoosts[0] / 100.0f)).ToString("0");
+        centerBoost.text = ((cardProps[1].atk * pBoosts[1] / 100.0f)).ToString("0");
+        rightBoost.text = ((cardProps[2].atk * pBoosts[2] / 100.0f)).ToString("0");
 
-        leftTotalAtk.text = (cardProps[0].atkAP * Scorer.leftAtkSP).ToString("0");
-        centerTotalAtk.text = (cardProps[1].atkAP * Scorer.centerAtkSP).ToString("0");
-        rightTotalAtk.text = (cardProps[2].atkAP * Scorer.rightAtkSP).ToString("0");
+        leftTotalAtk.text = (cardProps[0].bossAtk * Scorer.leftAtkSP).ToString("0");
+        centerTotalAtk.text = (cardProps[1].bossAtk * Scorer.centerAtkSP).ToString("0");
+        rightTotalAtk.text = (cardProps[2].bossAtk * Scorer.rightAtkSP).ToString("0");
     }
 
 
@@ -560,25 +560,25 @@ public class UICtrl : MonoBehaviour
     /// </summary>
     public void ODDeckText(CardData[] cardProps, int[] pAttacks, int[] pBoosts)
     {
-        float leftPlusAtk = cardProps[0].atkOD - cardProps[0].atkVal;
-        float centerPlusAtk = cardProps[1].atkOD - cardProps[1].atkVal;
-        float rightPlusAtk = cardProps[2].atkOD - cardProps[2].atkVal;
+        float leftPlusAtk = cardProps[0].odAtk - cardProps[0].atk;
+        float centerPlusAtk = cardProps[1].odAtk - cardProps[1].atk;
+        float rightPlusAtk = cardProps[2].odAtk - cardProps[2].atk;
 
         leftPlus.text = AtkText(leftPlusAtk * Scorer.leftAtkSP);
         centerPlus.text = AtkText(centerPlusAtk * Scorer.centerAtkSP);
         rightPlus.text = AtkText(rightPlusAtk * Scorer.rightAtkSP);
 
-        leftAttack.text = ((cardProps[0].atkVal * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
-        centerAttack.text = ((cardProps[1].atkVal * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
-        rightAttack.text = ((cardProps[2].atkVal * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
+        leftAttack.text = ((cardProps[0].atk * pAttacks[0] / 100.0f) * Scorer.leftAtkSP).ToString("0");
+        centerAttack.text = ((cardProps[1].atk * pAttacks[1] / 100.0f) * Scorer.centerAtkSP).ToString("0");
+        rightAttack.text = ((cardProps[2].atk * pAttacks[2] / 100.0f) * Scorer.rightAtkSP).ToString("0");
 
-        leftBoost.text = ((cardProps[0].atkVal * pBoosts[0] / 100.0f)).ToString("0");
-        centerBoost.text = ((cardProps[1].atkVal * pBoosts[1] / 100.0f)).ToString("0");
-        rightBoost.text = ((cardProps[2].atkVal * pBoosts[2] / 100.0f)).ToString("0");
+        leftBoost.text = ((cardProps[0].atk * pBoosts[0] / 100.0f)).ToString("0");
+        centerBoost.text = ((cardProps[1].atk * pBoosts[1] / 100.0f)).ToString("0");
+        rightBoost.text = ((cardProps[2].atk * pBoosts[2] / 100.0f)).ToString("0");
 
-        leftTotalAtk.text = (cardProps[0].atkOD * Scorer.leftAtkSP).ToString("0");
-        centerTotalAtk.text = (cardProps[1].atkOD * Scorer.centerAtkSP).ToString("0");
-        rightTotalAtk.text = (cardProps[2].atkOD * Scorer.rightAtkSP).ToString("0");
+        leftTotalAtk.text = (cardProps[0].odAtk * Scorer.leftAtkSP).ToString("0");
+        centerTotalAtk.text = (cardProps[1].odAtk * Scorer.centerAtkSP).ToString("0");
+        rightTotalAtk.text = (cardProps[2].odAtk * Scorer.rightAtkSP).ToString("0");
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using CI.QuickSave;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using KANGEKI;
+using static KANGEKI;
 
 /// <summary>
 /// Keeps the player profile, key bindings and play options in one password-protected QuickSave
@@ -93,6 +93,18 @@ public class UserdataCtrl : MonoBehaviour {
 		return -1;
 	}
 
+	/// <summary>
+	/// Stores the play time counted so far in this scene, fraction dropped, so a save right after
+	/// holds all of it.
+	/// </summary>
+	public void AddAllPlayTime()
+	{
+		totalPlaySecond = Mathf.FloorToInt(playTime);
+		if (nowSceneName == "SelectScene") playerProp.Visits = totalPlaySecond;
+		else if (nowSceneName == "GameScene") playerProp.Badges = totalPlaySecond;
+		else if (nowSceneName == "EditScene") playerProp.Gifts = totalPlaySecond;
+	}
+
 	// プレイトラック数の加算
 	public void AddPlayTrack(int value = 1)
 	{
@@ -131,35 +143,35 @@ public class UserdataCtrl : MonoBehaviour {
 		// Adds this session's input and judgement counters to the lifetime totals. Calling this
 		// twice for the same session counts that session twice, because the source counters are
 		// not reset here.
-		playerProp.Counters.xRed1 += InputCtrl.countRed1;
-		playerProp.Counters.xRed2 += InputCtrl.countRed2;
-		playerProp.Counters.xGreen1 += InputCtrl.countGreen1;
-		playerProp.Counters.xGreen2 += InputCtrl.countGreen2;
-		playerProp.Counters.xBlue1 += InputCtrl.countBlue1;
-		playerProp.Counters.xBlue2 += InputCtrl.countBlue2;
-		playerProp.Counters.xSide1 += InputCtrl.countSide1;
-		playerProp.Counters.xSide2 += InputCtrl.countSide2;
-		playerProp.Counters.xMenu1 += InputCtrl.countMenu1;
-		playerProp.Counters.xMenu2 += InputCtrl.countMenu2;
-		playerProp.Counters.xMenu3 += InputCtrl.countMenu3;
-		playerProp.Counters.xMenu4 += InputCtrl.countMenu4;
-		playerProp.Counters.xLever += InputCtrl.countLever;
+		playerProp.Counters.Perfects += InputCtrl.countRed1;
+		playerProp.Counters.Greats += InputCtrl.countRed2;
+		playerProp.Counters.Goods += InputCtrl.countGreen1;
+		playerProp.Counters.Bads += InputCtrl.countGreen2;
+		playerProp.Counters.Misses += InputCtrl.countBlue1;
+		playerProp.Counters.Flicks += InputCtrl.countBlue2;
+		playerProp.Counters.Holds += InputCtrl.countSide1;
+		playerProp.Counters.Slides += InputCtrl.countSide2;
+		playerProp.Counters.Lasers += InputCtrl.countMenu1;
+		playerProp.Counters.Bullets += InputCtrl.countMenu2;
+		playerProp.Counters.Taps += InputCtrl.countMenu3;
+		playerProp.Counters.Macarons += InputCtrl.countMenu4;
+		playerProp.Counters.Accuracy += InputCtrl.countLever;
 
 		// Each JudgeType used here must be present in judgeCounts, or the dictionary lookup
 		// throws.
-		playerProp.Counters.PKangeki += Scorer.judgeCounts[JudgeType.KoK];
-		playerProp.Counters.Kangeki += Scorer.judgeCounts[JudgeType.Kangeki];
-		playerProp.Counters.Geki += Scorer.judgeCounts[JudgeType.Geki];
-		playerProp.Counters.Hit += Scorer.judgeCounts[JudgeType.Hit];
-		playerProp.Counters.Miss += Scorer.judgeCounts[JudgeType.Miss];
-		playerProp.Counters.Pudding += Scorer.judgeCounts[JudgeType.Pudding];
-		playerProp.Counters.Dodge += Scorer.judgeCounts[JudgeType.Dodge];
-		playerProp.Counters.Graze += Scorer.judgeCounts[JudgeType.Graze];
-		playerProp.Counters.Damage += Scorer.judgeCounts[JudgeType.Damage];
-		playerProp.Counters.Macaron += Scorer.kangekiMacaron;
+		playerProp.Counters.GradeRank += Scorer.judgeCounts[JudgeType.Knockout];
+		playerProp.Counters.Streak += Scorer.judgeCounts[JudgeType.Kangeki];
+		playerProp.Counters.Retries += Scorer.judgeCounts[JudgeType.Geki];
+		playerProp.Counters.Victories += Scorer.judgeCounts[JudgeType.Hit];
+		playerProp.Counters.Defeats += Scorer.judgeCounts[JudgeType.Miss];
+		playerProp.Counters.Draws += Scorer.judgeCounts[JudgeType.Pudding];
+		playerProp.Counters.Skips += Scorer.judgeCounts[JudgeType.Dodge];
+		playerProp.Counters.Restarts += Scorer.judgeCounts[JudgeType.Graze];
+		playerProp.Counters.Pauses += Scorer.judgeCounts[JudgeType.Damage];
+		playerProp.Counters.Chains += Scorer.kangekiMacaron;
 		// Both defeat tallies are added into the single Defeat total.
-		playerProp.Counters.Defeat += Scorer.catDefeat + Scorer.bossDefeat;
-		playerProp.Counters.Pscore += Scorer.pScore;
+		playerProp.Counters.Revives += Scorer.catDefeat + Scorer.bossDefeat;
+		playerProp.Counters.Bonuses += Scorer.pScore;
 	}
 
 	// QS形式初期設定
@@ -214,13 +226,13 @@ public class UserdataCtrl : MonoBehaviour {
 
 			playerProp.Flags = reader.Read<int>("Authority");
 
-			playerProp.DisplayOptions.AutoLoadKngk = reader.Read<bool>("Edit AutoLoadKngk");
-			playerProp.DisplayOptions.AutoLoadKngkPath = reader.Read<string>("Edit AutoLoadKngkPath");
-			playerProp.DisplayOptions.Volume = reader.Read<float>("Edit Volume");
-			playerProp.DisplayOptions.LimitX = reader.Read<bool>("Edit LimitX");
+			playerProp.DisplayOptions.IsHidden = reader.Read<bool>("Edit AutoLoadKngk");
+			playerProp.DisplayOptions.FilePath = reader.Read<string>("Edit AutoLoadKngkPath");
+			playerProp.DisplayOptions.Scale = reader.Read<float>("Edit Volume");
+			playerProp.DisplayOptions.IsEnabled = reader.Read<bool>("Edit LimitX");
 
-			playerProp.DisplayOptions.ObjectScale = reader.Read<int>("Edit ObjectScale");
-			playerProp.DisplayOptions.Logging = reader.Read<int>("Edit Logging");
+			playerProp.DisplayOptions.Speed = reader.Read<int>("Edit ObjectScale");
+			playerProp.DisplayOptions.Offset = reader.Read<int>("Edit Logging");
 
 			// One key is probed to stand for the whole block. The other keys in the block are read
 			// without their own checks, on the assumption that they were written together.
@@ -230,7 +242,7 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.Lives = reader.Read<int>("Sort Sub");
 				playerProp.IsTouchEnabled = reader.Read<bool>("Sort SubIsAsc");
 
-				playerProp.DisplayOptions.CursorThickness = reader.Read<int>("Edit CursorThickness");
+				playerProp.DisplayOptions.Quality = reader.Read<int>("Edit CursorThickness");
 			}
 
 			// Same pattern: "Preview PositionAtStop" stands in for all the preview keys read
@@ -260,9 +272,9 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.Language = reader.Read<string>("Language");
 				playerProp.FallbackLanguage = reader.Read<string>("LanguageUI");
 				
-				playerProp.DisplayOptions.CameraSensitivityX = reader.Read<int>("Edit CameraSensitivityX");
-				playerProp.DisplayOptions.CameraSensitivityY = reader.Read<int>("Edit CameraSensitivityY");
-				playerProp.DisplayOptions.CameraSensitivityZ = reader.Read<int>("Edit CameraSensitivityZ");
+				playerProp.DisplayOptions.Volume = reader.Read<int>("Edit CameraSensitivityX");
+				playerProp.DisplayOptions.MaxItems = reader.Read<int>("Edit CameraSensitivityY");
+				playerProp.DisplayOptions.PageSize = reader.Read<int>("Edit CameraSensitivityZ");
 
 				playerProp.IsFirstRun = reader.Read<bool>("PlayerCard");
 				playerProp.IsLocked = reader.Read<bool>("SaveBestRecord");
@@ -272,43 +284,43 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.MaxCombo = reader.Read<int>("TitleFontLightness");
 
 				playerProp.IsMuted = reader.Read<bool>("SelcetHint");
-				playerProp.DisplayOptions.ShowHint = reader.Read<bool>("Edit Hint");
-				playerProp.DisplayOptions.ShowLinkHeader = reader.Read<bool>("Edit ShortcutHeader");
-				playerProp.DisplayOptions.ShowLinkMain = reader.Read<bool>("Edit ShortcutMain");
+				playerProp.DisplayOptions.IsAutoSave = reader.Read<bool>("Edit Hint");
+				playerProp.DisplayOptions.IsDebug = reader.Read<bool>("Edit ShortcutHeader");
+				playerProp.DisplayOptions.IsWindowed = reader.Read<bool>("Edit ShortcutMain");
 
 				playerProp.Volume = reader.Read<int>("OntrollerLeverMin");
 				playerProp.ResolutionHeight = reader.Read<int>("OntrollerLeverMax");
 
 				playerProp.IsFullscreen = reader.Read<bool>("Zombie");
 
-				playerProp.Counters.xRed1 = reader.Read<int>("Count Red1");
-				playerProp.Counters.xRed2 = reader.Read<int>("Count Red2");
-				playerProp.Counters.xGreen1 = reader.Read<int>("Count Green1");
-				playerProp.Counters.xGreen2 = reader.Read<int>("Count Green2");
-				playerProp.Counters.xBlue1 = reader.Read<int>("Count Blue1");
-				playerProp.Counters.xBlue2 = reader.Read<int>("Count Blue2");
-				playerProp.Counters.xSide1 = reader.Read<int>("Count Side1");
-				playerProp.Counters.xSide2 = reader.Read<int>("Count Side2");
-				playerProp.Counters.xMenu1 = reader.Read<int>("Count Menu1");
-				playerProp.Counters.xMenu2 = reader.Read<int>("Count Menu2");
-				playerProp.Counters.xMenu3 = reader.Read<int>("Count Menu3");
-				playerProp.Counters.xMenu4 = reader.Read<int>("Count Menu4");
+				playerProp.Counters.Perfects = reader.Read<int>("Count Red1");
+				playerProp.Counters.Greats = reader.Read<int>("Count Red2");
+				playerProp.Counters.Goods = reader.Read<int>("Count Green1");
+				playerProp.Counters.Bads = reader.Read<int>("Count Green2");
+				playerProp.Counters.Misses = reader.Read<int>("Count Blue1");
+				playerProp.Counters.Flicks = reader.Read<int>("Count Blue2");
+				playerProp.Counters.Holds = reader.Read<int>("Count Side1");
+				playerProp.Counters.Slides = reader.Read<int>("Count Side2");
+				playerProp.Counters.Lasers = reader.Read<int>("Count Menu1");
+				playerProp.Counters.Bullets = reader.Read<int>("Count Menu2");
+				playerProp.Counters.Taps = reader.Read<int>("Count Menu3");
+				playerProp.Counters.Macarons = reader.Read<int>("Count Menu4");
 				// Count Lever is read as a float, unlike the other button counters.
-				playerProp.Counters.xLever = reader.Read<float>("Count Lever");
+				playerProp.Counters.Accuracy = reader.Read<float>("Count Lever");
 
-				playerProp.Counters.PKangeki = reader.Read<int>("Count PKangeki");
-				playerProp.Counters.Kangeki = reader.Read<int>("Count Kangeki");
-				playerProp.Counters.Geki = reader.Read<int>("Count Geki");
-				playerProp.Counters.Hit = reader.Read<int>("Count Hit");
-				playerProp.Counters.Miss = reader.Read<int>("Count Miss");
-				playerProp.Counters.Pudding = reader.Read<int>("Count Pudding");
-				playerProp.Counters.Dodge = reader.Read<int>("Count Dodge");
-				playerProp.Counters.Graze = reader.Read<int>("Count Graze");
-				playerProp.Counters.Damage = reader.Read<int>("Count Damage");
-				playerProp.Counters.Macaron = reader.Read<int>("Count Macaron");
-				playerProp.Counters.Defeat = reader.Read<int>("Count Defeat");
-				playerProp.Counters.Pscore = reader.Read<int>("Count Pscore");
-				playerProp.Counters.FlyingMacaron = reader.Read<int>("Count FlyingMacaron");
+				playerProp.Counters.GradeRank = reader.Read<int>("Count PKangeki");
+				playerProp.Counters.Streak = reader.Read<int>("Count Kangeki");
+				playerProp.Counters.Retries = reader.Read<int>("Count Geki");
+				playerProp.Counters.Victories = reader.Read<int>("Count Hit");
+				playerProp.Counters.Defeats = reader.Read<int>("Count Miss");
+				playerProp.Counters.Draws = reader.Read<int>("Count Pudding");
+				playerProp.Counters.Skips = reader.Read<int>("Count Dodge");
+				playerProp.Counters.Restarts = reader.Read<int>("Count Graze");
+				playerProp.Counters.Pauses = reader.Read<int>("Count Damage");
+				playerProp.Counters.Chains = reader.Read<int>("Count Macaron");
+				playerProp.Counters.Revives = reader.Read<int>("Count Defeat");
+				playerProp.Counters.Bonuses = reader.Read<int>("Count Pscore");
+				playerProp.Counters.Penalties = reader.Read<int>("Count FlyingMacaron");
 
 			}
 
@@ -393,18 +405,18 @@ public class UserdataCtrl : MonoBehaviour {
 		writer.Write("Keys MENU1", InputCtrl.keys[ButtonId.MENU1]);
 		writer.Write("Keys MENU2", InputCtrl.keys[ButtonId.MENU2]);
 
-		writer.Write("Edit AutoLoadKngk", playerProp.DisplayOptions.AutoLoadKngk);
-		writer.Write("Edit AutoLoadKngkPath", playerProp.DisplayOptions.AutoLoadKngkPath);
-		writer.Write("Edit Volume", playerProp.DisplayOptions.Volume);
-		writer.Write("Edit LimitX", playerProp.DisplayOptions.LimitX);
+		writer.Write("Edit AutoLoadKngk", playerProp.DisplayOptions.IsHidden);
+		writer.Write("Edit AutoLoadKngkPath", playerProp.DisplayOptions.FilePath);
+		writer.Write("Edit Volume", playerProp.DisplayOptions.Scale);
+		writer.Write("Edit LimitX", playerProp.DisplayOptions.IsEnabled);
 
-		writer.Write("Edit ObjectScale", playerProp.DisplayOptions.ObjectScale);
-		writer.Write("Edit CursorThickness", playerProp.DisplayOptions.CursorThickness);
-		writer.Write("Edit Logging", playerProp.DisplayOptions.Logging);
+		writer.Write("Edit ObjectScale", playerProp.DisplayOptions.Speed);
+		writer.Write("Edit CursorThickness", playerProp.DisplayOptions.Quality);
+		writer.Write("Edit Logging", playerProp.DisplayOptions.Offset);
 
-		writer.Write("Edit CameraSensitivityX", playerProp.DisplayOptions.CameraSensitivityX);
-		writer.Write("Edit CameraSensitivityY", playerProp.DisplayOptions.CameraSensitivityY);
-		writer.Write("Edit CameraSensitivityZ", playerProp.DisplayOptions.CameraSensitivityZ);
+		writer.Write("Edit CameraSensitivityX", playerProp.DisplayOptions.Volume);
+		writer.Write("Edit CameraSensitivityY", playerProp.DisplayOptions.MaxItems);
+		writer.Write("Edit CameraSensitivityZ", playerProp.DisplayOptions.PageSize);
 
 		writer.Write("Sort Main", playerProp.Streak);
 		writer.Write("Sort MainIsAsc", playerProp.IsTutorialDone);
@@ -430,42 +442,42 @@ public class UserdataCtrl : MonoBehaviour {
 		writer.Write("SaveBestRecord", playerProp.IsLocked);
 
 		writer.Write("SelcetHint", playerProp.IsMuted);
-		writer.Write("Edit Hint", playerProp.DisplayOptions.ShowHint);
-		writer.Write("Edit ShortcutHeader", playerProp.DisplayOptions.ShowLinkHeader);
-		writer.Write("Edit ShortcutMain", playerProp.DisplayOptions.ShowLinkMain);
+		writer.Write("Edit Hint", playerProp.DisplayOptions.IsAutoSave);
+		writer.Write("Edit ShortcutHeader", playerProp.DisplayOptions.IsDebug);
+		writer.Write("Edit ShortcutMain", playerProp.DisplayOptions.IsWindowed);
 
 		writer.Write("OntrollerLeverMin", playerProp.Volume);
 		writer.Write("OntrollerLeverMax", playerProp.ResolutionHeight);
 
 		writer.Write("Zombie", playerProp.IsFullscreen);
 
-		writer.Write("Count Red1", playerProp.Counters.xRed1);
-		writer.Write("Count Red2", playerProp.Counters.xRed2);
-		writer.Write("Count Green1", playerProp.Counters.xGreen1);
-		writer.Write("Count Green2", playerProp.Counters.xGreen2);
-		writer.Write("Count Blue1", playerProp.Counters.xBlue1);
-		writer.Write("Count Blue2", playerProp.Counters.xBlue2);
-		writer.Write("Count Side1", playerProp.Counters.xSide1);
-		writer.Write("Count Side2", playerProp.Counters.xSide2);
-		writer.Write("Count Menu1", playerProp.Counters.xMenu1);
-		writer.Write("Count Menu2", playerProp.Counters.xMenu2);
-		writer.Write("Count Menu3", playerProp.Counters.xMenu3);
-		writer.Write("Count Menu4", playerProp.Counters.xMenu4);
-		writer.Write("Count Lever", playerProp.Counters.xLever);
+		writer.Write("Count Red1", playerProp.Counters.Perfects);
+		writer.Write("Count Red2", playerProp.Counters.Greats);
+		writer.Write("Count Green1", playerProp.Counters.Goods);
+		writer.Write("Count Green2", playerProp.Counters.Bads);
+		writer.Write("Count Blue1", playerProp.Counters.Misses);
+		writer.Write("Count Blue2", playerProp.Counters.Flicks);
+		writer.Write("Count Side1", playerProp.Counters.Holds);
+		writer.Write("Count Side2", playerProp.Counters.Slides);
+		writer.Write("Count Menu1", playerProp.Counters.Lasers);
+		writer.Write("Count Menu2", playerProp.Counters.Bullets);
+		writer.Write("Count Menu3", playerProp.Counters.Taps);
+		writer.Write("Count Menu4", playerProp.Counters.Macarons);
+		writer.Write("Count Lever", playerProp.Counters.Accuracy);
 
-		writer.Write("Count PKangeki", playerProp.Counters.PKangeki);
-		writer.Write("Count Kangeki", playerProp.Counters.Kangeki);
-		writer.Write("Count Geki", playerProp.Counters.Geki);
-		writer.Write("Count Hit", playerProp.Counters.Hit);
-		writer.Write("Count Miss", playerProp.Counters.Miss);
-		writer.Write("Count Pudding", playerProp.Counters.Pudding);
-		writer.Write("Count Dodge", playerProp.Counters.Dodge);
-		writer.Write("Count Graze", playerProp.Counters.Graze);
-		writer.Write("Count Damage", playerProp.Counters.Damage);
-		writer.Write("Count Macaron", playerProp.Counters.Macaron);
-		writer.Write("Count Defeat", playerProp.Counters.Defeat);
-		writer.Write("Count Pscore", playerProp.Counters.Pscore);
-		writer.Write("Count FlyingMacaron", playerProp.Counters.FlyingMacaron);
+		writer.Write("Count PKangeki", playerProp.Counters.GradeRank);
+		writer.Write("Count Kangeki", playerProp.Counters.Streak);
+		writer.Write("Count Geki", playerProp.Counters.Retries);
+		writer.Write("Count Hit", playerProp.Counters.Victories);
+		writer.Write("Count Miss", playerProp.Counters.Defeats);
+		writer.Write("Count Pudding", playerProp.Counters.Draws);
+		writer.Write("Count Dodge", playerProp.Counters.Skips);
+		writer.Write("Count Graze", playerProp.Counters.Restarts);
+		writer.Write("Count Damage", playerProp.Counters.Pauses);
+		writer.Write("Count Macaron", playerProp.Counters.Chains);
+		writer.Write("Count Defeat", playerProp.Counters.Revives);
+		writer.Write("Count Pscore", playerProp.Counters.Bonuses);
+		writer.Write("Count FlyingMacaron", playerProp.Counters.Penalties);
 
 		writer.Write("VSync", (int)playerProp.VSyncMode);
 
@@ -581,7 +593,7 @@ public class UserdataCtrl : MonoBehaviour {
 				if (reader.Exists("Option JudgePRate"))
 				{
 					//玅力ゲージ
-					option.SetGauge(reader.Read<int>("Option Gauge"));
+					option.SetGauge(StageSettings.GaugeIndex(reader.Read<int>("Option Gauge")));
 					//カラフルマカロン
 					option.ColorfulMacaron = reader.Read<bool>("Option ColorfulMacaron");
 					//ランダムスピード
@@ -594,32 +606,32 @@ public class UserdataCtrl : MonoBehaviour {
 
 					// The clip entries are strings read as stored. An empty or unknown name is
 					// passed on unchanged.
-					option.Clips.Macaron = reader.Read<string>("Clip Macaron");
-					option.Clips.MacaronGeki = reader.Read<string>("Clip MacaronGeki");
-					option.Clips.MacaronEX = reader.Read<string>("Clip MacaronEX");
+					option.DefaultClips.Macaron = reader.Read<string>("Clip Macaron");
+					option.DefaultClips.MacaronGeki = reader.Read<string>("Clip MacaronGeki");
+					option.DefaultClips.MacaronEx = reader.Read<string>("Clip MacaronEX");
 
-					option.Clips.Hold = reader.Read<string>("Clip Hold");
-					option.Clips.HoldEnd = reader.Read<string>("Clip HoldEnd");
+					option.DefaultClips.Hold = reader.Read<string>("Clip Hold");
+					option.DefaultClips.HoldEnd = reader.Read<string>("Clip HoldEnd");
 
-					option.Clips.Left = reader.Read<string>("Clip Left");
-					option.Clips.LeftEX = reader.Read<string>("Clip LeftEX");
+					option.DefaultClips.Left = reader.Read<string>("Clip Left");
+					option.DefaultClips.LeftEx = reader.Read<string>("Clip LeftEX");
 
-					option.Clips.Right = reader.Read<string>("Clip Right");
-					option.Clips.RightEX = reader.Read<string>("Clip RightEX");
+					option.DefaultClips.Right = reader.Read<string>("Clip Right");
+					option.DefaultClips.RightEx = reader.Read<string>("Clip RightEX");
 
-					option.Clips.FlickLeft = reader.Read<string>("Clip FlickLeft");
-					option.Clips.FlickRight = reader.Read<string>("Clip FlickRight");
+					option.DefaultClips.FlickLeft = reader.Read<string>("Clip FlickLeft");
+					option.DefaultClips.FlickRight = reader.Read<string>("Clip FlickRight");
 
-					option.Clips.Pudding = reader.Read<string>("Clip Pudding");
+					option.DefaultClips.Pudding = reader.Read<string>("Clip Pudding");
 
-					option.Clips.Dodge = reader.Read<string>("Clip Dodge");
-					option.Clips.Graze = reader.Read<string>("Clip Graze");
+					option.DefaultClips.Dodge = reader.Read<string>("Clip Dodge");
+					option.DefaultClips.Graze = reader.Read<string>("Clip Graze");
 
-					option.Clips.Damage = reader.Read<string>("Clip Damage");
+					option.DefaultClips.Damage = reader.Read<string>("Clip Damage");
 
-					option.Clips.Laser = reader.Read<string>("Clip Laser");
+					option.DefaultClips.Laser = reader.Read<string>("Clip Laser");
 
-					option.Clips.Tick = reader.Read<string>("Clip Tick");
+					option.DefaultClips.Tick = reader.Read<string>("Clip Tick");
 
 					//パン・レベル
 					option.Opacity = reader.Read<float>("Option PanLevel");
@@ -751,9 +763,9 @@ public class UserdataCtrl : MonoBehaviour {
 
 		writer.Write("Option SideNoticeLine", option.ShowBeat);
 
-		// Only Gauge.MD is stored. Loading passes it back through SetGauge instead of assigning
-		// the field.
-		writer.Write("Option Gauge", option.Gauge.MD);
+		// Only the gauge id is stored. Loading turns it back into SetGauge's index instead of
+		// assigning the field.
+		writer.Write("Option Gauge", option.Gauge.Value);
 
 		// Enums are stored as their int values, so reordering or renumbering their members changes
 		// what old saves load as.
@@ -768,23 +780,23 @@ public class UserdataCtrl : MonoBehaviour {
 
 		writer.Write("Option NoteSound", (int)option.Applause);
 
-		writer.Write("Clip Macaron", option.Clips.Macaron);
-		writer.Write("Clip MacaronGeki", option.Clips.MacaronGeki);
-		writer.Write("Clip MacaronEX", option.Clips.MacaronEX);
-		writer.Write("Clip Hold", option.Clips.Hold);
-		writer.Write("Clip HoldEnd", option.Clips.HoldEnd);
-		writer.Write("Clip Left", option.Clips.Left);
-		writer.Write("Clip LeftEX", option.Clips.LeftEX);
-		writer.Write("Clip Right", option.Clips.Right);
-		writer.Write("Clip RightEX", option.Clips.RightEX);
-		writer.Write("Clip FlickLeft", option.Clips.FlickLeft);
-		writer.Write("Clip FlickRight", option.Clips.FlickRight);
-		writer.Write("Clip Pudding", option.Clips.Pudding);
-		writer.Write("Clip Dodge", option.Clips.Dodge);
-		writer.Write("Clip Graze", option.Clips.Graze);
-		writer.Write("Clip Damage", option.Clips.Damage);
-		writer.Write("Clip Laser", option.Clips.Laser);
-		writer.Write("Clip Tick", option.Clips.Tick); 
+		writer.Write("Clip Macaron", option.DefaultClips.Macaron);
+		writer.Write("Clip MacaronGeki", option.DefaultClips.MacaronGeki);
+		writer.Write("Clip MacaronEX", option.DefaultClips.MacaronEx);
+		writer.Write("Clip Hold", option.DefaultClips.Hold);
+		writer.Write("Clip HoldEnd", option.DefaultClips.HoldEnd);
+		writer.Write("Clip Left", option.DefaultClips.Left);
+		writer.Write("Clip LeftEX", option.DefaultClips.LeftEx);
+		writer.Write("Clip Right", option.DefaultClips.Right);
+		writer.Write("Clip RightEX", option.DefaultClips.RightEx);
+		writer.Write("Clip FlickLeft", option.DefaultClips.FlickLeft);
+		writer.Write("Clip FlickRight", option.DefaultClips.FlickRight);
+		writer.Write("Clip Pudding", option.DefaultClips.Pudding);
+		writer.Write("Clip Dodge", option.DefaultClips.Dodge);
+		writer.Write("Clip Graze", option.DefaultClips.Graze);
+		writer.Write("Clip Damage", option.DefaultClips.Damage);
+		writer.Write("Clip Laser", option.DefaultClips.Laser);
+		writer.Write("Clip Tick", option.DefaultClips.Tick); 
 
 		writer.Write("Option PanLevel", option.Opacity);
 

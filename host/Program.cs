@@ -1,0 +1,116 @@
+// The start: does Unity's part. Builds the first scene from the scene table (Scenes.cs), then runs frames while it
+// reads the script: what a person does, one action a line.
+//   dotnet run --project host -- --data DIR [--scene NAME] [--script FILE]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Stubs;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		string data = null, scene = "SelectScene", script = null;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--scene") scene = args[i + 1];
+			else if (args[i] == "--script") script = args[i + 1];
+			else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
+		}
+		if (data is null) { Console.Error.WriteLine("usage: Host --data DIR [--scene NAME] [--script FILE]"); return 2; }
+		Directory.CreateDirectory(data);
+		Engine.DataPath = Path.GetFullPath(data);
+		Scenes.Register();
+		Engine.LoadScene(scene);
+		Engine.Step(1);
+		foreach (string line in script is null ? new string[0] : File.ReadAllLines(script))
+		{
+			if (Engine.QuitRequested) break;
+			string[] words = Words(line);
+			if (words.Length == 0 || words[0].StartsWith("#")) continue;
+			try { Run(words); }
+			catch (Exception e) { Console.WriteLine($"script: {line}: {e.Message}"); return 2; }
+		}
+		if (Engine.Errors.Count > 0) Console.WriteLine($"{Engine.Errors.Count} exception(s) in the game's code");
+		return Engine.Errors.Count > 0 ? 1 : 0;
+	}
+
+	// Each action is followed by one frame, so the game sees it.
+	static void Run(string[] w)
+	{
+		switch (w[0])
+		{
+			case "wait": Engine.Step(int.Parse(w[1])); return;
+			case "key": Engine.Key(Key(w[1])); break;
+			case "hold": Engine.Hold(Key(w[1])); break;
+			case "release": Engine.Release(Key(w[1])); break;
+			case "click": Click(w[1]); break;
+			case "call": Call(w[1], w.Skip(2).ToArray()); break;
+			case "choose": Engine.Choose(Path.Combine(Engine.DataPath, w[1])); return;
+			case "look": Look(); return;
+			default: throw new ArgumentException("unknown command " + w[0]);
+		}
+		Engine.Step(1);
+	}
+
+	static string[] Words(string line)
+	{
+		var words = new List<string>();
+		string[] parts = line.Trim().Split('"');
+		for (int i = 0; i < parts.Length; i++)
+			if (i % 2 == 1) words.Add(parts[i]);
+			else words.AddRange(parts[i].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+		return words.ToArray();
+	}
+
+	static KeyCode Key(string name) =>
+		name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : Enum.Parse<KeyCode>(name, true);
+
+	// A mouse button by number, else the button object of that name.
+	static void Click(string name)
+	{
+		if (int.TryParse(name, out int n)) { Engine.Key(KeyCode.Mouse0 + n); return; }
+		Button b = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponents<Button>().FirstOrDefault())
+			.FirstOrDefault(x => x != null) ?? throw new ArgumentException("no active button " + name);
+		b.onClick.Invoke();
+	}
+
+	// What a button, slider, toggle or dropdown is wired to: the method on the scene's object of that type.
+	static void Call(string target, string[] args)
+	{
+		int dot = target.LastIndexOf('.');
+		Type type = typeof(GameCtrl).Assembly.GetType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target);
+		MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+			.FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length == args.Length)
+			?? throw new ArgumentException("no method " + target + " with " + args.Length + " argument(s)");
+		object self = null;
+		if (!m.IsStatic)
+		{
+			var all = Engine.Objects.SelectMany(g => g.GetComponents<Component>()).Where(c => type.IsInstanceOfType(c)).ToList();
+			self = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no " + type.Name + " in the scene");
+		}
+		object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
+			: Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		try { m.Invoke(self, values); }
+		catch (TargetInvocationException e) { Console.WriteLine("Exception: " + e.InnerException); Engine.Errors.Add(e.InnerException.ToString()); }
+	}
+
+	// The screen, read: the text of every active text element.
+	static void Look()
+	{
+		Console.WriteLine("--- look");
+		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
+			foreach (Component c in g.GetComponents<Component>())
+			{
+				string text = c is TMP_Text t ? t.text : c is TMP_InputField f ? f.text : c is TextMesh m ? m.text : null;
+				if (!string.IsNullOrEmpty(text)) Console.WriteLine($"{g.name}: {text}");
+			}
+		Console.WriteLine("---");
+	}
+}
