@@ -472,7 +472,6 @@ public partial class Field : MonoBehaviour
 				}
 				else
 				{
-					Field.editObjects.Clear();
 					foreach (JPoint0238 jpoint in editData.left)
 					{
 						Edit.Point point = new Edit.Point(jpoint.z, jpoint.x, jpoint.gard, jpoint.line, jpoint.curve, jpoint.y, jpoint.relativeX, Edit.BelongsCodes.BelongsCode100);

@@ -79,7 +79,6 @@ public partial class Field : MonoBehaviour
         {
             EditData0400 edit = JsonUtility.FromJson<EditData0400>(jsonstr);
 
-            editObjects.Clear();
 
             for (int i = 0; i < edit.left.Length; i++)
             {

@@ -440,11 +440,11 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
             // If validation produced an entry equal to one already recorded for a move, the two
             // merge into one history item. The AddX action's level is negated first, and then the
             // validation actions are appended.
-            if( addHs.Any(h => h == vh) ){
-                if( addHs.First(h => h == vh).Members.Any(a => a.Actor == EditCommand.AddX) ){
-                    addHs.First(h => h == vh).Members.First(a => a.Actor == EditCommand.AddX).Level *= -1;
+            if( addHs.Any(h => h.FirstId == vh.FirstId) ){
+                if( addHs.First(h => h.FirstId == vh.FirstId).Members.Any(a => a.Actor == EditCommand.AddX) ){
+                    addHs.First(h => h.FirstId == vh.FirstId).Members.First(a => a.Actor == EditCommand.AddX).Level *= -1;
                 }
-                addHs.First(h => h == vh).Members.AddRange(vh.Members);
+                addHs.First(h => h.FirstId == vh.FirstId).Members.AddRange(vh.Members);
             }else{
                 addHs.Add(vh);
             }
@@ -460,9 +460,9 @@ if( isBarVisible ){		// フィールド（ノード、レールのドラッグ�
                     addHs.Add( nt.CreateHistory( EditCommand.Create ) );
                     addHs.Add( nt.Parent.CreateHistory( EditCommand.CreateParent ) );
                 }else{
-                    // When validation changed something, the note recorded is the one whose Create
-                    // history matches a validation entry.
-                    Edit.Note nt = notes.First(n => validate.Any(h => h == n.CreateHistory(EditCommand.Create)));
+                    // When validation changed something, the note recorded is the one that a
+                    // validation entry belongs to.
+                    Edit.Note nt = notes.First(n => validate.Any(h => h.FirstId == n.id || h.SecondId == n.id));
                     addHs.Add( nt.CreateHistory( EditCommand.Create ) );
                 }
                 isCurveVisible = false;

@@ -646,9 +646,9 @@ public partial class Field : MonoBehaviour
         List<Edit.Note> invalid = new List<Edit.Note>();
         List<TeamEntry> hists = new List<TeamEntry>();
 
-        // Every long-note head and tail that IsLongNote matches is collected first. They are
+        // Every long-note head and tail that Validate reports is collected first. They are
         // unlinked in a second loop so that notes is not changed while it is being enumerated.
-        foreach (var n in notes.Where(n => n.HasAnother()))
+        foreach (var n in notes.Where(n => n.HasAnother() && n.Validate()))
         {
             invalid.Add(n);
         }

@@ -43,7 +43,7 @@ public class LaneCtrl : MonoBehaviour
 	private void Update()
 	{
 		// A LaneCtrl that carries no segment (one added to a note) has nothing to follow.
-		if (laneObject == null)
+		if (laneProps == null || laneProps.Count == 0)
 		{
 			return;
 		}

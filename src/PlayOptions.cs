@@ -540,8 +540,6 @@ public class PlayOptions
 
 	public PlayOptions.ClipSet DefaultClips;
 
-	public string ResultLabel = "";
-
 	/// <summary>
 	/// A clip set is chosen per mode; NormalClips gives separate Left and Right sounds and a
 	/// distinct hold-end sound, unlike DefaultClips.

@@ -53,7 +53,7 @@ public partial class SelectorCtrl
     /// </summary>
     private void UpdateMusicList()
     {
-        chartPaths = Directory.GetFiles(KANGEKI.musicDirectory, "*.kngk", SearchOption.AllDirectories);
+        chartPaths = Directory.GetFiles(KANGEKI.musicDirectory, "*.kngk", SearchOption.AllDirectories).OrderBy(p => p).ToArray();
         for (int i = 0; i < chartPaths.Length; i++)
         {
             loader = new KNGKLoader();

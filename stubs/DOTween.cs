@@ -238,7 +238,7 @@ namespace DG.Tweening
 	{
 		public static void Complete(this Tween t)
 		{
-			if (t.killed || t.inSequence || t.loops < 0) return;
+			if (t is null || t.killed || t.inSequence || t.loops < 0) return;
 			t.Finish();
 			DOTween.active.Remove(t);
 		}

@@ -104,6 +104,7 @@ namespace TMPro
 		}
 	}
 
+	// A dropdown whose options the scene table did not give keeps any value.
 	public class TMP_Dropdown : Selectable
 	{
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -121,7 +122,7 @@ namespace TMPro
 			get => v;
 			set
 			{
-				int n = Mathf.Clamp(value, 0, Math.Max(options.Count - 1, 0));
+				int n = options.Count > 0 ? Mathf.Clamp(value, 0, options.Count - 1) : value;
 				if (n == v) return;
 				v = n;
 				onValueChanged.Invoke(n);

@@ -44,19 +44,21 @@ namespace UnityEngine.UI
 		public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
 	}
 
+	// The scene's range is not known: a value is clamped once code has set the range.
 	public class Slider : Selectable
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
-		float v;
+		float v, min, max = 1f;
+		bool ranged;
 		public SliderEvent onValueChanged = new SliderEvent();
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
+		public float minValue { get => min; set { min = value; ranged = true; } }
+		public float maxValue { get => max; set { max = value; ranged = true; } }
 		public float value
 		{
 			get => v;
 			set
 			{
-				float n = Mathf.Clamp(value, minValue, maxValue);
+				float n = ranged ? Mathf.Clamp(value, min, max) : value;
 				if (n == v) return;
 				v = n;
 				onValueChanged.Invoke(n);
@@ -64,6 +66,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// A dropdown whose options the scene table did not give keeps any value.
 	public class Dropdown : Selectable
 	{
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -82,7 +85,7 @@ namespace UnityEngine.UI
 			get => v;
 			set
 			{
-				int n = Mathf.Clamp(value, 0, Math.Max(options.Count - 1, 0));
+				int n = options.Count > 0 ? Mathf.Clamp(value, 0, options.Count - 1) : value;
 				if (n == v) return;
 				v = n;
 				onValueChanged.Invoke(n);

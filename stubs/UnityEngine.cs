@@ -91,7 +91,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-		internal Component AddComponent(Type type)
+		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>(true))
 				if (GetComponentRaw(r.requiredComponent) is null) AddComponent(r.requiredComponent);
