@@ -1,6 +1,19 @@
 // The start: does Unity's part. Builds the first scene from the scene table (Scenes.cs), then runs frames while it
 // reads the script: what a person does, one action a line.
 //   dotnet run --project host -- --data DIR [--scene NAME] [--script FILE]
+// Script lines (each action is followed by one frame; screen X Y in pixels of 1920x1080, 0 0 = bottom left):
+//   wait N                  N frames (1/60 s each)
+//   key K / hold K / release K   press and release / hold / let go a key (KeyCode name or digit; Mouse0..Mouse6 too)
+//   mouse X Y               move the pointer (between `hold Mouse0` and `release Mouse0`: a drag)
+//   click N [X Y]           mouse button N (0 left, 1 right, 2 middle), at X Y: the pointer rests there a frame first
+//   click NAME              the onClick of the active Button on the object NAME
+//   call Type.Method [ARGS] what a button, slider, toggle or dropdown is wired to ("quoted" for spaces)
+//   type NAME "TEXT"        type TEXT into the active input field on the object NAME
+//   pick NAME N             choose option N of the active dropdown on the object NAME
+//   drag FROM TO            drag the active object FROM and drop it on the active object TO
+//   choose PATH             the answer (under the data folder) of the next file dialog
+//   look                    print the text of every active text element and the choice of every dropdown
+//   # ...                   a comment
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,8 +63,12 @@ static class Program
 			case "key": Engine.Key(Key(w[1])); break;
 			case "hold": Engine.Hold(Key(w[1])); break;
 			case "release": Engine.Release(Key(w[1])); break;
-			case "click": Click(w[1]); break;
+			case "click": Click(w[1], w.Skip(2).ToArray()); break;
+			case "mouse": Engine.MousePosition = Point(w[1], w[2]); break;
 			case "call": Call(w[1], w.Skip(2).ToArray()); break;
+			case "type": On<TMP_InputField>(w[1]).text = w[2]; break;
+			case "pick": On<Dropdown>(w[1]).value = int.Parse(w[2]); break;
+			case "drag": Drag(On<Transform>(w[1]).gameObject, On<Transform>(w[2]).gameObject); break;
 			case "choose": Engine.Choose(Path.Combine(Engine.DataPath, w[1])); return;
 			case "look": Look(); return;
 			default: throw new ArgumentException("unknown command " + w[0]);
@@ -72,13 +89,30 @@ static class Program
 	static KeyCode Key(string name) =>
 		name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : Enum.Parse<KeyCode>(name, true);
 
-	// A mouse button by number, else the button object of that name.
-	static void Click(string name)
+	static Vector3 Point(string x, string y) => new Vector3(float.Parse(x, System.Globalization.CultureInfo.InvariantCulture), float.Parse(y, System.Globalization.CultureInfo.InvariantCulture), 0);
+
+	// A mouse button by number (at X Y: moved there a frame before, as a hand does), else the button object of that name.
+	static void Click(string name, string[] at)
 	{
+		if (at.Length == 2) { Engine.MousePosition = Point(at[0], at[1]); Engine.Step(1); }
 		if (int.TryParse(name, out int n)) { Engine.Key(KeyCode.Mouse0 + n); return; }
 		Button b = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponents<Button>().FirstOrDefault())
 			.FirstOrDefault(x => x != null) ?? throw new ArgumentException("no active button " + name);
 		b.onClick.Invoke();
+	}
+
+	// The component T on the active object of that name.
+	static T On<T>(string name) where T : Component =>
+		Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>())
+			.FirstOrDefault(x => x != null) ?? throw new ArgumentException($"no active {typeof(T).Name} {name}");
+
+	// A drag and drop as the event system delivers it: drag and end-drag to the dragged object, drop to the target.
+	static void Drag(GameObject from, GameObject to)
+	{
+		var e = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = from };
+		foreach (var h in from.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(e);
+		foreach (var h in from.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(e);
+		foreach (var h in to.GetComponents<UnityEngine.EventSystems.IDropHandler>()) h.OnDrop(e);
 	}
 
 	// What a button, slider, toggle or dropdown is wired to: the method on the scene's object of that type.
@@ -108,7 +142,8 @@ static class Program
 		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
 			foreach (Component c in g.GetComponents<Component>())
 			{
-				string text = c is TMP_Text t ? t.text : c is TMP_InputField f ? f.text : c is TextMesh m ? m.text : null;
+				string text = c is TMP_Text t ? t.text : c is TMP_InputField f ? f.text : c is TextMesh m ? m.text
+					: c is Dropdown d ? $"[{d.value}] " + (d.value < d.options.Count ? d.options[d.value].text : "") : null;
 				if (!string.IsNullOrEmpty(text)) Console.WriteLine($"{g.name}: {text}");
 			}
 		Console.WriteLine("---");

@@ -2,6 +2,7 @@
 // finds them, and the array lengths the jobs need. Everything else a scene file would link is filled by the
 // stand-in (Stubs.Engine): the scene's one instance of a component type, else a blank placeholder.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Stubs;
 using UnityEngine;
@@ -44,12 +45,16 @@ public static class Scenes
 		Sizes(card, 9, "intimacyStars");
 	}
 
+	// The record page's timing graph: one bar and value per judge kind.
+	static void TimingGraph() => Sizes(Root<RecordGraph>(), 13, "judgeTimeBars", "vJudgeTimeValues");
+
 	static void SelectScene()
 	{
 		var selector = Root<SelectorCtrl>();
 		Roots(typeof(KANGEKI), typeof(UserdataCtrl), typeof(Setting), typeof(SelectLogger), typeof(KeyConfig), typeof(InputCtrl),
 			typeof(LeverLimitSetting), typeof(NotesSoundManager), typeof(HoverMessageCtrl), typeof(TrophyCtrl), typeof(BestRecordUI),
-			typeof(RecordGraph), typeof(SceneCtrl), typeof(FontCtrl), typeof(AuthorityCtrl), typeof(Capture));
+			typeof(SceneCtrl), typeof(FontCtrl), typeof(AuthorityCtrl), typeof(Capture));
+		TimingGraph();
 		Sizes(Root<SampleManager>(), 1, "jackets", "profiles", "rivals", "cards");
 		PlayerCard();
 		Engine.Set(selector, "deckingCards", Enumerable.Range(0, 3).Select(i => Root<DeckingCard>("DeckingCard" + i)).ToArray());
@@ -79,7 +84,8 @@ public static class Scenes
 		var scorer = Root<Scorer>();
 		Roots(typeof(KANGEKI), typeof(UserdataCtrl), typeof(UICtrl), typeof(ReadyCtrl), typeof(ResultCtrl), typeof(ResultPanelCtrl),
 			typeof(InputCtrl), typeof(BossCtrl), typeof(BackgroundCtrl), typeof(NoteSoundCtrl), typeof(NotesSoundManager),
-			typeof(RecordGraph), typeof(TrophyCtrl), typeof(Capture));
+			typeof(TrophyCtrl), typeof(Capture));
+		TimingGraph();
 		PlayerCard();
 		Sizes(Root<PlayerCtrl>(), 3, "faceAnime");
 		Root<Camera>("Main Camera").gameObject.tag = "MainCamera";
@@ -103,7 +109,7 @@ public static class Scenes
 		Engine.Set(game, "prefabLaser", Prefab<NoteCtrlLaser>("Laser"));
 		Engine.Set(game, "prefabNoteStartCount", Prefab<NoteCtrlStartCount>("StartCount"));
 		Engine.Set(scorer, "laneBomb", Prefab<BombCtrl>("LaneBomb"));
-		Sizes(scorer, 5, "flickRightBomb", "flickLeftBomb");
+		Sizes(scorer, 5, "flickRightBomb", "flickLeftBomb", "judgeTexts");
 	}
 
 	// A button of the scene wired to what its scene file connects it to.
@@ -124,8 +130,19 @@ public static class Scenes
 		var sc = Root<EditSC>();
 		var preview = Root<SimplePreview>();
 		var console = Root<ConsoleCtrl>();
-		Root<Camera>("Editor Eye").gameObject.tag = "MainCamera";
-		Roots(typeof(KANGEKI), typeof(UserdataCtrl), typeof(Setting), typeof(EditLogger), typeof(ParamText), typeof(EditorCamera),
+		// The editor camera, which EditorCamera moves: above the field, looking down (screen up = +z).
+		var eye = Root<Camera>("Editor Eye");
+		eye.gameObject.tag = "MainCamera";
+		eye.gameObject.AddComponent<EditorCamera>();
+		eye.transform.position = new Vector3(0, 250, 96);
+		eye.transform.rotation = Quaternion.Euler(90, 0, 0);
+		// The ground under the field, with its collider (what the laser mode's clicks hit).
+		var ground = new GameObject("EditGround");
+		Mesh plane = ground.AddComponent<MeshFilter>().mesh;
+		plane.SetVertices(new List<Vector3> { new Vector3(-400, -1, -1000), new Vector3(-400, -1, 1e6f), new Vector3(400, -1, 1e6f), new Vector3(400, -1, -1000) });
+		plane.SetTriangles(new[] { 0, 1, 2, 0, 2, 3 }, 0);
+		ground.AddComponent<MeshCollider>();
+		Roots(typeof(KANGEKI), typeof(UserdataCtrl), typeof(Setting), typeof(EditLogger), typeof(ParamText),
 			typeof(TraceCtrl), typeof(ScreenLock), typeof(SpriteManager), typeof(Target), typeof(HoverMessageCtrl), typeof(EditDropDown),
 			typeof(Capture), typeof(EventSystem));
 		// EditUI's four mode panels; the field uses the rail and item ones.

@@ -46,7 +46,7 @@ public partial class GameCtrl : MonoBehaviour
     public static float currentFieldScaleX = 1f;
     public static float playingBGMTime;
     public static float playingBGMLength;
-    public static float hiSpeed;
+    public static float hiSpeed = 5f;
     public static float fieldOffset;
     public static float judgeOffset;
     public static float globalWidth;
@@ -77,19 +77,23 @@ public partial class GameCtrl : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        // Seconds on either side of the note time, tightest first, as Judger.GetJudgeType checks
-        // them. Flick is how long before and after its time a flick note reads the lever.
-        switch (options.Judge)
+        Judger.JudgeWidth = JudgeWidths(options.Judge);
+    }
+
+    /// <summary>
+    /// Seconds on either side of the note time, tightest first, as Judger.GetJudgeType checks
+    /// them. Flick is how long before and after its time a flick note reads the lever.
+    /// </summary>
+    public static Dictionary<JudgeType, float> JudgeWidths(PlayOptions.JudgeScale judge)
+    {
+        switch (judge)
         {
             case PlayOptions.JudgeScale.Kaede:
-                Judger.JudgeWidth = new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.025f }, { JudgeType.Kangeki, 0.05f }, { JudgeType.Geki, 0.083f }, { JudgeType.Hit, 0.1f }, { JudgeType.Flick, 0.2f } };
-                break;
+                return new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.025f }, { JudgeType.Kangeki, 0.05f }, { JudgeType.Geki, 0.083f }, { JudgeType.Hit, 0.1f }, { JudgeType.Flick, 0.2f } };
             case PlayOptions.JudgeScale.Tsumugi:
-                Judger.JudgeWidth = new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.016f }, { JudgeType.Kangeki, 0.033f }, { JudgeType.Geki, 0.05f }, { JudgeType.Hit, 0.083f }, { JudgeType.Flick, 0.15f } };
-                break;
+                return new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.016f }, { JudgeType.Kangeki, 0.033f }, { JudgeType.Geki, 0.05f }, { JudgeType.Hit, 0.083f }, { JudgeType.Flick, 0.15f } };
             default:
-                Judger.JudgeWidth = new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.016f }, { JudgeType.Kangeki, 0.033f }, { JudgeType.Geki, 0.066f }, { JudgeType.Hit, 0.1f }, { JudgeType.Flick, 0.2f } };
-                break;
+                return new Dictionary<JudgeType, float> { { JudgeType.Knockout, 0.016f }, { JudgeType.Kangeki, 0.033f }, { JudgeType.Geki, 0.066f }, { JudgeType.Hit, 0.1f }, { JudgeType.Flick, 0.2f } };
         }
     }
 

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 public class Judger : MonoBehaviour{
-	public static Dictionary< JudgeType, float> JudgeWidth;
+	public static Dictionary< JudgeType, float> JudgeWidth = GameCtrl.JudgeWidths(PlayOptions.JudgeScale.Tsubaki);
 	/// <summary>
 	/// Grades by checking windows from tightest to widest, so each JudgeWidth entry must be no
 	/// larger than the next one checked. dSec is compared as given, so callers pass a non-negative

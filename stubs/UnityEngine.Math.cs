@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): value types and math (vectors, rotations, colors, curves, Mathf, Random).
 using System;
+using System.Linq;
+using Stubs;
 
 namespace UnityEngine
 {
@@ -52,6 +54,7 @@ namespace UnityEngine
 		}
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
+		internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public override bool Equals(object o) => o is Vector3 v && v.x == x && v.y == y && v.z == z;
@@ -215,15 +218,36 @@ namespace UnityEngine
 	{
 		public Collider collider { get; set; }
 		public Vector3 point { get; set; }
+		public float distance { get; set; }
 	}
 
 	public static class Physics
 	{
-		// No physics runs: rays hit nothing.
+		// A ray hits the triangles of the active mesh colliders (their object's mesh, in world space); the nearest counts.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
-			hitInfo = default;
-			return false;
+			hitInfo = new RaycastHit { distance = maxDistance };
+			foreach (MeshCollider c in Engine.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MeshCollider>()))
+			{
+				Mesh m = c.GetComponent<MeshFilter>()?.mesh;
+				for (int i = 0; m is not null && i + 2 < m.triangles.Length; i += 3)
+				{
+					float d = Hit(ray, c.transform.TransformPoint(m.vertices[m.triangles[i]]), c.transform.TransformPoint(m.vertices[m.triangles[i + 1]]),
+						c.transform.TransformPoint(m.vertices[m.triangles[i + 2]]));
+					if (d >= 0 && d <= hitInfo.distance) hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * d, distance = d };
+				}
+			}
+			return hitInfo.collider is not null;
+		}
+
+		// The distance along the ray to triangle abc (either face), or -1.
+		static float Hit(Ray r, Vector3 a, Vector3 b, Vector3 c)
+		{
+			Vector3 e1 = b - a, e2 = c - a, p = Vector3.Cross(r.direction, e2), s = r.origin - a, q = Vector3.Cross(s, e1);
+			float det = Vector3.Dot(e1, p);
+			if (MathF.Abs(det) < 1e-12f) return -1;
+			float u = Vector3.Dot(s, p) / det, v = Vector3.Dot(r.direction, q) / det;
+			return u < 0 || v < 0 || u + v > 1 ? -1 : Vector3.Dot(e2, q) / det;
 		}
 	}
 

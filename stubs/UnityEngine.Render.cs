@@ -14,11 +14,16 @@ namespace UnityEngine
 		public static Camera main => Engine.Objects.Where(g => g.live && g.tag == "MainCamera" && g.activeInHierarchy)
 			.Select(g => g.GetComponents<Camera>().FirstOrDefault(c => c.enabled)).FirstOrDefault(c => c is not null);
 
-		// A plain projection: 100 pixels to the unit around the screen's centre, in front of the camera.
-		public Vector3 ScreenToWorldPoint(Vector3 position) => transform.TransformPoint(new Vector3(
-			(position.x - Screen.width / 2f) / 100f, (position.y - Screen.height / 2f) / 100f, position.z));
+		public float fieldOfView { get; set; } = 60f;
 
-		public Ray ScreenPointToRay(Vector3 pos) => new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0)), transform.rotation * Vector3.forward);
+		// A perspective projection (fieldOfView vertical, in degrees): the world point through that pixel at depth position.z.
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			float unit = MathF.Tan(fieldOfView * MathF.PI / 360f) / (Screen.height / 2f);
+			return transform.position + transform.rotation * new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, 1f) * position.z;
+		}
+
+		public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position, ScreenToWorldPoint(new Vector3(pos.x, pos.y, 1f)) - transform.position);
 	}
 
 	public class Shader : Object
@@ -97,8 +102,9 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public void RecalculateNormals() { }
 		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-		public void SetTriangles(List<int> triangles, int submesh) { }
-		public void SetTriangles(int[] triangles, int submesh) { }
+		internal int[] triangles = new int[0];
+		public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
+		public void SetTriangles(int[] triangles, int submesh) => this.triangles = (int[])triangles.Clone();
 		public void SetUVs(int channel, List<Vector2> uvs) { }
 	}
 

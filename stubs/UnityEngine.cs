@@ -104,9 +104,6 @@ namespace UnityEngine
 
 		internal Component GetComponentRaw(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
-		internal IEnumerable<Component> Parts(Type type) =>
-			components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).Concat(transform.children.SelectMany(c => c.gameObject.Parts(type)));
-
 		public T GetComponent<T>()
 		{
 			Component c = GetComponentRaw(typeof(T));
