@@ -152,6 +152,14 @@ public static class Scenes
 		Engine.Set(field, "fieldModeCtrl", modes[0]);
 		Engine.Set(field, "itemModeCtrl", modes[2]);
 		Engine.Size(ui, "tabPanels", 4);
+		// The editor's switches, as its scene file holds them: off.
+		foreach (string n in new[] { "switchInsert", "switch3Rails", "switchBothSide", "switchFieldGard", "switchRailInvisible",
+			"switchEX", "switchIgnoreBPM", "switchIgnoreSSpeed", "switchPrehorming", "switchAutoLoad", "switchLimitX" })
+		{
+			var t = Engine.Prefab(n, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+			t.isOn = false;
+			Engine.Set(ui, n, t);
+		}
 		int distance = 12;
 		foreach (string con in new[] { "conDistance", "conSideDistance" })
 		{

@@ -23,7 +23,8 @@ public partial class Field : MonoBehaviour
     [SerializeField] private Setting setting;
     [SerializeField] private Camera EditorEye;
     [SerializeField] private Target editTarget;
-    [SerializeField] private GameObject targetObj;
+    // What the cursor is on: the shown marker of an object in the cursor's cell, else the cursor itself.
+    private GameObject targetObj => editObjects.LastOrDefault(o => o.pointCube != null && o.pointCube.activeInHierarchy && o.z == Target.z && o.x == Target.x)?.pointCube ?? editTarget.gameObject;
     [SerializeField] private GameObject barParent;
     [SerializeField] private TextMeshProUGUI textCreationTime;
     [SerializeField] private TextMeshProUGUI textBulletTMP;

@@ -156,6 +156,7 @@ public partial class SelectorCtrl
     public void OpenEditor()
     {
         playerData.SavePlayerProp();
+        GameCtrl.cardProps = deckingCards.Select(d => d.cardProp).ToArray();
         sceneCtrl.LoadScene("EditScene");
     }
 

@@ -1,0 +1,130 @@
+// The rules, branches and error paths that the editor's jobs rest on.
+using System.IO;
+using System.Linq;
+using Stubs;
+using UnityEngine;
+using Xunit;
+
+public class EditorToolsTests
+{
+	[Fact]
+	public void QuickSaveBeforeASaveAndOpeningANonChartAreRefused()
+	{
+		string data = Run.NewData();
+		Run.Start(data, "EditScene");
+		EditorTests.Ctrl(KeyCode.S);
+		Assert.Equal(1, EditorTests.Logged("Failed to save."));
+		Assert.Empty(Directory.GetFiles(data, "*.kngk", SearchOption.AllDirectories));
+		int failed = 0;
+		foreach (string text in new[] { "not a chart", "{\"x\":1}" })
+		{
+			File.WriteAllText(data + "/a.kngk", text);
+			Engine.Choose(data + "/a.kngk");
+			Run.Find<Field>().LoadKngkButton();
+			Engine.Step(1);
+			Assert.Equal(++failed, EditorTests.Logged("LFailed to load {0}."));
+			Assert.Equal("", Run.Find<Field>().currentKngkPath);
+		}
+	}
+
+	[Fact]
+	public void NewChartHas301BarsAndTheTwoDefaultEvents()
+	{
+		var (data, chart) = EditorTests.BmsChart();
+		Field field = Run.Find<Field>();
+		field.NewScore();
+		Assert.Empty(field.notes);
+		Assert.Equal(new[] { 510, 520 }, field.events.Select(e => e.belongs).OrderBy(b => b));
+		Engine.Choose(chart);
+		field.SaveKngkButton();
+		Assert.Equal(301, JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).barDurations.Length);
+	}
+
+	[Fact]
+	public void ChartsOlderThan400OpenWithThe400Reader()
+	{
+		var (data, chart) = EditorTests.BmsChart();
+		File.WriteAllText(chart, File.ReadAllText(chart).Replace("{\"version\":400,", "{\"version\":303,"));
+		Run.Find<Field>().NewScore();
+		Engine.Choose(chart);
+		Run.Find<Field>().LoadKngkButton();
+		Assert.Equal(7, Run.Find<Field>().notes.Count);
+		Assert.Equal(chart, Run.Find<Field>().currentKngkPath);
+		Run.NoErrors();
+	}
+
+	[Fact]
+	public void RightClickDeletesEveryKindAndUndoBringsItBack()
+	{
+		Run.Start(Run.NewData(), "EditScene");
+		EditorTests.Place();
+		EditorTests.Click(960, 800, KeyCode.Mouse1);
+		EditorTests.Key(KeyCode.F3);
+		EditorTests.Click(1000, 800, KeyCode.Mouse1);
+		Run.Find<EditUI>().OnClickItem(0);
+		EditorTests.Click(800, 600, KeyCode.Mouse1);
+		EditorTests.Key(KeyCode.F1);
+		EditorTests.Click(1100, 540, KeyCode.Mouse1);
+		EditorTests.Key(KeyCode.A);
+		EditorTests.Key(KeyCode.Tab);
+		foreach (float y in new[] { 540f, 720f, 360f })
+			EditorTests.Click(960, y, KeyCode.Mouse1);
+		Assert.Equal(EditorTests.Empty, EditorTests.Held());
+		for (int i = 0; i < 7; i++)
+			EditorTests.Ctrl(KeyCode.Z);
+		Assert.Equal(EditorTests.Placed, EditorTests.Held());
+		Run.NoErrors();
+	}
+
+	[Fact]
+	public void DefaultEventMovedAfterALoadOrANewChartMovesBackOnUndo()
+	{
+		var (data, chart) = EditorTests.BmsChart();
+		Field field = Run.Find<Field>();
+		EditorTests.Key(KeyCode.F2);
+		Run.Find<EditUI>().OnClickEvent(4);
+		foreach (System.Action clear in new System.Action[] { () => { Engine.Choose(chart); field.LoadKngkButton(); }, field.NewScore })
+		{
+			clear();
+			EditorTests.Click(960, 720);
+			Assert.Equal(144, field.events.Single(e => e.belongs == Edit.BelongsCodes.BelongsCode510).z);
+			EditorTests.Ctrl(KeyCode.Z);
+			Assert.Equal(384, field.events.Single(e => e.belongs == Edit.BelongsCodes.BelongsCode510).z);
+		}
+		Run.NoErrors();
+	}
+
+	[Fact]
+	public void ReopenedLaserKeepsItsYAndLevel()
+	{
+		string data = Run.NewData(), chart = data + "/a.kngk";
+		Run.Start(data, "EditScene");
+		EditorTests.Place();
+		Engine.Choose(chart);
+		Run.Find<Field>().SaveKngkButton();
+		File.WriteAllText(chart, File.ReadAllText(chart).Replace("\"y\":1,\"upperX\"", "\"y\":2,\"upperX\"").Replace("\"level\":1,\"curve\"", "\"level\":3,\"curve\""));
+		Engine.Choose(chart);
+		Run.Find<Field>().LoadKngkButton();
+		EditorTests.Ctrl(KeyCode.S);
+		JLaser0400[] lasers = JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).lasers;
+		Assert.Equal(new[] { (2, 3), (2, 3) }, lasers.Select(l => (l.y, l.level)));
+	}
+
+	[Fact]
+	public void ChartWhoseTracePngIsGoneOpensWithTheTraceKept()
+	{
+		var (data, chart) = EditorTests.BmsChart();
+		string png = data + "/Music/s1/trace.png";
+		File.WriteAllBytes(png, EditorTests.Png);
+		Engine.Choose(png);
+		Run.Find<TraceCtrl>().AddTrace();
+		EditorTests.Ctrl(KeyCode.S);
+		File.Delete(png);
+		Engine.Choose(chart);
+		Run.Find<Field>().LoadKngkButton();
+		Engine.Step(1);
+		Assert.Equal(1, EditorTests.Logged("Failed to load PNG file."));
+		EditorTests.Ctrl(KeyCode.S);
+		Assert.Equal(png, Assert.Single(JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).traces).path);
+	}
+}
