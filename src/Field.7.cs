@@ -264,9 +264,9 @@ public partial class Field : MonoBehaviour
                 // 最初
                 if (i == 0)
                 {
-                    // The first point is pinned to z 0 and x 0 whenever it is redrawn.
+                    // The first point is pinned to z 0, and its pending x offset dropped, whenever it is redrawn.
                     points[i].z = 0;
-                    points[i].x = 0;
+                    points[i].offsetX = 0;
                 }
 
                 // オブジェクトが無かったら生成する

@@ -28,7 +28,7 @@ public class EditorToolsTests
 	}
 
 	[Fact]
-	public void NewChartHas301BarsAndTheTwoDefaultEvents()
+	public void NewChartHas301BarsTheDefaultEventsAndAFullWidthField()
 	{
 		var (data, chart) = EditorTests.BmsChart();
 		Field field = Run.Find<Field>();
@@ -37,7 +37,11 @@ public class EditorToolsTests
 		Assert.Equal(new[] { 510, 520 }, field.events.Select(e => e.belongs).OrderBy(b => b));
 		Engine.Choose(chart);
 		field.SaveKngkButton();
-		Assert.Equal(301, JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).barDurations.Length);
+		var saved = JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart));
+		Assert.Equal(301, saved.barDurations.Length);
+		// The field's sides keep their width from the start on.
+		Assert.All(saved.left, p => Assert.Equal(Field.MIN_FIELD_X, p.x));
+		Assert.All(saved.right, p => Assert.Equal(Field.MAX_FIELD_X, p.x));
 	}
 
 	[Fact]
@@ -126,5 +130,47 @@ public class EditorToolsTests
 		Assert.Equal(1, EditorTests.Logged("Failed to load PNG file."));
 		EditorTests.Ctrl(KeyCode.S);
 		Assert.Equal(png, Assert.Single(JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).traces).path);
+	}
+
+	static void Drag(float x0, float y0, float x1, float y1)
+	{
+		Engine.MousePosition = new Vector3(x0, y0, 0);
+		Engine.Step(1);
+		Engine.Hold(KeyCode.Mouse0);
+		Engine.Step(2);
+		for (int i = 1; i <= 20; i++)
+		{
+			Engine.MousePosition = new Vector3(x0 + (x1 - x0) * i / 20, y0 + (y1 - y0) * i / 20, 0);
+			Engine.Step(1);
+		}
+		Engine.Release(KeyCode.Mouse0);
+		Engine.Step(2);
+	}
+
+	[Fact]
+	public void DraggedObjectsMoveBackOnUndoAndAgainOnRedo()
+	{
+		Run.Start(Run.NewData(), "EditScene");
+		EditorTests.Place();
+		Drag(960, 800, 960, 900);
+		EditorTests.Key(KeyCode.F3);
+		Drag(1000, 800, 1100, 900);
+		Run.Find<EditUI>().OnClickItem(0);
+		Drag(800, 600, 700, 500);
+		EditorTests.Key(KeyCode.F1);
+		Drag(1100, 540, 1200, 600);
+		EditorTests.Key(KeyCode.A);
+		EditorTests.Key(KeyCode.Tab);
+		Drag(960, 360, 960, 270);
+		const string moved = "notes 0-192 96 144 | rail 0/0 96/64 57791/0 57792/0 | items 96/-68 | lasers 192/36 336/12"
+			+ " | events 500:192=150 510:384=100 520:192=100";
+		Assert.Equal(moved, EditorTests.Held());
+		for (int i = 0; i < 5; i++)
+			EditorTests.Ctrl(KeyCode.Z);
+		Assert.Equal(EditorTests.Placed, EditorTests.Held());
+		for (int i = 0; i < 5; i++)
+			EditorTests.Ctrl(KeyCode.Y);
+		Assert.Equal(moved, EditorTests.Held());
+		Run.NoErrors();
 	}
 }

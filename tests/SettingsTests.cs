@@ -1,0 +1,63 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Stubs;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests
+{
+	// Issue 8: a key rebound in the key config is saved at once; after a restart the play reacts to it and no
+	// longer to the old key.
+	[Fact]
+	public void ReboundKeyUsedByNextPlayAfterRestart()
+	{
+		string data = Run.NewData();
+		User.FirstSong(data);
+		User.AutoOff(data);
+		Run.Start(data);
+		Run.Find<KeyConfig>().WaitingEnable("SIDE1");
+		User.Press(KeyCode.A, 2);
+		User.NewProcess();
+		// LeftShift 3 frames early would have hit the first note; A on time hits it now.
+		User.Play(data, 0, KeyCode.S, (178, KeyCode.LeftShift), (181, KeyCode.A));
+		Assert.Equal(KeyCode.A, InputCtrl.keys[KANGEKI.ButtonId.SIDE1]);
+		Assert.Equal((1, 0, 4), (Scorer.judgeCounts[JudgeType.Kangeki], Scorer.judgeCounts[JudgeType.Geki], Scorer.judgeCounts[JudgeType.Miss]));
+		Run.NoErrors();
+	}
+
+	// Issue 8: a frame-rate setting chosen in the settings panel is saved and applied again after a restart.
+	[Fact]
+	public void VSyncSettingSurvivesRestart()
+	{
+		string data = Run.NewData();
+		User.NewProcess();
+		Run.Start(data);
+		((Dropdown)User.Get(Run.Find<Setting>(), "ddVsync")).value = (int)Setting.FrameRateMode.FPS90;
+		Run.Find<Setting>().ChangeVSync();
+		Run.Find<SelectorCtrl>().SaveSettings();
+		User.NewProcess();
+		Application.targetFrameRate = -1;
+		Run.Start(data);
+		Assert.Equal((int)Setting.FrameRateMode.FPS90, ((Dropdown)User.Get(Run.Find<Setting>(), "ddVsync")).value);
+		Assert.Equal(90, Application.targetFrameRate);
+		Run.NoErrors();
+	}
+
+	// The gauge is kept in the user data as its id and loaded through its index: the one chosen is the one played
+	// and saved back.
+	[Fact]
+	public void GaugeIdLoadsBackAsSameGauge()
+	{
+		string data = Run.NewData();
+		User.FirstSong(data);
+		User.Edit(data, StageSettings.IdConstants.Id205, "Option Gauge");
+		User.Start(data, 0);
+		Assert.Equal(StageSettings.IdConstants.Id205, GameCtrl.options.Gauge.Value);
+		User.Press(KeyCode.Space, 30);
+		Engine.Hold(KeyCode.Escape);
+		Engine.Step(90);
+		Assert.Equal(StageSettings.IdConstants.Id205, (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "userdata")))["Option Gauge"]);
+		Run.NoErrors();
+	}
+}
