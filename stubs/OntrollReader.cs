@@ -1,9 +1,9 @@
+// Stand-in for the reader of the game's hardware controller (OntrollReader, global namespace): a device this machine
+// does not have, so Init never finds one and InputCtrl reads the keyboard instead.
 using UnityEngine;
 
 /// <summary>
-/// Reads the dedicated controller: twelve buttons (KANGEKI.ONTROLLER_* ids) and a lever. This
-/// build carries no driver for the device, so Init never finds one and InputCtrl reads the
-/// keyboard instead.
+/// Reads the dedicated controller: twelve buttons (KANGEKI.ONTROLLER_* ids) and a lever.
 /// </summary>
 public class OntrollReader : MonoBehaviour
 {
