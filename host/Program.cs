@@ -16,6 +16,7 @@
 //   # ...                   a comment
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -89,22 +90,20 @@ static class Program
 	static KeyCode Key(string name) =>
 		name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : Enum.Parse<KeyCode>(name, true);
 
-	static Vector3 Point(string x, string y) => new Vector3(float.Parse(x, System.Globalization.CultureInfo.InvariantCulture), float.Parse(y, System.Globalization.CultureInfo.InvariantCulture), 0);
+	static Vector3 Point(string x, string y) => new Vector3(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(y, CultureInfo.InvariantCulture), 0);
 
 	// A mouse button by number (at X Y: moved there a frame before, as a hand does), else the button object of that name.
 	static void Click(string name, string[] at)
 	{
 		if (at.Length == 2) { Engine.MousePosition = Point(at[0], at[1]); Engine.Step(1); }
-		if (int.TryParse(name, out int n)) { Engine.Key(KeyCode.Mouse0 + n); return; }
-		Button b = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponents<Button>().FirstOrDefault())
-			.FirstOrDefault(x => x != null) ?? throw new ArgumentException("no active button " + name);
-		b.onClick.Invoke();
+		if (int.TryParse(name, out int n)) Engine.Key(KeyCode.Mouse0 + n);
+		else On<Button>(name).onClick.Invoke();
 	}
 
 	// The component T on the active object of that name.
 	static T On<T>(string name) where T : Component =>
-		Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>())
-			.FirstOrDefault(x => x != null) ?? throw new ArgumentException($"no active {typeof(T).Name} {name}");
+		Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>())
+			.FirstOrDefault() ?? throw new ArgumentException($"no active {typeof(T).Name} {name}");
 
 	// A drag and drop as the event system delivers it: drag and end-drag to the dragged object, drop to the target.
 	static void Drag(GameObject from, GameObject to)
@@ -130,9 +129,9 @@ static class Program
 			self = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no " + type.Name + " in the scene");
 		}
 		object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
-			: Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			: Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		try { m.Invoke(self, values); }
-		catch (TargetInvocationException e) { Console.WriteLine("Exception: " + e.InnerException); Engine.Errors.Add(e.InnerException.ToString()); }
+		catch (TargetInvocationException e) { Engine.Report(e); }
 	}
 
 	// The screen, read: the text of every active text element.

@@ -7,6 +7,7 @@ using System.Linq;
 using Stubs;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -19,6 +20,10 @@ public static class Scenes
 
 	static T Root<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 
+	// A prefab, or a part of the scene that the code reaches only through a field.
+	static GameObject Prefab<T>(string name) where T : Component => Engine.Prefab(name, typeof(T));
+	static T Part<T>(string name) where T : Component => Prefab<T>(name).GetComponent<T>();
+
 	static void Roots(params Type[] types)
 	{
 		foreach (Type t in types) new GameObject(t.Name).AddComponent(t);
@@ -30,10 +35,10 @@ public static class Scenes
 	}
 
 	// A dropdown of the scene with its option labels.
-	static UnityEngine.UI.Dropdown Options(string name, params string[] labels)
+	static Dropdown Options(string name, params string[] labels)
 	{
-		var dd = Engine.Prefab(name, typeof(UnityEngine.UI.Dropdown)).GetComponent<UnityEngine.UI.Dropdown>();
-		dd.options = labels.Select(l => new UnityEngine.UI.Dropdown.OptionData(l)).ToList();
+		var dd = Part<Dropdown>(name);
+		dd.options = labels.Select(l => new Dropdown.OptionData(l)).ToList();
 		return dd;
 	}
 
@@ -58,8 +63,8 @@ public static class Scenes
 		Sizes(Root<SampleManager>(), 1, "jackets", "profiles", "rivals", "cards");
 		PlayerCard();
 		Engine.Set(selector, "deckingCards", Enumerable.Range(0, 3).Select(i => Root<DeckingCard>("DeckingCard" + i)).ToArray());
-		Engine.Set(selector, "musicList", Engine.Prefab("MusicItem", typeof(MusicProp), typeof(UnityEngine.UI.Button), typeof(TMPro.TextMeshProUGUI)));
-		Engine.Set(selector, "cardList", Engine.Prefab("CardItem", typeof(CardListCtrl)));
+		Engine.Set(selector, "musicList", Engine.Prefab("MusicItem", typeof(MusicProp), typeof(Button), typeof(TMPro.TextMeshProUGUI)));
+		Engine.Set(selector, "cardList", Prefab<CardListCtrl>("CardItem"));
 		// The card editor's dropdowns: the labels are what CardEditor reads back.
 		var editor = Root<CardEditor>();
 		string[] attack = { "アタック", "ボスアタック", "先制アタック", "追撃アタック", "トラストアタック", "グレイズアタック", "背水アタック", "スラッシュ" };
@@ -75,8 +80,6 @@ public static class Scenes
 			Engine.Set(editor, "ddGuard" + side, Options("ddGuard" + side, guard));
 		}
 	}
-
-	static GameObject Prefab<T>(string name) where T : Component => Engine.Prefab(name, typeof(T));
 
 	static void GameScene()
 	{
@@ -110,14 +113,6 @@ public static class Scenes
 		Engine.Set(game, "prefabNoteStartCount", Prefab<NoteCtrlStartCount>("StartCount"));
 		Engine.Set(scorer, "laneBomb", Prefab<BombCtrl>("LaneBomb"));
 		Sizes(scorer, 5, "flickRightBomb", "flickLeftBomb", "judgeTexts");
-	}
-
-	// A button of the scene wired to what its scene file connects it to.
-	static UnityEngine.UI.Button Wired(string name, UnityEngine.Events.UnityAction handler)
-	{
-		var b = Engine.Prefab(name, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
-		b.onClick.AddListener(handler);
-		return b;
 	}
 
 	static void EditScene()
@@ -156,20 +151,25 @@ public static class Scenes
 		foreach (string n in new[] { "switchInsert", "switch3Rails", "switchBothSide", "switchFieldGard", "switchRailInvisible",
 			"switchEX", "switchIgnoreBPM", "switchIgnoreSSpeed", "switchPrehorming", "switchAutoLoad", "switchLimitX" })
 		{
-			var t = Engine.Prefab(n, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+			var t = Part<Toggle>(n);
 			t.isOn = false;
 			Engine.Set(ui, n, t);
 		}
 		int distance = 12;
 		foreach (string con in new[] { "conDistance", "conSideDistance" })
 		{
-			var c = Engine.Prefab(con, typeof(Concon)).GetComponent<Concon>();
+			var c = Part<Concon>(con);
 			c.value = distance;
 			distance = 20;
 			Engine.Set(ui, con, c);
 		}
 		// EditSC's buttons, as the scene wires them (the keys press them).
-		void Wire(string button, UnityEngine.Events.UnityAction handler) => Engine.Set(sc, button, Wired(button, handler));
+		void Wire(string button, UnityEngine.Events.UnityAction handler)
+		{
+			var b = Part<Button>(button);
+			b.onClick.AddListener(handler);
+			Engine.Set(sc, button, b);
+		}
 		Wire("btnHumbarger", ui.ToggleFileMenu);
 		Wire("btnUndo", field.Undo);
 		Wire("btnRedo", field.Redo);

@@ -91,20 +91,6 @@ public class BulletNote
 
 	public bool IsWarped;
 
-	/// <summary>
-	/// Beats over which the speed change takes effect.
-	/// </summary>
-	public float AccelBeats;
-
-	/// <summary>
-	/// Size change (ExtraSize).
-	/// </summary>
-	public float SizeRate;
-
-	public float SizeBeat;
-
-	public float SizeBeats;
-
 	public BulletNote(float z, float speed, float upperX, float x, int type, int horming, float size, int lv, bool ex)
 	{
 		Beat = z;
@@ -129,7 +115,8 @@ public class BulletNote
 	}
 
 	/// <summary>
-	/// Takes one extra parameter of the chart item. ExtraRandomX is applied through RandomX.
+	/// Takes an extra upper x or speed of the chart item into the fields Chart converts.
+	/// ExtraRandomX is applied through RandomX.
 	/// </summary>
 	public void FixExtraParam(JExtraParam extra)
 	{
@@ -143,13 +130,6 @@ public class BulletNote
 		{
 			AccelRate = extra.value;
 			WaitBeats = extra.begin;
-			AccelBeats = extra.duration;
-		}
-		else if (extra.type == Edit.ExtraParamType.ExtraSize)
-		{
-			SizeRate = extra.value;
-			SizeBeat = extra.begin;
-			SizeBeats = extra.duration;
 		}
 	}
 }

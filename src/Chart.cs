@@ -284,10 +284,6 @@ public class Chart
 			r.AimBeats /= 48;
 			r.WaitBeats /= 48;
 			r.MoveStartBeat /= 48;
-			r.AccelBeats /= 48;
-			r.SizeRate = Mathf.Clamp(r.SizeRate / 100, -100, 100);
-			r.SizeBeat /= 48;
-			r.SizeBeats /= 48;
 		}
 
 		foreach (var r in Lasers)

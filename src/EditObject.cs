@@ -131,13 +131,7 @@ public abstract class EditObject
     {
         pointCube.transform.position = Field.GetPosition(GetZ(), GetX());
     }
-    public virtual void DeletePointCube()
-    {
-        if (pointCube)
-        {
-            UnityEngine.Object.Destroy(pointCube);
-        }
-    }
+    public abstract void DeletePointCube();
     public virtual void DeleteLane()
     {
         if (LaneObject)
@@ -146,11 +140,7 @@ public abstract class EditObject
         }
         LanePoints = new List<Vector3>();
     }
-    public virtual void Delete()
-    {
-        DeletePointCube();
-        DeleteLane();
-    }
+    public abstract void Delete();
     public virtual void Activate(bool b)
     {
         if (pointCube)

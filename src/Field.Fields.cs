@@ -281,11 +281,7 @@ public partial class Field : MonoBehaviour
     }
     public void SetActiveCurrentArtRail(bool b)
     {
-        if (modeArt == -1)
-        {
-            return;
-        }
-        foreach (ArtRail rail in RailGroups[modeArt])
+        foreach (ArtRail rail in CurrentArtRails())
         {
             rail.Container.SetActive(b);
             foreach (Edit.Point point in rail.Points)
@@ -468,34 +464,11 @@ public partial class Field : MonoBehaviour
     private void BarDeleteRails(int start, int end)
     {
         List<TeamEntry> histories = new List<TeamEntry>();
-        for (int rail = 0; rail < RAILS; rail++)
+        foreach (Edit.Point point in railPoints.SelectMany(points => PointsInRange(points, start, end)).ToList())
         {
-            histories.AddRange(DeletePoints(railPoints[rail], PointsInRange(railPoints[rail], start, end)));
-            railEnabled[rail] = true;
+            histories.AddRange(DeleteRailPoint(point));
         }
         AddHistories(histories);
-    }
-
-    /// <summary>Removes points from a rail; the point before each joins the one after it.</summary>
-    private List<TeamEntry> DeletePoints(List<Edit.Point> points, List<Edit.Point> targets)
-    {
-        List<TeamEntry> histories = new List<TeamEntry>();
-        foreach (Edit.Point point in targets)
-        {
-            int index = points.IndexOf(point);
-            Edit.Point next = points[index + 1];
-            if (next.curve != 1)
-            {
-                next.SetCurve(1);
-                histories.Add(next.CreateHistory(EditCommand.ToggleCurve, 0, 0f, false));
-            }
-            histories.Add(point.CreateHistory(EditCommand.Delete));
-            point.Delete();
-            points.RemoveAt(index);
-            editObjects.Remove(point);
-            points[index - 1].Update();
-        }
-        return histories;
     }
 
     private void BarDeleteArts(int start, int end)
@@ -696,8 +669,19 @@ public partial class Field : MonoBehaviour
         foreach (Edit.Item item in ItemsInRange(start, end, type))
         {
             int x = item.x;
+            // As in MirrorItems, a flick turns to the other side.
+            if (item.type == Edit.BelongsCodes.BelongsCode410 || item.type == Edit.BelongsCodes.BelongsCode411)
+            {
+                int oldType = item.type;
+                item.Delete();
+                item.type = GetChangeType(item.type);
+                InstantiateItem(item);
+                histories.Add(item.CreateHistory(EditCommand.AddType, item.type - oldType));
+            }
             item.Mirror(0);
             histories.Add(item.CreateHistory(EditCommand.AddX, item.x - x));
+            item.PositionChildren(0);
+            ItemEasingUpdate(item);
         }
         AddHistories(histories);
     }
@@ -733,9 +717,9 @@ public partial class Field : MonoBehaviour
                 DeleteFieldPoint(point);
             }
         }
-        for (int rail = 0; rail < RAILS; rail++)
+        foreach (Edit.Point point in railPoints.SelectMany(points => PointsInRange(points, start, end)).ToList())
         {
-            DeletePoints(railPoints[rail], PointsInRange(railPoints[rail], start, end));
+            DeleteRailPoint(point);
         }
         movedPoints.Clear();
         droppedPoints.Clear();
@@ -783,7 +767,7 @@ public partial class Field : MonoBehaviour
                 }
             }
         }
-        foreach (Edit.Event evt in events.Where(e => start <= e.z && e.z < end && e.belongs != Edit.BelongsCodes.BelongsCode510 && e.belongs != Edit.BelongsCodes.BelongsCode520).ToList())
+        foreach (Edit.Event evt in events.Where(e => start <= e.z && e.z < end && !IsSingleEvent(e)).ToList())
         {
             evt.Delete();
             events.Remove(evt);
@@ -845,13 +829,6 @@ public partial class Field : MonoBehaviour
             ReDrawArtRail(rail);
         }
         RedrawLongTrails();
-        isSelecting = true;
-        endPointPlaced = true;
-        isDirty = true;
-        for (int i = 0; i < RAILS; i++)
-        {
-            railEnabled[i] = true;
-        }
     }
 
     private void RebuildBars(List<int> lengths)
@@ -940,10 +917,8 @@ public partial class Field : MonoBehaviour
         List<TeamEntry> histories = new List<TeamEntry>();
         foreach (Edit.Event copy in selectedEvents)
         {
-            Edit.Event evt = InsertEventNote(z + copy.z - minZ, copy.speed, copy.belongs);
-            evt.SetValue(IsNoBar(evt));
-            events.Add(evt);
-            editObjects.Add(evt);
+            Edit.Event evt = new Edit.Event(z + copy.z - minZ, copy.speed, copy.belongs);
+            AddNewEventNote(evt);
             histories.Add(evt.CreateHistory(EditCommand.Create));
         }
         AddHistories(histories);

@@ -19,6 +19,12 @@ public class NoteCtrlBullet : NoteControllerBase
 	private static float grazeArea;
 
 	/// <summary>
+	/// Where the player stood when the bullet stopped homing; the bullet lands that far off its
+	/// own lower x.
+	/// </summary>
+	private float homingX;
+
+	/// <summary>
 	/// Reach of a bullet of Size 1, from the field width: within hitArea of its lower x the player
 	/// is hit, within grazeArea grazed.
 	/// </summary>
@@ -33,6 +39,7 @@ public class NoteCtrlBullet : NoteControllerBase
 		scorer = score;
 		isProcessed = false;
 		isReleased = false;
+		homingX = 0f;
 		SetTransform();
 	}
 
@@ -44,8 +51,7 @@ public class NoteCtrlBullet : NoteControllerBase
 
 	public void Activate(bool b)
 	{
-		isActive = b;
-		base.gameObject.SetActive(b);
+		SetActive(b);
 	}
 
 	private void Update()
@@ -60,14 +66,19 @@ public class NoteCtrlBullet : NoteControllerBase
 
 	/// <summary>
 	/// Scrolls with the play beat at its own speed rate; x runs from the upper x at the far end of
-	/// the field to the lower x at the player line.
+	/// the field to the lower x at the player line. A homing bullet follows the player's x until
+	/// HomingBeats before its beat, as the editor's prehoming preview shows it.
 	/// </summary>
 	private void SetTransform()
 	{
+		if (bulletProp.HomingBeats > 0 && GameCtrl.currentJusticeBeat < bulletProp.Beat - bulletProp.HomingBeats)
+		{
+			homingX = PlayerCtrl.playerX;
+		}
 		Vector3 localPosition = base.transform.localPosition;
 		localPosition.z = (bulletProp.PositionBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * bulletProp.SpeedRate + GameCtrl.fieldOffset;
 		float far = Mathf.Clamp01((localPosition.z - GameCtrl.fieldOffset) / KANGEKI.FIELD_SPACE_MAXZ);
-		localPosition.x = (bulletProp.EndX + (bulletProp.StartX - bulletProp.EndX) * far) * GameCtrl.currentFieldScaleX;
+		localPosition.x = (bulletProp.EndX + homingX + (bulletProp.StartX - bulletProp.EndX) * far) * GameCtrl.currentFieldScaleX;
 		base.transform.localPosition = localPosition;
 	}
 
@@ -82,18 +93,18 @@ public class NoteCtrlBullet : NoteControllerBase
 		{
 			return;
 		}
-		float distance = Mathf.Abs(PlayerCtrl.playerX - bulletProp.EndX);
+		float distance = Mathf.Abs(PlayerCtrl.playerX - bulletProp.EndX - homingX);
 		if (distance <= hitArea * bulletProp.Size && !GameCtrl.options.Invincible && !Scorer.IsInvincible())
 		{
 			scorer.OnDamage(bulletProp.SpriteLevel + 1);
 		}
 		else if (distance <= grazeArea * bulletProp.Size)
 		{
-			scorer.OnGraze(bulletProp.EndX);
+			scorer.OnGraze(bulletProp.EndX + homingX);
 		}
 		else
 		{
-			scorer.OnDodge(bulletProp.EndX);
+			scorer.OnDodge(bulletProp.EndX + homingX);
 		}
 	}
 
@@ -108,6 +119,7 @@ public class NoteCtrlBullet : NoteControllerBase
 		base.gameObject.SetActive(true);
 		isProcessed = false;
 		isReleased = false;
+		homingX = 0f;
 	}
 
 	public override void InitPosition()

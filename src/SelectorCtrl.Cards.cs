@@ -91,7 +91,8 @@ public partial class SelectorCtrl
     }
 
     /// <summary>
-    /// The same choice as CardUI.GetAttributeIcon, with this screen's sprites.
+    /// The same choice as CardUI.GetAttributeIcon, with this screen's own sprites (SelectScene
+    /// holds no CardUI).
     /// </summary>
     public Sprite GetAttributeIcon(int attr)
     {

@@ -72,7 +72,6 @@ public partial class SelectorCtrl
             prop.minBpm = loader.bpmJusticeChanges.Min(b => b.Bpm);
             prop.maxBpm = loader.bpmJusticeChanges.Max(b => b.Bpm);
             prop.jacket = samples.GetJacket();
-            prop.listContent = content;
             // The record is written by GameCtrl.SaveJSON under the same name.
             string recordPath = chartPaths[i].Replace(".kngk", ".krc");
             if (File.Exists(recordPath)) prop.bestRecord = JsonUtility.FromJson<BestRecord>(File.ReadAllText(recordPath));
@@ -161,14 +160,14 @@ public partial class SelectorCtrl
     }
 
     /// <summary>
-    /// Keeps the choices of the settings panel in the profile and applies them.
+    /// Keeps the choices of the settings panel in the profile and applies the UI language (the
+    /// frame rate is applied by Setting.ChangeVSync as soon as it is chosen).
     /// </summary>
     public void SaveSettings()
     {
         setting.SaveVSync();
         setting.SaveLanguages();
         playerData.SavePlayerProp();
-        KANGEKI.ApplyVSync();
         ApplyLocale();
     }
 

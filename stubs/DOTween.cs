@@ -13,7 +13,7 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, InSine, OutSine, InQuad, OutQuad, InCubic, InQuart, OutQuart, OutQuint, OutCirc, InBack, OutBack, InOutBack, OutElastic, OutBounce }
+	public enum Ease { Linear, InSine, OutSine, OutQuad, InCubic, InQuart, OutQuart, OutQuint, OutCirc, InBack, OutBack, InOutBack, OutElastic, OutBounce }
 	public enum LoopType { Restart, Yoyo }
 	public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
 
@@ -145,8 +145,7 @@ namespace DG.Tweening
 			return s;
 		}
 
-		public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) =>
-			active.Any(t => Equals(t.target, targetOrId) && !t.killed && !t.completed && (!alsoCheckIfIsPlaying || !t.paused));
+		public static bool IsTweening(object targetOrId) => active.Any(t => Equals(t.target, targetOrId) && !t.killed && !t.completed);
 
 		internal static void Fire(TweenCallback callback)
 		{
@@ -194,8 +193,6 @@ namespace DG.Tweening
 			{
 				case Ease.InSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
 				case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2f);
-				case Ease.InQuad: return t * t;
-				case Ease.Unset:
 				case Ease.OutQuad: return 1f - u * u;
 				case Ease.InCubic: return t * t * t;
 				case Ease.InQuart: return t * t * t * t;
@@ -277,16 +274,16 @@ namespace DG.Tweening
 				return t => target.rotation = Quaternion.Lerp(sq, eq, t);
 			});
 
-		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
+		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration) =>
 			Move(target, () => target.position, v => target.position = v, (s, rel) => rel ? s + endValue : endValue, duration);
 
-		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveX(this Transform target, float endValue, float duration) =>
 			Move(target, () => target.position, v => target.position = v, (s, rel) => With(s, 0, rel ? s.x + endValue : endValue), duration);
 
-		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
+		public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveY(this Transform target, float endValue, float duration) =>
 			Move(target, () => target.position, v => target.position = v, (s, rel) => With(s, 1, rel ? s.y + endValue : endValue), duration);
 
-		public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+		public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration) =>
 			Move(target, () => target.localPosition, v => target.localPosition = v, (s, rel) => With(s, 0, rel ? s.x + endValue : endValue), duration);
 
 		public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration) =>
@@ -304,22 +301,22 @@ namespace DG.Tweening
 		static readonly System.Random shake = new System.Random(0);
 
 		// Random offsets around the start position that shrink to nothing; it ends where it began.
-		public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-			DOTween.To<Vector3, Vector3[], Vector3ArrayOptions>(target, duration, rel =>
+		public static Tweener DOShakePosition(this Transform target, float duration, float strength) =>
+			DOTween.To<Vector3, Vector3, VectorOptions>(target, duration, rel =>
 			{
 				Vector3 s = target.localPosition;
 				return t =>
 				{
-					float k = t >= 1f ? 0f : strength * (fadeOut ? 1f - t : 1f);
+					float k = t >= 1f ? 0f : strength * (1f - t);
 					target.localPosition = s + new Vector3((float)shake.NextDouble() * 2f - 1f, (float)shake.NextDouble() * 2f - 1f, 0f) * k;
 				};
 			});
 
-		public static int DOComplete(this Component target, bool withCallbacks = false) => DOTween.ForTarget(target, t => t.Complete());
-		public static int DOComplete(this Material target, bool withCallbacks = false) => DOTween.ForTarget(target, t => t.Complete());
+		public static int DOComplete(this Component target) => DOTween.ForTarget(target, t => t.Complete());
+		public static int DOComplete(this Material target) => DOTween.ForTarget(target, t => t.Complete());
 
 		// Back to the start values, paused.
-		public static int DORewind(this Component target, bool includeDelay = true) => DOTween.ForTarget(target, t =>
+		public static int DORewind(this Component target) => DOTween.ForTarget(target, t =>
 		{
 			if (t.started) t.Render(0);
 			t.elapsed = 0;
@@ -334,9 +331,6 @@ namespace DG.Tweening
 
 		public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration) =>
 			ShortcutExtensions.Tint(target, () => target.color, c => target.color = c, (s, rel) => new Color(s.r, s.g, s.b, rel ? s.a + endValue : endValue), duration);
-
-		public static TweenerCore<Color, Color, ColorOptions> DOFade(this Image target, float endValue, float duration) =>
-			DOFade((Graphic)target, endValue, duration);
 
 		public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration) =>
 			DOTween.To<float, float, FloatOptions>(target, duration, rel =>
@@ -390,10 +384,8 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening.Plugins.Options
 {
-	public interface IPlugOptions { }
-	public struct ColorOptions : IPlugOptions { }
-	public struct FloatOptions : IPlugOptions { }
-	public struct VectorOptions : IPlugOptions { }
-	public struct QuaternionOptions : IPlugOptions { }
-	public struct Vector3ArrayOptions : IPlugOptions { }
+	public struct ColorOptions { }
+	public struct FloatOptions { }
+	public struct VectorOptions { }
+	public struct QuaternionOptions { }
 }

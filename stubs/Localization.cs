@@ -2,7 +2,6 @@
 // and string tables that hold no entries, so a lookup gives its key back.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Localization.Settings;
 using UnityEngine.Localization.Tables;
 
 namespace UnityEngine.Localization
@@ -35,20 +34,14 @@ namespace UnityEngine.Localization.Tables
 
 namespace UnityEngine.Localization.Settings
 {
-	public interface ILocalesProvider
+	public class LocalesProvider
 	{
-		List<Locale> Locales { get; }
+		public List<Locale> Locales { get; } = new List<Locale> { new Locale("English (en)"), new Locale("Japanese (ja)") };
 	}
 
 	public class LocalizationSettings : ScriptableObject
 	{
-		class Provider : ILocalesProvider
-		{
-			public List<Locale> Locales { get; } = new List<Locale> { new Locale("English (en)"), new Locale("Japanese (ja)") };
-		}
-
-		static readonly Provider provider = new Provider();
-		public static ILocalesProvider AvailableLocales => provider;
-		public static Locale SelectedLocale { get; set; } = provider.Locales[0];
+		public static LocalesProvider AvailableLocales { get; } = new LocalesProvider();
+		public static Locale SelectedLocale { get; set; } = AvailableLocales.Locales[0];
 	}
 }

@@ -1,24 +1,20 @@
 // Stand-in for TextMesh Pro (TMPro): texts, input fields and dropdowns keep their state; a text's layout is a plain
 // row of glyphs, half the font size wide each, so measuring code gets sizes that grow with the text.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
 	public enum TextAlignmentOptions { Left = 0x201, Center = 0x202, Right = 0x204 }
 
-	public class TMP_Asset : ScriptableObject { }
-	public class TMP_FontAsset : TMP_Asset { }
+	public class TMP_FontAsset : ScriptableObject { }
 
+	// Only colours what is drawn: the corners are not kept.
 	public struct VertexGradient
 	{
-		public Color topLeft, topRight, bottomLeft, bottomRight;
-		public VertexGradient(Color color) { topLeft = topRight = bottomLeft = bottomRight = color; }
-		public VertexGradient(Color color0, Color color1, Color color2, Color color3)
-		{ topLeft = color0; topRight = color1; bottomLeft = color2; bottomRight = color3; }
+		public VertexGradient(Color color0, Color color1, Color color2, Color color3) { }
 	}
 
 	public struct TMP_CharacterInfo
@@ -42,7 +38,7 @@ namespace TMPro
 		public int characterCount;
 	}
 
-	public abstract class TMP_Text : MaskableGraphic
+	public abstract class TMP_Text : Graphic
 	{
 		string textValue = "";
 		TMP_TextInfo info = new TMP_TextInfo();
@@ -51,7 +47,7 @@ namespace TMPro
 		public TMP_FontAsset font { get; set; }
 		public float fontSize { get; set; } = 36f;
 		public Material fontMaterial { get => fontMaterialValue ??= material; set => fontMaterialValue = value; }
-		public VertexGradient colorGradient { get; set; } = new VertexGradient(Color.white);
+		public VertexGradient colorGradient { get; set; }
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.Left;
 		public TMP_TextInfo textInfo => info;
 
@@ -60,7 +56,7 @@ namespace TMPro
 		public float preferredHeight => Lines.Length * fontSize * 1.2f;
 
 		// Lays the glyphs out in one row: four vertices each, in one mesh.
-		public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
+		public void ForceMeshUpdate()
 		{
 			int n = textValue.Length;
 			float w = fontSize / 2f, x = -rectTransform.pivot.x * rectTransform.sizeDelta.x;
@@ -92,41 +88,15 @@ namespace TMPro
 		public void UpdateGeometry(Mesh mesh, int index) { }
 	}
 
-	public class TMP_InputField : Selectable
+	public class TMP_InputField : UIBehaviour
 	{
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		string textValue = "";
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public string text
-		{
-			get => textValue;
-			set { value ??= ""; if (value == textValue) return; textValue = value; onValueChanged.Invoke(value); }
-		}
+		public string text { get => textValue; set => textValue = value ?? ""; }
 	}
 
-	// A dropdown whose options the scene table did not give keeps any value.
-	public class TMP_Dropdown : Selectable
+	// Its options are the scene's: any value is kept.
+	public class TMP_Dropdown : UIBehaviour
 	{
-		[Serializable] public class DropdownEvent : UnityEvent<int> { }
-		[Serializable]
-		public class OptionData
-		{
-			public string text { get; set; }
-			public OptionData(string text) { this.text = text; }
-		}
-		int v;
-		public DropdownEvent onValueChanged = new DropdownEvent();
-		public List<OptionData> options { get; set; } = new List<OptionData>();
-		public int value
-		{
-			get => v;
-			set
-			{
-				int n = options.Count > 0 ? Mathf.Clamp(value, 0, options.Count - 1) : value;
-				if (n == v) return;
-				v = n;
-				onValueChanged.Invoke(n);
-			}
-		}
+		public int value { get; set; }
 	}
 }

@@ -33,15 +33,14 @@ namespace UnityEngine.EventSystems
 	public class UIBehaviour : MonoBehaviour { }
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current => Stubs.Engine.Objects.Where(g => g.live && g.activeInHierarchy)
-			.Select(g => g.GetComponents<EventSystem>().FirstOrDefault(e => e.enabled)).FirstOrDefault(e => e is not null);
+		public static EventSystem current => Stubs.Engine.Live.Where(g => g.activeInHierarchy)
+			.SelectMany(g => g.GetComponents<EventSystem>()).FirstOrDefault(e => e.enabled);
 
 		// Nothing is drawn, so the pointer is never over a UI element.
 		public bool IsPointerOverGameObject() => false;
 	}
 
-	public abstract class AbstractEventData { }
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
 	}
@@ -53,28 +52,23 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerDrag { get; set; }
 	}
 
-	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+	public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler { void OnDrop(PointerEventData eventData); }
 
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+	public enum EventTriggerType { PointerDown, PointerUp }
 
 	public class EventTrigger : MonoBehaviour
 	{
 		[Serializable]
-		public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
-
-		[Serializable]
 		public class Entry
 		{
-			public EventTriggerType eventID = EventTriggerType.PointerClick;
-			public TriggerEvent callback = new TriggerEvent();
+			public EventTriggerType eventID;
+			public Events.UnityEvent<BaseEventData> callback = new Events.UnityEvent<BaseEventData>();
 		}
 
-		List<Entry> entries = new List<Entry>();
-		public List<Entry> triggers { get => entries; set => entries = value; }
+		public List<Entry> triggers { get; set; } = new List<Entry>();
 	}
 }

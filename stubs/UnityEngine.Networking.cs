@@ -8,7 +8,7 @@ namespace UnityEngine.Networking
 {
 	public class UnityWebRequest : IDisposable
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+		public enum Result { InProgress, Success, ConnectionError, DataProcessingError }
 
 		readonly string uri;
 		readonly AudioType audioType;
@@ -24,7 +24,7 @@ namespace UnityEngine.Networking
 		public string error { get; private set; }
 		public bool isNetworkError => result == Result.ConnectionError;
 
-		public UnityWebRequestAsyncOperation SendWebRequest()
+		public AsyncOperation SendWebRequest()
 		{
 			string path = uri.StartsWith("file://") ? uri.Substring(7) : uri;
 			if (!File.Exists(path))
@@ -45,7 +45,7 @@ namespace UnityEngine.Networking
 					error = e.Message;
 				}
 			}
-			var op = new UnityWebRequestAsyncOperation();
+			var op = new AsyncOperation();
 			op.Finish();
 			return op;
 		}
@@ -87,8 +87,6 @@ namespace UnityEngine.Networking
 
 		public void Dispose() { }
 	}
-
-	public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
 	public static class UnityWebRequestMultimedia
 	{

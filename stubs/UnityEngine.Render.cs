@@ -11,15 +11,13 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public Color backgroundColor { get; set; }
-		public static Camera main => Engine.Objects.Where(g => g.live && g.tag == "MainCamera" && g.activeInHierarchy)
-			.Select(g => g.GetComponents<Camera>().FirstOrDefault(c => c.enabled)).FirstOrDefault(c => c is not null);
+		public static Camera main => Engine.Live.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
+			.SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
 
-		public float fieldOfView { get; set; } = 60f;
-
-		// A perspective projection (fieldOfView vertical, in degrees): the world point through that pixel at depth position.z.
+		// A perspective projection (60 degrees high): the world point through that pixel at depth position.z.
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			float unit = MathF.Tan(fieldOfView * MathF.PI / 360f) / (Screen.height / 2f);
+			float unit = MathF.Tan(MathF.PI / 6f) / (Screen.height / 2f);
 			return transform.position + transform.rotation * new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, 1f) * position.z;
 		}
 
@@ -52,17 +50,16 @@ namespace UnityEngine
 		Material[] mats;
 		public Material material
 		{
-			get { mats ??= new[] { Blank() }; return mats[0]; }
+			get { mats ??= new[] { new Material() }; return mats[0]; }
 			set { mats ??= new Material[1]; mats[0] = value; }
 		}
 		public Material[] materials
 		{
-			get { mats ??= new[] { Blank() }; return (Material[])mats.Clone(); }
+			get { mats ??= new[] { new Material() }; return (Material[])mats.Clone(); }
 			set => mats = (Material[])value.Clone();
 		}
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		static Material Blank() => new Material();
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -225,8 +222,7 @@ namespace UnityEngine
 		public struct VelocityOverLifetimeModule { }
 	}
 
-	public class Motion : Object { }
-	public sealed class AnimationClip : Motion { }
+	public sealed class AnimationClip : Object { }
 	public class RuntimeAnimatorController : Object { }
 
 	public class Animator : Behaviour

@@ -14,8 +14,7 @@ namespace UnityEngine
 
 	public static class AudioSettings
 	{
-		internal static double dsp;
-		public static double dspTime => dsp;
+		public static double dspTime => Engine.clock;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public float panStereo { get; set; }
 		public float pitch { get; set; } = 1f;
 		public float volume { get; set; } = 1f;
-		public bool isPlaying => playing.Contains(this) && !paused && scheduledAt < 0;
 
 		public float time
 		{
@@ -70,8 +68,8 @@ namespace UnityEngine
 			float step = Engine.FrameSeconds;
 			if (scheduledAt >= 0)
 			{
-				if (AudioSettings.dsp < scheduledAt) return;
-				step = (float)(AudioSettings.dsp - scheduledAt);
+				if (Engine.clock < scheduledAt) return;
+				step = (float)(Engine.clock - scheduledAt);
 				scheduledAt = -1;
 			}
 			timeValue += step * pitch;

@@ -54,7 +54,6 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelfValue = true;
 		// inert: stands for a prefab or asset (no messages); autoAdd: GetComponent adds what is missing.
 		internal bool inert, autoAdd, dontDestroy;
 		internal int depth;
@@ -75,17 +74,16 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject gameObject => this;
 		public Transform transform => (Transform)components[0];
-		public bool activeSelf => activeSelfValue;
-		public bool activeInHierarchy => activeSelfValue && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeSelf { get; internal set; } = true;
+		public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 		internal bool live => !inert && !destroyed;
 
 		public void SetActive(bool value)
 		{
-			if (value == activeSelfValue) return;
+			if (value == activeSelf) return;
 			bool before = activeInHierarchy;
-			activeSelfValue = value;
+			activeSelf = value;
 			if (before != activeInHierarchy) Engine.ActiveChanged(this, !before);
 		}
 
@@ -168,9 +166,7 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -180,46 +176,30 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
+	public class AsyncOperation
 	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		bool done;
 		Action<AsyncOperation> handlers;
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public bool isDone => done;
+		public bool isDone { get; private set; }
 
 		public event Action<AsyncOperation> completed
 		{
-			add { if (done) value(this); else handlers += value; }
+			add { if (isDone) value(this); else handlers += value; }
 			remove { handlers -= value; }
 		}
 
 		internal void Finish()
 		{
-			if (done) return;
+			if (isDone) return;
 			progress = 1f;
-			done = true;
+			isDone = true;
 			handlers?.Invoke(this);
 		}
 	}
@@ -228,30 +208,27 @@ namespace UnityEngine
 	{
 		Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();
-		Vector3 localPositionValue;
-		Quaternion localRotationValue = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-
-		public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
-		public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
 
 		public Transform parent { get => parentValue; set => SetParent(value, true); }
 		internal Transform root => parentValue is null ? this : parentValue.root;
 
 		public Vector3 position
 		{
-			get => parentValue is null ? localPositionValue : parentValue.TransformPoint(localPositionValue);
-			set => localPositionValue = parentValue is null ? value : parentValue.InverseTransformPoint(value);
+			get => parentValue is null ? localPosition : parentValue.TransformPoint(localPosition);
+			set => localPosition = parentValue is null ? value : parentValue.InverseTransformPoint(value);
 		}
 
 		public Quaternion rotation
 		{
-			get => parentValue is null ? localRotationValue : parentValue.rotation * localRotationValue;
-			set => localRotationValue = parentValue is null ? value : Quaternion.Inverse(parentValue.rotation) * value;
+			get => parentValue is null ? localRotation : parentValue.rotation * localRotation;
+			set => localRotation = parentValue is null ? value : Quaternion.Inverse(parentValue.rotation) * value;
 		}
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotationValue.eulerAngles; set => localRotationValue = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
 		internal Vector3 lossyScale => parentValue is null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
 
@@ -312,7 +289,7 @@ namespace UnityEngine
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) =>
-			localRotationValue = localRotationValue * Quaternion.Euler(xAngle, yAngle, zAngle);
+			localRotation *= Quaternion.Euler(xAngle, yAngle, zAngle);
 
 		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, new Vector3(0, 1, 0));
 
@@ -378,27 +355,22 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
-		public static void LogError(object message) => Engine.Log("Error: " + (message?.ToString() ?? "Null"));
+		public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
+		public static void LogError(object message) => Console.WriteLine("Error: " + (message?.ToString() ?? "Null"));
 	}
 
 	public static class Time
 	{
-		internal static float timeValue, unscaledTime;
-		internal static int frameCountValue;
-		public static float time => timeValue;
-		public static float timeScale { get; set; } = 1f;
-		public static float deltaTime => Engine.FrameSeconds * timeScale;
+		public static float time => (float)Engine.clock;
+		public static float deltaTime => Engine.FrameSeconds;
 		public static float unscaledDeltaTime => Engine.FrameSeconds;
-		public static float realtimeSinceStartup => unscaledTime;
-		public static int frameCount => frameCountValue;
+		public static float realtimeSinceStartup => time;
 	}
 
 	public static class Application
 	{
 		public static int targetFrameRate { get; set; } = -1;
 		public static string dataPath => Engine.DataPath;
-		public static string persistentDataPath => Engine.DataPath;
 		public static string version => "1.0";
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
@@ -416,7 +388,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Confined }
 
 	public static class Cursor
 	{
@@ -432,16 +404,15 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static Vector3 mouse;
-		public static Vector3 mousePosition => mouse;
+		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 		public static bool anyKeyDown => down.Count > 0;
-		public static float GetAxis(string axisName) => Engine.Axes.TryGetValue(axisName, out float v) ? v : 0f;
+		// No wheel or stick: every axis rests at 0.
+		public static float GetAxis(string axisName) => 0f;
 	}
 
 	// Unity's key numbers, so saved key settings read the same.

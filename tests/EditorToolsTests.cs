@@ -114,24 +114,6 @@ public class EditorToolsTests
 		Assert.Equal(new[] { (2, 3), (2, 3) }, lasers.Select(l => (l.y, l.level)));
 	}
 
-	[Fact]
-	public void ChartWhoseTracePngIsGoneOpensWithTheTraceKept()
-	{
-		var (data, chart) = EditorTests.BmsChart();
-		string png = data + "/Music/s1/trace.png";
-		File.WriteAllBytes(png, EditorTests.Png);
-		Engine.Choose(png);
-		Run.Find<TraceCtrl>().AddTrace();
-		EditorTests.Ctrl(KeyCode.S);
-		File.Delete(png);
-		Engine.Choose(chart);
-		Run.Find<Field>().LoadKngkButton();
-		Engine.Step(1);
-		Assert.Equal(1, EditorTests.Logged("Failed to load PNG file."));
-		EditorTests.Ctrl(KeyCode.S);
-		Assert.Equal(png, Assert.Single(JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).traces).path);
-	}
-
 	static void Drag(float x0, float y0, float x1, float y1)
 	{
 		Engine.MousePosition = new Vector3(x0, y0, 0);

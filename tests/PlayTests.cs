@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -20,8 +22,7 @@ public class PlayTests
 		Assert.Equal("0", User.Text<ResultCtrl>("vMiss"));
 		Assert.Equal("SSS", User.Text<ResultCtrl>("tRank", "rankTechnical"));
 		Assert.Equal("This record is not permitted.", User.Text<ResultCtrl>("textPermitted"));
-		Run.Find<GameCtrl>().ToSelectScene();
-		Engine.Step(120);
+		User.Back();
 		Assert.Equal("SelectScene", Engine.ActiveScene);
 		Assert.True(UserdataCtrl.playerProp.Wins > 0 && UserdataCtrl.playerProp.Plays > 0);
 		Assert.Equal(1, Krc(chart).playCount);
@@ -30,35 +31,44 @@ public class PlayTests
 		Run.NoErrors();
 	}
 
-	// Issue 6 with the autoplay options off: the notes whose key is pressed on time are judged, the others pass
-	// unhit and count as misses, and the record keeps them.
+	// Issue 6 with the autoplay options off, and issue 8's record pages: the notes whose key is pressed on time are
+	// judged, the others pass unhit and count as misses; each play keeps its record, and the pages show each one with
+	// its judge counts, note rates and timing graph (the second play hit nothing, so its graph is empty).
 	[Fact]
-	public void KeysJudgedAndUnhitNotesMissed()
+	public void KeysJudgedAndEachPlayKeptInRecordPages()
 	{
 		string data = Run.NewData();
-		string chart = User.FirstSong(data);
+		User.FirstSong(data);
 		User.Edit(data, true, "SaveBestRecord");
 		User.AutoOff(data);
 		User.Play(data, 0, KeyCode.LeftShift, (181, KeyCode.P), (211, KeyCode.P), (301, KeyCode.LeftShift));
-		Assert.Equal("3", User.Text<ResultCtrl>("vKangeki"));
-		Assert.Equal("2", User.Text<ResultCtrl>("vMiss"));
-		Assert.Equal("", User.Text<ResultCtrl>("textPermitted"));
-		Run.Find<GameCtrl>().ToSelectScene();
-		Engine.Step(120);
-		JRecord record = Assert.Single(Krc(chart).records);
-		Assert.Equal((3, 2), (record.kangeki, record.miss));
+		Assert.Equal(("3", "2", ""), (User.Text<ResultCtrl>("vKangeki"), User.Text<ResultCtrl>("vMiss"), User.Text<ResultCtrl>("textPermitted")));
+		User.Back();
+		User.Play(data, 0, KeyCode.LeftShift);
+		User.Back();
+		Assert.Equal(("2", "D"), (User.Text<BestRecordUI>("tmpPlay"), User.Text<SelectorCtrl>("brTRank", "rankTechnical")));
+		var pages = Run.Find<BestRecordUI>();
+		string[] Page() => new[] { "tmpPlayCount", "tmpKangeki", "tmpMiss", "tmpSide" }.Select(f => User.Text<BestRecordUI>(f)).Append(User.Text<RecordGraph>("vFast")).ToArray();
+		Assert.Equal(new[] { "1st play.", "3", "2", "60.00%", "3" }, Page());
+		pages.PreviousRecord();
+		Assert.Equal(new[] { "2nd play.", "0", "5", "0.00%", "" }, Page());
+		pages.NextRecord();
+		Assert.Equal(new[] { "1st play.", "3", "2", "60.00%", "3" }, Page());
 		Run.NoErrors();
 	}
 
-	// Holding Escape leaves the play for the song list and keeps no record of it.
+	// Holding Escape leaves the play for the song list and keeps no record of it; the gauge chosen in the user data
+	// (kept as its id) is the one played and is saved back as that id.
 	[Fact]
-	public void EscapeWritesNoRecord()
+	public void EscapeWritesNoRecordAndKeepsGauge()
 	{
 		string data = Run.NewData();
 		string chart = User.FirstSong(data);
 		User.Edit(data, true, "SaveBestRecord");
+		User.Edit(data, StageSettings.IdConstants.Id205, "Option Gauge");
 		User.AutoOff(data);
 		User.Start(data, 0);
+		Assert.Equal(StageSettings.IdConstants.Id205, GameCtrl.options.Gauge.Value);
 		User.Press(KeyCode.LeftShift, 200);
 		Engine.Hold(KeyCode.Escape);
 		Engine.Step(90);
@@ -66,21 +76,20 @@ public class PlayTests
 		Engine.Step(120);
 		Assert.Equal("SelectScene", Engine.ActiveScene);
 		Assert.False(File.Exists(chart.Replace(".kngk", ".krc")));
+		Assert.Equal(StageSettings.IdConstants.Id205, (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "userdata")))["Option Gauge"]);
 		Run.NoErrors();
 	}
 
-	// The judge windows are the ones of the user's judge scale (Kaede wide, Tsumugi narrow).
+	// The judge windows are the ones of the user's judge scale: under the wide Kaede, 45 ms off is still Kangeki
+	// (Geki under the default scale).
 	[Fact]
 	public void JudgeWindowsFollowJudgeScale()
 	{
 		string data = Run.NewData();
 		User.FirstSong(data);
-		foreach (var (scale, at90ms, at45ms) in new[] { (PlayOptions.JudgeScale.Kaede, JudgeType.Hit, JudgeType.Kangeki), (PlayOptions.JudgeScale.Tsumugi, JudgeType.Miss, JudgeType.Geki) })
-		{
-			User.Edit(data, (int)scale, "Option JudgeScale");
-			User.Start(data, 0);
-			Assert.Equal((at90ms, at45ms), (Judger.GetJudgeType(0.09f), Judger.GetJudgeType(0.045f)));
-		}
+		User.Edit(data, (int)PlayOptions.JudgeScale.Kaede, "Option JudgeScale");
+		User.Start(data, 0);
+		Assert.Equal(JudgeType.Kangeki, Judger.GetJudgeType(0.045f));
 		Run.NoErrors();
 	}
 

@@ -1,5 +1,3 @@
-using System.IO;
-using Newtonsoft.Json.Linq;
 using Stubs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,23 +39,6 @@ public class SettingsTests
 		Run.Start(data);
 		Assert.Equal((int)Setting.FrameRateMode.FPS90, ((Dropdown)User.Get(Run.Find<Setting>(), "ddVsync")).value);
 		Assert.Equal(90, Application.targetFrameRate);
-		Run.NoErrors();
-	}
-
-	// The gauge is kept in the user data as its id and loaded through its index: the one chosen is the one played
-	// and saved back.
-	[Fact]
-	public void GaugeIdLoadsBackAsSameGauge()
-	{
-		string data = Run.NewData();
-		User.FirstSong(data);
-		User.Edit(data, StageSettings.IdConstants.Id205, "Option Gauge");
-		User.Start(data, 0);
-		Assert.Equal(StageSettings.IdConstants.Id205, GameCtrl.options.Gauge.Value);
-		User.Press(KeyCode.Space, 30);
-		Engine.Hold(KeyCode.Escape);
-		Engine.Step(90);
-		Assert.Equal(StageSettings.IdConstants.Id205, (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "userdata")))["Option Gauge"]);
 		Run.NoErrors();
 	}
 }

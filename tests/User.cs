@@ -107,6 +107,13 @@ static class User
 		Engine.Step(1400 - now);
 	}
 
+	// The result screen's back button: to the song list.
+	public static void Back()
+	{
+		Run.Find<GameCtrl>().ToSelectScene();
+		Engine.Step(120);
+	}
+
 	// The text a field of the scene's T shows, following the path of fields (e.g. a rank panel's text).
 	public static string Text<T>(params string[] path) where T : Component
 	{
