@@ -106,7 +106,7 @@ public class BestRecordUI : MonoBehaviour
 
     public void PreviousRecord()
     {
-        // Index 0 is the record shown first, so "previous" walks toward higher indices. The
+        // Page 0, the newest play, is shown first, so "previous" walks toward older plays. The
         // null-conditional makes the comparison false when bestRecord or records is null, so
         // nothing is written and only the log fires.
         if (current + 1 < bestRecord?.records?.Length)
@@ -214,11 +214,11 @@ public class BestRecordUI : MonoBehaviour
 
     /// <summary>
     /// index must be within bestRecord.records; the paging methods keep current in [0,
-    /// records.Length - 1].
+    /// records.Length - 1]. Page 0 is the newest play: CreateRecord appends each play last.
     /// </summary>
     public void WriteRecord(int index)
     {
-        JRecord record = bestRecord.records[index];
+        JRecord record = bestRecord.records[bestRecord.records.Length - 1 - index];
 
         // Ordinal suffix from playCount: 11, 12 and 13 take "th" because the tens digit is 1 (e.g.
         // 112 % 100 / 10 == 1 gives "112th"); otherwise the last digit picks "st", "nd" or "rd",

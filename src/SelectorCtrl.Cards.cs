@@ -23,19 +23,25 @@ public partial class SelectorCtrl
         cards.Clear();
         foreach (string path in Directory.GetFiles(KANGEKI.cardDirectory, "*.ini"))
         {
-            Dictionary<string, string> ini = File.ReadAllLines(path).Select(l => l.Split('=', 2)).Where(kv => kv.Length == 2).ToDictionary(kv => kv[0], kv => kv[1]);
-            CardData card = new(ini["name"], KANGEKI.PInt(ini["atk"]), KANGEKI.PInt(ini["attribute"]), KANGEKI.PInt(ini["type"]));
-            card.rarity = ini["rarity"];
-            card.skillMain = KANGEKI.PInt(ini["skillMain"]);
-            card.skillMainValue = KANGEKI.PInt(ini["skillMainValue"]);
-            card.skillSub = KANGEKI.PInt(ini["skillSub"]);
-            card.skillSubValue = KANGEKI.PInt(ini["skillSubValue"]);
-            card.jewelBonus = KANGEKI.PInt(ini["jewelBonus"]);
-            card.texturePath = ini["texture"];
+            CardData card;
+            // A card file that can't be read is reported and left out; the values of one that can are
+            // brought into range as the card editor's are.
+            try
+            {
+                Dictionary<string, string> ini = File.ReadAllLines(path).Select(l => l.Split('=', 2)).Where(kv => kv.Length == 2).ToDictionary(kv => kv[0], kv => kv[1]);
+                card = new(ini["name"], KANGEKI.PInt(ini["atk"]), KANGEKI.PInt(ini["attribute"]), KANGEKI.PInt(ini["type"]));
+                card.rarity = ini["rarity"];
+                card.skillMain = KANGEKI.PInt(ini["skillMain"]);
+                card.skillMainValue = KANGEKI.PInt(ini["skillMainValue"]);
+                card.skillSub = KANGEKI.PInt(ini["skillSub"]);
+                card.skillSubValue = KANGEKI.PInt(ini["skillSubValue"]);
+                card.jewelBonus = KANGEKI.PInt(ini["jewelBonus"]);
+                card.texturePath = ini["texture"];
+            }
+            catch (System.Exception e) { ErrorLog(path + ": " + e.Message); continue; }
             card.iniDirectory = KANGEKI.cardDirectory;
             card.iniPath = path;
-            card.SetSkillTitle();
-            card.SetDescription();
+            card.Validate();
             SetCardFace(card);
             cards.Add(card);
 

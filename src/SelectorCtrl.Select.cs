@@ -33,6 +33,7 @@ public partial class SelectorCtrl
         UpdateMusicList();
         UpdateCards();
         LoadDeck();
+        ShowStatistics();
         ApplyLocale();
     }
 
@@ -57,7 +58,9 @@ public partial class SelectorCtrl
         for (int i = 0; i < chartPaths.Length; i++)
         {
             loader = new KNGKLoader();
-            loader.LoadOnlyItems(chartPaths[i], playOptions);
+            // A chart that can't be read is reported and left out of the list.
+            try { loader.LoadOnlyItems(chartPaths[i], playOptions); }
+            catch (System.Exception e) { ErrorLog(chartPaths[i] + ": " + e.Message); continue; }
 
             GameObject content = Instantiate(musicList);
             content.transform.parent = musicListContent.transform;
@@ -72,13 +75,15 @@ public partial class SelectorCtrl
             prop.minBpm = loader.bpmJusticeChanges.Min(b => b.Bpm);
             prop.maxBpm = loader.bpmJusticeChanges.Max(b => b.Bpm);
             prop.jacket = samples.GetJacket();
-            // The record is written by GameCtrl.SaveJSON under the same name.
+            SetDetails(prop, loader);
+            // The record is written by GameCtrl.SaveJSON under the same name; one that can't be read is left out.
             string recordPath = chartPaths[i].Replace(".kngk", ".krc");
-            if (File.Exists(recordPath)) prop.bestRecord = JsonUtility.FromJson<BestRecord>(File.ReadAllText(recordPath));
+            try { if (File.Exists(recordPath)) prop.bestRecord = JsonUtility.FromJson<BestRecord>(File.ReadAllText(recordPath)); }
+            catch (System.Exception e) { ErrorLog(recordPath + ": " + e.Message); }
+            int index = musicProps.Count;
             musicProps.Add(prop);
 
             content.GetComponentInChildren<TextMeshProUGUI>().text = prop.title;
-            int index = i;
             content.GetComponent<Button>().onClick.AddListener(() => SelectMusic(index));
         }
         if (musicProps.Any()) SelectMusic(currentIndex);
@@ -101,11 +106,13 @@ public partial class SelectorCtrl
         textLevelPlus.text = prop.level.EndsWith("+") ? "+" : "";
         textMinBpm.text = prop.minBpm == prop.maxBpm ? prop.minBpm.ToString("0") : prop.minBpm.ToString("0") + "-" + prop.maxBpm.ToString("0");
         jacketBodyAlpha.texture = prop.jacket;
+        ShowDetails(prop);
 
         BestRecord record = prop.bestRecord;
         bestRecordUI.bestRecord = record;
         bestRecordUI.tmpTitle.text = prop.title;
         frontBestRecordCover.SetActive(record == null);
+        WriteFrontRecord(record);
         if (record == null)
         {
             bestRecordUI.WriteBestRecordNull();
@@ -123,7 +130,7 @@ public partial class SelectorCtrl
                 record.TrophyRecord(StageSettings.IdConstants.Id220) > 0, record.TrophyRecord(StageSettings.IdConstants.Id300) > 0,
                 record.TrophyRecord(StageSettings.IdConstants.Id301) > 0, record.TrophyRecord(StageSettings.IdConstants.Id302) > 0);
         }
-        // The record pages start at the first play; a chart played only with help has none.
+        // The record pages start at the newest play; a chart played only with help has none.
         if (record?.records?.Length > 0)
             bestRecordUI.WriteRecord(0);
         else
@@ -135,9 +142,10 @@ public partial class SelectorCtrl
     /// </summary>
     public void StartGame()
     {
+        if (!musicProps.Any()) return;
         MusicProp prop = musicProps[currentIndex];
         GameCtrl.options = playOptions;
-        GameCtrl.beatmap = new Chart(chartPaths[currentIndex], playOptions);
+        GameCtrl.beatmap = new Chart(chartPaths[prop.index], playOptions);
         GameCtrl.bestRecord = prop.bestRecord;
         GameCtrl.jacketTexture = prop.jacket;
         GameCtrl.textureBoss = samples.GetRival();
@@ -188,6 +196,7 @@ public partial class SelectorCtrl
     {
         errorPanel.SetActive(true);
         errorLog.text = message;
+        errorLog2.text += message + "\n";
     }
 
     public void PlaySEApply()

@@ -93,18 +93,6 @@ public class UserdataCtrl : MonoBehaviour {
 		return -1;
 	}
 
-	/// <summary>
-	/// Stores the play time counted so far in this scene, fraction dropped, so a save right after
-	/// holds all of it.
-	/// </summary>
-	public void AddAllPlayTime()
-	{
-		totalPlaySecond = Mathf.FloorToInt(playTime);
-		if (nowSceneName == "SelectScene") playerProp.Visits = totalPlaySecond;
-		else if (nowSceneName == "GameScene") playerProp.Badges = totalPlaySecond;
-		else if (nowSceneName == "EditScene") playerProp.Gifts = totalPlaySecond;
-	}
-
 	// プレイトラック数の加算
 	public void AddPlayTrack(int value = 1)
 	{

@@ -33,7 +33,8 @@ public class PlayTests
 
 	// Issue 6 with the autoplay options off, and issue 8's record pages: the notes whose key is pressed on time are
 	// judged, the others pass unhit and count as misses; each play keeps its record, and the pages show each one with
-	// its judge counts, note rates and timing graph (the second play hit nothing, so its graph is empty).
+	// its judge counts, note rates and timing graph (the second play hit nothing, so its graph is empty); the pages
+	// open on the newest play and Previous goes to the older one (issue 11).
 	[Fact]
 	public void KeysJudgedAndEachPlayKeptInRecordPages()
 	{
@@ -49,11 +50,11 @@ public class PlayTests
 		Assert.Equal(("2", "D"), (User.Text<BestRecordUI>("tmpPlay"), User.Text<SelectorCtrl>("brTRank", "rankTechnical")));
 		var pages = Run.Find<BestRecordUI>();
 		string[] Page() => new[] { "tmpPlayCount", "tmpKangeki", "tmpMiss", "tmpSide" }.Select(f => User.Text<BestRecordUI>(f)).Append(User.Text<RecordGraph>("vFast")).ToArray();
-		Assert.Equal(new[] { "1st play.", "3", "2", "60.00%", "3" }, Page());
-		pages.PreviousRecord();
 		Assert.Equal(new[] { "2nd play.", "0", "5", "0.00%", "" }, Page());
-		pages.NextRecord();
+		pages.PreviousRecord();
 		Assert.Equal(new[] { "1st play.", "3", "2", "60.00%", "3" }, Page());
+		pages.NextRecord();
+		Assert.Equal(new[] { "2nd play.", "0", "5", "0.00%", "" }, Page());
 		Run.NoErrors();
 	}
 

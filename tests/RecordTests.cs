@@ -31,19 +31,30 @@ public class RecordTests
 		Run.NoErrors();
 	}
 
-	// The best record's P-rate and overdrive are kept x100 and shown as percents.
+	// The best record's P-rate and overdrive are kept x100 and shown as percents, on the record page and on the front
+	// panel (issue 11), which shows the chosen chart's best with its play count and date, and "-" for a chart with none.
 	[Fact]
-	public void BestRecordShownAtItsScale()
+	public void BestRecordShownAtItsScaleAndOnFrontPanel()
 	{
 		string data = Run.NewData();
 		string chart = User.FirstSong(data);
+		User.Chart(data, "second", "Second Song", new[] { 240 }, new int[0]);
 		var best = new BestRecord();
 		best.CreateBestRecord();
+		best.tScore = 987654;
+		best.bScore = 1234;
 		best.pScoreRate = 9550;
 		best.OverdriveScore = 12345;
+		best.playCount = 3;
+		best.playDate = "2024-05-06 07:08:09";
 		File.WriteAllText(Krc(chart), JsonUtility.ToJson(best));
 		Run.Start(data);
 		Assert.Equal(("95.50%", "123.45%"), (User.Text<BestRecordUI>("rcPRate", "tmpValue"), User.Text<BestRecordUI>("rcOD", "tmpValue")));
+		string[] Front() => new[] { "rcTScore", "rcBScore", "rcPRate", "rcOD" }.Select(f => User.Text<SelectorCtrl>(f, "tmpValue"))
+			.Append(User.Text<SelectorCtrl>("brPlay")).Append(User.Text<SelectorCtrl>("brDate")).ToArray();
+		Assert.Equal(new[] { "987,654", "1,234", "95.50%", "123.45%", "3", "2024-05-06 07:08:09" }, Front());
+		Run.Find<SelectorCtrl>().SelectMusic(1);
+		Assert.Equal(new[] { "-", "-", "-", "-", "-", "-" }, Front());
 		Run.NoErrors();
 	}
 }
