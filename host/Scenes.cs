@@ -65,6 +65,16 @@ public static class Scenes
 		Engine.Set(selector, "deckingCards", Enumerable.Range(0, 3).Select(i => Root<DeckingCard>("DeckingCard" + i)).ToArray());
 		Engine.Set(selector, "musicList", Engine.Prefab("MusicItem", typeof(MusicProp), typeof(Button), typeof(TMPro.TextMeshProUGUI)));
 		Engine.Set(selector, "cardList", Prefab<CardListCtrl>("CardItem"));
+		// The play options' dropdowns whose labels the code reads, and the clips panel's cue toggles, named by their cue.
+		Engine.Set(selector, "gaugeDD", Options("gaugeDD", "Default", "HARD", "EX HARD", "HAZARD", "EX HAZARD", "FLARE I", "FLARE V", "FLARE IX",
+			"FLARE EX", "EMBLEM", "ABSOLUTE", "CATASTROPHE", "QUARTER"));
+		Engine.Set(selector, "pitchDD", Options("pitchDD", "50%", "75%", "100%", "125%", "150%"));
+		Engine.Set(selector, "clipTempleteDD", Options("clipTempleteDD", "Default", "Normal", "Clap"));
+		var cues = new GameObject("clipToggleParent");
+		foreach (string cue in new[] { "Macaron", "MacaronGeki", "MacaronEX", "Hold", "HoldEnd", "Left", "LeftEX", "Right", "RightEX", "FlickLeft",
+			"FlickRight", "Pudding", "Dodge", "Graze", "Damage", "Laser", "Tick" })
+			Root<ChooseClipToggle>(cue).transform.parent = cues.transform;
+		Engine.Set(selector, "clipToggleParent", cues);
 		// The card editor's dropdowns: the labels are what CardEditor reads back.
 		var editor = Root<CardEditor>();
 		string[] attack = { "アタック", "ボスアタック", "先制アタック", "追撃アタック", "トラストアタック", "グレイズアタック", "背水アタック", "スラッシュ" };

@@ -138,7 +138,14 @@ public class MusicProp : MonoBehaviour
 		this.events = events;
 		this.audioOffset = audioOffset;
 		this.audioLength = audioLength;
+		SetIntLevel();
+	}
 
+	/// <summary>
+	/// Derives intLevel from level; the song list calls it again when it sets a chart's level.
+	/// </summary>
+	public void SetIntLevel()
+	{
 		// Only a trailing "+" marks a plus level, but Replace below strips every "+". For example,
 		// "1+2" parses as 12 and gives 120 with no +5. A null level throws NullReferenceException
 		// here.

@@ -31,6 +31,7 @@ public partial class SelectorCtrl
         GameCtrl.texturePlayer = samples.GetProfile();
         playerCard.Init(GameCtrl.texturePlayer);
         UpdateMusicList();
+        InitOptions();
         UpdateCards();
         LoadDeck();
         ApplyLocale();
@@ -69,6 +70,7 @@ public partial class SelectorCtrl
             prop.designer = loader.headerData["DESIGNER"];
             prop.scoreName = loader.headerData["SUBTITLE"];
             prop.level = loader.headerData["PLAYLEVEL"];
+            prop.SetIntLevel();
             prop.minBpm = loader.bpmJusticeChanges.Min(b => b.Bpm);
             prop.maxBpm = loader.bpmJusticeChanges.Max(b => b.Bpm);
             prop.jacket = samples.GetJacket();
@@ -91,6 +93,8 @@ public partial class SelectorCtrl
     {
         currentIndex = index;
         MusicProp prop = musicProps[index];
+        AdjustHispeed();
+        PlayPreview(index);
         scrollTMPTitle.SetText(prop.title);
         scrollTMPArtist.SetText(prop.artist);
         scrollTMPGenre.SetText(prop.genre);
@@ -147,6 +151,7 @@ public partial class SelectorCtrl
         GameCtrl.textureRight = GameCtrl.cardProps[2].texture;
         GameCtrl.fromEditMode = false;
         GameCtrl.useOntroller = toggleUseOntroller.isOn;
+        previewSource.Stop();
         // GameScene reads the profile from disk again, so the play time of this scene is saved first.
         playerData.SavePlayerProp();
         sceneCtrl.LoadScene("GameScene");
@@ -154,6 +159,7 @@ public partial class SelectorCtrl
 
     public void OpenEditor()
     {
+        previewSource.Stop();
         playerData.SavePlayerProp();
         GameCtrl.cardProps = deckingCards.Select(d => d.cardProp).ToArray();
         sceneCtrl.LoadScene("EditScene");
