@@ -12,7 +12,7 @@
 //   pick NAME N             choose option N of the active dropdown on the object NAME
 //   drag FROM TO            drag the active object FROM and drop it on the active object TO
 //   choose PATH             the answer (under the data folder) of the next file dialog
-//   look                    print the text of every active text element and the choice of every dropdown
+//   look                    print the text of every active text element and the choice of every dropdown and toggle
 //   # ...                   a comment
 using System;
 using System.Collections.Generic;
@@ -134,15 +134,18 @@ static class Program
 		catch (TargetInvocationException e) { Engine.Report(e); }
 	}
 
-	// The screen, read: the text of every active text element.
+	// The screen, read: the text of every active text element, the choice of every dropdown and toggle, in the order
+	// of the hierarchy (a list in its order).
 	static void Look()
 	{
 		Console.WriteLine("--- look");
-		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
+		var objects = Engine.Objects.ToHashSet();
+		IEnumerable<GameObject> Tree(GameObject g) => new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)));
+		foreach (GameObject g in Engine.Objects.Where(g => g.transform.parent is null).SelectMany(Tree).Where(g => objects.Contains(g) && g.activeInHierarchy))
 			foreach (Component c in g.GetComponents<Component>())
 			{
 				string text = c is TMP_Text t ? t.text : c is TMP_InputField f ? f.text : c is TextMesh m ? m.text
-					: c is Dropdown d ? $"[{d.value}] " + (d.value < d.options.Count ? d.options[d.value].text : "") : null;
+					: c is Dropdown d ? $"[{d.value}] " + (d.value < d.options.Count ? d.options[d.value].text : "") : c is Toggle o ? (o.isOn ? "[x]" : "[ ]") : null;
 				if (!string.IsNullOrEmpty(text)) Console.WriteLine($"{g.name}: {text}");
 			}
 		Console.WriteLine("---");
