@@ -25,8 +25,6 @@ public partial class SelectorCtrl
         prop.events = chart.eventCount.ToString();
         prop.audioOffset = chart.audioOffset;
         prop.audioLength = Chart.ToSec(chart.maxBeat, chart.bpmJusticeChanges);
-        // As the constructor would: "12" is 120, "12+" is 125, text that is no number sorts last.
-        prop.intLevel = int.TryParse(prop.level.Replace("+", ""), out int level) ? level * 10 + (prop.level.EndsWith("+") ? 5 : 0) : 999999999;
     }
 
     /// <summary>
