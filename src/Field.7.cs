@@ -213,29 +213,28 @@ public partial class Field : MonoBehaviour
             {
                 points[i].Update(true);
 
-                // This sort by z is replaced right after by a sort on x for the stored list.
                 points = points.OrderBy(p => p.GetZ()).ToList();
                 if (side == "CENTER")
                 {
                     if (editUI.ModeFieldLeft())
                     {
-                        leftPoints = points.OrderBy(p => p.GetX()).ToList();
+                        leftPoints = points;
                         points = leftPoints;
                     }
                     else
                     {
-                        rightPoints = points.OrderBy(p => p.GetX()).ToList();
+                        rightPoints = points;
                         points = rightPoints;
                     }
                 }
                 else if (side == "LEFT")
                 {
-                    leftPoints = points.OrderBy(p => p.GetX()).ToList();
+                    leftPoints = points;
                     points = leftPoints;
                 }
                 else if (side == "RIGHT")
                 {
-                    rightPoints = points.OrderBy(p => p.GetX()).ToList();
+                    rightPoints = points;
                     points = rightPoints;
                 }
                 break;
