@@ -254,6 +254,8 @@ public partial class Field : MonoBehaviour{
         FixGround();
         InitField();
         InitRails();
+        barLines2.Clear();
+        pendingIndex = 0;
 
         // Clearing the path makes the next save a new file instead of overwriting the previous
         // chart.
