@@ -532,8 +532,8 @@ public partial class Field : MonoBehaviour
                 //現在の譜面の表示中オブジェクトから削除
                 editObjects.Remove(point);
             }
-            // Removing lasers from the lasers list is left to the caller.
             eLaser.AllDelete();
+            lasers.Remove(eLaser);
         }
         laserSelecting = false;
         selectLasers.Clear(); //laserリストは空に

@@ -664,7 +664,7 @@ public partial class Field : MonoBehaviour
 			}
 			else if (history.Rank == Edit.BelongsCodes.BelongsCode450)
 			{
-				if (lasers.Any(laser => laser.laserId == history.FirstId))
+				if (lasers.Any(laser => laser.laserId == history.SecondId))
 				{
 					EditLaser laser = DoLaser(history.FirstId, history.Rank, history.SecondId);
 					laser.OrderBy();
