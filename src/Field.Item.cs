@@ -150,7 +150,7 @@ public partial class Field : MonoBehaviour {
             {
                 foreach(var e in parent.extra)
                 {
-                    child.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                    child.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Value, e.Begin, e.Duration) { Ease = e.Ease });
                 }
             }
 
@@ -180,7 +180,7 @@ public partial class Field : MonoBehaviour {
                     {
                         foreach (var e in parent.extra)
                         {
-                            gchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                            gchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Value, e.Begin, e.Duration) { Ease = e.Ease });
                         }
                     }
                     tempItems.Add(gchild);
@@ -217,7 +217,7 @@ public partial class Field : MonoBehaviour {
                 {
                     foreach (var e in parent.extra)
                     {
-                        pchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Begin, e.Duration, e.Ease));
+                        pchild.extra.Add(new Edit.Item.ExtraParam(e.ParamType, e.Value, e.Begin, e.Duration) { Ease = e.Ease });
                     }
                 }
                 tempItems.Add(pchild);
@@ -426,17 +426,17 @@ public partial class Field : MonoBehaviour {
         }
         else if (editUI.ModePudding())
         {
-            // In Pudding mode, only items whose ctk lies in the Pudding..Clover code range are
-            // pasted. This relies on those codes being contiguous.
-            copiedItemsTemp = clipboardItems.Where(i => i.belongs >= Edit.BelongsCodes.BelongsPudding && i.belongs <= Edit.BelongsCodes.BelongsClover).ToList();
+            // In Pudding mode, only items that will be pasted with a ctk in the Pudding..Clover code
+            // range are pasted. This relies on those codes being contiguous.
+            copiedItemsTemp = clipboardItems.Where(i => ItemType2Belongs(i.type) >= Edit.BelongsCodes.BelongsPudding && ItemType2Belongs(i.type) <= Edit.BelongsCodes.BelongsClover).ToList();
         }
         else if (editUI.ModeFlick())
         {
-            copiedItemsTemp = clipboardItems.Where(i => i.belongs == Edit.BelongsCodes.BelongsCode410 || i.belongs == Edit.BelongsCodes.BelongsCode411).ToList();
+            copiedItemsTemp = clipboardItems.Where(i => ItemType2Belongs(i.type) == Edit.BelongsCodes.BelongsCode410 || ItemType2Belongs(i.type) == Edit.BelongsCodes.BelongsCode411).ToList();
         }
         else if (editUI.ModeTapioca())
         {
-            copiedItemsTemp = clipboardItems.Where(i => i.belongs == Edit.BelongsCodes.BelongsCode450).ToList();
+            copiedItemsTemp = clipboardItems.Where(i => ItemType2Belongs(i.type) >= Edit.BelongsCodes.BelongsDonut && ItemType2Belongs(i.type) <= Edit.BelongsCodes.BelongsBlossom).ToList();
         }
 
         if (copiedItemsTemp.Count == 0)
