@@ -168,8 +168,9 @@ public class ConsoleCtrl : MonoBehaviour
 
     public void EventApply()
     {
+        int before = editingEvent.speed;
         editingEvent.speed = conEventValue.value;
-        field.SetEventParams(editingEvent, editingEventIsNew);
+        field.SetEventParams(editingEvent, editingEventIsNew, before);
         EventClose();
     }
 

@@ -971,15 +971,19 @@ public partial class Field : MonoBehaviour
 
     /// <summary>
     /// Applies an event's value after the event console: a new event joins the chart with a
-    /// history step, an existing one is redrawn with its new value.
+    /// history step, an existing one gets a step from the value it had before and is redrawn.
     /// </summary>
-    public void SetEventParams(Edit.Event evt, bool isNew)
+    public void SetEventParams(Edit.Event evt, bool isNew, int before = 0)
     {
         if (isNew)
         {
             events.Add(evt);
             editObjects.Add(evt);
             AddHistory(evt.CreateHistory(EditCommand.Create));
+        }
+        else
+        {
+            AddHistory(evt.CreateHistory(EditCommand.AddSpeed, evt.speed - before));
         }
         evt.SetPosition();
         evt.SetValue(IsNoBar(evt));
