@@ -623,6 +623,7 @@ public abstract class EditObject
         AddStep(actions, EditCommand.AddHorming, horming - blank.horming);
         AddStep(actions, EditCommand.AddSize, size - blank.size);
         AddStep(actions, EditCommand.AddLevel, level - blank.level);
+        AddStep(actions, EditCommand.AddRotation, rotation - blank.rotation);
         AddStep(actions, EditCommand.AddChildren, children);
         AddStep(actions, EditCommand.AddChildZ, childZ);
         AddStep(actions, EditCommand.AddChildX, childX);
@@ -657,6 +658,7 @@ public abstract class EditObject
         if (line != blank.line) actions.Add(new EffectParams(EditCommand.ToggleLine, 0, 0f, line));
         if (ex != blank.ex) actions.Add(new EffectParams(EditCommand.ToggleEX, 0, 0f, ex));
         if (ignoreBpm != blank.ignoreBpm) actions.Add(new EffectParams(EditCommand.ToggleIgnoreBpm, 0, 0f, ignoreBpm));
+        if (ignoreSSpeed != blank.ignoreSSpeed) actions.Add(new EffectParams(EditCommand.ToggleIgnoreSSpeed, 0, 0f, ignoreSSpeed));
     }
     private static void AddStep(List<EffectParams> actions, EditCommand command, int value)
     {

@@ -638,6 +638,14 @@ public partial class Field : MonoBehaviour
                 editObjects.First(eo => eo.id == id).SetIgnoreBPM(!action.Loop);
                 return;
 
+            case EditCommand.AddRotation:
+                editObjects.First(eo => eo.id == id).AddRotation(-action.Level);
+                return;
+
+            case EditCommand.ToggleIgnoreSSpeed:
+                editObjects.First(eo => eo.id == id).SetIgnoreSSpeed(!action.Loop);
+                return;
+
             default:
                 return;
         }

@@ -23,10 +23,8 @@ public partial class Field : MonoBehaviour
 		case EditCommand.Slice:
 		case EditCommand.AddWidth:
 		case EditCommand.AddHeight:
-		case EditCommand.AddRotation:
 		case EditCommand.AddCurve:
 		case EditCommand.AddBelongs:
-		case EditCommand.ToggleIgnoreSSpeed:
 		case EditCommand.ColorChangeRed:
 		case EditCommand.ColorChangeGreen:
 		case EditCommand.ColorChangeBlue:
@@ -220,6 +218,12 @@ public partial class Field : MonoBehaviour
 			return;
 		case EditCommand.ToggleIgnoreBpm:
 			editObjects.First((EditObject a) => a.id == id).SetIgnoreBPM(action.Loop);
+			return;
+		case EditCommand.AddRotation:
+			editObjects.First((EditObject a) => a.id == id).AddRotation(action.Level);
+			return;
+		case EditCommand.ToggleIgnoreSSpeed:
+			editObjects.First((EditObject a) => a.id == id).SetIgnoreSSpeed(action.Loop);
 			return;
 		}
 	}
