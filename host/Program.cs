@@ -7,8 +7,9 @@
 //   mouse X Y               move the pointer (between `hold Mouse0` and `release Mouse0`: a drag)
 //   click N [X Y]           mouse button N (0 left, 1 right, 2 middle), at X Y: the pointer rests there a frame first
 //   click NAME              the onClick of the active Button on the object NAME
-//   call Type.Method [ARGS] what a button, slider, toggle or dropdown is wired to ("quoted" for spaces)
-//   type NAME "TEXT"        type TEXT into the active input field on the object NAME
+//   call Type.Method [ARGS] what a button, slider, toggle or dropdown is wired to ("quoted" for spaces); NAME.Method:
+//                           on the active object NAME (one row of a panel)
+//   type NAME "TEXT"        type TEXT into the active input field on the object NAME (PARENT/NAME: the one under PARENT)
 //   pick NAME N             choose option N of the active dropdown on the object NAME
 //   drag FROM TO            drag the active object FROM and drop it on the active object TO
 //   choose PATH             the answer (under the data folder) of the next file dialog
@@ -100,9 +101,9 @@ static class Program
 		else On<Button>(name).onClick.Invoke();
 	}
 
-	// The component T on the active object of that name.
+	// The component T on the active object of that name (PARENT/NAME: the one under the object PARENT).
 	static T On<T>(string name) where T : Component =>
-		Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>())
+		Engine.Objects.Where(g => (name.Contains('/') ? g.transform.parent?.name + "/" + g.name : g.name) == name && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>())
 			.FirstOrDefault() ?? throw new ArgumentException($"no active {typeof(T).Name} {name}");
 
 	// A drag and drop as the event system delivers it: drag and end-drag to the dragged object, drop to the target.
@@ -118,14 +119,17 @@ static class Program
 	static void Call(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
-		Type type = typeof(GameCtrl).Assembly.GetType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target);
+		// A type of the game, else the active object of that name (one row of a panel).
+		GameObject named = typeof(GameCtrl).Assembly.GetType(target.Substring(0, dot)) is null ? Engine.Objects.FirstOrDefault(g => g.name == target.Substring(0, dot) && g.activeInHierarchy) : null;
+		Type type = typeof(GameCtrl).Assembly.GetType(target.Substring(0, dot)) ?? named?.GetComponents<MonoBehaviour>()
+			.Select(c => c.GetType()).FirstOrDefault(t => t.GetMethod(target.Substring(dot + 1)) != null) ?? throw new ArgumentException("no type " + target);
 		MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
 			.FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length == args.Length)
 			?? throw new ArgumentException("no method " + target + " with " + args.Length + " argument(s)");
 		object self = null;
 		if (!m.IsStatic)
 		{
-			var all = Engine.Objects.SelectMany(g => g.GetComponents<Component>()).Where(c => type.IsInstanceOfType(c)).ToList();
+			var all = (named is null ? Engine.Objects : new[] { named }).SelectMany(g => g.GetComponents<Component>()).Where(c => type.IsInstanceOfType(c)).ToList();
 			self = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no " + type.Name + " in the scene");
 		}
 		object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
