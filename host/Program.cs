@@ -8,8 +8,9 @@
 //   click N [X Y]           mouse button N (0 left, 1 right, 2 middle), at X Y: the pointer rests there a frame first
 //   click NAME              the onClick of the active Button on the object NAME
 //   call Type.Method [ARGS] what a button, slider, toggle or dropdown is wired to ("quoted" for spaces)
-//   type NAME "TEXT"        type TEXT into the active input field on the object NAME
-//   pick NAME N             choose option N of the active dropdown on the object NAME
+//   type NAME "TEXT"        type TEXT into the active input field on the object NAME and leave it (its end of edit)
+//   pick NAME N             choose option N of the active dropdown (or TMP dropdown) on the object NAME
+//                           (NAME may be PARENT/NAME: the object NAME under the object PARENT)
 //   drag FROM TO            drag the active object FROM and drop it on the active object TO
 //   choose PATH             the answer (under the data folder) of the next file dialog
 //   look                    print the text of every active text element and the choice of every dropdown
@@ -67,8 +68,8 @@ static class Program
 			case "click": Click(w[1], w.Skip(2).ToArray()); break;
 			case "mouse": Engine.MousePosition = Point(w[1], w[2]); break;
 			case "call": Call(w[1], w.Skip(2).ToArray()); break;
-			case "type": On<TMP_InputField>(w[1]).text = w[2]; break;
-			case "pick": On<Dropdown>(w[1]).value = int.Parse(w[2]); break;
+			case "type": Type(On<TMP_InputField>(w[1]), w[2]); break;
+			case "pick": Pick(w[1], int.Parse(w[2])); break;
 			case "drag": Drag(On<Transform>(w[1]).gameObject, On<Transform>(w[2]).gameObject); break;
 			case "choose": Engine.Choose(Path.Combine(Engine.DataPath, w[1])); return;
 			case "look": Look(); return;
@@ -100,10 +101,29 @@ static class Program
 		else On<Button>(name).onClick.Invoke();
 	}
 
-	// The component T on the active object of that name.
-	static T On<T>(string name) where T : Component =>
-		Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>())
-			.FirstOrDefault() ?? throw new ArgumentException($"no active {typeof(T).Name} {name}");
+	// The components T on the active objects of that name (PARENT/NAME: those under the object PARENT).
+	static IEnumerable<T> All<T>(string path) where T : Component
+	{
+		string[] names = path.Split('/');
+		return Engine.Objects.Where(g => g.name == names[^1] && g.activeInHierarchy && (names.Length == 1 || g.transform.parent?.name == names[0]))
+			.SelectMany(g => g.GetComponents<T>());
+	}
+
+	static T On<T>(string path) where T : Component =>
+		All<T>(path).FirstOrDefault() ?? throw new ArgumentException($"no active {typeof(T).Name} {path}");
+
+	// Types the text and leaves the box, which ends its edit.
+	static void Type(TMP_InputField box, string text)
+	{
+		box.text = text;
+		box.onEndEdit.Invoke(text);
+	}
+
+	static void Pick(string path, int n)
+	{
+		if (All<TMP_Dropdown>(path).FirstOrDefault() is TMP_Dropdown tmp) tmp.value = n;
+		else On<Dropdown>(path).value = n;
+	}
 
 	// A drag and drop as the event system delivers it: drag and end-drag to the dragged object, drop to the target.
 	static void Drag(GameObject from, GameObject to)

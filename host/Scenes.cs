@@ -163,6 +163,25 @@ public static class Scenes
 			distance = 20;
 			Engine.Set(ui, con, c);
 		}
+		// A widget's value box, its end of edit (a person leaving the box) wired to the widget as the scene wires it.
+		TMPro.TMP_InputField Box(Component widget, UnityEngine.Events.UnityAction end)
+		{
+			var box = Part<TMPro.TMP_InputField>("input");
+			box.transform.SetParent(widget.transform, false);
+			box.onEndEdit.AddListener(text => end());
+			return box;
+		}
+		// The audio offset in seconds (a 4-beat first bar down to 24 BPM, as a BMS import sets it), its slider
+		// wired to it as well.
+		var offset = Part<ConconOffset>("conAudioOffset");
+		(offset.min, offset.max, offset.minLimit, offset.maxLimit) = (-10f, 10f, -10f, 10f);
+		offset.input = Box(offset, offset.TextEnd);
+		offset.slider = offset.gameObject.AddComponent<Slider>();
+		offset.slider.onValueChanged.AddListener(v => offset.SliderFloatChange());
+		Engine.Set(ui, "conAudioOffset", offset);
+		var eventValue = Part<Concon>("conEventValue");
+		eventValue.input = Box(eventValue, eventValue.TextEnd);
+		Engine.Set(console, "conEventValue", eventValue);
 		// EditSC's buttons, as the scene wires them (the keys press them).
 		void Wire(string button, UnityEngine.Events.UnityAction handler)
 		{

@@ -102,9 +102,10 @@ public class BmsChart
                     continue;
                 }
                 float beat = measureStart[o.measure] + measureBarLength[o.measure] * i / count;
-                if (o.channel == 0x03)
+                int hexBpm;
+                if (o.channel == 0x03 && int.TryParse(id, NumberStyles.HexNumber, null, out hexBpm))
                 {
-                    bpms.Add(new BpmChange(beat, int.Parse(id, NumberStyles.HexNumber), 1f));
+                    bpms.Add(new BpmChange(beat, hexBpm, 1f));
                 }
                 else if (o.channel == 0x08 && bpmTable.ContainsKey(id))
                 {

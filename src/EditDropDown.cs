@@ -40,6 +40,14 @@ public class EditDropDown : MonoBehaviour
     }
 
     /// <summary>
+    /// The menu's apply button: the chosen length goes to the bars of the range selection.
+    /// </summary>
+    public void ApplyBarLength()
+    {
+        field.ApplyBarLength(GetBarLength());
+    }
+
+    /// <summary>
     /// The toggle methods only flip state, so they have to be called once per UI change to stay in
     /// step with the dropdown.
     /// </summary>

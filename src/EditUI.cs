@@ -246,6 +246,9 @@ public class EditUI : MonoBehaviour
         }
         fieldModeCtrl.OffAllButtons();
         field.modeRail = -1;
+        // One colour target at a time: a rail or side clears the art group.
+        artModeCtrl.OffAllButtons();
+        field.modeArt = -1;
         if (on)
         {
             fieldModeCtrl.On(index);
@@ -345,7 +348,14 @@ public class EditUI : MonoBehaviour
     public void ToggleEX() { Switch(switchEX); }
     public void ToggleIgnoreBPM() { Switch(switchIgnoreBPM); }
     public void ToggleIgnoreSSpeed() { Switch(switchIgnoreSSpeed); }
-    public void TogglePrehorming() { Switch(switchPrehorming); }
+    /// <summary>
+    /// On, the speed items' homing paths are shown as a preview; off, the preview is removed.
+    /// </summary>
+    public void TogglePrehorming()
+    {
+        Switch(switchPrehorming);
+        if (switchPrehorming.isOn) field.CreatePrehomingTapioca(); else field.ClearPrehorming();
+    }
 
     void Switch(Toggle toggle)
     {
@@ -363,6 +373,8 @@ public class EditUI : MonoBehaviour
         artModeCtrl.OffAllButtons();
         eventModeCtrl.OffAllButtons();
         field.modeArt = -1;
+        fieldModeCtrl.OffAllButtons();
+        field.modeRail = -1;
         if (on)
         {
             artModeCtrl.On(index);
@@ -738,7 +750,7 @@ public class EditUI : MonoBehaviour
 
     /// <summary>
     /// F6: saves the chart, keeps the view for the way back and plays the chart in GameScene with the
-    /// editor's play options. The editor reopens the chart through its auto-load on return.
+    /// editor's play options. The editor reopens the chart on the way back (Field.Start).
     /// </summary>
     public void TestPlay()
     {
@@ -762,8 +774,6 @@ public class EditUI : MonoBehaviour
         Field.ViewOptions.ShowGuides = Field.viewingLasers;
 
         field.SaveEditProp();
-        UserdataCtrl.playerProp.DisplayOptions.IsHidden = true;
-        UserdataCtrl.playerProp.DisplayOptions.FilePath = field.currentKngkPath;
         playerData.SavePlayerProp();
 
         try

@@ -311,6 +311,29 @@ public partial class Field : MonoBehaviour
     }
 
     /// <summary>
+    /// Gives the bars of the range the length chosen in the bar-length menu (EditDropDown); the
+    /// later bars and the field's end follow, as a loaded chart's bar lengths do.
+    /// </summary>
+    public void ApplyBarLength(int length)
+    {
+        if (!barSelecting || length <= 0)
+        {
+            PlaySE(SoundEffect.Failed);
+            return;
+        }
+        int first = barLines.IndexOf(BarAt(hoveredRow));
+        int last = barLines.IndexOf(BarAt(hoveredLane - 1));
+        for (int i = first; i <= last; i++)
+        {
+            UpdateBarLine(i, length);
+        }
+        MAX_FIELD_Z = barLines.Last().z + barLines.Last().length;
+        FixGround();
+        BarSelectDestroy();
+        PlaySE(SoundEffect.Success);
+    }
+
+    /// <summary>
     /// The ends of both sides and of every rail follow MAX_FIELD_Z: the last point sits on it and
     /// the goal point one tick before it.
     /// </summary>

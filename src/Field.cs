@@ -175,6 +175,17 @@ public partial class Field : MonoBehaviour
             this.editUI.inputDesigner.text = UserdataCtrl.playerProp.PlayerName;
         }
 
+        // The way back from a test play reopens the tested chart; the auto-load switch stays as the
+        // user set it.
+        if (GameCtrl.fromEditMode)
+        {
+            GameCtrl.fromEditMode = false;
+            if (!this.autoLoad && File.Exists(GameCtrl.beatmap.FilePath))
+            {
+                this.LoadKNGK(GameCtrl.beatmap.FilePath);
+            }
+        }
+
         // Stored view options are applied only while the cursor is locked. Otherwise the defaults
         // set above stay in effect.
         if (Field.ViewOptions.IsCursorLocked)

@@ -380,9 +380,10 @@ public class SimplePreview : MonoBehaviour
                 audioOffset = -audioOffsetOrigin;
                 Debug.Log(string.Format("■audioOffset[{0}] audioOffsetOrigin[{1}] startSec[{2}]",audioOffset,audioOffsetOrigin,startSec));
                 // The offset is applied on both sides: the clip starts earlier by the offset and
-                // its playback is delayed by the same amount on the DSP clock. Time is clamped to
-                // 0 because a negative clip time is invalid.
-                previewSource.time = Mathf.Max(0, startSec - audioOffset);
+                // its playback is delayed by the same amount on the DSP clock. The music starts
+                // with the first bar, so its seconds come off as Update adds them back. Time is
+                // clamped to 0 because a negative clip time is invalid.
+                previewSource.time = Mathf.Max(0, startSec - audioOffset - firstBarSec);
                 previewSource.PlayScheduled(AudioSettings.dspTime + audioOffset);
                 scheduledOffset = audioOffset;
 

@@ -88,10 +88,12 @@ namespace TMPro
 		public void UpdateGeometry(Mesh mesh, int index) { }
 	}
 
+	// Its end of edit (a person leaving the box) runs what the scene wired to onEndEdit.
 	public class TMP_InputField : UIBehaviour
 	{
 		string textValue = "";
 		public string text { get => textValue; set => textValue = value ?? ""; }
+		public UnityEngine.Events.UnityEvent<string> onEndEdit { get; set; } = new UnityEngine.Events.UnityEvent<string>();
 	}
 
 	// Its options are the scene's: any value is kept.

@@ -36,14 +36,25 @@ namespace UnityEngine.UI
 		public bool isOn { get; set; } = true;
 	}
 
-	// The scene's range is not known: a value is clamped once code has set the range.
+	// The scene's range is not known: a value is clamped once code has set the range. A value that changes
+	// runs what the scene wired to onValueChanged.
 	public class Slider : UIBehaviour
 	{
 		float v, min, max = 1f;
 		bool ranged;
+		public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
 		public float minValue { get => min; set { min = value; ranged = true; } }
 		public float maxValue { get => max; set { max = value; ranged = true; } }
-		public float value { get => v; set => v = ranged ? Mathf.Clamp(value, min, max) : value; }
+		public float value
+		{
+			get => v;
+			set
+			{
+				float old = v;
+				v = ranged ? Mathf.Clamp(value, min, max) : value;
+				if (v != old) onValueChanged.Invoke(v);
+			}
+		}
 	}
 
 	// A dropdown whose options the scene table did not give keeps any value.

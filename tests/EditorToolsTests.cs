@@ -129,6 +129,26 @@ public class EditorToolsTests
 		Engine.Step(2);
 	}
 
+	// Bars 0-1 chosen by a range drag get 96 + 24 ticks from the bar-length menu; the field's end follows.
+	[Fact]
+	public void BarLengthIsAppliedToTheRangeAndSaved()
+	{
+		string data = Run.NewData();
+		Run.Start(data, "EditScene");
+		EditorTests.Key(KeyCode.F4);
+		Drag(960, 540, 960, 1040);
+		EditDropDown menu = Run.Find<EditDropDown>();
+		menu.ChangeBarLengthToggle2();
+		menu.ChangeBarLengthToggle5();
+		menu.ApplyBarLength();
+		Engine.Choose(data + "/a.kngk");
+		Run.Find<Field>().SaveKngkButton();
+		var saved = JsonUtility.FromJson<EditData0400>(File.ReadAllText(data + "/a.kngk"));
+		Assert.Equal(new[] { 120, 120, 192 }, saved.barDurations.Take(3));
+		Assert.Equal(301 * 192 - 144, saved.left.Last().z);
+		Run.NoErrors();
+	}
+
 	[Fact]
 	public void DraggedObjectsMoveBackOnUndoAndAgainOnRedo()
 	{
