@@ -112,6 +112,8 @@ public static class Scenes
 		Engine.Set(game, "prefabLaser", Prefab<NoteCtrlLaser>("Laser"));
 		Engine.Set(game, "prefabNoteStartCount", Prefab<NoteCtrlStartCount>("StartCount"));
 		Engine.Set(scorer, "laneBomb", Prefab<BombCtrl>("LaneBomb"));
+		// The pudding bomb is a part of the scene: it starts with it and takes its particle systems' modules.
+		Engine.Set(scorer, "puddingBomb", Root<BombPuddingCtrl>("PuddingBomb"));
 		Sizes(scorer, 5, "flickRightBomb", "flickLeftBomb", "judgeTexts");
 	}
 

@@ -80,6 +80,38 @@ public class PlayTests
 		Run.NoErrors();
 	}
 
+	// Two puddings placed in the editor (item mode, a click on the field for each), 8 apart (x -4 at 1.5 s, x 4 at 2 s):
+	// each is caught once, by the autoplay, then by the player that the mouse moves under it (Mouse control, no auto).
+	[Fact]
+	public void PuddingsCaughtByAutoplayAndByMouse()
+	{
+		string data = Run.NewData();
+		User.Chart(data, "pudding", "Pudding Song", new int[0], new int[0], null, (ui, field) =>
+		{
+			EditorTests.Key(KeyCode.Space);
+			EditorTests.Key(KeyCode.F3);
+			ui.OnClickItem(0);
+			EditorTests.Click(664, 718);
+			EditorTests.Click(1256, 895);
+		});
+		User.Play(data, 0, KeyCode.Space);
+		Assert.Equal(("2", "/ 2"), (User.Text<ResultCtrl>("vPudding"), User.Text<ResultCtrl>("vMaxPudding")));
+		User.AutoOff(data);
+		User.Edit(data, (int)PlayOptions.ControlMode.Mouse, "Option PlayerControl");
+		Run.Start(data);
+		Engine.MousePosition = new Vector3(960, 540, 0);
+		Run.Find<SelectorCtrl>().SelectMusic(0);
+		Run.Find<SelectorCtrl>().StartGame();
+		Engine.Step(120);
+		User.Press(KeyCode.LeftShift, 130);
+		Engine.MousePosition = new Vector3(940, 540, 0);
+		Engine.Step(30);
+		Engine.MousePosition = new Vector3(980, 540, 0);
+		Engine.Step(1300);
+		Assert.Equal(("2", "/ 2"), (User.Text<ResultCtrl>("vPudding"), User.Text<ResultCtrl>("vMaxPudding")));
+		Run.NoErrors();
+	}
+
 	// The judge windows are the ones of the user's judge scale: under the wide Kaede, 45 ms off is still Kangeki
 	// (Geki under the default scale).
 	[Fact]
