@@ -4,6 +4,7 @@
 // Script lines (each action is followed by one frame; screen X Y in pixels of 1920x1080, 0 0 = bottom left):
 //   wait N                  N frames (1/60 s each)
 //   key K / hold K / release K   press and release / hold / let go a key (KeyCode name or digit; Mouse0..Mouse6 too)
+//   wheel N                 roll the mouse wheel N notches (up > 0, down < 0)
 //   mouse X Y               move the pointer (between `hold Mouse0` and `release Mouse0`: a drag)
 //   click N [X Y]           mouse button N (0 left, 1 right, 2 middle), at X Y: the pointer rests there a frame first
 //   click NAME              the onClick of the active Button on the object NAME
@@ -66,6 +67,7 @@ static class Program
 			case "release": Engine.Release(Key(w[1])); break;
 			case "click": Click(w[1], w.Skip(2).ToArray()); break;
 			case "mouse": Engine.MousePosition = Point(w[1], w[2]); break;
+			case "wheel": Engine.Wheel(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "call": Call(w[1], w.Skip(2).ToArray()); break;
 			case "type": On<TMP_InputField>(w[1]).text = w[2]; break;
 			case "pick": On<Dropdown>(w[1]).value = int.Parse(w[2]); break;

@@ -156,9 +156,10 @@ public class KANGEKI : MonoBehaviour
     // Editor, in chart ticks.
     public static readonly float EDIT_ZZ = 1f;
     public static readonly float EDIT_RAIL_WIDTH = 2f;
-    public static readonly float EDIT_CAMERA_SPEED_X = 1f;
-    public static readonly float EDIT_CAMERA_SPEED_Y = 1f;
-    public static readonly float EDIT_CAMERA_SPEED_Z = 1f;
+    // A wheel notch at the default sensitivity (rate 0.1) moves the camera as far as a pan, zoom or page step.
+    public static readonly float EDIT_CAMERA_SPEED_X = 200f;
+    public static readonly float EDIT_CAMERA_SPEED_Y = 250f;
+    public static readonly float EDIT_CAMERA_SPEED_Z = 1920f;
     public static readonly float EDIT_CAMERA_MIN_X = -400f;
     public static readonly float EDIT_CAMERA_MAX_X = 400f;
     public static readonly float EDIT_CAMERA_MIN_Y = 10f;

@@ -411,8 +411,16 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 		public static bool anyKeyDown => down.Count > 0;
-		// No wheel or stick: every axis rests at 0.
-		public static float GetAxis(string axisName) => 0f;
+		internal static Vector3 lastPosition, moved;
+		internal static float wheel;
+		// The mouse axes: the pointer's movement of the frame, in pixels; the wheel: the notches rolled in the frame (up > 0).
+		public static float GetAxis(string axisName) => axisName switch
+		{
+			"Mouse X" => moved.x,
+			"Mouse Y" => moved.y,
+			"Mouse ScrollWheel" => wheel,
+			_ => throw new ArgumentException("Input Axis " + axisName + " is not setup."),
+		};
 	}
 
 	// Unity's key numbers, so saved key settings read the same.
