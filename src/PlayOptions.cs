@@ -689,7 +689,6 @@ public class PlayOptions
 		[NotObfuscatedCause("Because of the 'Obfuscate enum values' setting.")]
 		[NotObfuscatedCause("Because of compatibility component: Unity - Compatibility : The field is serializable and the settings 'Obfuscate SerializeAble fields' got deactivated.")]
 		None,
-		[NotObfuscatedCause("Because of the 'Obfuscate enum values' setting.")]
 		Default
 	}
 

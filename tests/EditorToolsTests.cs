@@ -25,6 +25,7 @@ public class EditorToolsTests
 			Assert.Equal(++failed, EditorTests.Logged("LFailed to load {0}."));
 			Assert.Equal("", Run.Find<Field>().currentKngkPath);
 		}
+		Run.NoErrors();
 	}
 
 	[Fact]
@@ -42,6 +43,7 @@ public class EditorToolsTests
 		// The field's sides keep their width from the start on.
 		Assert.All(saved.left, p => Assert.Equal(Field.MIN_FIELD_X, p.x));
 		Assert.All(saved.right, p => Assert.Equal(Field.MAX_FIELD_X, p.x));
+		Run.NoErrors();
 	}
 
 	[Fact]
@@ -112,6 +114,7 @@ public class EditorToolsTests
 		EditorTests.Ctrl(KeyCode.S);
 		JLaser0400[] lasers = JsonUtility.FromJson<EditData0400>(File.ReadAllText(chart)).lasers;
 		Assert.Equal(new[] { (2, 3), (2, 3) }, lasers.Select(l => (l.y, l.level)));
+		Run.NoErrors();
 	}
 
 	static void Drag(float x0, float y0, float x1, float y1)
