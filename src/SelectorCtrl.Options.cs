@@ -382,14 +382,15 @@ public partial class SelectorCtrl
     /// </summary>
     private void PlayPreview(int index)
     {
-        string directory = Path.GetDirectoryName(chartPaths[index]);
+        string chartPath = chartPaths[musicProps[index].index];
+        string directory = Path.GetDirectoryName(chartPath);
         string path = new[] { "*.wav", "*.ogg", "*.mp3" }.SelectMany(p => Directory.GetFiles(directory, p)).FirstOrDefault();
         if (path == previewPath) return;
         previewPath = path;
         previewSource.Stop();
         if (path == null) return;
         loader = new KNGKLoader();
-        loader.LoadOnlyItems(chartPaths[index], playOptions);
+        loader.LoadOnlyItems(chartPath, playOptions);
         StartCoroutine(LoadPreview(path, loader.previewSec));
     }
 

@@ -36,7 +36,7 @@ public class SelectTests
 
 	// A chart that is no JSON, a chart whose BPM is no number, a record that is no JSON and a card without a key are
 	// reported on the error panel and left out; the rest is listed, a card's values are brought into range, and a good
-	// chart starts. With no chart at all, starting does nothing.
+	// chart previews its own music and starts. With no chart at all, starting does nothing.
 	[Fact]
 	public void BrokenFilesReportedAndSkipped()
 	{
@@ -60,6 +60,7 @@ public class SelectTests
 		Assert.Equal("First Song", Engine.Objects.Single(g => g.name == "MusicItem(Clone)").GetComponents<Component>().OfType<TMP_Text>().Single().text);
 		CardData seven = Engine.Objects.SelectMany(g => g.GetComponents<CardListCtrl>()).Single(c => c.cardProp != null).cardProp;
 		Assert.Equal(("Seven", 999, CardData.ORANGE), (seven.name, seven.atk, seven.attribute));
+		Assert.Equal("first.wav", Path.GetFileName((string)User.Get(Run.Find<SelectorCtrl>(), "previewPath")));
 		Run.Find<SelectorCtrl>().StartGame();
 		Engine.Step(120);
 		Assert.Equal(("GameScene", "First Song"), (Engine.ActiveScene, GameCtrl.beatmap.Headers["TITLE"]));
