@@ -578,8 +578,10 @@ public class Concon : MonoBehaviour
 
         // Bounds are set after the switch because the case only fills the fields; the slider and
         // labels read them here.
+        int v = value;
         slider.maxValue = (float)max;
         slider.minValue = (float)min;
+        value = v;
 
         labelMain.text = main;
         labelMin.text = min.ToString("0");
