@@ -117,6 +117,7 @@ public class EditorCamera : MonoBehaviour
 
     public void ZoomIn()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.y = ClampY(txyz.y - 25 * Field.GetAddValue());
         SetCameraPosition(txyz);
@@ -124,6 +125,7 @@ public class EditorCamera : MonoBehaviour
     }
     public void ZoomOut()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.y = ClampY(txyz.y + 25 * Field.GetAddValue());
         SetCameraPosition(txyz);
@@ -131,6 +133,7 @@ public class EditorCamera : MonoBehaviour
     }
     public void PageUp()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.z = ClampZ(txyz.z + 192 * Field.GetAddValue());
         SetCameraPosition(txyz);
@@ -138,6 +141,7 @@ public class EditorCamera : MonoBehaviour
     }
     public void PageDown()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.z = ClampZ(txyz.z - 192 * Field.GetAddValue());
         SetCameraPosition(txyz);
@@ -145,6 +149,7 @@ public class EditorCamera : MonoBehaviour
     }
     public void PageLeft()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.x = ClampX(txyz.x - 20 * Field.GetAddValue());
         SetCameraPosition(txyz);
@@ -152,6 +157,7 @@ public class EditorCamera : MonoBehaviour
     }
     public void PageRight()
     {
+        if (isMoving) moveTween.Complete();
         Vector3 txyz = transform.position;
         txyz.x = ClampX(txyz.x + 20 * Field.GetAddValue());
         SetCameraPosition(txyz);
