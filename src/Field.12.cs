@@ -532,8 +532,8 @@ public partial class Field : MonoBehaviour
                     // All four histories read the old values from param before any field is
                     // overwritten below, so each delta is new minus old.
                     histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXValue, changefineness - param.Value));
-                    histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXBegin, begin - param.Begin));
-                    histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXDuration, duration - param.Duration));
+                    histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXBegin, begin * 4 - param.Begin));
+                    histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXDuration, duration * 4 - param.Duration));
                     histories.Add(item.CreateHistory(EditCommand.AddExtraRandomXEase, ease - param.Ease));
                     param.Value = changefineness;
                     param.Begin = begin * 4;
