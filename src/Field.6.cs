@@ -238,7 +238,7 @@ public partial class Field : MonoBehaviour
                 {
                     // Fineness below 1 lowers the sample count, and the result is kept between 2
                     // and 15. Example: curve 9 gives 10, and at fineness 0.5 that is CeilToInt(5)
-                    // = 5. The divisor on the next lines stays left[i].curve.
+                    // = 5. The divisor on the next lines is then currCurve - 1.
                     currCurve = Mathf.Clamp(Mathf.CeilToInt(currCurve * KANGEKI.CURVE_FINENESS), 2, 15);
                 }
                 for (int j = 0; j < currCurve; j++)
@@ -247,7 +247,7 @@ public partial class Field : MonoBehaviour
                     // point is not added twice. Example: curve 4 gives currCurve 5, t = 0, 0.25,
                     // 0.5, 0.75, 1, and the t = 1 sample is skipped. The loop reads the neighbours
                     // i - 1 and i + 1, so a curved point needs a point on each side.
-                    Vector3 stepPos = CurvePoints(left[i - 1], left[i], left[i + 1], (float)j / (float)left[i].curve);
+                    Vector3 stepPos = CurvePoints(left[i - 1], left[i], left[i + 1], (float)j / (float)(currCurve - 1));
                     if (j != currCurve - 1) {
                         currLeftVisualPoints.Add(stepPos);
                     }
@@ -279,9 +279,9 @@ public partial class Field : MonoBehaviour
                 }
                 for (int j = 0; j < currCurve; j++)
                 {
-                    // Same sampling as the left edge: t = j / curve, and the last sample is
+                    // Same sampling as the left edge: t = j / (currCurve - 1), and the last sample is
                     // dropped.
-                    Vector3 stepPos = CurvePoints(right[i - 1], right[i], right[i + 1], (float)j / (float)right[i].curve);
+                    Vector3 stepPos = CurvePoints(right[i - 1], right[i], right[i + 1], (float)j / (float)(currCurve - 1));
                     if (j != currCurve - 1)
                     {
                         currRightVisualPoints.Add(stepPos);

@@ -37,10 +37,9 @@ public partial class Field : MonoBehaviour
 
                 for (int j = 0; j < fin; j++)
                 {
-                    // The parameter divides by curve, not by the sample count, so when fineness
-                    // reduces fin the samples stop short of the next point; the last sample is
-                    // dropped because the next point supplies it.
-                    Vector3 pos = CurvePoints(left[i - 1], left[i], left[i + 1], (float)j / left[i].curve);
+                    // t runs from 0 to 1 over the fin samples; the last sample is dropped because
+                    // the next point supplies it.
+                    Vector3 pos = CurvePoints(left[i - 1], left[i], left[i + 1], (float)j / (fin - 1));
                     if (j != fin - 1) posListL.Add(pos);
                 }
             }
@@ -63,7 +62,7 @@ public partial class Field : MonoBehaviour
 
                 for (int j = 0; j < fin; j++)
                 {
-                    Vector3 pos = CurvePoints(right[i - 1], right[i], right[i + 1], (float)j / right[i].curve);
+                    Vector3 pos = CurvePoints(right[i - 1], right[i], right[i + 1], (float)j / (fin - 1));
                     if (j != fin - 1) posListR.Add(pos);
                 }
             }

@@ -196,15 +196,13 @@ public class FieldLoader : MonoBehaviour
 					// 15. For example, 9 steps at 0.5 become ceil(4.5), which is 5.
 					if (KANGEKI.CURVE_FINENESS < 1)
 					{
-						// t below still divides by the unscaled curve, so when the count has been
-						// reduced the sampled points stop short of the end.
 						curve = Mathf.Clamp(Mathf.CeilToInt(curve * KANGEKI.CURVE_FINENESS), 2, 15);
 					}
 					// A curve point reads points[j-1] and points[j+1]. So a curve marker must
 					// never be the first or last point, or the index goes out of range.
 					for (int m = 0; m < curve; m++)
 					{
-						Vector3 tPos = Field.CurvePoints(load.rails[i].points[j - 1], load.rails[i].points[j], load.rails[i].points[j + 1], (float)m / (float)load.rails[i].points[j].curve);
+						Vector3 tPos = Field.CurvePoints(load.rails[i].points[j - 1], load.rails[i].points[j], load.rails[i].points[j + 1], (float)m / (float)(curve - 1));
 						// The last step is skipped so the next point is not added twice.
 						if (m != curve - 1)
 						{
