@@ -281,7 +281,7 @@ public class FieldLoader : MonoBehaviour
 				itm = new NoteState(m.z, m.z, LANE_FLICK_RIGHT, NoteKind.Flick, false);
 				// Type 21 or the chart's left/right code picks the flick side. Mirror starts from
 				// the right lane and flips its X.
-				if (m.type == LANE_ART00 || m.type == Edit.BelongsCodes.BelongsCode410)
+				if (m.type == LANE_ART00 || m.type == Edit.BelongsCodes.BelongsCode411)
 				{
 					itm.Kind = LANE_FLICK_LEFT;
 				}
