@@ -360,10 +360,9 @@ public partial class GameCtrl : MonoBehaviour {
         foreach (var note in longNotes) {
             for (var i = 0; i < NOTE_LANES; i++) {
                 if (note.KeyStates[i]) {
-                    // As soon as laneEvents holds any marked note, every open lane is closed, so
-                    // from the second hold note on the check below is never reached and the note
-                    // keeps its own lane.
-                    if (laneEvents.Any(n => n.IsMarked)) {
+                    // A lane is closed when a marked note on it starts within this note's span;
+                    // the check below covers a marked note that spans this note's start.
+                    if (laneEvents.Any(n => n.IsMarked && n.Kind == (i + 1) && note.Rotation <= n.Rotation && n.Rotation <= note.Angle + KANGEKI.TIMING_SEPARATE)) {
                         note.KeyStates[i] = false;
                         continue;
                     }
@@ -433,15 +432,14 @@ public partial class GameCtrl : MonoBehaviour {
         foreach (var ni in singleNotes) {
             for (var i = 0; i < NOTE_LANES; i++) {
                 if (ni.KeyStates[i]) {
-                    // Same rule as for hold notes: after the first hold note is placed, every tap
-                    // note loses all its open lanes and falls through to its original lane.
-                    if (laneEvents.Any(nl => nl.IsMarked)) {
+                    // Same rule as for hold notes: a lane is closed when a marked hold note on it
+                    // spans this tap note's start.
+                    if (laneEvents.Any(nl => nl.IsMarked && nl.Kind == (i + 1) && nl.Rotation <= ni.Rotation && ni.Rotation <= nl.Angle + KANGEKI.TIMING_SEPARATE)) {
                         ni.KeyStates[i] = false;
                     }
                     // Holds a tap note off any lane that already has a recorded time within
-                    // 0.00001 of its start, but only once the note is marked; on the first pass
-                    // IsMarked is normally still false, so this never triggers.
-                    if (laneTimes[i + 1].Any(l => ni.IsMarked && Math.Abs(l - ni.Position) <= 0.00001f)) {
+                    // 0.00001 of its start.
+                    if (laneTimes[i + 1].Any(l => Math.Abs(l - ni.Position) <= 0.00001f)) {
                         ni.KeyStates[i] = false;
                     }
                 }
