@@ -210,8 +210,8 @@ public partial class GameCtrl : MonoBehaviour
 
                             if (l.Count() > 0)
                             {
-                                var col = l[0].Position;
-                                var end = l[0].Height;
+                                var col = l[l.Count - 1].Position;
+                                var end = l[l.Count - 1].Height;
                                 isLeftNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
                                         d.Position == col &&
@@ -537,10 +537,11 @@ public partial class GameCtrl : MonoBehaviour
     /// </summary>
     private int CountDuplicationNotes(List<NoteState> noteProps)
     {
+        foreach (NoteState n in noteProps)
+            n.IsSelected = false;
+
         foreach (NoteState noteProp in noteProps)
         {
-            noteProp.IsSelected = false;
-
             if (noteProp.Track == NoteKind.Long)
             {
                 var sameLongTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position);
