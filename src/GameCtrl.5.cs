@@ -605,7 +605,7 @@ public partial class GameCtrl : MonoBehaviour
                 int futureCurToIndex = moddedLane.IndexOf(curTo);
 
                 if (futureCurFromIndex == futureCurToIndex)
-                        return curFrom.IsHold;
+                        return curFrom == null || curFrom.IsHold;
                 else
                         return moddedLane.Where(n => futureCurFromIndex <= moddedLane.IndexOf(n) && moddedLane.IndexOf(n) <= futureCurToIndex).Any(n => n.IsHold);
                 }
