@@ -77,7 +77,7 @@ public class JudgeText : MonoBehaviour
 	/// <summary>
 	/// A combo of "0" is blanked so an empty count is never shown. The judge text rises 2 ×
 	/// doMoveValue in all, 0.3 up over moveDuration then 0.3 more over fadeOutDuration while
-	/// fading. A new call does not stop the earlier sequence.
+	/// fading. A new call stops the earlier sequence.
 	/// </summary>
 	public void Judge(JudgeType type, string combo, float x, float judgeTime){
 		tweening = true;
@@ -140,6 +140,9 @@ public class JudgeText : MonoBehaviour
 		comboText.text = combo;
 		// SetRelative moves from the position set above, so the start point must be written before
 		// the sequence is built.
+		if(sequence != null && sequence.IsActive()){
+			sequence.Kill();
+		}
 		sequence = DOTween.Sequence().Append(judgeTransform.DOAnchorPosY(doMoveValue, moveDuration, false).SetRelative().SetEase<TweenerCore<Vector2, Vector2, VectorOptions>>(Ease.OutQuart)).Join(judgeText.DOFade(1f, fadeInDuration)).Join(comboText.DOFade(1f, fadeInDuration))
 			.Append(judgeTransform.DOAnchorPosY(doMoveValue, fadeOutDuration, false).SetRelative().SetEase<TweenerCore<Vector2, Vector2, VectorOptions>>(Ease.InQuart)).Join(judgeText.DOFade(0f, fadeOutDuration)).Join(comboText.DOFade(0f, fadeOutDuration)).OnComplete<Sequence>(delegate
 		{

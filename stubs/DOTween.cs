@@ -239,6 +239,14 @@ namespace DG.Tweening
 			t.Finish();
 			DOTween.active.Remove(t);
 		}
+
+		public static bool IsActive(this Tween t) => !t.killed && !t.completed;
+
+		public static void Kill(this Tween t)
+		{
+			t.killed = true;
+			DOTween.active.Remove(t);
+		}
 	}
 
 	// The shortcuts: each reads its start value when the tween starts and writes the value between start and end.
