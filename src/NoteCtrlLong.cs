@@ -225,7 +225,7 @@ public class NoteCtrlLong : NoteControllerBase
 			localPosition.z = (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
 		// Once processed, the head is pinned at the judge line instead of scrolling past it.
-		beginPosition.z = (isProcessed ? 0f : beginPosition.z) + GameCtrl.fieldOffset;
+		beginPosition.z = isProcessed ? GameCtrl.fieldOffset : beginPosition.z;
 		beginTransform.localPosition = beginPosition;
 		endTransform.localPosition = endPosition;
 		trailsTransform.localPosition = localPosition;
@@ -304,7 +304,7 @@ public class NoteCtrlLong : NoteControllerBase
 		}
 		else
 		{
-			judgeType = Judger.GetJudgeType(Mathf.Abs(noteProp.Alpha - GameCtrl.currentJusticeSec + GameCtrl.judgeOffset));
+			judgeType = Judger.GetJudgeType(Mathf.Abs(GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.Alpha));
 		}
 		scorer.OnHit(judgeType, beginPosition, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
 		// Positive means pressed late, negative early, after judgeOffset.
