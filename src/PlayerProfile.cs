@@ -78,7 +78,7 @@ public class PlayerProfile
 	public void CalcIntimacyLv(int exp)
 	{
 		// exp * 10 is unchecked, so exp above int.MaxValue / 10 wraps. A result of 0 or less skips
-		// the loop, which leaves required at 0, and the progress division becomes 0f / 0f = NaN.
+		// the loop, which leaves required at 0, and the progress is then set to 0.
 		int remaining = exp * 10;
 		int required = 0;
 		int level = 0;
@@ -142,7 +142,7 @@ public class PlayerProfile
 			level++;
 		}
 		// Progress is the fraction of the current level's cost already covered.
-		IntimacyProgress = (float)remaining / (float)required;
+		IntimacyProgress = required == 0 ? 0f : (float)remaining / (float)required;
 		// The cap applies only to the stored value; the loop itself does not stop at 9999.
 		IntimacyLevel = Mathf.Min(level, 9999);
 	}

@@ -63,7 +63,7 @@ public class OptionsTests
 	}
 
 	// Issue 12: a name and title entered in the profile editor show on the player card, are saved and shown after
-	// a restart.
+	// a restart. A new player's intimacy gauge is empty.
 	[Fact]
 	public void ProfileEditedShownOnCard()
 	{
@@ -78,6 +78,7 @@ public class OptionsTests
 		Assert.Equal(("Kaede", "Macaron master", "Kaede"), (User.Text<PlayerCard>("scrollTMPName", "textMeshPro"), User.Text<PlayerCard>("scrollTMPTitle", "textMeshPro"),
 			((TMPro.TMP_InputField)User.Get(Run.Find<SelectorCtrl>(), "ifPlayerName")).text));
 		Assert.Equal("Kaede", (string)Userdata(data)["Name"]);
+		Assert.Equal(0f, ((Image)User.Get(Run.Find<PlayerCard>(), "intimacyGauge")).fillAmount);
 		Run.NoErrors();
 	}
 
