@@ -1251,8 +1251,11 @@ public class Scorer : MonoBehaviour {
       pMaxScore += SCORE_VALUE_PUDDING[JudgeType.Kangeki];
     }
     if (GameCtrl.options.Gauge.IsEnabled) {
-      if (isCountGauge)
-        playerHp -= 100f;
+      if (isCountGauge) {
+        playerHp = Mathf.Max(0f, playerHp - 100f);
+        if (playerHp <= 0f)
+          PlayerLose();
+      }
       if (hasHpSkill)
         UpdateSPAtk();
     }
@@ -1973,8 +1976,8 @@ public class Scorer : MonoBehaviour {
     } else if (skill == CardData.SKILL_ATTACK_GRAZE) {
       total += judgeCounts[JudgeType.Graze] + value;
     } else if (skill == CardData.SKILL_ATTACK_SURROUND) {
-      // Here ^ is bitwise XOR, not a power.
-      total += Mathf.FloorToInt(1f - playerHp / playerMaxHp) ^ 2 + value;
+      // The value is scaled by the square of the missing HP fraction.
+      total += Mathf.FloorToInt(Mathf.Pow(Mathf.Clamp01(1f - playerHp / playerMaxHp), 2f) * value);
     }
     return total;
   }

@@ -113,6 +113,28 @@ public class PlayTests
 		Run.NoErrors();
 	}
 
+	// Under a count gauge (CATASTROPHE: 1000, 100 a miss) twelve puddings, none caught, lose the play at the tenth.
+	[Fact]
+	public void MissedPuddingsLoseCountGauge()
+	{
+		string data = Run.NewData();
+		User.Chart(data, "pudding", "Pudding Song", new int[0], new int[0], null, (ui, field) =>
+		{
+			EditorTests.Key(KeyCode.Space);
+			EditorTests.Key(KeyCode.F3);
+			ui.OnClickItem(0);
+			foreach (int x in new[] { 300, 1500, 1700 })
+				foreach (int y in new[] { 360, 540, 720, 900 })
+					EditorTests.Click(x, y);
+		});
+		User.Edit(data, StageSettings.IdConstants.Id302, "Option Gauge");
+		User.AutoOff(data);
+		User.Start(data, 0);
+		User.Press(KeyCode.LeftShift, 300);
+		Assert.Equal((GameCtrl.GamePhase.Lose, 0f), (GameCtrl.phase, Scorer.playerHp));
+		Run.NoErrors();
+	}
+
 	// The judge windows are the ones of the user's judge scale: under the wide Kaede, 45 ms off is still Kangeki
 	// (Geki under the default scale).
 	[Fact]
