@@ -329,6 +329,7 @@ public class SimplePreview : MonoBehaviour
     public void StartPreview(string kngkPath,float begin)
     {
         currentBeat = begin;
+        warpEvents = field.GetOrderedWarps();
         // The editor beat includes warps, so they are removed before converting to seconds.
         currentBeat -= GetWarpBeat(Mathf.FloorToInt(currentBeat * 48f));
         currentSec = Chart.ToSec(currentBeat, bpmChanges);
