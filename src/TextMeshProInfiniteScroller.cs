@@ -102,7 +102,7 @@ public class TextMeshProInfiniteScroller : MonoBehaviour {
 
 		// When the first glyph is back near its start and the timer has run out, a new pause
 		// begins.
-		if(charSpeed[0] <= scrollSpeed * Time.deltaTime && pauseTimer < 0.0f) {
+		if(Mathf.Abs(charSpeed[0]) <= scrollSpeed * Time.deltaTime && pauseTimer < 0.0f) {
 			pauseTimer = pauseBase + pauseTime;
 		}
 
