@@ -10,7 +10,7 @@ public class CardTests
 {
 	static void Type(CardEditor editor, string field, string text) => ((TMP_InputField)User.Get(editor, field)).text = text;
 
-	// Issue 8: the card editor refuses an export without a file name (the selector's log says so, nothing is
+	// The card editor refuses an export without a file name (the selector's log says so, nothing is
 	// written); a card made in it is exported, the file name then reads as an update, the card shows in the card
 	// list, is dropped into a deck slot, and after a restart the play uses it and its record keeps it.
 	[Fact]

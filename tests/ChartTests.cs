@@ -3,7 +3,7 @@ using Xunit;
 
 public class ChartTests
 {
-	// Issue 3: what the editor saves (Field.SaveToJson0400) is the chart KNGKLoader gives the play and the song list.
+	// What the editor saves (Field.SaveToJson0400) is the chart KNGKLoader gives the play and the song list.
 	[Fact]
 	public void EditorSaveLoadsIntoChart()
 	{

@@ -10,7 +10,7 @@ public class OptionsTests
 {
 	static JObject Userdata(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "userdata")));
 
-	// Issue 12: autoplay off, speed 8 and the HAZARD gauge set in the options panel are saved, shown after a restart
+	// Autoplay off, speed 8 and the HAZARD gauge set in the options panel are saved, shown after a restart
 	// and used by the next play: with no key pressed the first note is missed and HAZARD ends the play.
 	[Fact]
 	public void PanelOptionsSavedShownAndPlayed()
@@ -39,7 +39,7 @@ public class OptionsTests
 		Run.NoErrors();
 	}
 
-	// Issue 12: the Clap clip set, and a clip chosen for the hold cue, show in the clip texts; the play's note
+	// The Clap clip set, and a clip chosen for the hold cue, show in the clip texts; the play's note
 	// sounds are those clips of NotesSoundManager.
 	[Fact]
 	public void ChosenClipsShownAndPlayed()
@@ -62,7 +62,7 @@ public class OptionsTests
 		Run.NoErrors();
 	}
 
-	// Issue 12: a name and title entered in the profile editor show on the player card, are saved and shown after
+	// A name and title entered in the profile editor show on the player card, are saved and shown after
 	// a restart. A new player's intimacy gauge is empty.
 	[Fact]
 	public void ProfileEditedShownOnCard()
@@ -82,7 +82,7 @@ public class OptionsTests
 		Run.NoErrors();
 	}
 
-	// Issue 12: sorted by level, charts of levels 3, 12 and 7 stand in level order, the arrow reverses it, and the
+	// Sorted by level, charts of levels 3, 12 and 7 stand in level order, the arrow reverses it, and the
 	// chosen chart stays chosen.
 	[Fact]
 	public void SortByLevelBothWays()
@@ -103,7 +103,7 @@ public class OptionsTests
 		Run.NoErrors();
 	}
 
-	// Issue 12: choosing a chart plays its music on the preview source from the chart's preview position (its preview
+	// Choosing a chart plays its music on the preview source from the chart's preview position (its preview
 	// event at beat 12, 4 s into the music); choosing it again does not restart it; starting the play stops it.
 	[Fact]
 	public void PreviewPlaysFromPreviewPosition()

@@ -9,7 +9,7 @@ public class PlayTests
 {
 	static BestRecord Krc(string chart) => JsonUtility.FromJson<BestRecord>(File.ReadAllText(chart.Replace(".kngk", ".krc")));
 
-	// Issue 6: autoplay from the song list to the result screen and back; the play is counted and rewarded, but an
+	// Autoplay from the song list to the result screen and back; the play is counted and rewarded, but an
 	// autoplayed play is "not permitted", so no record of it is kept.
 	[Fact]
 	public void AutoplayReachesResultAndCountsPlay()
@@ -31,10 +31,10 @@ public class PlayTests
 		Run.NoErrors();
 	}
 
-	// Issue 6 with the autoplay options off, and issue 8's record pages: the notes whose key is pressed on time are
+	// With the autoplay options off, and the record pages: the notes whose key is pressed on time are
 	// judged, the others pass unhit and count as misses; each play keeps its record, and the pages show each one with
 	// its judge counts, note rates and timing graph (the second play hit nothing, so its graph is empty); the pages
-	// open on the newest play and Previous goes to the older one (issue 11).
+	// open on the newest play and Previous goes to the older one.
 	[Fact]
 	public void KeysJudgedAndEachPlayKeptInRecordPages()
 	{

@@ -32,7 +32,7 @@ public class RecordTests
 	}
 
 	// The best record's P-rate and overdrive are kept x100 and shown as percents, on the record page and on the front
-	// panel (issue 11), which shows the chosen chart's best with its play count and date, and "-" for a chart with none.
+	// panel, which shows the chosen chart's best with its play count and date, and "-" for a chart with none.
 	[Fact]
 	public void BestRecordShownAtItsScaleAndOnFrontPanel()
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 public class SelectTests
 {
-	// Issue 5: the song list shows every chart under the music folder; choosing one shows its headers and the
+	// The song list shows every chart under the music folder; choosing one shows its headers and the
 	// no-record view; starting it hands that chart to GameScene; the editor button opens EditScene.
 	[Fact]
 	public void ListShowsChartsAndHandsChosenOneOn()
@@ -67,7 +67,7 @@ public class SelectTests
 		Run.NoErrors();
 	}
 
-	// Issue 11: the details of the chosen chart are what its chart holds: objects by kind, the combo (a long note's
+	// The details of the chosen chart are what its chart holds: objects by kind, the combo (a long note's
 	// head and half-beat ticks), events, length and boss; each bar is its share of the largest among the charts.
 	[Fact]
 	public void DetailsShowWhatTheChartHolds()
@@ -95,7 +95,7 @@ public class SelectTests
 		Run.NoErrors();
 	}
 
-	// Issue 11: the statistics page shows the profile's totals after a play, and the version.
+	// The statistics page shows the profile's totals after a play, and the version.
 	[Fact]
 	public void StatisticsShowTotalsAfterPlay()
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 public class SettingsTests
 {
-	// Issue 8: a key rebound in the key config is saved at once; after a restart the play reacts to it and no
+	// A key rebound in the key config is saved at once; after a restart the play reacts to it and no
 	// longer to the old key.
 	[Fact]
 	public void ReboundKeyUsedByNextPlayAfterRestart()
@@ -24,7 +24,7 @@ public class SettingsTests
 		Run.NoErrors();
 	}
 
-	// Issue 8: a frame-rate setting chosen in the settings panel is saved and applied again after a restart.
+	// A frame-rate setting chosen in the settings panel is saved and applied again after a restart.
 	[Fact]
 	public void VSyncSettingSurvivesRestart()
 	{
