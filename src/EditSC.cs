@@ -307,14 +307,13 @@ public class EditSC : MonoBehaviour
             else if (Input.GetKeyDown(KeyCode.V))
             {
                 // Comparing the two switches decides whether the both-side button must also be
-                // pressed, so one V press never leaves 3-rail and both-side matching.
+                // pressed, so one V press always leaves 3-rail and both-side matching.
                 if (editUI.switch3Rails.isOn == editUI.switchBothSide.isOn)
                 {
                     btnBothSide.onClick.Invoke();
                 }
                 // Pressing V always toggles the 3-rail switch; when both switches were in the same
-                // state, both-side is flipped first so the two switches end up opposite each
-                // other.
+                // state, both-side is flipped with it, so V turns the two on and off together.
                 btn3Rail.onClick.Invoke();
             }
         }
