@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using cmnd = Edit.BelongsCodes;
+using BelongsCodes = Edit.BelongsCodes;
 
 public partial class Field : MonoBehaviour
 {
@@ -323,7 +323,7 @@ public partial class Field : MonoBehaviour
             }
             else if (editUI.ModeFieldEdit())
             {
-                int belong = editUI.ModeFieldLeft() ? cmnd.BelongsCode100 : cmnd.BelongsCode101;
+                int belong = editUI.ModeFieldLeft() ? BelongsCodes.BelongsCode100 : BelongsCodes.BelongsCode101;
                 foreach (Edit.Point paster in pasters.Where(x => x.belongs == belong))
                 {
                     actions.Add(InsertFieldPoint(paster));
@@ -359,33 +359,33 @@ public partial class Field : MonoBehaviour
         {
             return null;
         }
-        else if (target.belongs == cmnd.BelongsCode100 || target.belongs == cmnd.BelongsCode101)
+        else if (target.belongs == BelongsCodes.BelongsCode100 || target.belongs == BelongsCodes.BelongsCode101)
         {
-            var points = target.belongs == cmnd.BelongsCode100 ? leftPoints : rightPoints;
+            var points = target.belongs == BelongsCodes.BelongsCode100 ? leftPoints : rightPoints;
             // The point is inserted before the first existing point with a greater z, which keeps
             // each list sorted by z. FindIndex returns -1 when no such point exists, and Insert
             // throws on -1.
             int index = points.FindIndex((Edit.Point x) => target.z < x.z);
             points.Insert(index, target);
             editObjects.Add(target);
-            if (target.belongs == cmnd.BelongsCode100)
+            if (target.belongs == BelongsCodes.BelongsCode100)
             {
                 isSelecting = true;
             }
-            else if (target.belongs == cmnd.BelongsCode101)
+            else if (target.belongs == BelongsCodes.BelongsCode101)
             {
                 endPointPlaced = true;
             }
             isDirty = true;
             return target.CreateHistory(EditCommand.Create, 0, 0, false, 0);
         }
-        else if (cmnd.BelongsCode200 <= target.belongs && target.belongs <= cmnd.BelongsCode225)
+        else if (BelongsCodes.BelongsCode200 <= target.belongs && target.belongs <= BelongsCodes.BelongsCode225)
         {
-            var points = railPoints[target.belongs - cmnd.BelongsCode200];
+            var points = railPoints[target.belongs - BelongsCodes.BelongsCode200];
             int index = points.FindIndex((Edit.Point x) => target.z < x.z);
             points.Insert(index, target);
             editObjects.Add(target);
-            railEnabled[target.belongs - cmnd.BelongsCode200] = true;
+            railEnabled[target.belongs - BelongsCodes.BelongsCode200] = true;
             return target.CreateHistory(EditCommand.Create, 0, 0, false, 0);
         }
         return null;
@@ -528,12 +528,12 @@ public partial class Field : MonoBehaviour
             {
                 if (point.IsField())
                 {
-                    if (point.belongs == cmnd.BelongsCode100)
+                    if (point.belongs == BelongsCodes.BelongsCode100)
                     {
                         isSelecting = true;
                         isDirty = true;
                     }
-                    if (point.belongs == cmnd.BelongsCode101)
+                    if (point.belongs == BelongsCodes.BelongsCode101)
                     {
                         endPointPlaced = true;
                         isDirty = true;
@@ -541,7 +541,7 @@ public partial class Field : MonoBehaviour
                 }
                 else if (point.IsRail())
                 {
-                    railEnabled[point.belongs - cmnd.BelongsCode200] = true;
+                    railEnabled[point.belongs - BelongsCodes.BelongsCode200] = true;
                 }
             }
         }
