@@ -20,7 +20,7 @@ public class AuthorityCtrl : MonoBehaviour
         // The check runs once in Start, so the targets stay hidden even if cha reaches 37 later in
         // the scene. At 37 or above nothing is touched, so targets keep whatever active state the
         // scene gave them.
-        if (UserdataCtrl.playerProp.Flags < 37)
+        if (UserdataCtrl.playerProp.Authority < 37)
         {
             // The list must be non-null. A null entry would throw and leave the remaining targets
             // visible.

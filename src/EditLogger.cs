@@ -210,6 +210,6 @@ public class EditLogger : MonoBehaviour
 			ClearLog();
 		}
 
-		UserdataCtrl.playerProp.DisplayOptions.Offset = ddLogging.value;
+		UserdataCtrl.playerProp.EditOptions.Offset = ddLogging.value;
 	}
 }

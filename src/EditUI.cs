@@ -86,9 +86,9 @@ public class EditUI : MonoBehaviour
     {
         OnChangeGridZ();
         OnChangeGridX();
-        switchHint.isOn = UserdataCtrl.playerProp.DisplayOptions.IsAutoSave;
-        switchHelp1.isOn = UserdataCtrl.playerProp.DisplayOptions.IsDebug;
-        switchHelp2.isOn = UserdataCtrl.playerProp.DisplayOptions.IsWindowed;
+        switchHint.isOn = UserdataCtrl.playerProp.EditOptions.IsAutoSave;
+        switchHelp1.isOn = UserdataCtrl.playerProp.EditOptions.IsDebug;
+        switchHelp2.isOn = UserdataCtrl.playerProp.EditOptions.IsWindowed;
         OnChangeHint();
         OnChangeHelp();
         for (int i = 0; i < tabPanels.Length; i++)
@@ -570,7 +570,7 @@ public class EditUI : MonoBehaviour
 
     public void OnChangeCursorThickness()
     {
-        UserdataCtrl.playerProp.DisplayOptions.Quality = ddCursorThickness.value;
+        UserdataCtrl.playerProp.EditOptions.Quality = ddCursorThickness.value;
         SetDDCursorThickness(ddCursorThickness.value);
     }
 
@@ -825,7 +825,7 @@ public class EditUI : MonoBehaviour
 
     public void OnChangeInvincible() { Field.editSession.Invincible = switchInvincible.isOn; }
     public void OnChangeCenterLine() { Field.editSession.ShowCombo = switchCenterLine.isOn; }
-    public void OnChangeZombie() { UserdataCtrl.playerProp.IsFullscreen = switchZombie.isOn; }
+    public void OnChangeZombie() { UserdataCtrl.playerProp.Zombie = switchZombie.isOn; }
     public void OnChangePlayerControl() { Field.editSession.Control = (PlayOptions.ControlMode)ddPlayerControl.value; }
     public void OnChangeRivalControl() { Field.editSession.Anchor = (PlayOptions.ViewAnchor)ddRivalControl.value; }
     #endregion

@@ -34,7 +34,7 @@ public class EditorCamera : MonoBehaviour
 
     void Start()
     {
-        SetSensitivitySliders(UserdataCtrl.playerProp.DisplayOptions.Volume, UserdataCtrl.playerProp.DisplayOptions.MaxItems, UserdataCtrl.playerProp.DisplayOptions.PageSize);
+        SetSensitivitySliders(UserdataCtrl.playerProp.EditOptions.Volume, UserdataCtrl.playerProp.EditOptions.MaxItems, UserdataCtrl.playerProp.EditOptions.PageSize);
     }
 
     public void CameraControl()

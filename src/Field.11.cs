@@ -144,29 +144,29 @@ public partial class Field : MonoBehaviour
     public void SaveEditProp()
     {
         bool sw1 = editUI.switchAutoLoad.isOn;
-        UserdataCtrl.playerProp.DisplayOptions.IsHidden = sw1;
+        UserdataCtrl.playerProp.EditOptions.IsHidden = sw1;
         // The path is kept only when auto load is on, and cleared otherwise, so a stale path never
         // gets reopened.
         if (sw1)
         {
-            UserdataCtrl.playerProp.DisplayOptions.FilePath = currentKngkPath;
+            UserdataCtrl.playerProp.EditOptions.FilePath = currentKngkPath;
         }
         else
         {
-            UserdataCtrl.playerProp.DisplayOptions.FilePath = "";
+            UserdataCtrl.playerProp.EditOptions.FilePath = "";
         }
-        UserdataCtrl.playerProp.DisplayOptions.Scale = scrollSpeed;
-        UserdataCtrl.playerProp.DisplayOptions.IsEnabled = editUI.switchLimitX.isOn;
-        UserdataCtrl.playerProp.DisplayOptions.IsAutoSave = editUI.switchHint.isOn;
-        UserdataCtrl.playerProp.DisplayOptions.IsDebug = editUI.switchHelp1.isOn;
-        UserdataCtrl.playerProp.DisplayOptions.IsWindowed = editUI.switchHelp2.isOn;
+        UserdataCtrl.playerProp.EditOptions.Scale = scrollSpeed;
+        UserdataCtrl.playerProp.EditOptions.IsEnabled = editUI.switchLimitX.isOn;
+        UserdataCtrl.playerProp.EditOptions.IsAutoSave = editUI.switchHint.isOn;
+        UserdataCtrl.playerProp.EditOptions.IsDebug = editUI.switchHelp1.isOn;
+        UserdataCtrl.playerProp.EditOptions.IsWindowed = editUI.switchHelp2.isOn;
         // Slider values are floored to whole numbers, so 2.9 is saved as 2.
-        UserdataCtrl.playerProp.DisplayOptions.Volume = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
-        UserdataCtrl.playerProp.DisplayOptions.MaxItems = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
-        UserdataCtrl.playerProp.DisplayOptions.PageSize = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.Volume = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.MaxItems = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.PageSize = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
         // The running count is added to the stored total and then reset, so saving twice does not
         // count the same amount twice.
-        UserdataCtrl.playerProp.Medals += heightCount;
+        UserdataCtrl.playerProp.EditIntimacy += heightCount;
 
         setting.SaveLanguages();
 

@@ -36,13 +36,13 @@ public partial class Field : MonoBehaviour
         editObjects = new List<EditObject>();
         this.playerData.LoadPlayerProp();
         this.playerData.InitPlayTime();
-        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.DisplayOptions.Scale);
-        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.DisplayOptions.Speed);
-        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.DisplayOptions.Quality);
+        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.EditOptions.Scale);
+        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.EditOptions.Speed);
+        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.EditOptions.Quality);
         // The scale is read back from the UI after the dropdown is set, so the static value always
         // matches what the control shows.
         Field.currentPointScale = this.editUI.GetPointScale();
-        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.DisplayOptions.Offset;
+        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.EditOptions.Offset;
         Field.viewingNotes = true;
         Field.viewingPuddings = true;
         Field.viewingFlicks = true;
@@ -65,18 +65,18 @@ public partial class Field : MonoBehaviour
             this.playerData.InitPlayerOption(ref Field.editSession);
         }
         this.spreview.SetMasterVolume(editSession.NoteVolume);
-        this.spreview.SetBGMVolume(UserdataCtrl.playerProp.TargetFps);
-        this.spreview.SetTickVolume(UserdataCtrl.playerProp.MusicVolume);
-        this.spreview.SetNoteVolume(UserdataCtrl.playerProp.EffectVolume);
-        this.spreview.SetPuddingVolume(UserdataCtrl.playerProp.VoiceVolume);
-        this.spreview.SetJudgeOrange(UserdataCtrl.playerProp.NoteSpeed);
-        this.spreview.SetJudgeBlue(UserdataCtrl.playerProp.JudgeScale);
-        this.spreview.SetPitch(UserdataCtrl.playerProp.Sensitivity);
-        this.spreview.SetCameraPosAtStop(UserdataCtrl.playerProp.Tickets);
+        this.spreview.SetBGMVolume(UserdataCtrl.playerProp.PreviewBGMVolume);
+        this.spreview.SetTickVolume(UserdataCtrl.playerProp.PreviewTickVolume);
+        this.spreview.SetNoteVolume(UserdataCtrl.playerProp.PreviewNoteVolume);
+        this.spreview.SetPuddingVolume(UserdataCtrl.playerProp.PreviewPuddingVolume);
+        this.spreview.SetJudgeOrange(UserdataCtrl.playerProp.PreviewJudgeOrange);
+        this.spreview.SetJudgeBlue(UserdataCtrl.playerProp.PreviewJudgeBlue);
+        this.spreview.SetPitch(UserdataCtrl.playerProp.PreviewPitch);
+        this.spreview.SetCameraPosAtStop(UserdataCtrl.playerProp.PreviewPositionAtStop);
         this.editUI.SetHispeedSlider(editSession.Speed);
         this.editUI.SetInvincible(editSession.Invincible);
         this.editUI.SetCenterLine(editSession.ShowCombo);
-        this.editUI.SetZombie(UserdataCtrl.playerProp.IsFullscreen);
+        this.editUI.SetZombie(UserdataCtrl.playerProp.Zombie);
         this.editUI.SetPlayerControlDDValue(editSession.Control);
         this.editUI.SetRivalControlDDValue(editSession.Anchor);
         this.leftPoints = new List<Edit.Point>();
@@ -115,14 +115,14 @@ public partial class Field : MonoBehaviour
         Field.editObjects.Add(event2);
         // Builds the 301 bar lines. EraseField rebuilds the same count.
         this.InitBarLines(301, 0);
-        this.autoLoad = UserdataCtrl.playerProp.DisplayOptions.IsHidden;
+        this.autoLoad = UserdataCtrl.playerProp.EditOptions.IsHidden;
         if (this.autoLoad)
         {
             // A saved path is used only if the file is still there.
-            if (File.Exists(UserdataCtrl.playerProp.DisplayOptions.FilePath))
+            if (File.Exists(UserdataCtrl.playerProp.EditOptions.FilePath))
             {
-                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.DisplayOptions.FilePath);
-                this.LoadKNGK(UserdataCtrl.playerProp.DisplayOptions.FilePath);
+                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.EditOptions.FilePath);
+                this.LoadKNGK(UserdataCtrl.playerProp.EditOptions.FilePath);
                 // A loaded chart may leave some rails without points. Each such rail gets a
                 // default shape: points at Z 0, MAX_FIELD_Z - 1 (57791, the only one with the
                 // fourth flag set) and MAX_FIELD_Z (57792).
@@ -158,8 +158,8 @@ public partial class Field : MonoBehaviour
                 // Auto-load is switched off and its path cleared in the stored settings, so a
                 // missing file is not tried again on the next start. The field then starts empty,
                 // as in the branch below.
-                UserdataCtrl.playerProp.DisplayOptions.IsHidden = false;
-                UserdataCtrl.playerProp.DisplayOptions.FilePath = "";
+                UserdataCtrl.playerProp.EditOptions.IsHidden = false;
+                UserdataCtrl.playerProp.EditOptions.FilePath = "";
                 this.autoLoad = false;
                 this.InitField();
                 this.InitRails();

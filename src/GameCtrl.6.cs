@@ -317,7 +317,7 @@ public partial class GameCtrl : MonoBehaviour
         // profile, so changing the format here does not change what is stored.
         textJudgeOffset.text = (judgeOffset * 1000).ToString("+0;-0") + "ms";
 
-        UserdataCtrl.playerProp.Contrast = judgeOffset;
+        UserdataCtrl.playerProp.JudgeOffset = judgeOffset;
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]

@@ -523,7 +523,7 @@ public partial class GameCtrl : MonoBehaviour
 			playerData.SavePlayerProp();
 			playerData.SaveOption(options);
 			scorer.ResultButton();
-			if (UserdataCtrl.playerProp.IsLocked && phase != GamePhase.Escape)
+			if (UserdataCtrl.playerProp.SaveBestRecord && phase != GamePhase.Escape)
 			{
 				SaveJSON();
 			}

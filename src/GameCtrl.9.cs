@@ -106,7 +106,7 @@ public partial class GameCtrl : MonoBehaviour
             jacketRight.texture = textureRight;
             bossCtrl.SetJacket(textureBoss);
             playerCard.Init(texturePlayer);
-            playerCard.Activate(UserdataCtrl.playerProp.IsFirstRun);
+            playerCard.Activate(UserdataCtrl.playerProp.ShowPlayerCard);
             readyCtrl.Init();
             enterBossBeat = beatmap.BossTimingBeat;
             enterBossSec = beatmap.Boss.AppearSec;
@@ -194,8 +194,8 @@ public partial class GameCtrl : MonoBehaviour
             currentSpd = GetCurrentSpd();
             scorer.Init(colors);
             uiCtrl.Init();
-            fieldOffset = UserdataCtrl.playerProp.Brightness;
-            judgeOffset = UserdataCtrl.playerProp.Contrast;
+            fieldOffset = UserdataCtrl.playerProp.FieldOffset;
+            judgeOffset = UserdataCtrl.playerProp.JudgeOffset;
             UpdateFieldOffset();
             UpdateJudgeOffset();
             fieldOuting = false;

@@ -217,7 +217,7 @@ public class PlayOptions
 		}
 		// This flag comes from the player's stored profile, not from these options, so it appears
 		// even though PlayOptions has no field for it.
-		if (UserdataCtrl.playerProp.IsFullscreen)
+		if (UserdataCtrl.playerProp.Zombie)
 		{
 			text += "\nZombie";
 		}

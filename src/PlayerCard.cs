@@ -49,28 +49,28 @@ public class PlayerCard : MonoBehaviour
         face.texture = facetex;
 
         name = UserdataCtrl.playerProp.PlayerName;
-        title = UserdataCtrl.playerProp.Greeting;
-        titleGrade = UserdataCtrl.playerProp.Rank;
-        titleColor = UserdataCtrl.playerProp.Score;
-        titleFontMaterial = UserdataCtrl.playerProp.Combo;
-        titleFontLightness = UserdataCtrl.playerProp.MaxCombo;
-        rating = UserdataCtrl.playerProp.Money;
+        title = UserdataCtrl.playerProp.Title;
+        titleGrade = UserdataCtrl.playerProp.TitleGrade;
+        titleColor = UserdataCtrl.playerProp.TitleColor;
+        titleFontMaterial = UserdataCtrl.playerProp.TitleFontMaterial;
+        titleFontLightness = UserdataCtrl.playerProp.TitleFontLightness;
+        rating = UserdataCtrl.playerProp.Rating;
 
         // Clamped so class thresholds and the five-digit display stay in range; a stored 120000
         // becomes 99999.
-        bp = Mathf.Clamp(UserdataCtrl.playerProp.Coins, 0, 99999);
+        bp = Mathf.Clamp(UserdataCtrl.playerProp.BattlePoint, 0, 99999);
 
         // At 37 and above the plate sprite and material are also replaced; between 1 and 36 only
         // the name font changes. Below 1 nothing here is assigned, so the serialized defaults
         // remain.
-        if (UserdataCtrl.playerProp.Flags >= 37)
+        if (UserdataCtrl.playerProp.Authority >= 37)
         {
             tmpName.fontMaterial = materialRainbow37;
             imgNamePlate.sprite = plateImage37;
             // Needs titleGradeMaterials to hold at least 9 entries.
             imgNamePlate.material = titleGradeMaterials[8];
         }
-        else if (UserdataCtrl.playerProp.Flags >= 1)
+        else if (UserdataCtrl.playerProp.Authority >= 1)
         {
             tmpName.fontMaterial = materialRainbow1;
         }

@@ -10,60 +10,60 @@ public class PlayerProfile
 	public PlayerProfile()
 	{
 		PlayerName = "おなまえ";
-		Greeting = "KANGEKI はじめました";
-		Rank = 0;
-		Score = 0;
-		Combo = 0;
-		MaxCombo = 0;
-		Coins = 0;
-		Money = 0.0m;
-		Plays = 0;
-		Wins = 0;
-		Losses = 0;
-		Medals = 0;
+		Title = "KANGEKI はじめました";
+		TitleGrade = 0;
+		TitleColor = 0;
+		TitleFontMaterial = 0;
+		TitleFontLightness = 0;
+		BattlePoint = 0;
+		Rating = 0.0m;
+		Money = 0;
+		Jewel = 0;
+		Intimacy = 0;
+		EditIntimacy = 0;
 		IntimacyLevel = 0;
 		IntimacyProgress = 0f;
-		Stamps = 0;
-		IntimacyExp = 0;
-		Gifts = 0;
-		Visits = 0;
-		Badges = 0;
-		Title = "";
-		Bio = "";
-		Motto = "";
-		Flags = 0;
+		Track = 0;
+		TotalGP = 0;
+		PlayTimeInEdit = 0;
+		PlayTimeInSelect = 0;
+		PlayTimeInMain = 0;
+		CardPathLeft = "";
+		CardPathCenter = "";
+		CardPathRight = "";
+		Authority = 0;
 		Language = "ja";
-		FallbackLanguage = "en";
-		IsFirstRun = true;
-		IsLocked = false;
-		Volume = 100;
-		ResolutionHeight = 595;
-		IsFullscreen = false;
+		LanguageUI = "en";
+		ShowPlayerCard = true;
+		SaveBestRecord = false;
+		OntrollerLeverMin = 100;
+		OntrollerLeverMax = 595;
+		Zombie = false;
 		VSyncMode = Setting.FrameRateMode.VSYNC;
-		Brightness = 0f;
-		Contrast = 0f;
-		TargetFps = 30f;
-		MusicVolume = 100f;
-		EffectVolume = 50f;
-		VoiceVolume = 50f;
-		NoteSpeed = 100f;
-		JudgeScale = 100f;
-		Sensitivity = 10f;
-		Tickets = 0;
-		Streak = 0;
-		IsTutorialDone = true;
-		Lives = 5;
-		IsTouchEnabled = true;
-		DisplayOptions = new DisplayOptions2();
+		FieldOffset = 0f;
+		JudgeOffset = 0f;
+		PreviewBGMVolume = 30f;
+		PreviewTickVolume = 100f;
+		PreviewNoteVolume = 50f;
+		PreviewPuddingVolume = 50f;
+		PreviewJudgeOrange = 100f;
+		PreviewJudgeBlue = 100f;
+		PreviewPitch = 10f;
+		PreviewPositionAtStop = 0;
+		SortMain = 0;
+		SortMainIsAsc = true;
+		SortSub = 5;
+		SortSubIsAsc = true;
+		EditOptions = new DisplayOptions2();
 		Counters = new Counters2();
 	}
 
 	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
 	public int TotalYen()
 	{
-		// IntimacyExp / 120 is integer division, so it already truncates and CeilToInt changes
+		// TotalGP / 120 is integer division, so it already truncates and CeilToInt changes
 		// nothing. For example, 250 exp gives 2 * 100 = 200.
-		return Mathf.CeilToInt((float)(IntimacyExp / 120)) * 100;
+		return Mathf.CeilToInt((float)(TotalGP / 120)) * 100;
 	}
 
 	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -71,7 +71,7 @@ public class PlayerProfile
 	{
 		// Integer division truncates before the float cast. For example, 250 exp gives 250 / 40 =
 		// 6, then 6 * 3 = 18.
-		return Mathf.FloorToInt((float)(IntimacyExp / 40)) * 3;
+		return Mathf.FloorToInt((float)(TotalGP / 40)) * 3;
 	}
 
 	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -149,97 +149,97 @@ public class PlayerProfile
 
 	public string PlayerName;
 
-	public string Greeting;
+	public string Title;
 
-	public int Rank;
+	public int TitleGrade;
 
-	public int Score;
+	public int TitleColor;
 
-	public int Combo;
+	public int TitleFontMaterial;
 
-	public int MaxCombo;
+	public int TitleFontLightness;
 
-	public int Coins;
+	public int BattlePoint;
 
-	public decimal Money;
+	public decimal Rating;
 
-	public int Plays;
+	public int Money;
 
-	public int Wins;
+	public int Jewel;
 
-	public int Losses;
+	public int Intimacy;
 
-	public int Medals;
+	public int EditIntimacy;
 
 	public int IntimacyLevel;
 
 	public float IntimacyProgress;
 
-	public int Stamps;
+	public int Track;
 
-	public int IntimacyExp;
+	public int TotalGP;
 
-	public int Gifts;
+	public int PlayTimeInEdit;
 
-	public int Visits;
+	public int PlayTimeInSelect;
 
-	public int Badges;
+	public int PlayTimeInMain;
 
-	public string Title;
+	public string CardPathLeft;
 
-	public string Bio;
+	public string CardPathCenter;
 
-	public string Motto;
+	public string CardPathRight;
 
-	public int Flags;
+	public int Authority;
 
 	public string Language;
 
-	public string FallbackLanguage;
+	public string LanguageUI;
 
-	public bool IsMuted;
+	public bool SelectHint;
 
-	public bool IsFirstRun;
+	public bool ShowPlayerCard;
 
-	public bool IsLocked;
+	public bool SaveBestRecord;
 
-	public int Volume;
+	public int OntrollerLeverMin;
 
-	public int ResolutionHeight;
+	public int OntrollerLeverMax;
 
-	public bool IsFullscreen;
+	public bool Zombie;
 
 	public Setting.FrameRateMode VSyncMode;
 
-	public float Brightness;
+	public float FieldOffset;
 
-	public float Contrast;
+	public float JudgeOffset;
 
-	public float TargetFps;
+	public float PreviewBGMVolume;
 
-	public float MusicVolume;
+	public float PreviewTickVolume;
 
-	public float EffectVolume;
+	public float PreviewNoteVolume;
 
-	public float VoiceVolume;
+	public float PreviewPuddingVolume;
 
-	public float NoteSpeed;
+	public float PreviewJudgeOrange;
 
-	public float JudgeScale;
+	public float PreviewJudgeBlue;
 
-	public float Sensitivity;
+	public float PreviewPitch;
 
-	public int Tickets;
+	public int PreviewPositionAtStop;
 
-	public int Streak;
+	public int SortMain;
 
-	public bool IsTutorialDone;
+	public bool SortMainIsAsc;
 
-	public int Lives;
+	public int SortSub;
 
-	public bool IsTouchEnabled;
+	public bool SortSubIsAsc;
 
-	public DisplayOptions2 DisplayOptions;
+	public DisplayOptions2 EditOptions;
 
 	public Counters2 Counters;
 

@@ -1310,7 +1310,7 @@ public class Scorer : MonoBehaviour {
     playerHp = 0f;
     // With the zombie option set, the first loss turns the player into a zombie and play goes on;
     // after that this is never treated as a real loss.
-    if (UserdataCtrl.playerProp.IsFullscreen && !isZombie) {
+    if (UserdataCtrl.playerProp.Zombie && !isZombie) {
       isZombie = true;
       gameCtrl.Zombie();
       pMaxScore = totalPScore;

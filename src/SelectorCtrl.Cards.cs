@@ -122,7 +122,7 @@ public partial class SelectorCtrl
     /// </summary>
     private void LoadDeck()
     {
-        string[] deckPaths = { UserdataCtrl.playerProp.Title, UserdataCtrl.playerProp.Bio, UserdataCtrl.playerProp.Motto };
+        string[] deckPaths = { UserdataCtrl.playerProp.CardPathLeft, UserdataCtrl.playerProp.CardPathCenter, UserdataCtrl.playerProp.CardPathRight };
         for (int i = 0; i < deckingCards.Length; i++)
         {
             CardData card = cards.FirstOrDefault(c => c.iniPath == deckPaths[i]);
@@ -141,9 +141,9 @@ public partial class SelectorCtrl
     /// </summary>
     public void SaveDeck()
     {
-        UserdataCtrl.playerProp.Title = deckingCards[0].cardProp.iniPath;
-        UserdataCtrl.playerProp.Bio = deckingCards[1].cardProp.iniPath;
-        UserdataCtrl.playerProp.Motto = deckingCards[2].cardProp.iniPath;
+        UserdataCtrl.playerProp.CardPathLeft = deckingCards[0].cardProp.iniPath;
+        UserdataCtrl.playerProp.CardPathCenter = deckingCards[1].cardProp.iniPath;
+        UserdataCtrl.playerProp.CardPathRight = deckingCards[2].cardProp.iniPath;
         playerData.SavePlayerProp();
     }
 }

@@ -94,19 +94,19 @@ public partial class SelectorCtrl
     private void ShowStatistics()
     {
         PlayerProfile p = UserdataCtrl.playerProp;
-        textTotalMoney.text = p.Plays.ToString("N0");
-        textTotalJewel.text = p.Wins.ToString("N0");
-        textTotalIntimacy.text = p.Losses.ToString("N0");
+        textTotalMoney.text = p.Money.ToString("N0");
+        textTotalJewel.text = p.Jewel.ToString("N0");
+        textTotalIntimacy.text = p.Intimacy.ToString("N0");
         textTotalBMS.text = musicProps.Count.ToString("N0");
         textTotalCard.text = cards.Count.ToString("N0");
-        textTotalTrack.text = p.Stamps.ToString("N0");
-        textTotalGP.text = p.IntimacyExp.ToString("N0");
+        textTotalTrack.text = p.Track.ToString("N0");
+        textTotalGP.text = p.TotalGP.ToString("N0");
         textTotalYen.text = p.TotalYen().ToString("N0");
         // PlayTimeInEdit, PlayTimeInSelect, PlayTimeInMain, in seconds.
-        textTotalTimeEdit.text = Hours(p.Gifts);
-        textTotalTimeSelect.text = Hours(p.Visits);
-        textTotalTimePlay.text = Hours(p.Badges);
-        textTotalTimeAll.text = Hours(p.Gifts + p.Visits + p.Badges);
+        textTotalTimeEdit.text = Hours(p.PlayTimeInEdit);
+        textTotalTimeSelect.text = Hours(p.PlayTimeInSelect);
+        textTotalTimePlay.text = Hours(p.PlayTimeInMain);
+        textTotalTimeAll.text = Hours(p.PlayTimeInEdit + p.PlayTimeInSelect + p.PlayTimeInMain);
         // Count Red1 ... Count Side2, Count Lever.
         textTotalRed1.text = p.Counters.Perfects.ToString("N0");
         textTotalRed2.text = p.Counters.Greats.ToString("N0");

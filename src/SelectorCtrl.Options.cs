@@ -67,7 +67,7 @@ public partial class SelectorCtrl
         gaugeDD.value = StageSettings.GaugeIndex(o.Gauge.Value);
 
         toggleAdjustHispeed.isOn = o.ShowNotes;
-        toggleHelp.isOn = UserdataCtrl.playerProp.IsMuted;
+        toggleHelp.isOn = UserdataCtrl.playerProp.SelectHint;
         toggleMirror.isOn = o.Mirror;
         toggleCross.isOn = o.Cross;
         toggleMacaron.isOn = o.RandomMacaron;
@@ -87,9 +87,9 @@ public partial class SelectorCtrl
         togglePScore.isOn = o.Hidden;
         toggleFieldoutEffect.isOn = o.ShowLane;
         toggleSideNoticeLine.isOn = o.ShowBeat;
-        togglePlayerCard.isOn = UserdataCtrl.playerProp.IsFirstRun;
-        toggleSaveBestRecord.isOn = UserdataCtrl.playerProp.IsLocked;
-        toggleZombie.isOn = UserdataCtrl.playerProp.IsFullscreen;
+        togglePlayerCard.isOn = UserdataCtrl.playerProp.ShowPlayerCard;
+        toggleSaveBestRecord.isOn = UserdataCtrl.playerProp.SaveBestRecord;
+        toggleZombie.isOn = UserdataCtrl.playerProp.Zombie;
         toggleDistinguishSide.isOn = o.DistinguishSide;
         toggleRealMacaron.isOn = o.RealMacaron;
         toggleAutoMacaron.isOn = o.AutoMacaron;
@@ -209,10 +209,10 @@ public partial class SelectorCtrl
     public void ChangeJPRate(bool isOn) { playOptions.HalfTime = isOn; SaveOptions(); }
 
     // The toggles whose values the profile holds.
-    public void ChangeHelp(bool isOn) { UserdataCtrl.playerProp.IsMuted = isOn; SaveProfileOptions(); }
-    public void ChangePlayerCard(bool isOn) { UserdataCtrl.playerProp.IsFirstRun = isOn; SaveProfileOptions(); }
-    public void ChangeSaveBestRecord(bool isOn) { UserdataCtrl.playerProp.IsLocked = isOn; SaveProfileOptions(); }
-    public void ChangeZombie(bool isOn) { UserdataCtrl.playerProp.IsFullscreen = isOn; SaveProfileOptions(); }
+    public void ChangeHelp(bool isOn) { UserdataCtrl.playerProp.SelectHint = isOn; SaveProfileOptions(); }
+    public void ChangePlayerCard(bool isOn) { UserdataCtrl.playerProp.ShowPlayerCard = isOn; SaveProfileOptions(); }
+    public void ChangeSaveBestRecord(bool isOn) { UserdataCtrl.playerProp.SaveBestRecord = isOn; SaveProfileOptions(); }
+    public void ChangeZombie(bool isOn) { UserdataCtrl.playerProp.Zombie = isOn; SaveProfileOptions(); }
 
     private void SaveProfileOptions()
     {
@@ -307,19 +307,19 @@ public partial class SelectorCtrl
     {
         PlayerProfile prop = UserdataCtrl.playerProp;
         playerName = prop.PlayerName;
-        playerTitle = prop.Greeting;
-        playerTitleGrade = prop.Rank;
-        playerRating = prop.Money.ToString(CultureInfo.InvariantCulture);
-        playerBattlePoint = prop.Coins;
+        playerTitle = prop.Title;
+        playerTitleGrade = prop.TitleGrade;
+        playerRating = prop.Rating.ToString(CultureInfo.InvariantCulture);
+        playerBattlePoint = prop.BattlePoint;
         ifPlayerName.text = playerName;
         ifPlayerTitle.text = playerTitle;
         ifPlayerBP.text = playerBattlePoint.ToString();
         ifPlayerRating.text = playerRating;
         ddTitleGrade.value = playerTitleGrade;
-        ddTitleColor.value = prop.Score;
-        ddTitleFontMaterial.value = prop.Combo;
-        titleFontLightnessSlider.value = prop.MaxCombo;
-        titleFontLightnessValue.text = prop.MaxCombo.ToString();
+        ddTitleColor.value = prop.TitleColor;
+        ddTitleFontMaterial.value = prop.TitleFontMaterial;
+        titleFontLightnessSlider.value = prop.TitleFontLightness;
+        titleFontLightnessValue.text = prop.TitleFontLightness.ToString();
     }
 
     /// <summary>
@@ -334,24 +334,24 @@ public partial class SelectorCtrl
 
     // The profile editor's fields are wired to these with their new value.
     public void ChangePlayerName(string text) { UserdataCtrl.playerProp.PlayerName = text; SaveProfile(); }
-    public void ChangePlayerTitle(string text) { UserdataCtrl.playerProp.Greeting = text; SaveProfile(); }
-    public void ChangePlayerBP(string text) { UserdataCtrl.playerProp.Coins = KANGEKI.PInt(text); SaveProfile(); }
+    public void ChangePlayerTitle(string text) { UserdataCtrl.playerProp.Title = text; SaveProfile(); }
+    public void ChangePlayerBP(string text) { UserdataCtrl.playerProp.BattlePoint = KANGEKI.PInt(text); SaveProfile(); }
     public void ChangePlayerRating(string text)
     {
         decimal rating;
-        if (decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out rating)) UserdataCtrl.playerProp.Money = rating;
+        if (decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out rating)) UserdataCtrl.playerProp.Rating = rating;
         SaveProfile();
     }
-    public void ChangeTitleGrade(int index) { UserdataCtrl.playerProp.Rank = index; SaveProfile(); }
-    public void ChangeTitleColor(int index) { UserdataCtrl.playerProp.Score = index; SaveProfile(); }
-    public void ChangeTitleFontMaterial(int index) { UserdataCtrl.playerProp.Combo = index; SaveProfile(); }
-    public void ChangeTitleFontLightness(float value) { UserdataCtrl.playerProp.MaxCombo = Mathf.RoundToInt(value); SaveProfile(); }
+    public void ChangeTitleGrade(int index) { UserdataCtrl.playerProp.TitleGrade = index; SaveProfile(); }
+    public void ChangeTitleColor(int index) { UserdataCtrl.playerProp.TitleColor = index; SaveProfile(); }
+    public void ChangeTitleFontMaterial(int index) { UserdataCtrl.playerProp.TitleFontMaterial = index; SaveProfile(); }
+    public void ChangeTitleFontLightness(float value) { UserdataCtrl.playerProp.TitleFontLightness = Mathf.RoundToInt(value); SaveProfile(); }
 
     // The sort dropdowns and the arrows' buttons; the order is kept in the profile.
-    public void ChangeMainSort(int index) { UserdataCtrl.playerProp.Streak = index; SortMusicList(); }
-    public void ChangeSubSort(int index) { UserdataCtrl.playerProp.Lives = index; SortMusicList(); }
-    public void ReverseMainSort() { UserdataCtrl.playerProp.IsTutorialDone = !UserdataCtrl.playerProp.IsTutorialDone; SortMusicList(); }
-    public void ReverseSubSort() { UserdataCtrl.playerProp.IsTouchEnabled = !UserdataCtrl.playerProp.IsTouchEnabled; SortMusicList(); }
+    public void ChangeMainSort(int index) { UserdataCtrl.playerProp.SortMain = index; SortMusicList(); }
+    public void ChangeSubSort(int index) { UserdataCtrl.playerProp.SortSub = index; SortMusicList(); }
+    public void ReverseMainSort() { UserdataCtrl.playerProp.SortMainIsAsc = !UserdataCtrl.playerProp.SortMainIsAsc; SortMusicList(); }
+    public void ReverseSubSort() { UserdataCtrl.playerProp.SortSubIsAsc = !UserdataCtrl.playerProp.SortSubIsAsc; SortMusicList(); }
 
     /// <summary>
     /// Orders the list's entries by the main key, then the sub key; an arrow points down for a
@@ -360,19 +360,19 @@ public partial class SelectorCtrl
     private void SortMusicList()
     {
         PlayerProfile prop = UserdataCtrl.playerProp;
-        Func<MusicProp, IComparable> main = sortKeys[prop.Streak], sub = sortKeys[prop.Lives];
-        IOrderedEnumerable<MusicProp> order = prop.IsTutorialDone ? musicProps.OrderBy(main) : musicProps.OrderByDescending(main);
-        order = prop.IsTouchEnabled ? order.ThenBy(sub) : order.ThenByDescending(sub);
+        Func<MusicProp, IComparable> main = sortKeys[prop.SortMain], sub = sortKeys[prop.SortSub];
+        IOrderedEnumerable<MusicProp> order = prop.SortMainIsAsc ? musicProps.OrderBy(main) : musicProps.OrderByDescending(main);
+        order = prop.SortSubIsAsc ? order.ThenBy(sub) : order.ThenByDescending(sub);
         int position = 0;
         foreach (MusicProp music in order.ToList())
         {
             music.sort = position;
             music.transform.SetSiblingIndex(position++);
         }
-        ddMainSort.value = prop.Streak;
-        ddSubSort.value = prop.Lives;
-        mainSortArrow.transform.localEulerAngles = new Vector3(0, 0, prop.IsTutorialDone ? 0 : 180);
-        subSortArrow.transform.localEulerAngles = new Vector3(0, 0, prop.IsTouchEnabled ? 0 : 180);
+        ddMainSort.value = prop.SortMain;
+        ddSubSort.value = prop.SortSub;
+        mainSortArrow.transform.localEulerAngles = new Vector3(0, 0, prop.SortMainIsAsc ? 0 : 180);
+        subSortArrow.transform.localEulerAngles = new Vector3(0, 0, prop.SortSubIsAsc ? 0 : 180);
         playerData.SavePlayerProp();
     }
 

@@ -190,7 +190,7 @@ public partial class SelectorCtrl
     /// </summary>
     private void ApplyLocale()
     {
-        LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[UserdataCtrl.playerProp.FallbackLanguage == "ja" ? 1 : 0];
+        LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[UserdataCtrl.playerProp.LanguageUI == "ja" ? 1 : 0];
     }
 
     public void Log(string message)

@@ -35,7 +35,7 @@ public class Setting : MonoBehaviour {
 		// "ja", else index 0, so AvailableLocales must list the other language first and Japanese
 		// second.
 		if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EditScene") {
-			int i = (UserdataCtrl.playerProp.FallbackLanguage == "ja") ? 1 : 0;
+			int i = (UserdataCtrl.playerProp.LanguageUI == "ja") ? 1 : 0;
 			LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[i];
 		}
 	}
@@ -46,7 +46,7 @@ public class Setting : MonoBehaviour {
 		// Applies the stored mode right away, not only when the dropdown changes.
 		ChangeVSync();
 		SetDDLanguage(UserdataCtrl.playerProp.Language);
-		SetDDLanguageUI(UserdataCtrl.playerProp.FallbackLanguage);
+		SetDDLanguageUI(UserdataCtrl.playerProp.LanguageUI);
 	}
 
 	public void OnChange() {
@@ -159,7 +159,7 @@ public class Setting : MonoBehaviour {
 			UserdataCtrl.playerProp.Language = (ddLanguage.value	== 1) ? "ja" : "en";
 		}
 		if(ddLanguageUI != null) {
-			UserdataCtrl.playerProp.FallbackLanguage = (ddLanguageUI.value == 1) ? "ja" : "en";
+			UserdataCtrl.playerProp.LanguageUI = (ddLanguageUI.value == 1) ? "ja" : "en";
 		}
 	}
 

@@ -155,7 +155,7 @@ public class SimplePreview : MonoBehaviour
         editUI.SliderChangeVolume();
         target.ActivateLines(true);
 
-        UserdataCtrl.playerProp.Tickets = ddCameraPos.value;
+        UserdataCtrl.playerProp.PreviewPositionAtStop = ddCameraPos.value;
     }
 
     public void SkipSec(float value)
@@ -482,32 +482,32 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangeBGMVolume()
     {
-        UserdataCtrl.playerProp.TargetFps = slBGM.value;
+        UserdataCtrl.playerProp.PreviewBGMVolume = slBGM.value;
         bgmVolume = slBGM.value / 100;
         previewSource.volume = masterVolume * bgmVolume;
     }
 
     public void OnChangeTickVolume()
     {
-        UserdataCtrl.playerProp.MusicVolume = slTick.value;
+        UserdataCtrl.playerProp.PreviewTickVolume = slTick.value;
         tickVolume = slTick.value / 100;
     }
 
     public void OnChangeNoteVolume()
     {
-        UserdataCtrl.playerProp.EffectVolume = slNote.value;
+        UserdataCtrl.playerProp.PreviewNoteVolume = slNote.value;
         noteVolume = slNote.value / 100;
     }
 
     public void OnChangePuddingVolume()
     {
-        UserdataCtrl.playerProp.VoiceVolume = slPudding.value;
+        UserdataCtrl.playerProp.PreviewPuddingVolume = slPudding.value;
         puddingVolume = slPudding.value / 100;
     }
 
     public void OnChangeJudgeOrange()
     {
-        UserdataCtrl.playerProp.NoteSpeed = slJudgeOrange.value;
+        UserdataCtrl.playerProp.PreviewJudgeOrange = slJudgeOrange.value;
         var c = judgeOrange.color;
         c.a = slJudgeOrange.value / 100;
         judgeOrange.color = c;
@@ -515,7 +515,7 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangeJudgeBlue()
     {
-        UserdataCtrl.playerProp.JudgeScale = slJudgeBlue.value;
+        UserdataCtrl.playerProp.PreviewJudgeBlue = slJudgeBlue.value;
         var c = judgeBlue.color;
         c.a = slJudgeBlue.value / 100;
         judgeBlue.color = c;
@@ -584,7 +584,7 @@ public class SimplePreview : MonoBehaviour
 
     public void OnChangePitch()
     {
-        UserdataCtrl.playerProp.Sensitivity = slPitch.value;
+        UserdataCtrl.playerProp.PreviewPitch = slPitch.value;
         // The slider holds pitch times ten, so a value of 10 plays at normal speed.
         var p = slPitch.value / 10;
         textPitch.text = p.ToString("0.0");

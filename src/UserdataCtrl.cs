@@ -42,13 +42,13 @@ public class UserdataCtrl : MonoBehaviour {
 		switch (nowSceneName)
 		{
 			case ("SelectScene"):
-				playTime = playerProp.Visits;
+				playTime = playerProp.PlayTimeInSelect;
 				break;
 			case ("GameScene"):
-				playTime = playerProp.Badges;
+				playTime = playerProp.PlayTimeInMain;
 				break;
 			case ("EditScene"):
-				playTime = playerProp.Gifts;
+				playTime = playerProp.PlayTimeInEdit;
 				break;
 		}
 
@@ -75,13 +75,13 @@ public class UserdataCtrl : MonoBehaviour {
 			switch (nowSceneName)
 			{
 				case "SelectScene":
-					playerProp.Visits = totalPlaySecond;
+					playerProp.PlayTimeInSelect = totalPlaySecond;
 					break;
 				case "GameScene":
-					playerProp.Badges = totalPlaySecond;
+					playerProp.PlayTimeInMain = totalPlaySecond;
 					break;
 				case "EditScene":
-					playerProp.Gifts = totalPlaySecond;
+					playerProp.PlayTimeInEdit = totalPlaySecond;
 					break;
 			}
 			// Returns the whole seconds for the current scene. It returns -1 when playTime is not
@@ -98,31 +98,31 @@ public class UserdataCtrl : MonoBehaviour {
 	{
 		// Each increment is added to what was already saved. Nothing is written to disk until
 		// SavePlayerProp runs.
-		playerProp.Stamps += value;
+		playerProp.Track += value;
 	}
 
 	// プレイマネーの加算
 	public void AddPlayMoney(int value)
 	{
-		playerProp.Plays += value;
+		playerProp.Money += value;
 	}
 
 	// プレイジュエルの加算
 	public void AddPlayJuwel(int value)
 	{
-		playerProp.Wins += value;
+		playerProp.Jewel += value;
 	}
 
 	// プレイしてたまった親密度
 	public void AddIntimacy(int value)
 	{
-		playerProp.Losses += value;
+		playerProp.Intimacy += value;
 	}
 
 	// 現在プレイ回数の加算
 	public void AddTotalGP(int value)
 	{
-		playerProp.IntimacyExp += value;
+		playerProp.TotalGP += value;
 	}
 
 	// プレイ回数の統計
@@ -186,69 +186,69 @@ public class UserdataCtrl : MonoBehaviour {
 
 			playerProp.PlayerName = reader.Read<string>("Name");
 
-			playerProp.Greeting = reader.Read<string>("Title");
-			playerProp.Rank = reader.Read<int>("TitleGrade");
-			playerProp.Coins = reader.Read<int>("BattlePoint");
+			playerProp.Title = reader.Read<string>("Title");
+			playerProp.TitleGrade = reader.Read<int>("TitleGrade");
+			playerProp.BattlePoint = reader.Read<int>("BattlePoint");
 
-			playerProp.Money = reader.Read<decimal>("Rating");
+			playerProp.Rating = reader.Read<decimal>("Rating");
 
-			playerProp.Plays = reader.Read<int>("Money");
-			playerProp.Wins = reader.Read<int>("Jewel");
-			playerProp.Losses = reader.Read<int>("Intimacy");
-			playerProp.Medals = reader.Read<int>("EditIntimacy");
-			// The level is derived from Losses plus one third of Medals, rounded down. For
-			// example, Losses 10 and Medals 7 give 10 + 2 = 12. Both fields must be loaded before
+			playerProp.Money = reader.Read<int>("Money");
+			playerProp.Jewel = reader.Read<int>("Jewel");
+			playerProp.Intimacy = reader.Read<int>("Intimacy");
+			playerProp.EditIntimacy = reader.Read<int>("EditIntimacy");
+			// The level is derived from Intimacy plus one third of EditIntimacy, rounded down. For
+			// example, Intimacy 10 and EditIntimacy 7 give 10 + 2 = 12. Both fields must be loaded before
 			// this call.
-			playerProp.CalcIntimacyLv(playerProp.Losses + Mathf.FloorToInt(playerProp.Medals / 3f));
+			playerProp.CalcIntimacyLv(playerProp.Intimacy + Mathf.FloorToInt(playerProp.EditIntimacy / 3f));
 
-			playerProp.Stamps = reader.Read<int>("Track");
-			playerProp.IntimacyExp = reader.Read<int>("TotalGP");
+			playerProp.Track = reader.Read<int>("Track");
+			playerProp.TotalGP = reader.Read<int>("TotalGP");
 
-			playerProp.Badges = reader.Read<int>("PlayTimeInMain");
-			playerProp.Visits = reader.Read<int>("PlayTimeInSelect");
-			playerProp.Gifts = reader.Read<int>("PlayTimeInEdit");
+			playerProp.PlayTimeInMain = reader.Read<int>("PlayTimeInMain");
+			playerProp.PlayTimeInSelect = reader.Read<int>("PlayTimeInSelect");
+			playerProp.PlayTimeInEdit = reader.Read<int>("PlayTimeInEdit");
 
-			playerProp.Title = reader.Read<string>("CardPathLeft");
-			playerProp.Bio = reader.Read<string>("CardPathCenter");
-			playerProp.Motto = reader.Read<string>("CardPathRight");
+			playerProp.CardPathLeft = reader.Read<string>("CardPathLeft");
+			playerProp.CardPathCenter = reader.Read<string>("CardPathCenter");
+			playerProp.CardPathRight = reader.Read<string>("CardPathRight");
 
-			playerProp.Flags = reader.Read<int>("Authority");
+			playerProp.Authority = reader.Read<int>("Authority");
 
-			playerProp.DisplayOptions.IsHidden = reader.Read<bool>("Edit AutoLoadKngk");
-			playerProp.DisplayOptions.FilePath = reader.Read<string>("Edit AutoLoadKngkPath");
-			playerProp.DisplayOptions.Scale = reader.Read<float>("Edit Volume");
-			playerProp.DisplayOptions.IsEnabled = reader.Read<bool>("Edit LimitX");
+			playerProp.EditOptions.IsHidden = reader.Read<bool>("Edit AutoLoadKngk");
+			playerProp.EditOptions.FilePath = reader.Read<string>("Edit AutoLoadKngkPath");
+			playerProp.EditOptions.Scale = reader.Read<float>("Edit Volume");
+			playerProp.EditOptions.IsEnabled = reader.Read<bool>("Edit LimitX");
 
-			playerProp.DisplayOptions.Speed = reader.Read<int>("Edit ObjectScale");
-			playerProp.DisplayOptions.Offset = reader.Read<int>("Edit Logging");
+			playerProp.EditOptions.Speed = reader.Read<int>("Edit ObjectScale");
+			playerProp.EditOptions.Offset = reader.Read<int>("Edit Logging");
 
 			// One key is probed to stand for the whole block. The other keys in the block are read
 			// without their own checks, on the assumption that they were written together.
 			if (reader.Exists("Edit CursorThickness")) {
-				playerProp.Streak = reader.Read<int>("Sort Main");
-				playerProp.IsTutorialDone = reader.Read<bool>("Sort MainIsAsc");
-				playerProp.Lives = reader.Read<int>("Sort Sub");
-				playerProp.IsTouchEnabled = reader.Read<bool>("Sort SubIsAsc");
+				playerProp.SortMain = reader.Read<int>("Sort Main");
+				playerProp.SortMainIsAsc = reader.Read<bool>("Sort MainIsAsc");
+				playerProp.SortSub = reader.Read<int>("Sort Sub");
+				playerProp.SortSubIsAsc = reader.Read<bool>("Sort SubIsAsc");
 
-				playerProp.DisplayOptions.Quality = reader.Read<int>("Edit CursorThickness");
+				playerProp.EditOptions.Quality = reader.Read<int>("Edit CursorThickness");
 			}
 
 			// Same pattern: "Preview PositionAtStop" stands in for all the preview keys read
 			// below.
 			if (reader.Exists("Preview PositionAtStop")) {
-				playerProp.TargetFps = reader.Read<float>("Preview BGMVolume");
-				playerProp.MusicVolume = reader.Read<float>("Preview TickVolume");
-				playerProp.EffectVolume = reader.Read<float>("Preview NoteVolume");
-				playerProp.VoiceVolume = reader.Read<float>("Preview PuddingVolume");
-				playerProp.NoteSpeed = reader.Read<float>("Preview JudgeOrange");
-				playerProp.JudgeScale = reader.Read<float>("Preview JudgeBlue");
-				playerProp.Sensitivity = reader.Read<float>("Preview Pitch");
-				playerProp.Tickets = reader.Read<int>("Preview PositionAtStop");
+				playerProp.PreviewBGMVolume = reader.Read<float>("Preview BGMVolume");
+				playerProp.PreviewTickVolume = reader.Read<float>("Preview TickVolume");
+				playerProp.PreviewNoteVolume = reader.Read<float>("Preview NoteVolume");
+				playerProp.PreviewPuddingVolume = reader.Read<float>("Preview PuddingVolume");
+				playerProp.PreviewJudgeOrange = reader.Read<float>("Preview JudgeOrange");
+				playerProp.PreviewJudgeBlue = reader.Read<float>("Preview JudgeBlue");
+				playerProp.PreviewPitch = reader.Read<float>("Preview Pitch");
+				playerProp.PreviewPositionAtStop = reader.Read<int>("Preview PositionAtStop");
 			}
 
 			if (reader.Exists("FieldOffset")) {
-				playerProp.Brightness = reader.Read<float>("FieldOffset");
-				playerProp.Contrast = reader.Read<float>("JudgeOffset");
+				playerProp.FieldOffset = reader.Read<float>("FieldOffset");
+				playerProp.JudgeOffset = reader.Read<float>("JudgeOffset");
 			}
 
 
@@ -258,28 +258,28 @@ public class UserdataCtrl : MonoBehaviour {
 			if (reader.Exists("Count FlyingMacaron"))
 			{
 				playerProp.Language = reader.Read<string>("Language");
-				playerProp.FallbackLanguage = reader.Read<string>("LanguageUI");
+				playerProp.LanguageUI = reader.Read<string>("LanguageUI");
 				
-				playerProp.DisplayOptions.Volume = reader.Read<int>("Edit CameraSensitivityX");
-				playerProp.DisplayOptions.MaxItems = reader.Read<int>("Edit CameraSensitivityY");
-				playerProp.DisplayOptions.PageSize = reader.Read<int>("Edit CameraSensitivityZ");
+				playerProp.EditOptions.Volume = reader.Read<int>("Edit CameraSensitivityX");
+				playerProp.EditOptions.MaxItems = reader.Read<int>("Edit CameraSensitivityY");
+				playerProp.EditOptions.PageSize = reader.Read<int>("Edit CameraSensitivityZ");
 
-				playerProp.IsFirstRun = reader.Read<bool>("PlayerCard");
-				playerProp.IsLocked = reader.Read<bool>("SaveBestRecord");
+				playerProp.ShowPlayerCard = reader.Read<bool>("PlayerCard");
+				playerProp.SaveBestRecord = reader.Read<bool>("SaveBestRecord");
 
-				playerProp.Score = reader.Read<int>("TitleColor");
-				playerProp.Combo = reader.Read<int>("TitleFontMaterial");
-				playerProp.MaxCombo = reader.Read<int>("TitleFontLightness");
+				playerProp.TitleColor = reader.Read<int>("TitleColor");
+				playerProp.TitleFontMaterial = reader.Read<int>("TitleFontMaterial");
+				playerProp.TitleFontLightness = reader.Read<int>("TitleFontLightness");
 
-				playerProp.IsMuted = reader.Read<bool>("SelcetHint");
-				playerProp.DisplayOptions.IsAutoSave = reader.Read<bool>("Edit Hint");
-				playerProp.DisplayOptions.IsDebug = reader.Read<bool>("Edit ShortcutHeader");
-				playerProp.DisplayOptions.IsWindowed = reader.Read<bool>("Edit ShortcutMain");
+				playerProp.SelectHint = reader.Read<bool>("SelcetHint");
+				playerProp.EditOptions.IsAutoSave = reader.Read<bool>("Edit Hint");
+				playerProp.EditOptions.IsDebug = reader.Read<bool>("Edit ShortcutHeader");
+				playerProp.EditOptions.IsWindowed = reader.Read<bool>("Edit ShortcutMain");
 
-				playerProp.Volume = reader.Read<int>("OntrollerLeverMin");
-				playerProp.ResolutionHeight = reader.Read<int>("OntrollerLeverMax");
+				playerProp.OntrollerLeverMin = reader.Read<int>("OntrollerLeverMin");
+				playerProp.OntrollerLeverMax = reader.Read<int>("OntrollerLeverMax");
 
-				playerProp.IsFullscreen = reader.Read<bool>("Zombie");
+				playerProp.Zombie = reader.Read<bool>("Zombie");
 
 				playerProp.Counters.Perfects = reader.Read<int>("Count Red1");
 				playerProp.Counters.Greats = reader.Read<int>("Count Red2");
@@ -354,33 +354,33 @@ public class UserdataCtrl : MonoBehaviour {
 
 		writer.Write("Name", playerProp.PlayerName);
 
-		writer.Write("Title", playerProp.Greeting);
-		writer.Write("TitleGrade", playerProp.Rank);
-		writer.Write("TitleColor", playerProp.Score);
-		writer.Write("TitleFontMaterial", playerProp.Combo);
-		writer.Write("TitleFontLightness", playerProp.MaxCombo);
-		writer.Write("BattlePoint", playerProp.Coins);
+		writer.Write("Title", playerProp.Title);
+		writer.Write("TitleGrade", playerProp.TitleGrade);
+		writer.Write("TitleColor", playerProp.TitleColor);
+		writer.Write("TitleFontMaterial", playerProp.TitleFontMaterial);
+		writer.Write("TitleFontLightness", playerProp.TitleFontLightness);
+		writer.Write("BattlePoint", playerProp.BattlePoint);
 
-		writer.Write("Rating", playerProp.Money);
+		writer.Write("Rating", playerProp.Rating);
 
-		writer.Write("Money", playerProp.Plays);
-		writer.Write("Jewel", playerProp.Wins);
+		writer.Write("Money", playerProp.Money);
+		writer.Write("Jewel", playerProp.Jewel);
 
-		writer.Write("Intimacy", playerProp.Losses);
-		writer.Write("EditIntimacy", playerProp.Medals);
+		writer.Write("Intimacy", playerProp.Intimacy);
+		writer.Write("EditIntimacy", playerProp.EditIntimacy);
 
-		writer.Write("Track", playerProp.Stamps);
-		writer.Write("TotalGP", playerProp.IntimacyExp);
+		writer.Write("Track", playerProp.Track);
+		writer.Write("TotalGP", playerProp.TotalGP);
 
-		writer.Write("PlayTimeInMain", playerProp.Badges);
-		writer.Write("PlayTimeInSelect", playerProp.Visits);
-		writer.Write("PlayTimeInEdit", playerProp.Gifts);
+		writer.Write("PlayTimeInMain", playerProp.PlayTimeInMain);
+		writer.Write("PlayTimeInSelect", playerProp.PlayTimeInSelect);
+		writer.Write("PlayTimeInEdit", playerProp.PlayTimeInEdit);
 
-		writer.Write("CardPathLeft", playerProp.Title);
-		writer.Write("CardPathCenter", playerProp.Bio);
-		writer.Write("CardPathRight", playerProp.Motto);
+		writer.Write("CardPathLeft", playerProp.CardPathLeft);
+		writer.Write("CardPathCenter", playerProp.CardPathCenter);
+		writer.Write("CardPathRight", playerProp.CardPathRight);
 
-		writer.Write("Authority", playerProp.Flags);
+		writer.Write("Authority", playerProp.Authority);
 
 		writer.Write("Keys RED1", InputCtrl.keys[ButtonId.RED1]);
 		writer.Write("Keys RED2", InputCtrl.keys[ButtonId.RED2]);
@@ -393,51 +393,51 @@ public class UserdataCtrl : MonoBehaviour {
 		writer.Write("Keys MENU1", InputCtrl.keys[ButtonId.MENU1]);
 		writer.Write("Keys MENU2", InputCtrl.keys[ButtonId.MENU2]);
 
-		writer.Write("Edit AutoLoadKngk", playerProp.DisplayOptions.IsHidden);
-		writer.Write("Edit AutoLoadKngkPath", playerProp.DisplayOptions.FilePath);
-		writer.Write("Edit Volume", playerProp.DisplayOptions.Scale);
-		writer.Write("Edit LimitX", playerProp.DisplayOptions.IsEnabled);
+		writer.Write("Edit AutoLoadKngk", playerProp.EditOptions.IsHidden);
+		writer.Write("Edit AutoLoadKngkPath", playerProp.EditOptions.FilePath);
+		writer.Write("Edit Volume", playerProp.EditOptions.Scale);
+		writer.Write("Edit LimitX", playerProp.EditOptions.IsEnabled);
 
-		writer.Write("Edit ObjectScale", playerProp.DisplayOptions.Speed);
-		writer.Write("Edit CursorThickness", playerProp.DisplayOptions.Quality);
-		writer.Write("Edit Logging", playerProp.DisplayOptions.Offset);
+		writer.Write("Edit ObjectScale", playerProp.EditOptions.Speed);
+		writer.Write("Edit CursorThickness", playerProp.EditOptions.Quality);
+		writer.Write("Edit Logging", playerProp.EditOptions.Offset);
 
-		writer.Write("Edit CameraSensitivityX", playerProp.DisplayOptions.Volume);
-		writer.Write("Edit CameraSensitivityY", playerProp.DisplayOptions.MaxItems);
-		writer.Write("Edit CameraSensitivityZ", playerProp.DisplayOptions.PageSize);
+		writer.Write("Edit CameraSensitivityX", playerProp.EditOptions.Volume);
+		writer.Write("Edit CameraSensitivityY", playerProp.EditOptions.MaxItems);
+		writer.Write("Edit CameraSensitivityZ", playerProp.EditOptions.PageSize);
 
-		writer.Write("Sort Main", playerProp.Streak);
-		writer.Write("Sort MainIsAsc", playerProp.IsTutorialDone);
-		writer.Write("Sort Sub", playerProp.Lives);
-		writer.Write("Sort SubIsAsc", playerProp.IsTouchEnabled);
+		writer.Write("Sort Main", playerProp.SortMain);
+		writer.Write("Sort MainIsAsc", playerProp.SortMainIsAsc);
+		writer.Write("Sort Sub", playerProp.SortSub);
+		writer.Write("Sort SubIsAsc", playerProp.SortSubIsAsc);
 
-		writer.Write("Preview BGMVolume", playerProp.TargetFps);
-		writer.Write("Preview TickVolume", playerProp.MusicVolume);
-		writer.Write("Preview NoteVolume", playerProp.EffectVolume);
-		writer.Write("Preview PuddingVolume", playerProp.VoiceVolume);
-		writer.Write("Preview JudgeOrange", playerProp.NoteSpeed);
-		writer.Write("Preview JudgeBlue", playerProp.JudgeScale);
-		writer.Write("Preview Pitch", playerProp.Sensitivity);
-		writer.Write("Preview PositionAtStop", playerProp.Tickets);
+		writer.Write("Preview BGMVolume", playerProp.PreviewBGMVolume);
+		writer.Write("Preview TickVolume", playerProp.PreviewTickVolume);
+		writer.Write("Preview NoteVolume", playerProp.PreviewNoteVolume);
+		writer.Write("Preview PuddingVolume", playerProp.PreviewPuddingVolume);
+		writer.Write("Preview JudgeOrange", playerProp.PreviewJudgeOrange);
+		writer.Write("Preview JudgeBlue", playerProp.PreviewJudgeBlue);
+		writer.Write("Preview Pitch", playerProp.PreviewPitch);
+		writer.Write("Preview PositionAtStop", playerProp.PreviewPositionAtStop);
 
-		writer.Write("FieldOffset", playerProp.Brightness);
-		writer.Write("JudgeOffset", playerProp.Contrast);
+		writer.Write("FieldOffset", playerProp.FieldOffset);
+		writer.Write("JudgeOffset", playerProp.JudgeOffset);
 
 		writer.Write("Language", playerProp.Language);
-		writer.Write("LanguageUI", playerProp.FallbackLanguage);
+		writer.Write("LanguageUI", playerProp.LanguageUI);
 
-		writer.Write("PlayerCard", playerProp.IsFirstRun);
-		writer.Write("SaveBestRecord", playerProp.IsLocked);
+		writer.Write("PlayerCard", playerProp.ShowPlayerCard);
+		writer.Write("SaveBestRecord", playerProp.SaveBestRecord);
 
-		writer.Write("SelcetHint", playerProp.IsMuted);
-		writer.Write("Edit Hint", playerProp.DisplayOptions.IsAutoSave);
-		writer.Write("Edit ShortcutHeader", playerProp.DisplayOptions.IsDebug);
-		writer.Write("Edit ShortcutMain", playerProp.DisplayOptions.IsWindowed);
+		writer.Write("SelcetHint", playerProp.SelectHint);
+		writer.Write("Edit Hint", playerProp.EditOptions.IsAutoSave);
+		writer.Write("Edit ShortcutHeader", playerProp.EditOptions.IsDebug);
+		writer.Write("Edit ShortcutMain", playerProp.EditOptions.IsWindowed);
 
-		writer.Write("OntrollerLeverMin", playerProp.Volume);
-		writer.Write("OntrollerLeverMax", playerProp.ResolutionHeight);
+		writer.Write("OntrollerLeverMin", playerProp.OntrollerLeverMin);
+		writer.Write("OntrollerLeverMax", playerProp.OntrollerLeverMax);
 
-		writer.Write("Zombie", playerProp.IsFullscreen);
+		writer.Write("Zombie", playerProp.Zombie);
 
 		writer.Write("Count Red1", playerProp.Counters.Perfects);
 		writer.Write("Count Red2", playerProp.Counters.Greats);

@@ -24,7 +24,7 @@ public class PlayTests
 		Assert.Equal("This record is not permitted.", User.Text<ResultCtrl>("textPermitted"));
 		User.Back();
 		Assert.Equal("SelectScene", Engine.ActiveScene);
-		Assert.True(UserdataCtrl.playerProp.Wins > 0 && UserdataCtrl.playerProp.Plays > 0);
+		Assert.True(UserdataCtrl.playerProp.Jewel > 0 && UserdataCtrl.playerProp.Money > 0);
 		Assert.Equal(1, Krc(chart).playCount);
 		Assert.Null(Krc(chart).records);
 		Assert.Equal("1", User.Text<BestRecordUI>("tmpPlay"));
