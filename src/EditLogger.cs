@@ -210,6 +210,6 @@ public class EditLogger : MonoBehaviour
 			ClearLog();
 		}
 
-		UserdataCtrl.playerProp.EditOptions.Offset = ddLogging.value;
+		UserdataCtrl.playerProp.EditOptions.Logging = ddLogging.value;
 	}
 }

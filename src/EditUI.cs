@@ -86,9 +86,9 @@ public class EditUI : MonoBehaviour
     {
         OnChangeGridZ();
         OnChangeGridX();
-        switchHint.isOn = UserdataCtrl.playerProp.EditOptions.IsAutoSave;
-        switchHelp1.isOn = UserdataCtrl.playerProp.EditOptions.IsDebug;
-        switchHelp2.isOn = UserdataCtrl.playerProp.EditOptions.IsWindowed;
+        switchHint.isOn = UserdataCtrl.playerProp.EditOptions.Hint;
+        switchHelp1.isOn = UserdataCtrl.playerProp.EditOptions.ShortcutHeader;
+        switchHelp2.isOn = UserdataCtrl.playerProp.EditOptions.ShortcutMain;
         OnChangeHint();
         OnChangeHelp();
         for (int i = 0; i < tabPanels.Length; i++)
@@ -570,7 +570,7 @@ public class EditUI : MonoBehaviour
 
     public void OnChangeCursorThickness()
     {
-        UserdataCtrl.playerProp.EditOptions.Quality = ddCursorThickness.value;
+        UserdataCtrl.playerProp.EditOptions.CursorThickness = ddCursorThickness.value;
         SetDDCursorThickness(ddCursorThickness.value);
     }
 

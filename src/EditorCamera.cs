@@ -34,7 +34,7 @@ public class EditorCamera : MonoBehaviour
 
     void Start()
     {
-        SetSensitivitySliders(UserdataCtrl.playerProp.EditOptions.Volume, UserdataCtrl.playerProp.EditOptions.MaxItems, UserdataCtrl.playerProp.EditOptions.PageSize);
+        SetSensitivitySliders(UserdataCtrl.playerProp.EditOptions.CameraSensitivityX, UserdataCtrl.playerProp.EditOptions.CameraSensitivityY, UserdataCtrl.playerProp.EditOptions.CameraSensitivityZ);
     }
 
     public void CameraControl()

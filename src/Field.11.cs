@@ -144,26 +144,26 @@ public partial class Field : MonoBehaviour
     public void SaveEditProp()
     {
         bool sw1 = editUI.switchAutoLoad.isOn;
-        UserdataCtrl.playerProp.EditOptions.IsHidden = sw1;
+        UserdataCtrl.playerProp.EditOptions.AutoLoadKngk = sw1;
         // The path is kept only when auto load is on, and cleared otherwise, so a stale path never
         // gets reopened.
         if (sw1)
         {
-            UserdataCtrl.playerProp.EditOptions.FilePath = currentKngkPath;
+            UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath = currentKngkPath;
         }
         else
         {
-            UserdataCtrl.playerProp.EditOptions.FilePath = "";
+            UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath = "";
         }
-        UserdataCtrl.playerProp.EditOptions.Scale = scrollSpeed;
-        UserdataCtrl.playerProp.EditOptions.IsEnabled = editUI.switchLimitX.isOn;
-        UserdataCtrl.playerProp.EditOptions.IsAutoSave = editUI.switchHint.isOn;
-        UserdataCtrl.playerProp.EditOptions.IsDebug = editUI.switchHelp1.isOn;
-        UserdataCtrl.playerProp.EditOptions.IsWindowed = editUI.switchHelp2.isOn;
+        UserdataCtrl.playerProp.EditOptions.Volume = scrollSpeed;
+        UserdataCtrl.playerProp.EditOptions.LimitX = editUI.switchLimitX.isOn;
+        UserdataCtrl.playerProp.EditOptions.Hint = editUI.switchHint.isOn;
+        UserdataCtrl.playerProp.EditOptions.ShortcutHeader = editUI.switchHelp1.isOn;
+        UserdataCtrl.playerProp.EditOptions.ShortcutMain = editUI.switchHelp2.isOn;
         // Slider values are floored to whole numbers, so 2.9 is saved as 2.
-        UserdataCtrl.playerProp.EditOptions.Volume = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
-        UserdataCtrl.playerProp.EditOptions.MaxItems = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
-        UserdataCtrl.playerProp.EditOptions.PageSize = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.CameraSensitivityX = (int)Mathf.FloorToInt(editorCamera.xSensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.CameraSensitivityY = (int)Mathf.FloorToInt(editorCamera.ySensitivitySlider.value);
+        UserdataCtrl.playerProp.EditOptions.CameraSensitivityZ = (int)Mathf.FloorToInt(editorCamera.zSensitivitySlider.value);
         // The running count is added to the stored total and then reset, so saving twice does not
         // count the same amount twice.
         UserdataCtrl.playerProp.EditIntimacy += heightCount;

@@ -460,7 +460,7 @@ public partial class Field : MonoBehaviour{
         // The scale applied is read back from the UI, while the passed value is what gets stored
         // in the keyboard prefs.
         currentPointScale        = editUI.GetPointScale();
-        UserdataCtrl.playerProp.EditOptions.Speed = value;
+        UserdataCtrl.playerProp.EditOptions.ObjectScale = value;
         foreach(Point point in leftPoints){
             point.Scale(currentPointScale);
         }

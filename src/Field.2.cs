@@ -36,7 +36,7 @@ if( onceUpdated == false ){
     }
     
     // Load時の状態に設定
-    if( UserdataCtrl.playerProp.EditOptions.IsEnabled && editUI.switchLimitX.isOn == false ){
+    if( UserdataCtrl.playerProp.EditOptions.LimitX && editUI.switchLimitX.isOn == false ){
         // ToggleLimitX runs only when the saved setting is on and the switch is off. In every
         // other case the current switch state is applied as it stands.
         editUI.ToggleLimitX();

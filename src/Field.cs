@@ -36,13 +36,13 @@ public partial class Field : MonoBehaviour
         editObjects = new List<EditObject>();
         this.playerData.LoadPlayerProp();
         this.playerData.InitPlayTime();
-        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.EditOptions.Scale);
-        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.EditOptions.Speed);
-        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.EditOptions.Quality);
+        this.editUI.SetVolumeSlider(UserdataCtrl.playerProp.EditOptions.Volume);
+        this.editUI.SetDDPointScale(UserdataCtrl.playerProp.EditOptions.ObjectScale);
+        this.editUI.SetDDCursorThickness(UserdataCtrl.playerProp.EditOptions.CursorThickness);
         // The scale is read back from the UI after the dropdown is set, so the static value always
         // matches what the control shows.
         Field.currentPointScale = this.editUI.GetPointScale();
-        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.EditOptions.Offset;
+        this.editLogger.ddLogging.value = UserdataCtrl.playerProp.EditOptions.Logging;
         Field.viewingNotes = true;
         Field.viewingPuddings = true;
         Field.viewingFlicks = true;
@@ -115,14 +115,14 @@ public partial class Field : MonoBehaviour
         Field.editObjects.Add(event2);
         // Builds the 301 bar lines. EraseField rebuilds the same count.
         this.InitBarLines(301, 0);
-        this.autoLoad = UserdataCtrl.playerProp.EditOptions.IsHidden;
+        this.autoLoad = UserdataCtrl.playerProp.EditOptions.AutoLoadKngk;
         if (this.autoLoad)
         {
             // A saved path is used only if the file is still there.
-            if (File.Exists(UserdataCtrl.playerProp.EditOptions.FilePath))
+            if (File.Exists(UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath))
             {
-                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.EditOptions.FilePath);
-                this.LoadKNGK(UserdataCtrl.playerProp.EditOptions.FilePath);
+                this.inputFileName.text = Path.GetFileName(UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath);
+                this.LoadKNGK(UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath);
                 // A loaded chart may leave some rails without points. Each such rail gets a
                 // default shape: points at Z 0, MAX_FIELD_Z - 1 (57791, the only one with the
                 // fourth flag set) and MAX_FIELD_Z (57792).
@@ -158,8 +158,8 @@ public partial class Field : MonoBehaviour
                 // Auto-load is switched off and its path cleared in the stored settings, so a
                 // missing file is not tried again on the next start. The field then starts empty,
                 // as in the branch below.
-                UserdataCtrl.playerProp.EditOptions.IsHidden = false;
-                UserdataCtrl.playerProp.EditOptions.FilePath = "";
+                UserdataCtrl.playerProp.EditOptions.AutoLoadKngk = false;
+                UserdataCtrl.playerProp.EditOptions.AutoLoadKngkPath = "";
                 this.autoLoad = false;
                 this.InitField();
                 this.InitRails();

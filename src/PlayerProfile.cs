@@ -251,46 +251,46 @@ public class PlayerProfile
 	{
 		public DisplayOptions2()
 		{
-			Scale = 1f;
-			IsHidden = false;
-			FilePath = "Path";
-			IsEnabled = false;
-			Speed = 1;
-			Quality = 1;
-			Offset = 0;
-			Volume = 10;
-			MaxItems = 10;
-			PageSize = 10;
-			IsAutoSave = true;
-			IsDebug = false;
-			IsWindowed = false;
+			Volume = 1f;
+			AutoLoadKngk = false;
+			AutoLoadKngkPath = "Path";
+			LimitX = false;
+			ObjectScale = 1;
+			CursorThickness = 1;
+			Logging = 0;
+			CameraSensitivityX = 10;
+			CameraSensitivityY = 10;
+			CameraSensitivityZ = 10;
+			Hint = true;
+			ShortcutHeader = false;
+			ShortcutMain = false;
 		}
 
-		public float Scale;
+		public float Volume;
 
-		public bool IsHidden;
+		public bool AutoLoadKngk;
 
-		public string FilePath;
+		public string AutoLoadKngkPath;
 
-		public bool IsEnabled;
+		public bool LimitX;
 
-		public int Speed;
+		public int ObjectScale;
 
-		public int Quality;
+		public int CursorThickness;
 
-		public int Offset;
+		public int Logging;
 
-		public int Volume;
+		public int CameraSensitivityX;
 
-		public int MaxItems;
+		public int CameraSensitivityY;
 
-		public int PageSize;
+		public int CameraSensitivityZ;
 
-		public bool IsAutoSave;
+		public bool Hint;
 
-		public bool IsDebug;
+		public bool ShortcutHeader;
 
-		public bool IsWindowed;
+		public bool ShortcutMain;
 	}
 
 	/// <summary>

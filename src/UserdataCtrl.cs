@@ -214,13 +214,13 @@ public class UserdataCtrl : MonoBehaviour {
 
 			playerProp.Authority = reader.Read<int>("Authority");
 
-			playerProp.EditOptions.IsHidden = reader.Read<bool>("Edit AutoLoadKngk");
-			playerProp.EditOptions.FilePath = reader.Read<string>("Edit AutoLoadKngkPath");
-			playerProp.EditOptions.Scale = reader.Read<float>("Edit Volume");
-			playerProp.EditOptions.IsEnabled = reader.Read<bool>("Edit LimitX");
+			playerProp.EditOptions.AutoLoadKngk = reader.Read<bool>("Edit AutoLoadKngk");
+			playerProp.EditOptions.AutoLoadKngkPath = reader.Read<string>("Edit AutoLoadKngkPath");
+			playerProp.EditOptions.Volume = reader.Read<float>("Edit Volume");
+			playerProp.EditOptions.LimitX = reader.Read<bool>("Edit LimitX");
 
-			playerProp.EditOptions.Speed = reader.Read<int>("Edit ObjectScale");
-			playerProp.EditOptions.Offset = reader.Read<int>("Edit Logging");
+			playerProp.EditOptions.ObjectScale = reader.Read<int>("Edit ObjectScale");
+			playerProp.EditOptions.Logging = reader.Read<int>("Edit Logging");
 
 			// One key is probed to stand for the whole block. The other keys in the block are read
 			// without their own checks, on the assumption that they were written together.
@@ -230,7 +230,7 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.SortSub = reader.Read<int>("Sort Sub");
 				playerProp.SortSubIsAsc = reader.Read<bool>("Sort SubIsAsc");
 
-				playerProp.EditOptions.Quality = reader.Read<int>("Edit CursorThickness");
+				playerProp.EditOptions.CursorThickness = reader.Read<int>("Edit CursorThickness");
 			}
 
 			// Same pattern: "Preview PositionAtStop" stands in for all the preview keys read
@@ -260,9 +260,9 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.Language = reader.Read<string>("Language");
 				playerProp.LanguageUI = reader.Read<string>("LanguageUI");
 				
-				playerProp.EditOptions.Volume = reader.Read<int>("Edit CameraSensitivityX");
-				playerProp.EditOptions.MaxItems = reader.Read<int>("Edit CameraSensitivityY");
-				playerProp.EditOptions.PageSize = reader.Read<int>("Edit CameraSensitivityZ");
+				playerProp.EditOptions.CameraSensitivityX = reader.Read<int>("Edit CameraSensitivityX");
+				playerProp.EditOptions.CameraSensitivityY = reader.Read<int>("Edit CameraSensitivityY");
+				playerProp.EditOptions.CameraSensitivityZ = reader.Read<int>("Edit CameraSensitivityZ");
 
 				playerProp.ShowPlayerCard = reader.Read<bool>("PlayerCard");
 				playerProp.SaveBestRecord = reader.Read<bool>("SaveBestRecord");
@@ -272,9 +272,9 @@ public class UserdataCtrl : MonoBehaviour {
 				playerProp.TitleFontLightness = reader.Read<int>("TitleFontLightness");
 
 				playerProp.SelectHint = reader.Read<bool>("SelcetHint");
-				playerProp.EditOptions.IsAutoSave = reader.Read<bool>("Edit Hint");
-				playerProp.EditOptions.IsDebug = reader.Read<bool>("Edit ShortcutHeader");
-				playerProp.EditOptions.IsWindowed = reader.Read<bool>("Edit ShortcutMain");
+				playerProp.EditOptions.Hint = reader.Read<bool>("Edit Hint");
+				playerProp.EditOptions.ShortcutHeader = reader.Read<bool>("Edit ShortcutHeader");
+				playerProp.EditOptions.ShortcutMain = reader.Read<bool>("Edit ShortcutMain");
 
 				playerProp.OntrollerLeverMin = reader.Read<int>("OntrollerLeverMin");
 				playerProp.OntrollerLeverMax = reader.Read<int>("OntrollerLeverMax");
@@ -393,18 +393,18 @@ public class UserdataCtrl : MonoBehaviour {
 		writer.Write("Keys MENU1", InputCtrl.keys[ButtonId.MENU1]);
 		writer.Write("Keys MENU2", InputCtrl.keys[ButtonId.MENU2]);
 
-		writer.Write("Edit AutoLoadKngk", playerProp.EditOptions.IsHidden);
-		writer.Write("Edit AutoLoadKngkPath", playerProp.EditOptions.FilePath);
-		writer.Write("Edit Volume", playerProp.EditOptions.Scale);
-		writer.Write("Edit LimitX", playerProp.EditOptions.IsEnabled);
+		writer.Write("Edit AutoLoadKngk", playerProp.EditOptions.AutoLoadKngk);
+		writer.Write("Edit AutoLoadKngkPath", playerProp.EditOptions.AutoLoadKngkPath);
+		writer.Write("Edit Volume", playerProp.EditOptions.Volume);
+		writer.Write("Edit LimitX", playerProp.EditOptions.LimitX);
 
-		writer.Write("Edit ObjectScale", playerProp.EditOptions.Speed);
-		writer.Write("Edit CursorThickness", playerProp.EditOptions.Quality);
-		writer.Write("Edit Logging", playerProp.EditOptions.Offset);
+		writer.Write("Edit ObjectScale", playerProp.EditOptions.ObjectScale);
+		writer.Write("Edit CursorThickness", playerProp.EditOptions.CursorThickness);
+		writer.Write("Edit Logging", playerProp.EditOptions.Logging);
 
-		writer.Write("Edit CameraSensitivityX", playerProp.EditOptions.Volume);
-		writer.Write("Edit CameraSensitivityY", playerProp.EditOptions.MaxItems);
-		writer.Write("Edit CameraSensitivityZ", playerProp.EditOptions.PageSize);
+		writer.Write("Edit CameraSensitivityX", playerProp.EditOptions.CameraSensitivityX);
+		writer.Write("Edit CameraSensitivityY", playerProp.EditOptions.CameraSensitivityY);
+		writer.Write("Edit CameraSensitivityZ", playerProp.EditOptions.CameraSensitivityZ);
 
 		writer.Write("Sort Main", playerProp.SortMain);
 		writer.Write("Sort MainIsAsc", playerProp.SortMainIsAsc);
@@ -430,9 +430,9 @@ public class UserdataCtrl : MonoBehaviour {
 		writer.Write("SaveBestRecord", playerProp.SaveBestRecord);
 
 		writer.Write("SelcetHint", playerProp.SelectHint);
-		writer.Write("Edit Hint", playerProp.EditOptions.IsAutoSave);
-		writer.Write("Edit ShortcutHeader", playerProp.EditOptions.IsDebug);
-		writer.Write("Edit ShortcutMain", playerProp.EditOptions.IsWindowed);
+		writer.Write("Edit Hint", playerProp.EditOptions.Hint);
+		writer.Write("Edit ShortcutHeader", playerProp.EditOptions.ShortcutHeader);
+		writer.Write("Edit ShortcutMain", playerProp.EditOptions.ShortcutMain);
 
 		writer.Write("OntrollerLeverMin", playerProp.OntrollerLeverMin);
 		writer.Write("OntrollerLeverMax", playerProp.OntrollerLeverMax);
