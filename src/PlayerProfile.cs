@@ -294,90 +294,90 @@ public class PlayerProfile
 	}
 
 	/// <summary>
-	/// Play statistics. All start at zero; Draws is left to the default 0.
+	/// Play statistics. All start at zero; Pudding is left to the default 0.
 	/// </summary>
 	[NotObfuscatedCause("Namespace: Obfuscator Free is used.")]
 	public class Counters2
 	{
 		public Counters2()
 		{
-			Perfects = 0;
-			Greats = 0;
-			Goods = 0;
-			Bads = 0;
-			Misses = 0;
-			Flicks = 0;
-			Holds = 0;
-			Slides = 0;
-			Lasers = 0;
-			Bullets = 0;
-			Taps = 0;
-			Macarons = 0;
-			Accuracy = 0f;
-			GradeRank = 0;
-			Streak = 0;
-			Retries = 0;
-			Victories = 0;
-			Defeats = 0;
-			Skips = 0;
-			Restarts = 0;
-			Pauses = 0;
-			Chains = 0;
-			Revives = 0;
-			Bonuses = 0;
-			Penalties = 0;
+			Red1 = 0;
+			Red2 = 0;
+			Green1 = 0;
+			Green2 = 0;
+			Blue1 = 0;
+			Blue2 = 0;
+			Side1 = 0;
+			Side2 = 0;
+			Menu1 = 0;
+			Menu2 = 0;
+			Menu3 = 0;
+			Menu4 = 0;
+			Lever = 0f;
+			PKangeki = 0;
+			Kangeki = 0;
+			Geki = 0;
+			Hit = 0;
+			Miss = 0;
+			Dodge = 0;
+			Graze = 0;
+			Damage = 0;
+			Macaron = 0;
+			Defeat = 0;
+			PScore = 0;
+			FlyingMacaron = 0;
 		}
 
-		public int Perfects;
+		public int Red1;
 
-		public int Greats;
+		public int Red2;
 
-		public int Goods;
+		public int Green1;
 
-		public int Bads;
+		public int Green2;
 
-		public int Misses;
+		public int Blue1;
 
-		public int Flicks;
+		public int Blue2;
 
-		public int Holds;
+		public int Side1;
 
-		public int Slides;
+		public int Side2;
 
-		public int Lasers;
+		public int Menu1;
 
-		public int Bullets;
+		public int Menu2;
 
-		public int Taps;
+		public int Menu3;
 
-		public int Macarons;
+		public int Menu4;
 
-		public float Accuracy;
+		public float Lever;
 
-		public int GradeRank;
+		public int PKangeki;
 
-		public int Streak;
+		public int Kangeki;
 
-		public int Retries;
+		public int Geki;
 
-		public int Victories;
+		public int Hit;
 
-		public int Defeats;
+		public int Miss;
 
-		public int Draws;
+		public int Pudding;
 
-		public int Skips;
+		public int Dodge;
 
-		public int Restarts;
+		public int Graze;
 
-		public int Pauses;
+		public int Damage;
 
-		public int Chains;
+		public int Macaron;
 
-		public int Revives;
+		public int Defeat;
 
-		public int Bonuses;
+		public int PScore;
 
-		public int Penalties;
+		public int FlyingMacaron;
 	}
 }

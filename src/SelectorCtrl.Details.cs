@@ -108,28 +108,28 @@ public partial class SelectorCtrl
         textTotalTimePlay.text = Hours(p.PlayTimeInMain);
         textTotalTimeAll.text = Hours(p.PlayTimeInEdit + p.PlayTimeInSelect + p.PlayTimeInMain);
         // Count Red1 ... Count Side2, Count Lever.
-        textTotalRed1.text = p.Counters.Perfects.ToString("N0");
-        textTotalRed2.text = p.Counters.Greats.ToString("N0");
-        textTotalGreen1.text = p.Counters.Goods.ToString("N0");
-        textTotalGreen2.text = p.Counters.Bads.ToString("N0");
-        textTotalBlue1.text = p.Counters.Misses.ToString("N0");
-        textTotalBlue2.text = p.Counters.Flicks.ToString("N0");
-        textTotalSide1.text = p.Counters.Holds.ToString("N0");
-        textTotalSide2.text = p.Counters.Slides.ToString("N0");
-        textTotalLever.text = p.Counters.Accuracy.ToString("N0");
+        textTotalRed1.text = p.Counters.Red1.ToString("N0");
+        textTotalRed2.text = p.Counters.Red2.ToString("N0");
+        textTotalGreen1.text = p.Counters.Green1.ToString("N0");
+        textTotalGreen2.text = p.Counters.Green2.ToString("N0");
+        textTotalBlue1.text = p.Counters.Blue1.ToString("N0");
+        textTotalBlue2.text = p.Counters.Blue2.ToString("N0");
+        textTotalSide1.text = p.Counters.Side1.ToString("N0");
+        textTotalSide2.text = p.Counters.Side2.ToString("N0");
+        textTotalLever.text = p.Counters.Lever.ToString("N0");
         // Count PKangeki ... Count Pscore.
-        textTotalPKangeki.text = p.Counters.GradeRank.ToString("N0");
-        textTotalKangeki.text = p.Counters.Streak.ToString("N0");
-        textTotalGeki.text = p.Counters.Retries.ToString("N0");
-        textTotalHit.text = p.Counters.Victories.ToString("N0");
-        textTotalMiss.text = p.Counters.Defeats.ToString("N0");
-        textTotalPudding.text = p.Counters.Draws.ToString("N0");
-        textTotalDodge.text = p.Counters.Skips.ToString("N0");
-        textTotalGraze.text = p.Counters.Restarts.ToString("N0");
-        textTotalDamage.text = p.Counters.Pauses.ToString("N0");
-        textTotalMacaron.text = p.Counters.Chains.ToString("N0");
-        textTotalDefeat.text = p.Counters.Revives.ToString("N0");
-        textTotalPScore.text = p.Counters.Bonuses.ToString("N0");
+        textTotalPKangeki.text = p.Counters.PKangeki.ToString("N0");
+        textTotalKangeki.text = p.Counters.Kangeki.ToString("N0");
+        textTotalGeki.text = p.Counters.Geki.ToString("N0");
+        textTotalHit.text = p.Counters.Hit.ToString("N0");
+        textTotalMiss.text = p.Counters.Miss.ToString("N0");
+        textTotalPudding.text = p.Counters.Pudding.ToString("N0");
+        textTotalDodge.text = p.Counters.Dodge.ToString("N0");
+        textTotalGraze.text = p.Counters.Graze.ToString("N0");
+        textTotalDamage.text = p.Counters.Damage.ToString("N0");
+        textTotalMacaron.text = p.Counters.Macaron.ToString("N0");
+        textTotalDefeat.text = p.Counters.Defeat.ToString("N0");
+        textTotalPScore.text = p.Counters.PScore.ToString("N0");
         textVersion.text = Application.version;
     }
 

@@ -131,35 +131,35 @@ public class UserdataCtrl : MonoBehaviour {
 		// Adds this session's input and judgement counters to the lifetime totals. Calling this
 		// twice for the same session counts that session twice, because the source counters are
 		// not reset here.
-		playerProp.Counters.Perfects += InputCtrl.countRed1;
-		playerProp.Counters.Greats += InputCtrl.countRed2;
-		playerProp.Counters.Goods += InputCtrl.countGreen1;
-		playerProp.Counters.Bads += InputCtrl.countGreen2;
-		playerProp.Counters.Misses += InputCtrl.countBlue1;
-		playerProp.Counters.Flicks += InputCtrl.countBlue2;
-		playerProp.Counters.Holds += InputCtrl.countSide1;
-		playerProp.Counters.Slides += InputCtrl.countSide2;
-		playerProp.Counters.Lasers += InputCtrl.countMenu1;
-		playerProp.Counters.Bullets += InputCtrl.countMenu2;
-		playerProp.Counters.Taps += InputCtrl.countMenu3;
-		playerProp.Counters.Macarons += InputCtrl.countMenu4;
-		playerProp.Counters.Accuracy += InputCtrl.countLever;
+		playerProp.Counters.Red1 += InputCtrl.countRed1;
+		playerProp.Counters.Red2 += InputCtrl.countRed2;
+		playerProp.Counters.Green1 += InputCtrl.countGreen1;
+		playerProp.Counters.Green2 += InputCtrl.countGreen2;
+		playerProp.Counters.Blue1 += InputCtrl.countBlue1;
+		playerProp.Counters.Blue2 += InputCtrl.countBlue2;
+		playerProp.Counters.Side1 += InputCtrl.countSide1;
+		playerProp.Counters.Side2 += InputCtrl.countSide2;
+		playerProp.Counters.Menu1 += InputCtrl.countMenu1;
+		playerProp.Counters.Menu2 += InputCtrl.countMenu2;
+		playerProp.Counters.Menu3 += InputCtrl.countMenu3;
+		playerProp.Counters.Menu4 += InputCtrl.countMenu4;
+		playerProp.Counters.Lever += InputCtrl.countLever;
 
 		// Each JudgeType used here must be present in judgeCounts, or the dictionary lookup
 		// throws.
-		playerProp.Counters.GradeRank += Scorer.judgeCounts[JudgeType.Knockout];
-		playerProp.Counters.Streak += Scorer.judgeCounts[JudgeType.Kangeki];
-		playerProp.Counters.Retries += Scorer.judgeCounts[JudgeType.Geki];
-		playerProp.Counters.Victories += Scorer.judgeCounts[JudgeType.Hit];
-		playerProp.Counters.Defeats += Scorer.judgeCounts[JudgeType.Miss];
-		playerProp.Counters.Draws += Scorer.judgeCounts[JudgeType.Pudding];
-		playerProp.Counters.Skips += Scorer.judgeCounts[JudgeType.Dodge];
-		playerProp.Counters.Restarts += Scorer.judgeCounts[JudgeType.Graze];
-		playerProp.Counters.Pauses += Scorer.judgeCounts[JudgeType.Damage];
-		playerProp.Counters.Chains += Scorer.kangekiMacaron;
+		playerProp.Counters.PKangeki += Scorer.judgeCounts[JudgeType.Knockout];
+		playerProp.Counters.Kangeki += Scorer.judgeCounts[JudgeType.Kangeki];
+		playerProp.Counters.Geki += Scorer.judgeCounts[JudgeType.Geki];
+		playerProp.Counters.Hit += Scorer.judgeCounts[JudgeType.Hit];
+		playerProp.Counters.Miss += Scorer.judgeCounts[JudgeType.Miss];
+		playerProp.Counters.Pudding += Scorer.judgeCounts[JudgeType.Pudding];
+		playerProp.Counters.Dodge += Scorer.judgeCounts[JudgeType.Dodge];
+		playerProp.Counters.Graze += Scorer.judgeCounts[JudgeType.Graze];
+		playerProp.Counters.Damage += Scorer.judgeCounts[JudgeType.Damage];
+		playerProp.Counters.Macaron += Scorer.kangekiMacaron;
 		// Both defeat tallies are added into the single Defeat total.
-		playerProp.Counters.Revives += Scorer.catDefeat + Scorer.bossDefeat;
-		playerProp.Counters.Bonuses += Scorer.pScore;
+		playerProp.Counters.Defeat += Scorer.catDefeat + Scorer.bossDefeat;
+		playerProp.Counters.PScore += Scorer.pScore;
 	}
 
 	// QS形式初期設定
@@ -281,34 +281,34 @@ public class UserdataCtrl : MonoBehaviour {
 
 				playerProp.Zombie = reader.Read<bool>("Zombie");
 
-				playerProp.Counters.Perfects = reader.Read<int>("Count Red1");
-				playerProp.Counters.Greats = reader.Read<int>("Count Red2");
-				playerProp.Counters.Goods = reader.Read<int>("Count Green1");
-				playerProp.Counters.Bads = reader.Read<int>("Count Green2");
-				playerProp.Counters.Misses = reader.Read<int>("Count Blue1");
-				playerProp.Counters.Flicks = reader.Read<int>("Count Blue2");
-				playerProp.Counters.Holds = reader.Read<int>("Count Side1");
-				playerProp.Counters.Slides = reader.Read<int>("Count Side2");
-				playerProp.Counters.Lasers = reader.Read<int>("Count Menu1");
-				playerProp.Counters.Bullets = reader.Read<int>("Count Menu2");
-				playerProp.Counters.Taps = reader.Read<int>("Count Menu3");
-				playerProp.Counters.Macarons = reader.Read<int>("Count Menu4");
+				playerProp.Counters.Red1 = reader.Read<int>("Count Red1");
+				playerProp.Counters.Red2 = reader.Read<int>("Count Red2");
+				playerProp.Counters.Green1 = reader.Read<int>("Count Green1");
+				playerProp.Counters.Green2 = reader.Read<int>("Count Green2");
+				playerProp.Counters.Blue1 = reader.Read<int>("Count Blue1");
+				playerProp.Counters.Blue2 = reader.Read<int>("Count Blue2");
+				playerProp.Counters.Side1 = reader.Read<int>("Count Side1");
+				playerProp.Counters.Side2 = reader.Read<int>("Count Side2");
+				playerProp.Counters.Menu1 = reader.Read<int>("Count Menu1");
+				playerProp.Counters.Menu2 = reader.Read<int>("Count Menu2");
+				playerProp.Counters.Menu3 = reader.Read<int>("Count Menu3");
+				playerProp.Counters.Menu4 = reader.Read<int>("Count Menu4");
 				// Count Lever is read as a float, unlike the other button counters.
-				playerProp.Counters.Accuracy = reader.Read<float>("Count Lever");
+				playerProp.Counters.Lever = reader.Read<float>("Count Lever");
 
-				playerProp.Counters.GradeRank = reader.Read<int>("Count PKangeki");
-				playerProp.Counters.Streak = reader.Read<int>("Count Kangeki");
-				playerProp.Counters.Retries = reader.Read<int>("Count Geki");
-				playerProp.Counters.Victories = reader.Read<int>("Count Hit");
-				playerProp.Counters.Defeats = reader.Read<int>("Count Miss");
-				playerProp.Counters.Draws = reader.Read<int>("Count Pudding");
-				playerProp.Counters.Skips = reader.Read<int>("Count Dodge");
-				playerProp.Counters.Restarts = reader.Read<int>("Count Graze");
-				playerProp.Counters.Pauses = reader.Read<int>("Count Damage");
-				playerProp.Counters.Chains = reader.Read<int>("Count Macaron");
-				playerProp.Counters.Revives = reader.Read<int>("Count Defeat");
-				playerProp.Counters.Bonuses = reader.Read<int>("Count Pscore");
-				playerProp.Counters.Penalties = reader.Read<int>("Count FlyingMacaron");
+				playerProp.Counters.PKangeki = reader.Read<int>("Count PKangeki");
+				playerProp.Counters.Kangeki = reader.Read<int>("Count Kangeki");
+				playerProp.Counters.Geki = reader.Read<int>("Count Geki");
+				playerProp.Counters.Hit = reader.Read<int>("Count Hit");
+				playerProp.Counters.Miss = reader.Read<int>("Count Miss");
+				playerProp.Counters.Pudding = reader.Read<int>("Count Pudding");
+				playerProp.Counters.Dodge = reader.Read<int>("Count Dodge");
+				playerProp.Counters.Graze = reader.Read<int>("Count Graze");
+				playerProp.Counters.Damage = reader.Read<int>("Count Damage");
+				playerProp.Counters.Macaron = reader.Read<int>("Count Macaron");
+				playerProp.Counters.Defeat = reader.Read<int>("Count Defeat");
+				playerProp.Counters.PScore = reader.Read<int>("Count Pscore");
+				playerProp.Counters.FlyingMacaron = reader.Read<int>("Count FlyingMacaron");
 
 			}
 
@@ -439,33 +439,33 @@ public class UserdataCtrl : MonoBehaviour {
 
 		writer.Write("Zombie", playerProp.Zombie);
 
-		writer.Write("Count Red1", playerProp.Counters.Perfects);
-		writer.Write("Count Red2", playerProp.Counters.Greats);
-		writer.Write("Count Green1", playerProp.Counters.Goods);
-		writer.Write("Count Green2", playerProp.Counters.Bads);
-		writer.Write("Count Blue1", playerProp.Counters.Misses);
-		writer.Write("Count Blue2", playerProp.Counters.Flicks);
-		writer.Write("Count Side1", playerProp.Counters.Holds);
-		writer.Write("Count Side2", playerProp.Counters.Slides);
-		writer.Write("Count Menu1", playerProp.Counters.Lasers);
-		writer.Write("Count Menu2", playerProp.Counters.Bullets);
-		writer.Write("Count Menu3", playerProp.Counters.Taps);
-		writer.Write("Count Menu4", playerProp.Counters.Macarons);
-		writer.Write("Count Lever", playerProp.Counters.Accuracy);
+		writer.Write("Count Red1", playerProp.Counters.Red1);
+		writer.Write("Count Red2", playerProp.Counters.Red2);
+		writer.Write("Count Green1", playerProp.Counters.Green1);
+		writer.Write("Count Green2", playerProp.Counters.Green2);
+		writer.Write("Count Blue1", playerProp.Counters.Blue1);
+		writer.Write("Count Blue2", playerProp.Counters.Blue2);
+		writer.Write("Count Side1", playerProp.Counters.Side1);
+		writer.Write("Count Side2", playerProp.Counters.Side2);
+		writer.Write("Count Menu1", playerProp.Counters.Menu1);
+		writer.Write("Count Menu2", playerProp.Counters.Menu2);
+		writer.Write("Count Menu3", playerProp.Counters.Menu3);
+		writer.Write("Count Menu4", playerProp.Counters.Menu4);
+		writer.Write("Count Lever", playerProp.Counters.Lever);
 
-		writer.Write("Count PKangeki", playerProp.Counters.GradeRank);
-		writer.Write("Count Kangeki", playerProp.Counters.Streak);
-		writer.Write("Count Geki", playerProp.Counters.Retries);
-		writer.Write("Count Hit", playerProp.Counters.Victories);
-		writer.Write("Count Miss", playerProp.Counters.Defeats);
-		writer.Write("Count Pudding", playerProp.Counters.Draws);
-		writer.Write("Count Dodge", playerProp.Counters.Skips);
-		writer.Write("Count Graze", playerProp.Counters.Restarts);
-		writer.Write("Count Damage", playerProp.Counters.Pauses);
-		writer.Write("Count Macaron", playerProp.Counters.Chains);
-		writer.Write("Count Defeat", playerProp.Counters.Revives);
-		writer.Write("Count Pscore", playerProp.Counters.Bonuses);
-		writer.Write("Count FlyingMacaron", playerProp.Counters.Penalties);
+		writer.Write("Count PKangeki", playerProp.Counters.PKangeki);
+		writer.Write("Count Kangeki", playerProp.Counters.Kangeki);
+		writer.Write("Count Geki", playerProp.Counters.Geki);
+		writer.Write("Count Hit", playerProp.Counters.Hit);
+		writer.Write("Count Miss", playerProp.Counters.Miss);
+		writer.Write("Count Pudding", playerProp.Counters.Pudding);
+		writer.Write("Count Dodge", playerProp.Counters.Dodge);
+		writer.Write("Count Graze", playerProp.Counters.Graze);
+		writer.Write("Count Damage", playerProp.Counters.Damage);
+		writer.Write("Count Macaron", playerProp.Counters.Macaron);
+		writer.Write("Count Defeat", playerProp.Counters.Defeat);
+		writer.Write("Count Pscore", playerProp.Counters.PScore);
+		writer.Write("Count FlyingMacaron", playerProp.Counters.FlyingMacaron);
 
 		writer.Write("VSync", (int)playerProp.VSyncMode);
 
