@@ -88,8 +88,8 @@ public partial class SelectorCtrl
     }
 
     /// <summary>
-    /// The statistics page: the profile's totals (UserdataCtrl's save keys in the comments where
-    /// the profile names them otherwise), the charts and cards found, and the version.
+    /// The statistics page: the profile's totals (named as UserdataCtrl's save keys), the charts
+    /// and cards found, and the version.
     /// </summary>
     private void ShowStatistics()
     {
