@@ -102,12 +102,11 @@ public partial class SelectorCtrl
         textTotalTrack.text = p.Track.ToString("N0");
         textTotalGP.text = p.TotalGP.ToString("N0");
         textTotalYen.text = p.TotalYen().ToString("N0");
-        // PlayTimeInEdit, PlayTimeInSelect, PlayTimeInMain, in seconds.
+        // The play times are in seconds.
         textTotalTimeEdit.text = Hours(p.PlayTimeInEdit);
         textTotalTimeSelect.text = Hours(p.PlayTimeInSelect);
         textTotalTimePlay.text = Hours(p.PlayTimeInMain);
         textTotalTimeAll.text = Hours(p.PlayTimeInEdit + p.PlayTimeInSelect + p.PlayTimeInMain);
-        // Count Red1 ... Count Side2, Count Lever.
         textTotalRed1.text = p.Counters.Red1.ToString("N0");
         textTotalRed2.text = p.Counters.Red2.ToString("N0");
         textTotalGreen1.text = p.Counters.Green1.ToString("N0");
@@ -117,7 +116,6 @@ public partial class SelectorCtrl
         textTotalSide1.text = p.Counters.Side1.ToString("N0");
         textTotalSide2.text = p.Counters.Side2.ToString("N0");
         textTotalLever.text = p.Counters.Lever.ToString("N0");
-        // Count PKangeki ... Count Pscore.
         textTotalPKangeki.text = p.Counters.PKangeki.ToString("N0");
         textTotalKangeki.text = p.Counters.Kangeki.ToString("N0");
         textTotalGeki.text = p.Counters.Geki.ToString("N0");
