@@ -181,8 +181,8 @@ public class PlayOptions
 			text = text + "\nBoost ×" + this.BoostMultiplier.ToString("0");
 		}
 		// The default gauge is built with a 0 in the slot this reads, so only a preset gauge adds
-		// its title; this assumes Value reads that slot.
-		if (this.Gauge.Value > 0)
+		// its title; this assumes Id reads that slot.
+		if (this.Gauge.Id > 0)
 		{
 			text = text + "\n" + this.Gauge.Title;
 		}

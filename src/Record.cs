@@ -171,7 +171,7 @@ public class Record : JRecord
 		this.autoPudding = instance.AutoPudding;
 		this.invincible = instance.Invincible;
 		this.pscore = instance.Hidden;
-		this.gauge = instance.Gauge.Value;
+		this.gauge = instance.Gauge.Id;
 		// Local time with a fixed pattern, so records sort correctly as strings but hold no time
 		// zone.
 		this.date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");

@@ -525,9 +525,9 @@ public class Scorer : MonoBehaviour {
     noDamage = false;
     isFullCombo = true;
     isFullPudding = true;
-    isHardGauge = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id100 || GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id101;
-    isFlareGauge = StageSettings.IdConstants.Id201 <= GameCtrl.options.Gauge.Value && GameCtrl.options.Gauge.Value <= StageSettings.IdConstants.Id220;
-    isCountGauge = StageSettings.IdConstants.Id300 <= GameCtrl.options.Gauge.Value && GameCtrl.options.Gauge.Value <= StageSettings.IdConstants.Id302;
+    isHardGauge = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id100 || GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id101;
+    isFlareGauge = StageSettings.IdConstants.Id201 <= GameCtrl.options.Gauge.Id && GameCtrl.options.Gauge.Id <= StageSettings.IdConstants.Id220;
+    isCountGauge = StageSettings.IdConstants.Id300 <= GameCtrl.options.Gauge.Id && GameCtrl.options.Gauge.Id <= StageSettings.IdConstants.Id302;
     totalTapioca = GameCtrl.beatmap.Bullets.Count();
     totalLaser = GameCtrl.beatmap.Lasers.Count();
     // obtain whether has macaron
@@ -956,7 +956,7 @@ public class Scorer : MonoBehaviour {
             int lessCamma = Mathf.Max(0, Mathf.FloorToInt(playerHp) - 30000);
             change += -(change - lessCamma) / 2;
           }
-        } else if (GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id400) {
+        } else if (GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id400) {
           if (judgetype == JudgeType.Hit) {
             change = Mathf.FloorToInt(playerHp * -.25f);
           } else if (judgetype == JudgeType.Miss) {
@@ -1167,18 +1167,18 @@ public class Scorer : MonoBehaviour {
       && (!GameCtrl.options.AutoPudding || noPudding)
       && (!GameCtrl.options.AutoFlick || noFlick)
     ) {
-      gaugeResult[StageSettings.IdConstants.Id100] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id100;
-      gaugeResult[StageSettings.IdConstants.Id101] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id101;
-      gaugeResult[StageSettings.IdConstants.Id102] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id102;
-      gaugeResult[StageSettings.IdConstants.Id103] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id103;
-      gaugeResult[StageSettings.IdConstants.Id201] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id201;
-      gaugeResult[StageSettings.IdConstants.Id205] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id205;
-      gaugeResult[StageSettings.IdConstants.Id209] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id209;
-      gaugeResult[StageSettings.IdConstants.Id220] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id220;
-      gaugeResult[StageSettings.IdConstants.Id300] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id300;
-      gaugeResult[StageSettings.IdConstants.Id301] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id301;
-      gaugeResult[StageSettings.IdConstants.Id302] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id302;
-      gaugeResult[StageSettings.IdConstants.Id400] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id400;
+      gaugeResult[StageSettings.IdConstants.Id100] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id100;
+      gaugeResult[StageSettings.IdConstants.Id101] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id101;
+      gaugeResult[StageSettings.IdConstants.Id102] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id102;
+      gaugeResult[StageSettings.IdConstants.Id103] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id103;
+      gaugeResult[StageSettings.IdConstants.Id201] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id201;
+      gaugeResult[StageSettings.IdConstants.Id205] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id205;
+      gaugeResult[StageSettings.IdConstants.Id209] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id209;
+      gaugeResult[StageSettings.IdConstants.Id220] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id220;
+      gaugeResult[StageSettings.IdConstants.Id300] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id300;
+      gaugeResult[StageSettings.IdConstants.Id301] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id301;
+      gaugeResult[StageSettings.IdConstants.Id302] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id302;
+      gaugeResult[StageSettings.IdConstants.Id400] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id400;
     } else {
       gaugeResult[StageSettings.IdConstants.Id100] = false;
       gaugeResult[StageSettings.IdConstants.Id101] = false;

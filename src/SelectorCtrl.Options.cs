@@ -64,7 +64,7 @@ public partial class SelectorCtrl
         playerControlDD.value = (int)o.Control;
         rivalControlDD.value = (int)o.Anchor;
         noteSoundDD.value = (int)o.Applause;
-        gaugeDD.value = StageSettings.GaugeIndex(o.Gauge.Value);
+        gaugeDD.value = StageSettings.GaugeIndex(o.Gauge.Id);
 
         toggleAdjustHispeed.isOn = o.ShowNotes;
         toggleHelp.isOn = UserdataCtrl.playerProp.IsMuted;

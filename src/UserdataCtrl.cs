@@ -753,7 +753,7 @@ public class UserdataCtrl : MonoBehaviour {
 
 		// Only the gauge id is stored. Loading turns it back into SetGauge's index instead of
 		// assigning the field.
-		writer.Write("Option Gauge", option.Gauge.Value);
+		writer.Write("Option Gauge", option.Gauge.Id);
 
 		// Enums are stored as their int values, so reordering or renumbering their members changes
 		// what old saves load as.

@@ -69,7 +69,7 @@ public class PlayTests
 		User.Edit(data, StageSettings.IdConstants.Id205, "Option Gauge");
 		User.AutoOff(data);
 		User.Start(data, 0);
-		Assert.Equal(StageSettings.IdConstants.Id205, GameCtrl.options.Gauge.Value);
+		Assert.Equal(StageSettings.IdConstants.Id205, GameCtrl.options.Gauge.Id);
 		User.Press(KeyCode.LeftShift, 200);
 		Engine.Hold(KeyCode.Escape);
 		Engine.Step(90);
