@@ -503,8 +503,8 @@ public class Scorer : MonoBehaviour {
     combo = 0;
     maxCombo = 0;
     overCombo = 100;
-    playerHp = (float)GameCtrl.options.Gauge.Limit;
-    playerMaxHp = (float)GameCtrl.options.Gauge.Capacity;
+    playerHp = (float)GameCtrl.options.Gauge.StartHp;
+    playerMaxHp = (float)GameCtrl.options.Gauge.MaxHp;
     extraMaxHp = 0f;
     moneyCount = 0;
     jewelCount = 0;

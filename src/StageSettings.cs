@@ -6,8 +6,8 @@ public class StageSettings
     public string Title;
     public bool IsEnabled;
     public int Id;
-    public int Limit;
-    public int Capacity;
+    public int StartHp;
+    public int MaxHp;
     public float Scale;
     public int Bonus;
     public int Penalty;
@@ -60,17 +60,17 @@ public class StageSettings
 
     /// <summary>
     /// Parameters land in fields with other names, by position: language to Title, id to Id,
-    /// lockScore to Limit, boardSize to Bonus and so on; the defaults give Limit and Capacity 10000
+    /// startHp to StartHp, boardSize to Bonus and so on; the defaults give StartHp and MaxHp 10000
     /// and Scale 1.
     /// </summary>
-    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int lockScore = 10000, int inDepositScore = 10000, float viewAngle = 1, int boardSize = 0,
+    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float viewAngle = 1, int boardSize = 0,
         int noteSpeed = 0, int noteOption = 0,int bonusProgress = 0, int bonusStock = 0)
     {
         Title = language;
         IsEnabled = isDeposit;
         Id = id;
-        Limit = lockScore;
-        Capacity = inDepositScore;
+        StartHp = startHp;
+        MaxHp = maxHp;
         Scale = viewAngle;
         Bonus = boardSize;
         Penalty = noteSpeed;
