@@ -1228,7 +1228,7 @@ public class Scorer : MonoBehaviour {
       // gauge branch below.
       playerHp = Mathf.Clamp(playerHp + hpPlus * healRatio, 100f, playerMaxHp);
     } else {
-      playerHp = Mathf.Clamp(playerHp + hpPlus * GameCtrl.options.Gauge.Scale, 0f, playerMaxHp);
+      playerHp = Mathf.Clamp(playerHp + hpPlus * GameCtrl.options.Gauge.HealRate, 0f, playerMaxHp);
     }
     if (isZombie) {
       playerHp = 0f;

@@ -8,7 +8,7 @@ public class StageSettings
     public int Id;
     public int StartHp;
     public int MaxHp;
-    public float Scale;
+    public float HealRate;
     public int Bonus;
     public int Penalty;
     public int Offset;
@@ -61,9 +61,9 @@ public class StageSettings
     /// <summary>
     /// Parameters land in fields with other names, by position: language to Title, id to Id,
     /// startHp to StartHp, boardSize to Bonus and so on; the defaults give StartHp and MaxHp 10000
-    /// and Scale 1.
+    /// and HealRate 1.
     /// </summary>
-    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float viewAngle = 1, int boardSize = 0,
+    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int boardSize = 0,
         int noteSpeed = 0, int noteOption = 0,int bonusProgress = 0, int bonusStock = 0)
     {
         Title = language;
@@ -71,7 +71,7 @@ public class StageSettings
         Id = id;
         StartHp = startHp;
         MaxHp = maxHp;
-        Scale = viewAngle;
+        HealRate = healRate;
         Bonus = boardSize;
         Penalty = noteSpeed;
         Offset = noteOption;
