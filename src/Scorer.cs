@@ -935,15 +935,15 @@ public class Scorer : MonoBehaviour {
       } else {
         int change = 0;
         if (judgetype == JudgeType.Knockout)
-          change = GameCtrl.options.Gauge.Bonus;
+          change = GameCtrl.options.Gauge.KnockoutChange;
         else if (judgetype == JudgeType.Kangeki)
-          change = GameCtrl.options.Gauge.Penalty;
+          change = GameCtrl.options.Gauge.KangekiChange;
         else if (judgetype == JudgeType.Geki)
-          change = GameCtrl.options.Gauge.Offset;
+          change = GameCtrl.options.Gauge.GekiChange;
         else if (judgetype == JudgeType.Hit)
-          change = GameCtrl.options.Gauge.Step;
+          change = GameCtrl.options.Gauge.HitChange;
         else if (judgetype == JudgeType.Miss)
-          change = GameCtrl.options.Gauge.Total;
+          change = GameCtrl.options.Gauge.MissChange;
 
         // Hard gauges take a quarter of the change on trail notes. Off trails, a loss that would
         // drop HP below 3000 is softened: lessCamma is HP above 30000, usually 0, so the loss is

@@ -9,11 +9,11 @@ public class StageSettings
     public int StartHp;
     public int MaxHp;
     public float HealRate;
-    public int Bonus;
-    public int Penalty;
-    public int Offset;
-    public int Step;
-    public int Total;
+    public int KnockoutChange;
+    public int KangekiChange;
+    public int GekiChange;
+    public int HitChange;
+    public int MissChange;
 
     [NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     public static int[] TrophyIDs()
@@ -60,11 +60,11 @@ public class StageSettings
 
     /// <summary>
     /// Parameters land in fields with other names, by position: language to Title, id to Id,
-    /// startHp to StartHp, boardSize to Bonus and so on; the defaults give StartHp and MaxHp 10000
+    /// startHp to StartHp, knockoutChange to KnockoutChange and so on; the defaults give StartHp and MaxHp 10000
     /// and HealRate 1.
     /// </summary>
-    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int boardSize = 0,
-        int noteSpeed = 0, int noteOption = 0,int bonusProgress = 0, int bonusStock = 0)
+    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int knockoutChange = 0,
+        int kangekiChange = 0, int gekiChange = 0,int hitChange = 0, int missChange = 0)
     {
         Title = language;
         IsEnabled = isDeposit;
@@ -72,11 +72,11 @@ public class StageSettings
         StartHp = startHp;
         MaxHp = maxHp;
         HealRate = healRate;
-        Bonus = boardSize;
-        Penalty = noteSpeed;
-        Offset = noteOption;
-        Step = bonusProgress;
-        Total = bonusStock;
+        KnockoutChange = knockoutChange;
+        KangekiChange = kangekiChange;
+        GekiChange = gekiChange;
+        HitChange = hitChange;
+        MissChange = missChange;
     }
 
     [NotObfuscatedCauseAttribute("Namespace: Obfuscator Free is used.")]
