@@ -59,15 +59,14 @@ public class StageSettings
     }
 
     /// <summary>
-    /// Parameters land in fields with other names, by position: language to Title, id to Id,
-    /// startHp to StartHp, knockoutChange to KnockoutChange and so on; the defaults give StartHp and MaxHp 10000
+    /// Each parameter fills the field of the same name; the defaults give StartHp and MaxHp 10000
     /// and HealRate 1.
     /// </summary>
-    public StageSettings(string language = "Default", bool isDeposit = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int knockoutChange = 0,
+    public StageSettings(string title = "Default", bool isEnabled = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int knockoutChange = 0,
         int kangekiChange = 0, int gekiChange = 0,int hitChange = 0, int missChange = 0)
     {
-        Title = language;
-        IsEnabled = isDeposit;
+        Title = title;
+        IsEnabled = isEnabled;
         Id = id;
         StartHp = startHp;
         MaxHp = maxHp;
