@@ -503,8 +503,8 @@ public class Scorer : MonoBehaviour {
     combo = 0;
     maxCombo = 0;
     overCombo = 100;
-    playerHp = (float)GameCtrl.options.Gauge.Limit;
-    playerMaxHp = (float)GameCtrl.options.Gauge.Capacity;
+    playerHp = (float)GameCtrl.options.Gauge.StartHp;
+    playerMaxHp = (float)GameCtrl.options.Gauge.MaxHp;
     extraMaxHp = 0f;
     moneyCount = 0;
     jewelCount = 0;
@@ -525,9 +525,9 @@ public class Scorer : MonoBehaviour {
     noDamage = false;
     isFullCombo = true;
     isFullPudding = true;
-    isHardGauge = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id100 || GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id101;
-    isFlareGauge = StageSettings.IdConstants.Id201 <= GameCtrl.options.Gauge.Value && GameCtrl.options.Gauge.Value <= StageSettings.IdConstants.Id220;
-    isCountGauge = StageSettings.IdConstants.Id300 <= GameCtrl.options.Gauge.Value && GameCtrl.options.Gauge.Value <= StageSettings.IdConstants.Id302;
+    isHardGauge = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id100 || GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id101;
+    isFlareGauge = StageSettings.IdConstants.Id201 <= GameCtrl.options.Gauge.Id && GameCtrl.options.Gauge.Id <= StageSettings.IdConstants.Id220;
+    isCountGauge = StageSettings.IdConstants.Id300 <= GameCtrl.options.Gauge.Id && GameCtrl.options.Gauge.Id <= StageSettings.IdConstants.Id302;
     totalTapioca = GameCtrl.beatmap.Bullets.Count();
     totalLaser = GameCtrl.beatmap.Lasers.Count();
     // obtain whether has macaron
@@ -935,15 +935,15 @@ public class Scorer : MonoBehaviour {
       } else {
         int change = 0;
         if (judgetype == JudgeType.Knockout)
-          change = GameCtrl.options.Gauge.Bonus;
+          change = GameCtrl.options.Gauge.KnockoutChange;
         else if (judgetype == JudgeType.Kangeki)
-          change = GameCtrl.options.Gauge.Penalty;
+          change = GameCtrl.options.Gauge.KangekiChange;
         else if (judgetype == JudgeType.Geki)
-          change = GameCtrl.options.Gauge.Offset;
+          change = GameCtrl.options.Gauge.GekiChange;
         else if (judgetype == JudgeType.Hit)
-          change = GameCtrl.options.Gauge.Step;
+          change = GameCtrl.options.Gauge.HitChange;
         else if (judgetype == JudgeType.Miss)
-          change = GameCtrl.options.Gauge.Total;
+          change = GameCtrl.options.Gauge.MissChange;
 
         // Hard gauges take a quarter of the change on trail notes. Off trails, a loss that would
         // drop HP below 3000 is softened: lessCamma is HP above 30000, usually 0, so the loss is
@@ -956,7 +956,7 @@ public class Scorer : MonoBehaviour {
             int lessCamma = Mathf.Max(0, Mathf.FloorToInt(playerHp) - 30000);
             change += -(change - lessCamma) / 2;
           }
-        } else if (GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id400) {
+        } else if (GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id400) {
           if (judgetype == JudgeType.Hit) {
             change = Mathf.FloorToInt(playerHp * -.25f);
           } else if (judgetype == JudgeType.Miss) {
@@ -1167,18 +1167,18 @@ public class Scorer : MonoBehaviour {
       && (!GameCtrl.options.AutoPudding || noPudding)
       && (!GameCtrl.options.AutoFlick || noFlick)
     ) {
-      gaugeResult[StageSettings.IdConstants.Id100] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id100;
-      gaugeResult[StageSettings.IdConstants.Id101] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id101;
-      gaugeResult[StageSettings.IdConstants.Id102] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id102;
-      gaugeResult[StageSettings.IdConstants.Id103] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id103;
-      gaugeResult[StageSettings.IdConstants.Id201] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id201;
-      gaugeResult[StageSettings.IdConstants.Id205] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id205;
-      gaugeResult[StageSettings.IdConstants.Id209] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id209;
-      gaugeResult[StageSettings.IdConstants.Id220] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id220;
-      gaugeResult[StageSettings.IdConstants.Id300] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id300;
-      gaugeResult[StageSettings.IdConstants.Id301] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id301;
-      gaugeResult[StageSettings.IdConstants.Id302] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id302;
-      gaugeResult[StageSettings.IdConstants.Id400] = GameCtrl.options.Gauge.Value == StageSettings.IdConstants.Id400;
+      gaugeResult[StageSettings.IdConstants.Id100] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id100;
+      gaugeResult[StageSettings.IdConstants.Id101] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id101;
+      gaugeResult[StageSettings.IdConstants.Id102] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id102;
+      gaugeResult[StageSettings.IdConstants.Id103] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id103;
+      gaugeResult[StageSettings.IdConstants.Id201] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id201;
+      gaugeResult[StageSettings.IdConstants.Id205] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id205;
+      gaugeResult[StageSettings.IdConstants.Id209] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id209;
+      gaugeResult[StageSettings.IdConstants.Id220] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id220;
+      gaugeResult[StageSettings.IdConstants.Id300] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id300;
+      gaugeResult[StageSettings.IdConstants.Id301] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id301;
+      gaugeResult[StageSettings.IdConstants.Id302] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id302;
+      gaugeResult[StageSettings.IdConstants.Id400] = GameCtrl.options.Gauge.Id == StageSettings.IdConstants.Id400;
     } else {
       gaugeResult[StageSettings.IdConstants.Id100] = false;
       gaugeResult[StageSettings.IdConstants.Id101] = false;
@@ -1228,7 +1228,7 @@ public class Scorer : MonoBehaviour {
       // gauge branch below.
       playerHp = Mathf.Clamp(playerHp + hpPlus * healRatio, 100f, playerMaxHp);
     } else {
-      playerHp = Mathf.Clamp(playerHp + hpPlus * GameCtrl.options.Gauge.Scale, 0f, playerMaxHp);
+      playerHp = Mathf.Clamp(playerHp + hpPlus * GameCtrl.options.Gauge.HealRate, 0f, playerMaxHp);
     }
     if (isZombie) {
       playerHp = 0f;

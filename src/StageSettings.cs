@@ -5,15 +5,15 @@ public class StageSettings
 {
     public string Title;
     public bool IsEnabled;
-    public int Value;
-    public int Limit;
-    public int Capacity;
-    public float Scale;
-    public int Bonus;
-    public int Penalty;
-    public int Offset;
-    public int Step;
-    public int Total;
+    public int Id;
+    public int StartHp;
+    public int MaxHp;
+    public float HealRate;
+    public int KnockoutChange;
+    public int KangekiChange;
+    public int GekiChange;
+    public int HitChange;
+    public int MissChange;
 
     [NotObfuscatedCauseAttribute("Because of the global Method obfuscation settings.")]
     public static int[] TrophyIDs()
@@ -59,24 +59,23 @@ public class StageSettings
     }
 
     /// <summary>
-    /// Parameters land in fields with other names, by position: language to Title, credit to Value,
-    /// lockScore to Limit, boardSize to Bonus and so on; the defaults give Limit and Capacity 10000
-    /// and Scale 1.
+    /// Each parameter fills the field of the same name; the defaults give StartHp and MaxHp 10000
+    /// and HealRate 1.
     /// </summary>
-    public StageSettings(string language = "Default", bool isDeposit = false,int credit = 0,int lockScore = 10000, int inDepositScore = 10000, float viewAngle = 1, int boardSize = 0,
-        int noteSpeed = 0, int noteOption = 0,int bonusProgress = 0, int bonusStock = 0)
+    public StageSettings(string title = "Default", bool isEnabled = false,int id = 0,int startHp = 10000, int maxHp = 10000, float healRate = 1, int knockoutChange = 0,
+        int kangekiChange = 0, int gekiChange = 0,int hitChange = 0, int missChange = 0)
     {
-        Title = language;
-        IsEnabled = isDeposit;
-        Value = credit;
-        Limit = lockScore;
-        Capacity = inDepositScore;
-        Scale = viewAngle;
-        Bonus = boardSize;
-        Penalty = noteSpeed;
-        Offset = noteOption;
-        Step = bonusProgress;
-        Total = bonusStock;
+        Title = title;
+        IsEnabled = isEnabled;
+        Id = id;
+        StartHp = startHp;
+        MaxHp = maxHp;
+        HealRate = healRate;
+        KnockoutChange = knockoutChange;
+        KangekiChange = kangekiChange;
+        GekiChange = gekiChange;
+        HitChange = hitChange;
+        MissChange = missChange;
     }
 
     [NotObfuscatedCauseAttribute("Namespace: Obfuscator Free is used.")]
