@@ -32,7 +32,7 @@ public class BarLineCtrl : NoteControllerBase {
     /// skipped.
     /// </summary>
     private void AllPerfect() {
-        if (!noteProp.IsPaused && !noteProp.IsFinished && beat <= GameCtrl.currentJusticeBeat) {
+        if (!noteProp.IsRemoved && !noteProp.IsWarped && beat <= GameCtrl.currentJusticeBeat) {
             DestroyNote();
         }
     }

@@ -128,44 +128,44 @@ public class Chart
 
 		foreach (var r in Notes)
 		{
-			r.Alpha = ToSec(r.Position, JusticeBpmChanges);
-			r.Scale = ToSec(r.Height, JusticeBpmChanges);
-			r.Timer /= NoteWidthUnit;
+			r.StartSec = ToSec(r.Position, JusticeBpmChanges);
+			r.EndSec = ToSec(r.EndBeat, JusticeBpmChanges);
+			r.RelativeX /= NoteWidthUnit;
 
 			if (options.AllEx)
 			{
-				r.IsEnabled = true;
+				r.IsEx = true;
 			}
 			else if (options.AllNotEx)
 			{
-				r.IsEnabled = false;
+				r.IsEx = false;
 			}
 
 			if (options.Mirror)
 			{
 				// Mirroring swaps the two flags only when exactly one of them is set.
-				if (r.IsVisible && !r.IsActive || !r.IsVisible && r.IsActive)
+				if (r.HasLeftNeighbour && !r.HasRightNeighbour || !r.HasLeftNeighbour && r.HasRightNeighbour)
 				{
-					r.IsVisible = !r.IsVisible;
-					r.IsActive = !r.IsActive;
+					r.HasLeftNeighbour = !r.HasLeftNeighbour;
+					r.HasRightNeighbour = !r.HasRightNeighbour;
 				}
 			}
 
-			if (options.RandomRotation) r.Spread = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_ROTATION_NOTE, KANGEKI.RANDOM_MAX_ROTATION_NOTE);
-			if (options.RandomScale) r.Multiplier = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_WIDTH_NOTE, KANGEKI.RANDOM_MAX_WIDTH_NOTE);
-			if (options.RandomScale) r.Amplitude = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_HEIGHT_NOTE, KANGEKI.RANDOM_MAX_HEIGHT_NOTE);
+			if (options.RandomRotation) r.Rotation = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_ROTATION_NOTE, KANGEKI.RANDOM_MAX_ROTATION_NOTE);
+			if (options.RandomScale) r.WidthScale = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_WIDTH_NOTE, KANGEKI.RANDOM_MAX_WIDTH_NOTE);
+			if (options.RandomScale) r.HeightScale = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_HEIGHT_NOTE, KANGEKI.RANDOM_MAX_HEIGHT_NOTE);
 		}
 
 		foreach (var r in Warps)
 		{
-			r.Alpha = ToSec(r.Position, JusticeBpmChanges);
-			r.Scale = ToSec(r.Height, JusticeBpmChanges);
+			r.StartSec = ToSec(r.Position, JusticeBpmChanges);
+			r.EndSec = ToSec(r.EndBeat, JusticeBpmChanges);
 		}
 
 		foreach (var r in Shutters)
 		{
-			r.Alpha = ToSec(r.Position, JusticeBpmChanges);
-			r.Scale = ToSec(r.Height, JusticeBpmChanges);
+			r.StartSec = ToSec(r.Position, JusticeBpmChanges);
+			r.EndSec = ToSec(r.EndBeat, JusticeBpmChanges);
 		}
 
 		foreach (var r in Lanes)
@@ -205,51 +205,51 @@ public class Chart
 		foreach (var r in Puddings)
 		{
 			r.Position /= 48;
-			r.Alpha = ToSec(r.Position, JusticeBpmChanges);
-			r.Delay /= NoteWidthUnit;
-			r.Shift /= NoteWidthUnit;
+			r.StartSec = ToSec(r.Position, JusticeBpmChanges);
+			r.X /= NoteWidthUnit;
+			r.UpperX /= NoteWidthUnit;
 			// Percent values become factors and are then clamped. For example, 250 becomes 2.5.
-			r.Opacity = Mathf.Clamp(r.Opacity / 100, -100, 100);
-			r.Gain = Mathf.Clamp(r.Gain / 100, 0.01f, 10);
+			r.Speed = Mathf.Clamp(r.Speed / 100, -100, 100);
+			r.Size = Mathf.Clamp(r.Size / 100, 0.01f, 10);
 			if (options.Mirror)
 			{
-				r.Delay *= -1;
-				r.Shift *= -1;
+				r.X *= -1;
+				r.UpperX *= -1;
 			}
 
-			if (options.RandomScale) r.Gain = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_SIZE_PUDDING, KANGEKI.RANDOM_MAX_SIZE_PUDDING);
+			if (options.RandomScale) r.Size = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_SIZE_PUDDING, KANGEKI.RANDOM_MAX_SIZE_PUDDING);
 
 			if (options.RandomPuddingType)
 			{
 				// The integer Range excludes its upper bound, so BelongsClover itself is never
 				// chosen.
-				r.Hits = UnityEngine.Random.Range(Edit.BelongsCodes.BelongsPudding, Edit.BelongsCodes.BelongsClover);
+				r.PuddingType = UnityEngine.Random.Range(Edit.BelongsCodes.BelongsPudding, Edit.BelongsCodes.BelongsClover);
 				// This picks 1, 2 or 3.
 				r.Level = UnityEngine.Random.Range(1, 4); // do not let 0
 			}
 		}
 
-		// This pass must run before the one below. It compares raw Delay values against a window
+		// This pass must run before the one below. It compares raw X values against a window
 		// of 48 units. Each count includes the flick itself, so more than 1 means a neighbour
 		// exists.
 		foreach (var r in Flicks)
 		{
-			r.IsActive = Flicks.Count(f => r.Position == f.Position && r.Delay <= f.Delay && f.Delay <= r.Delay + 48f) > 1;
-			r.IsVisible = Flicks.Count(f => r.Position == f.Position && r.Delay - 48f <= f.Delay && f.Delay <= r.Delay) > 1;
+			r.HasRightNeighbour = Flicks.Count(f => r.Position == f.Position && r.X <= f.X && f.X <= r.X + 48f) > 1;
+			r.HasLeftNeighbour = Flicks.Count(f => r.Position == f.Position && r.X - 48f <= f.X && f.X <= r.X) > 1;
 		}
 
 		foreach (var r in Flicks)
 		{
 			r.Position /= 48;
-			r.Alpha = ToSec(r.Position, JusticeBpmChanges);
-			r.Delay /= NoteWidthUnit;
+			r.StartSec = ToSec(r.Position, JusticeBpmChanges);
+			r.X /= NoteWidthUnit;
 			if (options.AllEx)
 			{
-				r.IsEnabled = true;
+				r.IsEx = true;
 			}
 			else if (options.AllNotEx)
 			{
-				r.IsEnabled = false;
+				r.IsEx = false;
 			}
 		}
 
@@ -309,7 +309,7 @@ public class Chart
 					Notes[i].Kind = GameCtrl.LANE_LEFT;
 				}
 			}
-			Notes[i].Delay = GetLaneX(Notes[i].Kind, Notes[i].Position);
+			Notes[i].X = GetLaneX(Notes[i].Kind, Notes[i].Position);
 		}
 
 		AudioFilePath = GetAudioFilePath(directoryName);

@@ -599,7 +599,7 @@ public partial class Field : MonoBehaviour
         foreach (NoteState data in bmsChart.bmsNoteDatas)
         {
             int beginZ = Mathf.FloorToInt(data.Position * 48f);
-            int endZ = Mathf.FloorToInt(data.Height * 48f);
+            int endZ = Mathf.FloorToInt(data.EndBeat * 48f);
 
             int lane = BelongsCodes.BelongsLane0;
             if (mode7key)
@@ -633,11 +633,12 @@ public partial class Field : MonoBehaviour
                     lane = BelongsCodes.BelongsLane1 + data.Kind - 1;
             }
 
-            bool aerial = data.IsEnabled;
-            // IsVisible without IsActive tilts the note to -10 and IsActive without IsVisible
-            // tilts it to 10; both or neither leave rotation at 0.
-            bool isFrick = data.IsVisible && !data.IsActive;
-            bool isTrack = !data.IsVisible && data.IsActive;
+            bool aerial = data.IsEx;
+            // HasLeftNeighbour without HasRightNeighbour tilts the note to -10 and
+            // HasRightNeighbour without HasLeftNeighbour tilts it to 10; both or neither leave
+            // rotation at 0.
+            bool isFrick = data.HasLeftNeighbour && !data.HasRightNeighbour;
+            bool isTrack = !data.HasLeftNeighbour && data.HasRightNeighbour;
 
             if (data.Track == NoteKind.Single)
             {
@@ -651,8 +652,8 @@ public partial class Field : MonoBehaviour
                 {
                     // Outside seven-key mode, size comes from the chart data scaled by 100, so a
                     // multiplier of 1.5 gives width 150.
-                    noteObj.width = Mathf.FloorToInt(data.Multiplier * 100f);
-                    noteObj.height = Mathf.FloorToInt(data.Amplitude * 100f);
+                    noteObj.width = Mathf.FloorToInt(data.WidthScale * 100f);
+                    noteObj.height = Mathf.FloorToInt(data.HeightScale * 100f);
                 }
 
                 if (isFrick && !isTrack)

@@ -264,10 +264,10 @@ public class FieldLoader : MonoBehaviour
 		{
 			NoteState itm = new NoteState(m.z, m.z, LANE_PUDDING, NoteKind.Pudding, false)
 			{
-				Delay = m.x,
-				Shift = m.upperX,
-				Opacity = m.speed,
-				Gain = m.size,
+				X = m.x,
+				UpperX = m.upperX,
+				Speed = m.speed,
+				Size = m.size,
 			};
 			puddingProps.Add(itm);
 		}
@@ -285,7 +285,7 @@ public class FieldLoader : MonoBehaviour
 				{
 					itm.Kind = LANE_FLICK_LEFT;
 				}
-				itm.Delay = m.x * -1;
+				itm.X = m.x * -1;
 			}
 			else
 			{
@@ -294,10 +294,10 @@ public class FieldLoader : MonoBehaviour
 				{
 					itm.Kind = LANE_FLICK_RIGHT;
 				}
-				itm.Delay = m.x;
+				itm.X = m.x;
 			}
-			itm.IsEnabled = m.ex;
-			itm.IsLocked = m.absolute;
+			itm.IsEx = m.ex;
+			itm.IgnoreBpm = m.absolute;
 			flickProps.Add(itm);
 		}
 
@@ -438,11 +438,11 @@ public class FieldLoader : MonoBehaviour
 			{
 				// puddingProps[j] and flickProps[j] assume the lists were empty before this call.
 				// Otherwise the indices point at older entries.
-				puddingProps[j].Delay = load.puddings.x[j] * -1f;
+				puddingProps[j].X = load.puddings.x[j] * -1f;
 			}
 			else
 			{
-				puddingProps[j].Delay = load.puddings.x[j];
+				puddingProps[j].X = load.puddings.x[j];
 			}
 		}
 		for (int j = 0; j < load.flicks.z.Length; j++)
@@ -459,11 +459,11 @@ public class FieldLoader : MonoBehaviour
 				{
 					if (load.flicks.horming[j] != 0)
 					{
-						flickProps[j].IsEnabled = true;
+						flickProps[j].IsEx = true;
 					}
 
 				}
-				flickProps[j].Delay = load.flicks.x[j] * -1f;
+				flickProps[j].X = load.flicks.x[j] * -1f;
 			}
 			else
 			{
@@ -476,18 +476,18 @@ public class FieldLoader : MonoBehaviour
 				{
 					if (load.flicks.horming[j] != 0)
 					{
-						flickProps[j].IsEnabled = true;
+						flickProps[j].IsEx = true;
 					}
 				}
-				flickProps[j].Delay = load.flicks.x[j];
+				flickProps[j].X = load.flicks.x[j];
 			}
 
 			// When ex is present, it overrides the enable flag set from horming. absolute must
 			// then have the same length.
 			if (load.flicks.ex != null)
 			{
-				flickProps[j].IsEnabled = load.flicks.ex[j];
-				flickProps[j].IsLocked = load.flicks.absolute[j];
+				flickProps[j].IsEx = load.flicks.ex[j];
+				flickProps[j].IgnoreBpm = load.flicks.absolute[j];
 			}
 		}
 
@@ -554,7 +554,7 @@ public class FieldLoader : MonoBehaviour
 		{
 			NoteState itm = new NoteState(m.z, m.z, LANE_PUDDING, NoteKind.Pudding, false)
 			{
-				Delay = m.x,
+				X = m.x,
 			};
 			puddingProps.Add(itm);
 		}
@@ -570,7 +570,7 @@ public class FieldLoader : MonoBehaviour
 					itm.Kind = LANE_FLICK_LEFT;
 				}
 
-				itm.Delay = m.x * -1;
+				itm.X = m.x * -1;
 			}
 			else
 			{
@@ -580,10 +580,10 @@ public class FieldLoader : MonoBehaviour
 					itm.Kind = LANE_FLICK_RIGHT;
 				}
 
-				itm.Delay = m.x;
+				itm.X = m.x;
 			}
-			itm.IsEnabled = m.ex;
-			itm.IsLocked = m.absolute;
+			itm.IsEx = m.ex;
+			itm.IgnoreBpm = m.absolute;
 			flickProps.Add(itm);
 		}
 

@@ -299,9 +299,9 @@ public partial class GameCtrl : MonoBehaviour
 			component2.centerPosition = (laneX + laneX2) / 2f;
 			// Rail spacing is a quarter of the field width at that beat.
 			component2.centerScale = (laneX2 - laneX) / 4f;
-			// BarLine states keep the bar time in seconds in Alpha.
+			// BarLine states keep the bar time in seconds in StartSec.
 			NoteState barProp = new NoteState(item, item, 99, NoteKind.BarLine, false);
-			barProp.Alpha = num2;
+			barProp.StartSec = num2;
 			component2.noteProp = barProp;
 			allBarLines.Add(component2);
 			gameObject.transform.parent = notesBarLine.transform;
@@ -312,26 +312,26 @@ public partial class GameCtrl : MonoBehaviour
 	{
 		foreach (NoteState item in beatmap.Puddings) {
 			GameObject gameObject = UnityEngine.Object.Instantiate(prefabPudding);
-			// Pudding states keep their scroll position in Rotation, and flick states do the same
+			// Pudding states keep their scroll position in StartPlayBeat, and flick states do the same
 			// further down.
-			item.Rotation = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
-			item.Repeat = 0;
+			item.StartPlayBeat = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
+			item.ComboCount = 0;
 			if (options.RandomPudding) {
 				float num = UnityEngine.Random.Range((0f - KANGEKI.RANDOM_X_RANGE_PUDDING) * globalWidth, KANGEKI.RANDOM_X_RANGE_PUDDING * globalWidth);
 				// A random X offset is kept within the field width plus 95% of the attract area on
 				// each side, so the pudding stays reachable.
-				item.Delay = Mathf.Clamp(item.Delay + num, (0f - globalWidth) - NoteCtrlPudding.attractArea * 0.95f, globalWidth + NoteCtrlPudding.attractArea * 0.95f);
+				item.X = Mathf.Clamp(item.X + num, (0f - globalWidth) - NoteCtrlPudding.attractArea * 0.95f, globalWidth + NoteCtrlPudding.attractArea * 0.95f);
 				if (KANGEKI.RANDOM_X_WITHUPPERX_PUDDING) {
-					item.Shift -= num;
+					item.UpperX -= num;
 				}
 			}
 			if (options.RandomRotation) {
-				item.Spread = UnityEngine.Random.Range(-90f, 90f);
+				item.Rotation = UnityEngine.Random.Range(-90f, 90f);
 			}
 			existingNotes.Add(gameObject.GetComponent<NoteControllerBase>());
 			allNotes.Add(gameObject.GetComponent<NoteControllerBase>());
 			gameObject.GetComponent<NoteControllerBase>().noteProp = item;
-			gameObject.GetComponent<NoteCtrlPudding>().InitSprite(prefabManager.GetPuddingSprite(item.Hits, item.Level), Color.white);
+			gameObject.GetComponent<NoteCtrlPudding>().InitSprite(prefabManager.GetPuddingSprite(item.PuddingType, item.Level), Color.white);
 			gameObject.transform.parent = notesPudding.transform;
 		}
 	}
@@ -342,23 +342,23 @@ public partial class GameCtrl : MonoBehaviour
 			if (options.RandomFlick) {
 				if (options.RandomFlick) {
 					float num = UnityEngine.Random.Range((0f - KANGEKI.RANDOM_X_RANGE_FLICK) * globalWidth, KANGEKI.RANDOM_X_RANGE_FLICK * globalWidth);
-					item.Delay += num;
+					item.X += num;
 				}
 				// Random flicks also pick kind 31 or 32 with equal odds, which chooses left or
 				// right.
 				item.Kind = 31 + Mathf.RoundToInt(UnityEngine.Random.value);
 			}
 			if (options.RandomRotation) {
-				item.Spread = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_ROTATION_FLICK, KANGEKI.RANDOM_MAX_ROTATION_FLICK);
+				item.Rotation = UnityEngine.Random.Range(KANGEKI.RANDOM_MIN_ROTATION_FLICK, KANGEKI.RANDOM_MAX_ROTATION_FLICK);
 			}
 			GameObject gameObject = null;
-			gameObject = UnityEngine.Object.Instantiate(prefabManager.GetFlick(item.Kind, item.IsEnabled));
-			item.Rotation = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
-			if (item.IsVisible || item.IsActive) {
+			gameObject = UnityEngine.Object.Instantiate(prefabManager.GetFlick(item.Kind, item.IsEx));
+			item.StartPlayBeat = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
+			if (item.HasLeftNeighbour || item.HasRightNeighbour) {
 				if (item.Kind == 31) {
-					gameObject.GetComponent<NoteCtrlFlick>().SetBackSprite(prefabManager.GetFlickLeftBack(item.IsVisible, item.IsActive));
+					gameObject.GetComponent<NoteCtrlFlick>().SetBackSprite(prefabManager.GetFlickLeftBack(item.HasLeftNeighbour, item.HasRightNeighbour));
 				} else if (item.Kind == 32) {
-					gameObject.GetComponent<NoteCtrlFlick>().SetBackSprite(prefabManager.GetFlickRightBack(item.IsVisible, item.IsActive));
+					gameObject.GetComponent<NoteCtrlFlick>().SetBackSprite(prefabManager.GetFlickRightBack(item.HasLeftNeighbour, item.HasRightNeighbour));
 				}
 			}
 			if (options.RandomSpeed) {

@@ -11,20 +11,20 @@ public partial class GameCtrl : MonoBehaviour {
         for (int i = 0; i < beatmap.Notes.Count; i++) {
             var note = beatmap.Notes[i];
             // The Cross remap is skipped entirely under RandomMacaron, and a note that is not on a
-            // listed lane only gets its Delay and Phase here when Cross is on; in every other case
+            // listed lane only gets its X and Y here when Cross is on; in every other case
             // this loop leaves the note unchanged.
             if (options.RandomMacaron) continue;
             if (!options.Cross) continue;
             // Left lane of a three-lane group: try two lanes right first, then one right. Each
-            // target is checked across the note's whole span from Position to Height.
+            // target is checked across the note's whole span from Position to EndBeat.
             if (note.Kind == 1 || note.Kind == 4 ||
                 note.Kind == 7 || note.Kind == 10 ||
                 note.Kind == 13 || note.Kind == 16 ||
                 note.Kind == 19 || note.Kind == 22) {
                 int i2 = note.Kind + 1;
                 int i3 = note.Kind + 2;
-                bool end2 = !GetLaneIsEnd(i2, note.Position, note.Height);
-                if (!GetLaneIsEnd(i3, note.Position, note.Height)) Cross(note, i3);
+                bool end2 = !GetLaneIsEnd(i2, note.Position, note.EndBeat);
+                if (!GetLaneIsEnd(i3, note.Position, note.EndBeat)) Cross(note, i3);
                 else if (end2) Cross(note, i2);
             } else if (note.Kind == 3 || note.Kind == 6 ||
                         note.Kind == 9 || note.Kind == 12 ||
@@ -32,8 +32,8 @@ public partial class GameCtrl : MonoBehaviour {
                         note.Kind == 21 || note.Kind == 24) {
                 int i2 = note.Kind - 2;
                 int i3 = note.Kind - 1;
-                bool end2 = !GetLaneIsEnd(i2, note.Position, note.Height);
-                bool end3 = !GetLaneIsEnd(i3, note.Position, note.Height);
+                bool end2 = !GetLaneIsEnd(i2, note.Position, note.EndBeat);
+                bool end3 = !GetLaneIsEnd(i3, note.Position, note.EndBeat);
                 if (end2) Cross(note, i2);
                 else if (end3) Cross(note, i3);
             } else if (note.Kind == 2 || note.Kind == 5 ||
@@ -42,15 +42,15 @@ public partial class GameCtrl : MonoBehaviour {
                         note.Kind == 20 || note.Kind == 23) {
                 int i2 = note.Kind - 1;
                 int i3 = note.Kind + 1;
-                bool end2 = !GetLaneIsEnd(i2, note.Position, note.Height);
-                bool end3 = !GetLaneIsEnd(i3, note.Position, note.Height);
+                bool end2 = !GetLaneIsEnd(i2, note.Position, note.EndBeat);
+                bool end3 = !GetLaneIsEnd(i3, note.Position, note.EndBeat);
                 // Middle lane: the note moves only when exactly one side is free, so the direction
                 // is never a toss-up.
                 if (end2 && !end3) Cross(note, i2);
                 else if (!end2 && end3) Cross(note, i3);
             } else {
-                note.Delay = GetLaneX(note.Kind, note.Position, true);
-                note.Phase = GetLaneY(note.Kind, note.Position);
+                note.X = GetLaneX(note.Kind, note.Position, true);
+                note.Y = GetLaneY(note.Kind, note.Position);
             }
         }
 
@@ -59,10 +59,10 @@ public partial class GameCtrl : MonoBehaviour {
         if (options.Cross) RevertCross();
         for (var i = 0; i < beatmap.Notes.Count; i++) {
             var note = beatmap.Notes[i];
-            // Rotation and Angle are set for every note here, before any IsValidCrossed filter
-            // reads Rotation in the Cross branches below.
-            note.Rotation = Chart.JBeatToPBeat(note.Position, beatmap.BpmChanges);
-            note.Angle = Chart.JBeatToPBeat(note.Height, beatmap.BpmChanges);
+            // StartPlayBeat and EndPlayBeat are set for every note here, before any IsValidCrossed filter
+            // reads StartPlayBeat in the Cross branches below.
+            note.StartPlayBeat = Chart.JBeatToPBeat(note.Position, beatmap.BpmChanges);
+            note.EndPlayBeat = Chart.JBeatToPBeat(note.EndBeat, beatmap.BpmChanges);
             var isLeftRight = note.Kind == LANE_LEFT || note.Kind == LANE_RIGHT;
             GameObject noteObj = null;
             if (note.Track == NoteKind.Single) {
@@ -78,39 +78,39 @@ public partial class GameCtrl : MonoBehaviour {
                         {
                             // When notes have already crossed into the target lane, the move
                             // happens only when the note's current lane is free across their full
-                            // Rotation range, earliest to latest.
+                            // StartPlayBeat range, earliest to latest.
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i3))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i3));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 // Passing earliest and latest as the time range tests the source
                                 // lane over the span of the notes that crossed into the target.
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i3;
-                                    note.Delay = GetLaneX(i3, note.Position);
-                                    note.Phase = GetLaneY(i3, note.Position);
+                                    note.X = GetLaneX(i3, note.Position);
+                                    note.Y = GetLaneY(i3, note.Position);
                                 }
                             } else {
                                 note.Kind = i3;
-                                note.Delay = GetLaneX(i3, note.Position);
-                                note.Phase = GetLaneY(i3, note.Position);
+                                note.X = GetLaneX(i3, note.Position);
+                                note.Y = GetLaneY(i3, note.Position);
                             }
                         }
                         else if (end2)
                         {
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i2))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i2));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i2;
-                                    note.Delay = GetLaneX(i2, note.Position);
-                                    note.Phase = GetLaneY(i2, note.Position);
+                                    note.X = GetLaneX(i2, note.Position);
+                                    note.Y = GetLaneY(i2, note.Position);
                                 }
                             } else {
                                 note.Kind = i2;
-                                note.Delay = GetLaneX(i2, note.Position);
-                                note.Phase = GetLaneY(i2, note.Position);
+                                note.X = GetLaneX(i2, note.Position);
+                                note.Y = GetLaneY(i2, note.Position);
                             }
                         }
                     } else if (note.Kind == 3 || note.Kind == 6 ||
@@ -125,34 +125,34 @@ public partial class GameCtrl : MonoBehaviour {
                         {
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i2))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i2));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i2;
-                                    note.Delay = GetLaneX(i2, note.Position);
-                                    note.Phase = GetLaneY(i2, note.Position);
+                                    note.X = GetLaneX(i2, note.Position);
+                                    note.Y = GetLaneY(i2, note.Position);
                                 }
                             } else {
                                 note.Kind = i2;
-                                note.Delay = GetLaneX(i2, note.Position);
-                                note.Phase = GetLaneY(i2, note.Position);
+                                note.X = GetLaneX(i2, note.Position);
+                                note.Y = GetLaneY(i2, note.Position);
                             }
                         }
                         else if (end3)
                         {
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i3))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i3));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i3;
-                                    note.Delay = GetLaneX(i3, note.Position);
-                                    note.Phase = GetLaneY(i3, note.Position);
+                                    note.X = GetLaneX(i3, note.Position);
+                                    note.Y = GetLaneY(i3, note.Position);
                                 }
                             } else {
                                 note.Kind = i3;
-                                note.Delay = GetLaneX(i3, note.Position);
-                                note.Phase = GetLaneY(i3, note.Position);
+                                note.X = GetLaneX(i3, note.Position);
+                                note.Y = GetLaneY(i3, note.Position);
                             }
                         }
                     } else if (note.Kind == 2 || note.Kind == 5 ||
@@ -167,45 +167,45 @@ public partial class GameCtrl : MonoBehaviour {
                         {
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i2))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i2));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i2;
-                                    note.Delay = GetLaneX(i2, note.Position);
-                                    note.Phase = GetLaneY(i2, note.Position);
+                                    note.X = GetLaneX(i2, note.Position);
+                                    note.Y = GetLaneY(i2, note.Position);
                                 }
                             } else {
                                 note.Kind = i2;
-                                note.Delay = GetLaneX(i2, note.Position);
-                                note.Phase = GetLaneY(i2, note.Position);
+                                note.X = GetLaneX(i2, note.Position);
+                                note.Y = GetLaneY(i2, note.Position);
                             }
                         }
                         else if (!end2 && end3)
                         {
                             if (beatmap.Notes.Any(n => IsValidCrossed(n, i3))) {
                                 var crossedNotes = beatmap.Notes.Where(n => IsValidCrossed(n, i3));
-                                float latest = crossedNotes.Max(n => n.Rotation);
-                                float earliest = crossedNotes.Min(n => n.Rotation);
+                                float latest = crossedNotes.Max(n => n.StartPlayBeat);
+                                float earliest = crossedNotes.Min(n => n.StartPlayBeat);
                                 if (!GetLaneIsEnd(note.Kind, earliest, latest)) {
                                     note.Kind = i3;
-                                    note.Delay = GetLaneX(i3, note.Position);
-                                    note.Phase = GetLaneY(i3, note.Position);
+                                    note.X = GetLaneX(i3, note.Position);
+                                    note.Y = GetLaneY(i3, note.Position);
                                 }
                             } else {
                                 note.Kind = i3;
-                                note.Delay = GetLaneX(i3, note.Position);
-                                note.Phase = GetLaneY(i3, note.Position);
+                                note.X = GetLaneX(i3, note.Position);
+                                note.Y = GetLaneY(i3, note.Position);
                             }
                         }
                     } else {
                         // Lanes outside the three-lane groups keep their Kind; the third argument
                         // is true here even though it is isLeftRight in the branch without Cross.
-                        note.Delay = GetLaneX(note.Kind, note.Position, true);
-                        note.Phase = GetLaneY(note.Kind, note.Position);
+                        note.X = GetLaneX(note.Kind, note.Position, true);
+                        note.Y = GetLaneY(note.Kind, note.Position);
                     }
                 } else {
-                    note.Delay = GetLaneX(note.Kind, note.Position, isLeftRight);
-                    note.Phase = GetLaneY(note.Kind, note.Position);
+                    note.X = GetLaneX(note.Kind, note.Position, isLeftRight);
+                    note.Y = GetLaneY(note.Kind, note.Position);
                 }
                 // The prefab is chosen after any lane change, so Kind has to be final at this
                 // point.
@@ -214,7 +214,7 @@ public partial class GameCtrl : MonoBehaviour {
                 note.Note = comp;
                 if (options.RealMacaron)
                     comp.SetImage(prefabManager.GetRealMacaron(), prefabManager.GetRealCream());
-                if (note.IsEnabled)
+                if (note.IsEx)
                     comp.SetEX(true);
                 if (options.Background == PlayOptions.BackgroundTone.White)
                     comp.SetBorderColor(KANGEKI.COLOR_DARK);
@@ -241,7 +241,7 @@ public partial class GameCtrl : MonoBehaviour {
                     comp.SetArrow(right - center);
                 }
                 else
-                    comp.SetRotateX(options.ScrollDistance, note.Spread);
+                    comp.SetRotateX(options.ScrollDistance, note.Rotation);
                 comp.SetLayer(note.Kind);
                 noteObj.transform.parent = notesSingle.transform;
                 // The note takes the first lane controller of its Kind whose timing overlaps its
@@ -266,7 +266,7 @@ public partial class GameCtrl : MonoBehaviour {
                 comp.SetLong();
                 if (options.RealMacaron)
                     comp.SetImage(prefabManager.GetRealMacaron(), prefabManager.GetRealCream());
-                if (note.IsEnabled)
+                if (note.IsEx)
                     comp.SetEX(true);
                 // The colour is kept in a variable so the trail gets the same colour as the head,
                 // including under ColorfulMacaron, where each random call could give a different
@@ -285,11 +285,11 @@ public partial class GameCtrl : MonoBehaviour {
                 else if (note.Kind == LANE_RIGHT)
                     comp.SetRotateX(options.ScrollDistance, options.RealMacaron ? 0 : 180);
                 else
-                    comp.SetRotateX(options.ScrollDistance, note.Spread);
+                    comp.SetRotateX(options.ScrollDistance, note.Rotation);
                 comp.SetLayer(note.Kind);
                 // Trail placements run from the note's start to its end on its final lane, so this
                 // comes after any lane change.
-                List<Placement> trailProps = GetTrailsOnLane(note.Kind, note.Position, note.Height);
+                List<Placement> trailProps = GetTrailsOnLane(note.Kind, note.Position, note.EndBeat);
                 var noteCtrlLong = noteObj.GetComponent<NoteCtrlLong>();
                 noteCtrlLong.trailProps = trailProps;
                 noteCtrlLong.trailColor = noteColor;
@@ -319,7 +319,7 @@ public partial class GameCtrl : MonoBehaviour {
             .Where(n => n.Track == NoteKind.Long)
             .Where(n => n.Kind != LANE_LEFT)
             .Where(n => n.Kind != LANE_RIGHT)
-            .OrderByDescending(n => n.Height - n.Position)
+            .OrderByDescending(n => n.EndBeat - n.Position)
             .ThenBy(n => n.Position)
             .ToList();
         foreach (var note in longNotes) {
@@ -342,16 +342,16 @@ public partial class GameCtrl : MonoBehaviour {
                 // 1-based while the lane index is 0-based, hence lane + 1.
                 if (options.NoteScale >= UnityEngine.Random.value) {
                     if (lane + 1 < tmpMin || tmpMax < lane + 1) {
-                        note.KeyStates[lane] = false;
+                        note.OpenLanes[lane] = false;
                         continue;
                     }
                 }
                 // A lane is closed to a hold note when GetLaneIsEnd reports it at the note's start
                 // or when any entry of beatmap.Lanes for it has IsFlick set.
                 if (GetLaneIsEnd(lane + 1, note.Position) || beatmap.Lanes[lane + 1].Any(f => f.IsFlick)) {
-                    note.KeyStates[lane] = false;
+                    note.OpenLanes[lane] = false;
                 } else {
-                    note.KeyStates[lane] = true;
+                    note.OpenLanes[lane] = true;
                 };
             }
         }
@@ -359,40 +359,40 @@ public partial class GameCtrl : MonoBehaviour {
         // shorter ones that could block them.
         foreach (var note in longNotes) {
             for (var i = 0; i < NOTE_LANES; i++) {
-                if (note.KeyStates[i]) {
+                if (note.OpenLanes[i]) {
                     // A lane is closed when a marked note on it starts within this note's span;
                     // the check below covers a marked note that spans this note's start.
-                    if (laneEvents.Any(n => n.IsMarked && n.Kind == (i + 1) && note.Rotation <= n.Rotation && n.Rotation <= note.Angle + KANGEKI.TIMING_SEPARATE)) {
-                        note.KeyStates[i] = false;
+                    if (laneEvents.Any(n => n.IsPlaced && n.Kind == (i + 1) && note.StartPlayBeat <= n.StartPlayBeat && n.StartPlayBeat <= note.EndPlayBeat + KANGEKI.TIMING_SEPARATE)) {
+                        note.OpenLanes[i] = false;
                         continue;
                     }
-                    if (laneEvents.Any(l => l.Kind == (i + 1) && l.Rotation <= note.Rotation && note.Rotation <= l.Angle + KANGEKI.TIMING_SEPARATE && l.IsMarked)) {
-                        note.KeyStates[i] = false;
+                    if (laneEvents.Any(l => l.Kind == (i + 1) && l.StartPlayBeat <= note.StartPlayBeat && note.StartPlayBeat <= l.EndPlayBeat + KANGEKI.TIMING_SEPARATE && l.IsPlaced)) {
+                        note.OpenLanes[i] = false;
                         continue;
                     }
                 }
             }
             // When no lane is left, the note stays on its Kind but is still marked and recorded,
             // so later notes avoid it.
-            if (note.KeyStates.Any(f => f)) {
-                var validRvs = note.KeyStates.Select((f, i) => new {flag = f, value = i}).Where(f => f.flag).Select(f => f.value).ToArray();
+            if (note.OpenLanes.Any(f => f)) {
+                var validRvs = note.OpenLanes.Select((f, i) => new {flag = f, value = i}).Where(f => f.flag).Select(f => f.value).ToArray();
                 var rv = UnityEngine.Random.Range(0, validRvs.Length);
                 note.Kind = validRvs[rv] + 1;
-                note.IsMarked = true;
+                note.IsPlaced = true;
                 laneEvents.Add(note);
                 // Start and end time go into laneTimes and the two key values into laneKeys; tap
                 // notes later test against these lists to avoid overlapping a hold.
                 laneTimes[note.Kind].Add(note.Position);
-                laneTimes[note.Kind].Add(note.Height);
-                laneKeys[note.Kind].Add(note.Alpha);
-                laneKeys[note.Kind].Add(note.Scale);
+                laneTimes[note.Kind].Add(note.EndBeat);
+                laneKeys[note.Kind].Add(note.StartSec);
+                laneKeys[note.Kind].Add(note.EndSec);
             } else {
-                note.IsMarked = true;
+                note.IsPlaced = true;
                 laneEvents.Add(note);
                 laneTimes[note.Kind].Add(note.Position);
-                laneTimes[note.Kind].Add(note.Height);
-                laneKeys[note.Kind].Add(note.Alpha);
-                laneKeys[note.Kind].Add(note.Scale);
+                laneTimes[note.Kind].Add(note.EndBeat);
+                laneKeys[note.Kind].Add(note.StartSec);
+                laneKeys[note.Kind].Add(note.EndSec);
                 Debug.Log("◆◆All randFlags is false");
             }
         }
@@ -418,29 +418,29 @@ public partial class GameCtrl : MonoBehaviour {
             for (int lane = 0; lane < NOTE_LANES; lane++) {
                 if (options.NoteScale >= UnityEngine.Random.value) {
                     if (lane + 1 < tmpMin || tmpMax < lane + 1) {
-                        note.KeyStates[lane] = false;
+                        note.OpenLanes[lane] = false;
                         continue;
                     }
                 }
                 if (GetLaneIsEnd(lane + 1, note.Position)) {
-                    note.KeyStates[lane] = false;
+                    note.OpenLanes[lane] = false;
                 } else {
-                    note.KeyStates[lane] = true;
+                    note.OpenLanes[lane] = true;
                 };
             }
         }
         foreach (var ni in singleNotes) {
             for (var i = 0; i < NOTE_LANES; i++) {
-                if (ni.KeyStates[i]) {
+                if (ni.OpenLanes[i]) {
                     // Same rule as for hold notes: a lane is closed when a marked hold note on it
                     // spans this tap note's start.
-                    if (laneEvents.Any(nl => nl.IsMarked && nl.Kind == (i + 1) && nl.Rotation <= ni.Rotation && ni.Rotation <= nl.Angle + KANGEKI.TIMING_SEPARATE)) {
-                        ni.KeyStates[i] = false;
+                    if (laneEvents.Any(nl => nl.IsPlaced && nl.Kind == (i + 1) && nl.StartPlayBeat <= ni.StartPlayBeat && ni.StartPlayBeat <= nl.EndPlayBeat + KANGEKI.TIMING_SEPARATE)) {
+                        ni.OpenLanes[i] = false;
                     }
                     // Holds a tap note off any lane that already has a recorded time within
                     // 0.00001 of its start.
                     if (laneTimes[i + 1].Any(l => Math.Abs(l - ni.Position) <= 0.00001f)) {
-                        ni.KeyStates[i] = false;
+                        ni.OpenLanes[i] = false;
                     }
                 }
             }
@@ -448,15 +448,15 @@ public partial class GameCtrl : MonoBehaviour {
             // draws from fewer lanes. When all ten fail, the note keeps its original lane and is
             // not recorded.
             for (int a = 10; 0 < a; a--) {
-                if (ni.KeyStates.Any(f => f)) {
-                    var validRvs = ni.KeyStates.Select((f, i) => new {flag = f, value = i}).Where(f => f.flag).Select(f => f.value).ToArray();
+                if (ni.OpenLanes.Any(f => f)) {
+                    var validRvs = ni.OpenLanes.Select((f, i) => new {flag = f, value = i}).Where(f => f.flag).Select(f => f.value).ToArray();
                     var rv = UnityEngine.Random.Range(0, validRvs.Length);
                     var validRvs2 = new List<int>();
                     foreach (var item in validRvs) {
-                        // Only lanes with no key within TIMING_SEPARATE of this note's Alpha count
+                        // Only lanes with no key within TIMING_SEPARATE of this note's StartSec count
                         // as clash-free; that list decides whether a clashing pick may be
                         // rejected.
-                        if (!laneKeys[item + 1].Any(l => Math.Abs(l - ni.Alpha) <= KANGEKI.TIMING_SEPARATE)) {
+                        if (!laneKeys[item + 1].Any(l => Math.Abs(l - ni.StartSec) <= KANGEKI.TIMING_SEPARATE)) {
                             validRvs2.Add(item);
                         }
                     }
@@ -464,22 +464,22 @@ public partial class GameCtrl : MonoBehaviour {
                         Debug.Log("★CANT AVOID REPEATED NOTES validRands is 0");
                     } else {
                         // A pick is only rejected when at least one other open lane has no key
-                        // within TIMING_SEPARATE of this note's Alpha; when every open lane
+                        // within TIMING_SEPARATE of this note's StartSec; when every open lane
                         // clashes, the pick is taken anyway.
-                        if (laneKeys[validRvs[rv] + 1].Any(l => Math.Abs(l - ni.Alpha) <= KANGEKI.TIMING_SEPARATE)) {
-                            ni.KeyStates[validRvs[rv]] = false;
+                        if (laneKeys[validRvs[rv] + 1].Any(l => Math.Abs(l - ni.StartSec) <= KANGEKI.TIMING_SEPARATE)) {
+                            ni.OpenLanes[validRvs[rv]] = false;
                             continue;
                         }
                     }
                     ni.Kind = validRvs[rv] + 1;
-                    ni.IsMarked = true;
+                    ni.IsPlaced = true;
                     laneTimes[ni.Kind].Add(ni.Position);
-                    laneKeys[ni.Kind].Add(ni.Alpha);
+                    laneKeys[ni.Kind].Add(ni.StartSec);
                     break;
                 } else {
-                    ni.IsMarked = true;
+                    ni.IsPlaced = true;
                     laneTimes[ni.Kind].Add(ni.Position);
-                    laneKeys[ni.Kind].Add(ni.Alpha);
+                    laneKeys[ni.Kind].Add(ni.StartSec);
                     Debug.Log("■■All randFlags is false");
                     break;
                 }

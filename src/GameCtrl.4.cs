@@ -32,20 +32,20 @@ public partial class GameCtrl : MonoBehaviour
                             if (Mathf.RoundToInt(UnityEngine.Random.value) == 0)
                             {
                                 noteProp.Kind = LANE_RIGHT;
-                                noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
                                 
                                 laneTimes[LANE_RIGHT].Add(noteProp.Position);
-                                laneKeys[LANE_RIGHT].Add(noteProp.Alpha);
+                                laneKeys[LANE_RIGHT].Add(noteProp.StartSec);
                             }
                             else
                             {
                                 noteProp.Kind = LANE_LEFT;
-                                noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
                                 
                                 laneTimes[LANE_LEFT].Add(noteProp.Position);
-                                laneKeys[LANE_LEFT].Add(noteProp.Alpha);
+                                laneKeys[LANE_LEFT].Add(noteProp.StartSec);
                             }
                         }
                     }
@@ -56,20 +56,20 @@ public partial class GameCtrl : MonoBehaviour
                             if (Mathf.RoundToInt(UnityEngine.Random.value) == 0)
                             {
                                 noteProp.Kind = LANE_LEFT;
-                                noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
                                 laneTimes[LANE_LEFT].Add(noteProp.Position);
-                                laneKeys[LANE_LEFT].Add(noteProp.Alpha);
+                                laneKeys[LANE_LEFT].Add(noteProp.StartSec);
                             }
                             else
                             {
                                 noteProp.Kind = LANE_RIGHT;
-                                noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
                                 
                                 laneTimes[LANE_RIGHT].Add(noteProp.Position);
-                                laneKeys[LANE_RIGHT].Add(noteProp.Alpha);
+                                laneKeys[LANE_RIGHT].Add(noteProp.StartSec);
                             }
                         }
                     }
@@ -92,20 +92,20 @@ public partial class GameCtrl : MonoBehaviour
                             if(laneTimes[LANE_LEFT].Any(d => d == noteProp.Position))
                             {
                                 noteProp.Kind = LANE_RIGHT;
-                                noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
                                 laneTimes[LANE_RIGHT].Add(noteProp.Position);
-                                laneKeys[LANE_RIGHT].Add(noteProp.Alpha);
+                                laneKeys[LANE_RIGHT].Add(noteProp.StartSec);
                             }
                             else
                             {
                                 noteProp.Kind = LANE_LEFT;
-                                noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
                                 laneTimes[LANE_LEFT].Add(noteProp.Position);
-                                laneKeys[LANE_LEFT].Add(noteProp.Alpha);
+                                laneKeys[LANE_LEFT].Add(noteProp.StartSec);
                             }
                         }
                         else
@@ -113,20 +113,20 @@ public partial class GameCtrl : MonoBehaviour
                             if(laneTimes[LANE_RIGHT].Any(d => d == noteProp.Position))
                             {
                                 noteProp.Kind = LANE_LEFT;
-                                noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
                                 laneTimes[LANE_LEFT].Add(noteProp.Position);
-                                laneKeys[LANE_LEFT].Add(noteProp.Alpha);
+                                laneKeys[LANE_LEFT].Add(noteProp.StartSec);
                             }
                             else
                             {
                                 noteProp.Kind = LANE_RIGHT;
-                                noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
                                 laneTimes[LANE_RIGHT].Add(noteProp.Position);
-                                laneKeys[LANE_RIGHT].Add(noteProp.Alpha);
+                                laneKeys[LANE_RIGHT].Add(noteProp.StartSec);
                             }
                         }
                     }
@@ -156,9 +156,9 @@ public partial class GameCtrl : MonoBehaviour
                     // Lane i + 1 is allowed for this hold only if that lane does not end at this
                     // Position and the lane has no entry at this Position that meets the height
                     // test.
-                    noteProp.KeyStates[i] = !beatmap.Lanes[i + 1].Any(d =>
+                    noteProp.OpenLanes[i] = !beatmap.Lanes[i + 1].Any(d =>
                                             d.Position == noteProp.Position &&
-                                            (100 * d.Scale - noteProp.Height) < 50)
+                                            (100 * d.Scale - noteProp.EndBeat) < 50)
                                             &&
                                             !GetLaneIsEnd(i + 1, noteProp.Position);
                 }
@@ -185,7 +185,7 @@ public partial class GameCtrl : MonoBehaviour
 
                 for (int i = 0; (i < NOTE_LANES); i++)
                 {
-                    if (noteProp.KeyStates[i])
+                    if (noteProp.OpenLanes[i])
                     {
                         // The hold's current lane is never excluded by these checks.
                         if (noteProp.Kind != i + 1)
@@ -194,7 +194,7 @@ public partial class GameCtrl : MonoBehaviour
                             {
                                 if ((left > i + 1) || (i + 1 > right))
                                 {
-                                    noteProp.KeyStates[i] = false;
+                                    noteProp.OpenLanes[i] = false;
                                     continue;
                                 }
                             }
@@ -205,13 +205,13 @@ public partial class GameCtrl : MonoBehaviour
                             // unchanged.
                             List<NoteState> l = beatmap.Notes.Where(d => d.Position < noteProp.Position && d.Kind == noteProp.Kind && (LANE_LEFT + 1 < noteProp.Kind && noteProp.Kind < LANE_RIGHT)).ToList();
                             List<NoteState> r = beatmap.Notes.Where(d => d.Position > noteProp.Position && d.Kind == noteProp.Kind && (LANE_LEFT + 1 < noteProp.Kind && noteProp.Kind < LANE_RIGHT)).ToList();
-                            bool isLeftNotesNotContinue = noteProp.KeyStates[i];
-                            bool isRightNotesNotContinue = noteProp.KeyStates[i];
+                            bool isLeftNotesNotContinue = noteProp.OpenLanes[i];
+                            bool isRightNotesNotContinue = noteProp.OpenLanes[i];
 
                             if (l.Count() > 0)
                             {
                                 var col = l[l.Count - 1].Position;
-                                var end = l[l.Count - 1].Height;
+                                var end = l[l.Count - 1].EndBeat;
                                 isLeftNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
                                         d.Position == col &&
@@ -224,7 +224,7 @@ public partial class GameCtrl : MonoBehaviour
                             if (r.Count() > 0)
                             {
                                 var col = r[0].Position;
-                                var end = r[0].Height;
+                                var end = r[0].EndBeat;
                                 isRightNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
                                         d.Position == col &&
@@ -236,7 +236,7 @@ public partial class GameCtrl : MonoBehaviour
 
                             // A lane stays allowed only if neither neighbouring note on the
                             // current lane rules it out.
-                            noteProp.KeyStates[i] = isLeftNotesNotContinue & isRightNotesNotContinue;
+                            noteProp.OpenLanes[i] = isLeftNotesNotContinue & isRightNotesNotContinue;
                         }                       
                     }
                 }
@@ -255,43 +255,43 @@ public partial class GameCtrl : MonoBehaviour
                 {
                     for (int i = 0; i < NOTE_LANES; i++)
                     {
-                        if (noteProp.KeyStates[i])
+                        if (noteProp.OpenLanes[i])
                         {
                             if (lanePositions[i + 1].Any(d => 
                                     d[0] == noteProp.Position &&
-                                    (d[1] + 0 * 100) < noteProp.Rotation))
+                                    (d[1] + 0 * 100) < noteProp.StartPlayBeat))
                             {
-                                noteProp.KeyStates[i] = false;
+                                noteProp.OpenLanes[i] = false;
                             }
                         }
                     }
 
                     // When every lane has been ruled out, the hold keeps its lane and is collected
                     // in onFlyingNotes.
-                    if (noteProp.KeyStates.All(d => !d))
+                    if (noteProp.OpenLanes.All(d => !d))
                     {
                         onFlyingNotes.Add(noteProp);
                         UnityEngine.Debug.Log("All flag flase");
                     }
                     
-                    if (noteProp.KeyStates.Any(d => d))
+                    if (noteProp.OpenLanes.Any(d => d))
                     {
-                        int[] array = noteProp.KeyStates.Select((value, index) => new { Value = value, Index = index })
+                        int[] array = noteProp.OpenLanes.Select((value, index) => new { Value = value, Index = index })
                             .Where(x => x.Value)
                             .Select(x => x.Index).ToArray();                                    
 
                     
                         // The lane is drawn uniformly from the allowed lanes. The hold's Position
-                        // and Height go into lanePositions, which the Normal-note pass uses to
+                        // and EndBeat go into lanePositions, which the Normal-note pass uses to
                         // avoid lanes covered by holds.
                         int val = array[UnityEngine.Random.Range(0, array.Length)] + 1;
                         noteProp.Kind = val;
-                        noteProp.Delay = GetLaneX(val, noteProp.Position);
-                        noteProp.Phase = GetLaneY(val, noteProp.Position);
+                        noteProp.X = GetLaneX(val, noteProp.Position);
+                        noteProp.Y = GetLaneY(val, noteProp.Position);
 
-                        laneTimes[val].Add(noteProp.Alpha);
-                        laneTimes[val].Add(noteProp.Scale);
-                        lanePositions[val].Add(new float[]{ noteProp.Position, noteProp.Height });
+                        laneTimes[val].Add(noteProp.StartSec);
+                        laneTimes[val].Add(noteProp.EndSec);
+                        lanePositions[val].Add(new float[]{ noteProp.Position, noteProp.EndBeat });
 
                         // replaceNotes lets the Normal-note pass skip lanes that a moved hold now
                         // occupies at the same Position.
@@ -309,18 +309,18 @@ public partial class GameCtrl : MonoBehaviour
                                 if (Mathf.RoundToInt(UnityEngine.Random.value) == 0)
                                 {
                                     noteProp.Kind = LANE_RIGHT;
-                                    noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                    noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                    noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                    noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
-                                    laneTimes[LANE_RIGHT].Add(noteProp.Alpha);
+                                    laneTimes[LANE_RIGHT].Add(noteProp.StartSec);
                                 }
                                 else
                                 {
                                     noteProp.Kind = LANE_LEFT;
-                                    noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                    noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                    noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                    noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
-                                    laneTimes[LANE_LEFT].Add(noteProp.Alpha);
+                                    laneTimes[LANE_LEFT].Add(noteProp.StartSec);
                                 }
                             }
                         }
@@ -331,18 +331,18 @@ public partial class GameCtrl : MonoBehaviour
                                 if (Mathf.RoundToInt(UnityEngine.Random.value) == 0)
                                 {
                                     noteProp.Kind = LANE_LEFT;
-                                    noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                                    noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                                    noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                                    noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
-                                    laneTimes[LANE_LEFT].Add(noteProp.Alpha);
+                                    laneTimes[LANE_LEFT].Add(noteProp.StartSec);
                                 }
                                 else
                                 {
                                     noteProp.Kind = LANE_RIGHT;
-                                    noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                                    noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                                    noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                                    noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
-                                    laneTimes[LANE_RIGHT].Add(noteProp.Alpha);
+                                    laneTimes[LANE_RIGHT].Add(noteProp.StartSec);
                                 }
                             }
                         }
@@ -442,10 +442,10 @@ public partial class GameCtrl : MonoBehaviour
                             else
                             {
                                 noteProp.Kind = val;
-                                noteProp.Delay = GetLaneX(val, noteProp.Position);
-                                noteProp.Phase = GetLaneY(val, noteProp.Position);
+                                noteProp.X = GetLaneX(val, noteProp.Position);
+                                noteProp.Y = GetLaneY(val, noteProp.Position);
 
-                                laneTimes[val].Add(noteProp.Alpha);
+                                laneTimes[val].Add(noteProp.StartSec);
                                 replaceNotes.Add(noteProp);
 
                                 // Clearing randFlags after a placement stops the fallback below
@@ -466,19 +466,19 @@ public partial class GameCtrl : MonoBehaviour
 
                             int val = noteIdxs[UnityEngine.Random.Range(0, noteIdxs.Length)] + 1;
                             noteProp.Kind = val;
-                            noteProp.Delay = GetLaneX(val, noteProp.Position);
-                            noteProp.Phase = GetLaneY(val, noteProp.Position);
+                            noteProp.X = GetLaneX(val, noteProp.Position);
+                            noteProp.Y = GetLaneY(val, noteProp.Position);
 
-                            laneTimes[val].Add(noteProp.Alpha);
+                            laneTimes[val].Add(noteProp.StartSec);
                             replaceNotes.Add(noteProp);
                         }
                     }
                     else
                     {
-                        // Notes that stay on a side lane still get their Delay and Phase
+                        // Notes that stay on a side lane still get their X and Y
                         // recomputed, with the side-lane flag passed to GetLaneX.
-                        noteProp.Delay = GetLaneX(noteProp.Kind, noteProp.Position, checkLane);
-                        noteProp.Phase = GetLaneY(noteProp.Kind, noteProp.Position);
+                        noteProp.X = GetLaneX(noteProp.Kind, noteProp.Position, checkLane);
+                        noteProp.Y = GetLaneY(noteProp.Kind, noteProp.Position);
                     }
                 }
 
@@ -492,18 +492,18 @@ public partial class GameCtrl : MonoBehaviour
                         if(laneTimes[LANE_LEFT].Any(d => d == noteProp.Position))
                         {
                             noteProp.Kind = LANE_RIGHT;
-                            noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                            noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                            noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                            noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
-                            laneTimes[LANE_RIGHT].Add(noteProp.Alpha);
+                            laneTimes[LANE_RIGHT].Add(noteProp.StartSec);
                         }
                         else
                         {
                             noteProp.Kind = LANE_LEFT;
-                            noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                            noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                            noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                            noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
-                            laneTimes[LANE_LEFT].Add(noteProp.Alpha);
+                            laneTimes[LANE_LEFT].Add(noteProp.StartSec);
                         }
                     }
                     else
@@ -511,18 +511,18 @@ public partial class GameCtrl : MonoBehaviour
                         if(laneTimes[LANE_RIGHT].Any(d => d == noteProp.Position))
                         {
                             noteProp.Kind = LANE_LEFT;
-                            noteProp.Delay = GetLaneX(LANE_LEFT, noteProp.Position, true);
-                            noteProp.Phase = GetLaneY(LANE_LEFT, noteProp.Position);
+                            noteProp.X = GetLaneX(LANE_LEFT, noteProp.Position, true);
+                            noteProp.Y = GetLaneY(LANE_LEFT, noteProp.Position);
 
-                            laneTimes[LANE_LEFT].Add(noteProp.Alpha);
+                            laneTimes[LANE_LEFT].Add(noteProp.StartSec);
                         }
                         else
                         {
                             noteProp.Kind = LANE_RIGHT;
-                            noteProp.Delay = GetLaneX(LANE_RIGHT, noteProp.Position, true);
-                            noteProp.Phase = GetLaneY(LANE_RIGHT, noteProp.Position);
+                            noteProp.X = GetLaneX(LANE_RIGHT, noteProp.Position, true);
+                            noteProp.Y = GetLaneY(LANE_RIGHT, noteProp.Position);
 
-                            laneTimes[LANE_RIGHT].Add(noteProp.Alpha);
+                            laneTimes[LANE_RIGHT].Add(noteProp.StartSec);
                         }
                     }
                 }
@@ -538,7 +538,7 @@ public partial class GameCtrl : MonoBehaviour
     private int CountDuplicationNotes(List<NoteState> noteProps)
     {
         foreach (NoteState n in noteProps)
-            n.IsSelected = false;
+            n.IsDuplicate = false;
 
         foreach (NoteState noteProp in noteProps)
         {
@@ -547,8 +547,8 @@ public partial class GameCtrl : MonoBehaviour
                 var sameLongTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position);
                 if (sameLongTiming.Count() > 1)
                 {
-                    foreach (NoteState sameNote in sameLongTiming) sameNote.IsSelected = true;
-                    noteProp.IsSelected = true;
+                    foreach (NoteState sameNote in sameLongTiming) sameNote.IsDuplicate = true;
+                    noteProp.IsDuplicate = true;
                 }
             }
             else if (noteProp.Track == NoteKind.Single)
@@ -556,15 +556,15 @@ public partial class GameCtrl : MonoBehaviour
                 var sameTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position && n.Track == NoteKind.Single);
                 if (sameTiming.Count() > 1)
                 {
-                    foreach (NoteState sameNote in sameTiming) sameNote.IsSelected = true;
-                    noteProp.IsSelected = true;
+                    foreach (NoteState sameNote in sameTiming) sameNote.IsDuplicate = true;
+                    noteProp.IsDuplicate = true;
                 }
                 
             }
 
             
         }
-        return noteProps.Count(n => n.IsSelected);
+        return noteProps.Count(n => n.IsDuplicate);
     }
 
     /// <summary>
@@ -575,7 +575,7 @@ public partial class GameCtrl : MonoBehaviour
     private int CountDuplicateSingleNotes(List<NoteState> noteProps)
     {
         foreach (NoteState n in noteProps)
-            n.IsSelected = false;
+            n.IsDuplicate = false;
 
         foreach (NoteState noteProp in noteProps)
         {
@@ -584,22 +584,22 @@ public partial class GameCtrl : MonoBehaviour
                 var sameLongTiming = noteProps.Where(n => n.Kind == noteProp.Kind && n.Position == noteProp.Position);
                 if (sameLongTiming.Count() > 1)
                 {
-                    foreach (NoteState sameNote in sameLongTiming) sameNote.IsSelected = true;
-                    noteProp.IsSelected = true;
+                    foreach (NoteState sameNote in sameLongTiming) sameNote.IsDuplicate = true;
+                    noteProp.IsDuplicate = true;
                 }
             }
         }
-        return noteProps.Count(n => n.IsSelected);
+        return noteProps.Count(n => n.IsDuplicate);
     }
 
     /// <summary>
     /// Moves each Normal note that CountDuplicateSingleNotes or CountDuplicationNotes left with
-    /// IsSelected to a free lane. Duplicates are handled in Position order, so an earlier note
+    /// IsDuplicate to a free lane. Duplicates are handled in Position order, so an earlier note
     /// claims its lane first and later ones at the same Position avoid it.
     /// </summary>
     private void FixDuplicationSingleNotes(List<NoteState> noteProps)
     {
-        List<NoteState> dupes = noteProps.Where(n => n.Track == NoteKind.Single && n.IsSelected).OrderBy(n => n.Position).ToList();
+        List<NoteState> dupes = noteProps.Where(n => n.Track == NoteKind.Single && n.IsDuplicate).OrderBy(n => n.Position).ToList();
 
         foreach (NoteState dupe in dupes)
         {
@@ -632,7 +632,7 @@ public partial class GameCtrl : MonoBehaviour
             var dubesCountAfterRemove = laneTimes[dupe.Kind].Count(d => d == dupe.Position);
             UnityEngine.Debug.Log("put count["+currentLaneDupesCount+"] to [" + dubesCountAfterRemove + "]");
 
-            // KeyStates is 0-based, while lanes are 1-based, hence i + 1 throughout.
+            // OpenLanes is 0-based, while lanes are 1-based, hence i + 1 throughout.
             for (int i = 0; i < NOTE_LANES; i++)
             {
                 // With probability of about NoteScale, the choice is kept inside the note's own
@@ -642,15 +642,15 @@ public partial class GameCtrl : MonoBehaviour
                 {
                     if ((left > i + 1) || (i + 1 > right))
                     {
-                        dupe.KeyStates[i] = false;
+                        dupe.OpenLanes[i] = false;
                         continue;
                     }
                 }
 
                 if (GetLaneIsEnd(i+1, dupe.Position))
-                    dupe.KeyStates[i] = false;
+                    dupe.OpenLanes[i] = false;
                 else
-                    dupe.KeyStates[i] = true;
+                    dupe.OpenLanes[i] = true;
             }
         }
 
@@ -661,40 +661,40 @@ public partial class GameCtrl : MonoBehaviour
         {
             for (int i = 0; i < NOTE_LANES; i++)
             {
-                if (noteProp.KeyStates[i])
+                if (noteProp.OpenLanes[i])
                 {
                     if (laneTimes[i+1].Any(d => d == noteProp.Position))
                     {
-                        noteProp.KeyStates[i] = false;
+                        noteProp.OpenLanes[i] = false;
                     }
                 }
             }
 
             // If any lane is still open, one is picked uniformly from those open lanes.
-            if (noteProp.KeyStates.Any(f => f))
+            if (noteProp.OpenLanes.Any(f => f))
             {
-                int[] array = noteProp.KeyStates.Select((value, index) => new { Value = value, Index = index })
+                int[] array = noteProp.OpenLanes.Select((value, index) => new { Value = value, Index = index })
                                 .Where(x => x.Value)
                                 .Select(x => x.Index).ToArray();
                                 
 
                 int val = array[UnityEngine.Random.Range(0, array.Length)] + 1;
                 noteProp.Kind = val;
-                noteProp.IsMarked = true;
+                noteProp.IsPlaced = true;
 
                 laneTimes[noteProp.Kind].Add(noteProp.Position);
-                laneKeys[noteProp.Kind].Add(noteProp.Alpha);
+                laneKeys[noteProp.Kind].Add(noteProp.StartSec);
 
-                noteProp.IsSelected = false;
+                noteProp.IsDuplicate = false;
                 UnityEngine.Debug.Log("■D■Fix Duplication");
             }
             else
             {
                 // If no lane is open, the note stays on its lane but is still marked and recorded,
                 // so later checks treat that lane as occupied at this time.
-                noteProp.IsMarked = true;
+                noteProp.IsPlaced = true;
                 laneTimes[noteProp.Kind].Add(noteProp.Position);
-                laneKeys[noteProp.Kind].Add(noteProp.Alpha);
+                laneKeys[noteProp.Kind].Add(noteProp.StartSec);
 
                 UnityEngine.Debug.Log("■D■All randFlags is false");
             }

@@ -47,56 +47,56 @@ public partial class GameCtrl : MonoBehaviour
                                                 break;
                                         }
 
-                                // Checks whether some note in the same lane has a Height equal to
+                                // Checks whether some note in the same lane has an EndBeat equal to
                                 // this note's Position. The result is passed as the last
                                 // constructor argument to both the left and the right copy.
-                                bool isLongLeft = allNotes.Any(n => n.noteProp.Kind == noteProp.Kind && n.noteProp.Height == noteProp.Position);
+                                bool isLongLeft = allNotes.Any(n => n.noteProp.Kind == noteProp.Kind && n.noteProp.EndBeat == noteProp.Position);
 
                                 // A copy is skipped in three cases: the target lane is ended at
-                                // this beat, a real note in that lane already has an Amplitude at
+                                // this beat, a real note in that lane already has a HeightScale at
                                 // this position, or an earlier source note already queued a copy
                                 // there. The last check keeps two source notes in one group from
                                 // adding the same copy twice.
-                                if (!GetLaneIsEnd(laneLeft, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneLeft && n.noteProp.Amplitude == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneLeft && n.Position == noteProp.Position))
+                                if (!GetLaneIsEnd(laneLeft, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneLeft && n.noteProp.HeightScale == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneLeft && n.Position == noteProp.Position))
                                         {
-                                        NoteState noteLeft = new NoteState(noteProp.Position, noteProp.Height, laneLeft, NoteKind.Single, isLongLeft);
-                                        noteLeft.Rotation = noteProp.Rotation;
-                                        noteLeft.Angle = noteProp.Angle;
-                                        noteLeft.Alpha = noteProp.Alpha;
-                                        noteLeft.Scale = noteProp.Scale;
-                                        // Delay and Phase are read from the target lane at this
+                                        NoteState noteLeft = new NoteState(noteProp.Position, noteProp.EndBeat, laneLeft, NoteKind.Single, isLongLeft);
+                                        noteLeft.StartPlayBeat = noteProp.StartPlayBeat;
+                                        noteLeft.EndPlayBeat = noteProp.EndPlayBeat;
+                                        noteLeft.StartSec = noteProp.StartSec;
+                                        noteLeft.EndSec = noteProp.EndSec;
+                                        // X and Y are read from the target lane at this
                                         // beat, not copied from the source. This places the copy
                                         // on its own lane's offset and group.
-                                        noteLeft.Delay = GetLaneX(laneLeft, noteProp.Position);
-                                        noteLeft.Phase = GetLaneY(laneLeft, noteProp.Position);
-                                        noteLeft.Timer = noteProp.Timer;
-                                        noteLeft.Multiplier = noteProp.Multiplier;
-                                        noteLeft.Amplitude = noteProp.Amplitude;
-                                        noteLeft.IsVisible = noteProp.IsVisible;
-                                        noteLeft.IsActive = noteProp.IsActive;
-                                        noteLeft.IsLocked = noteProp.IsLocked;
-                                        noteLeft.IsReady = noteProp.IsReady;
+                                        noteLeft.X = GetLaneX(laneLeft, noteProp.Position);
+                                        noteLeft.Y = GetLaneY(laneLeft, noteProp.Position);
+                                        noteLeft.RelativeX = noteProp.RelativeX;
+                                        noteLeft.WidthScale = noteProp.WidthScale;
+                                        noteLeft.HeightScale = noteProp.HeightScale;
+                                        noteLeft.HasLeftNeighbour = noteProp.HasLeftNeighbour;
+                                        noteLeft.HasRightNeighbour = noteProp.HasRightNeighbour;
+                                        noteLeft.IgnoreBpm = noteProp.IgnoreBpm;
+                                        noteLeft.IgnoreScrollSpeed = noteProp.IgnoreScrollSpeed;
 
                                         dummyNotes.Add(noteLeft);
                                         }
 
-                                if (!GetLaneIsEnd(laneRight, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneRight && n.noteProp.Amplitude == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneRight && n.Position == noteProp.Position))
+                                if (!GetLaneIsEnd(laneRight, noteProp.Position) && !allNotes.Any(n => n.noteProp.Kind == laneRight && n.noteProp.HeightScale == noteProp.Position) && !dummyNotes.Any(n => n.Kind == laneRight && n.Position == noteProp.Position))
                                         {
                                         // Uses the same isLongLeft flag as the left copy.
-                                        NoteState noteRight = new NoteState(noteProp.Position, noteProp.Height, laneRight, NoteKind.Single, isLongLeft);
-                                        noteRight.Rotation = noteProp.Rotation;
-                                        noteRight.Angle = noteProp.Angle;
-                                        noteRight.Alpha = noteProp.Alpha;
-                                        noteRight.Scale = noteProp.Scale;
-                                        noteRight.Delay = GetLaneX(laneRight, noteProp.Position);
-                                        noteRight.Phase = GetLaneY(laneRight, noteProp.Position);
-                                        noteRight.Timer = noteProp.Timer;
-                                        noteRight.Multiplier = noteProp.Multiplier;
-                                        noteRight.Amplitude = noteProp.Amplitude;
-                                        noteRight.IsVisible = noteProp.IsVisible;
-                                        noteRight.IsActive = noteProp.IsActive;
-                                        noteRight.IsLocked = noteProp.IsLocked;
-                                        noteRight.IsReady = noteProp.IsReady;
+                                        NoteState noteRight = new NoteState(noteProp.Position, noteProp.EndBeat, laneRight, NoteKind.Single, isLongLeft);
+                                        noteRight.StartPlayBeat = noteProp.StartPlayBeat;
+                                        noteRight.EndPlayBeat = noteProp.EndPlayBeat;
+                                        noteRight.StartSec = noteProp.StartSec;
+                                        noteRight.EndSec = noteProp.EndSec;
+                                        noteRight.X = GetLaneX(laneRight, noteProp.Position);
+                                        noteRight.Y = GetLaneY(laneRight, noteProp.Position);
+                                        noteRight.RelativeX = noteProp.RelativeX;
+                                        noteRight.WidthScale = noteProp.WidthScale;
+                                        noteRight.HeightScale = noteProp.HeightScale;
+                                        noteRight.HasLeftNeighbour = noteProp.HasLeftNeighbour;
+                                        noteRight.HasRightNeighbour = noteProp.HasRightNeighbour;
+                                        noteRight.IgnoreBpm = noteProp.IgnoreBpm;
+                                        noteRight.IgnoreScrollSpeed = noteProp.IgnoreScrollSpeed;
 
                                         dummyNotes.Add(noteRight);
                                         }
@@ -124,7 +124,7 @@ public partial class GameCtrl : MonoBehaviour
                         if(options.RealMacaron)
                                 snote.SetImage(prefabManager.GetRealMacaron(), prefabManager.GetRealCream());
 
-                        if (note.IsEnabled)
+                        if (note.IsEx)
                                 snote.SetEX(true);
 
                         if (options.ColorfulMacaron)
@@ -137,8 +137,8 @@ public partial class GameCtrl : MonoBehaviour
 
                         snote.SetDefaultColor();
 
-                        // Tilts the note using the scroll distance and this note's Spread.
-                        snote.SetRotateX(options.ScrollDistance, note.Spread);
+                        // Tilts the note using the scroll distance and this note's Rotation.
+                        snote.SetRotateX(options.ScrollDistance, note.Rotation);
                         snote.SetLayer(note.Kind);
 
                         noteInstance.transform.parent = notesSingle.transform;
@@ -164,7 +164,7 @@ public partial class GameCtrl : MonoBehaviour
 
 
         /// <summary>
-        /// With HideHud on, gives each note whose IsEnabled is false a random timing offset and
+        /// With HideHud on, gives each note whose IsEx is false a random timing offset and
         /// shows what share lands in each judgement window. With HideHud off, the three texts are
         /// cleared.
         /// </summary>
@@ -180,23 +180,23 @@ public partial class GameCtrl : MonoBehaviour
 
                         float sum = 0;
                         int count = 0;
-                        foreach (var note in allNotes.Where(n => !n.noteProp.IsEnabled))
+                        foreach (var note in allNotes.Where(n => !n.noteProp.IsEx))
                                 {
                                 // The sign is picked with even odds, so early and late offsets are
                                 // equally likely.
                                 float sign = (UnityEngine.Random.value > 0.5f) ? 1 : -1;
-                                note.noteProp.Progress = testcurve.Evaluate(UnityEngine.Random.value) * sign;
+                                note.noteProp.SimulatedOffset = testcurve.Evaluate(UnityEngine.Random.value) * sign;
 
                                 count += 1;
-                                sum += note.noteProp.Progress;
+                                sum += note.noteProp.SimulatedOffset;
                                 }
 
                         // Windows are nested bands on the absolute offset. Each band excludes its
                         // lower bound and includes its upper bound, so no note is counted twice.
                         // Notes past the Hit width fall in no band.
-                        int countKangeki = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Kangeki]);
-                        int countGeki = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) > Judger.JudgeWidth[JudgeType.Kangeki] && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Geki]);
-                        int countHit = allNotes.Count(n => !n.noteProp.IsEnabled && Mathf.Abs(n.noteProp.Progress) > Judger.JudgeWidth[JudgeType.Geki] && Mathf.Abs(n.noteProp.Progress) <= Judger.JudgeWidth[JudgeType.Hit]);
+                        int countKangeki = allNotes.Count(n => !n.noteProp.IsEx && Mathf.Abs(n.noteProp.SimulatedOffset) <= Judger.JudgeWidth[JudgeType.Kangeki]);
+                        int countGeki = allNotes.Count(n => !n.noteProp.IsEx && Mathf.Abs(n.noteProp.SimulatedOffset) > Judger.JudgeWidth[JudgeType.Kangeki] && Mathf.Abs(n.noteProp.SimulatedOffset) <= Judger.JudgeWidth[JudgeType.Geki]);
+                        int countHit = allNotes.Count(n => !n.noteProp.IsEx && Mathf.Abs(n.noteProp.SimulatedOffset) > Judger.JudgeWidth[JudgeType.Geki] && Mathf.Abs(n.noteProp.SimulatedOffset) <= Judger.JudgeWidth[JudgeType.Hit]);
 
                         // Each percentage is the band count divided by the number of simulated
                         // notes. For example, 30 of 120 notes gives 25%.
@@ -220,47 +220,47 @@ public partial class GameCtrl : MonoBehaviour
                 for (int i = 0; i < beatmap.Warps.Count; i++)
                         {
                         NoteState warpNoteProp = beatmap.Warps[i];
-                        warpNoteProp.Repeat = 0;
+                        warpNoteProp.ComboCount = 0;
                         GameObject warpNote = new GameObject("WarpNote" + warpNoteProp.Position.ToString());
                         NoteCtrlWarp noteCtrlWarp = warpNote.AddComponent<NoteCtrlWarp>();
                         noteCtrlWarp.noteProp = warpNoteProp;
                         warpNote.transform.parent = notesEvent.transform;
                         allWarpNotes.Add(noteCtrlWarp);
 
-                        // Beatmap notes and flicks whose Delay equals this warp's Delay are marked
-                        // finished and have Repeat reset. Puddings with that Delay are only marked
+                        // Beatmap notes and flicks whose X equals this warp's X are marked
+                        // finished and have ComboCount reset. Puddings with that X are only marked
                         // finished.
-                        if (beatmap.Notes.Any(n => n.Delay == warpNoteProp.Delay))
+                        if (beatmap.Notes.Any(n => n.X == warpNoteProp.X))
                                 {
-                                foreach (NoteState noteProp in beatmap.Notes.Where(n => n.Delay == warpNoteProp.Delay))
+                                foreach (NoteState noteProp in beatmap.Notes.Where(n => n.X == warpNoteProp.X))
                                         {
-                                        noteProp.IsFinished = true;
-                                        noteProp.Repeat = 0;
+                                        noteProp.IsWarped = true;
+                                        noteProp.ComboCount = 0;
                                         }
                                 }
 
-                        if (beatmap.Flicks.Any(n => n.Delay == warpNoteProp.Delay))
+                        if (beatmap.Flicks.Any(n => n.X == warpNoteProp.X))
                                 {
-                                foreach (NoteState noteProp in beatmap.Flicks.Where(n => n.Delay == warpNoteProp.Delay))
+                                foreach (NoteState noteProp in beatmap.Flicks.Where(n => n.X == warpNoteProp.X))
                                         {
-                                        noteProp.IsFinished = true;
-                                        noteProp.Repeat = 0;
+                                        noteProp.IsWarped = true;
+                                        noteProp.ComboCount = 0;
                                         }
                                 }
 
-                        if (beatmap.Puddings.Any(n => n.Delay == warpNoteProp.Delay))
+                        if (beatmap.Puddings.Any(n => n.X == warpNoteProp.X))
                                 {
-                                foreach (NoteState noteProp in beatmap.Puddings.Where(n => n.Delay == warpNoteProp.Delay))
+                                foreach (NoteState noteProp in beatmap.Puddings.Where(n => n.X == warpNoteProp.X))
                                         {
-                                        noteProp.IsFinished = true;
+                                        noteProp.IsWarped = true;
                                         }
                                 }
 
-                        // Bullets are linked through WarpId rather than Delay, and compared
-                        // against the warp's Delay.
-                        if (beatmap.Bullets.Any(n => n.WarpId == warpNoteProp.Delay))
+                        // Bullets are linked through WarpId rather than X, and compared
+                        // against the warp's X.
+                        if (beatmap.Bullets.Any(n => n.WarpId == warpNoteProp.X))
                                 {
-                                foreach (BulletNote noteProp in beatmap.Bullets.Where(n => n.WarpId == warpNoteProp.Delay))
+                                foreach (BulletNote noteProp in beatmap.Bullets.Where(n => n.WarpId == warpNoteProp.X))
                                         {
                                         noteProp.IsWarped = true;
                                         }
@@ -273,7 +273,7 @@ public partial class GameCtrl : MonoBehaviour
                 for (int i = 0; i < beatmap.Shutters.Count; i++)
                         {
                         NoteState shutterNoteProp = beatmap.Shutters[i];
-                        shutterNoteProp.Repeat = 0;
+                        shutterNoteProp.ComboCount = 0;
                         GameObject shutterNote = new GameObject("ShutterProp" + shutterNoteProp.Position.ToString());
                         NoteCtrlShutter noteCtrlShutter = shutterNote.AddComponent<NoteCtrlShutter>();
                         noteCtrlShutter.noteProp = shutterNoteProp;
@@ -305,7 +305,7 @@ public partial class GameCtrl : MonoBehaviour
                         GameObject fourChunk = Instantiate(prefabNoteStartCount);
                         NoteCtrlStartCount noteStartCount = fourChunk.GetComponent<NoteCtrlStartCount>();
                         NoteState startCountNoteProp = new NoteState(i, i, 29, NoteKind.StartCount, false);
-                        startCountNoteProp.Repeat = 0;
+                        startCountNoteProp.ComboCount = 0;
                         noteStartCount.noteProp = startCountNoteProp;
                         fourChunk.transform.parent = notesEvent.transform;
                         // Init runs after the note is parented and has its NoteState.
@@ -611,59 +611,59 @@ public partial class GameCtrl : MonoBehaviour
                 }
 
         /// <summary>
-        /// Gives the beat span covering this note and every note whose Delay equals the lane: the
-        /// earliest Position and the latest Height.
+        /// Gives the beat span covering this note and every note whose X equals the lane: the
+        /// earliest Position and the latest EndBeat.
         /// </summary>
         float[] CrossMMBeat(NoteState note, int lane)
                 {
                 float[] range = new float[2];
-                var warpNotes = beatmap.Notes.Where(x => x.Delay == lane);
+                var warpNotes = beatmap.Notes.Where(x => x.X == lane);
 
                 range[0] = Mathf.Min(note.Position, warpNotes.Min(x => x.Position));
-                range[1] = Mathf.Max(note.Height, warpNotes.Max(x => x.Height));
+                range[1] = Mathf.Max(note.EndBeat, warpNotes.Max(x => x.EndBeat));
 
                 return range;
                 }
 
         /// <summary>
         /// Moves the note to the given lane only when its current lane stays open across the
-        /// combined span. When no note has that Delay, it moves without checking. Delay and Phase
+        /// combined span. When no note has that X, it moves without checking. X and Y
         /// are recomputed for the new lane.
         /// </summary>
         void Cross(NoteState note, int lane)
                 {
-                if (beatmap.Notes.Any(x => x.Delay == lane))
+                if (beatmap.Notes.Any(x => x.X == lane))
                         {
-                        var warpNotes = beatmap.Notes.Where(x => x.Delay == lane);
+                        var warpNotes = beatmap.Notes.Where(x => x.X == lane);
 
-                        float maxElement = Mathf.Max(note.Height, warpNotes.Max(x => x.Height));
+                        float maxElement = Mathf.Max(note.EndBeat, warpNotes.Max(x => x.EndBeat));
                         float minElement = Mathf.Min(note.Position, warpNotes.Min(x => x.Position));
 
                         if (!GetLaneIsEnd(note.Kind, minElement, maxElement))
                                 {
                                 note.Kind = lane;
-                                note.Delay = GetLaneX(lane, note.Position);
-                                note.Phase = GetLaneY(lane, note.Position);
+                                note.X = GetLaneX(lane, note.Position);
+                                note.Y = GetLaneY(lane, note.Position);
                                 }
                         }
                 else
                         {
                         note.Kind = lane;
-                        note.Delay = GetLaneX(lane, note.Position);
-                        note.Phase = GetLaneY(lane, note.Position);
+                        note.X = GetLaneX(lane, note.Position);
+                        note.Y = GetLaneY(lane, note.Position);
                         }
                 }
 
 
         /// <summary>
-        /// For each note whose Kind matches some note's Delay, picks a lane inside its three-lane
-        /// group that is still open over the note's span, then refreshes Delay and Phase.
+        /// For each note whose Kind matches some note's X, picks a lane inside its three-lane
+        /// group that is still open over the note's span, then refreshes X and Y.
         /// </summary>
         void RevertCross()
                 {
                 foreach (var note in beatmap.Notes)
                         {
-                        if (beatmap.Notes.Any(x => x.Delay == note.Kind))
+                        if (beatmap.Notes.Any(x => x.X == note.Kind))
                                 {
                                 int laneTo = note.Kind;
 
@@ -671,8 +671,8 @@ public partial class GameCtrl : MonoBehaviour
                                 // lane (+2) is preferred over the middle lane (+1).
                                 if (note.Kind == 1 || note.Kind == 4 || note.Kind == 7 || note.Kind == 10)
                                         {
-                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.Height);
-                                        if (!GetLaneIsEnd(note.Kind + 2, note.Position, note.Height))
+                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.EndBeat);
+                                        if (!GetLaneIsEnd(note.Kind + 2, note.Position, note.EndBeat))
                                                 {
                                                 laneTo = note.Kind + 2;
                                                 }
@@ -686,8 +686,8 @@ public partial class GameCtrl : MonoBehaviour
                                 // preferred over the middle lane (-1).
                                 if (note.Kind == 3 || note.Kind == 6 || note.Kind == 9 || note.Kind == 12)
                                         {
-                                        bool isLongLeftLeft = !GetLaneIsEnd(note.Kind - 2, note.Position, note.Height);
-                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.Height);
+                                        bool isLongLeftLeft = !GetLaneIsEnd(note.Kind - 2, note.Position, note.EndBeat);
+                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.EndBeat);
                                         if (isLongLeftLeft)
                                                 {
                                                 laneTo = note.Kind - 2;
@@ -702,8 +702,8 @@ public partial class GameCtrl : MonoBehaviour
                                 // both or neither are open, the note stays.
                                 if (note.Kind == 2 || note.Kind == 5 || note.Kind == 8 || note.Kind == 11)
                                         {
-                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.Height);
-                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.Height);
+                                        bool isLongLeft = !GetLaneIsEnd(note.Kind - 1, note.Position, note.EndBeat);
+                                        bool isLongRight = !GetLaneIsEnd(note.Kind + 1, note.Position, note.EndBeat);
                                         if (isLongLeft && !isLongRight)
                                                 {
                                                 laneTo = note.Kind - 1;
@@ -715,8 +715,8 @@ public partial class GameCtrl : MonoBehaviour
                                         }
 
                                 note.Kind = laneTo;
-                                note.Delay = GetLaneX(note.Kind, note.Position);
-                                note.Phase = GetLaneY(note.Kind, note.Position);
+                                note.X = GetLaneX(note.Kind, note.Position);
+                                note.Y = GetLaneY(note.Kind, note.Position);
                                 }
                         }
                 }

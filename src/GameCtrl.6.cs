@@ -167,7 +167,7 @@ public partial class GameCtrl : MonoBehaviour
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
     public static bool IsWarpZone(float z)
     {
-        return beatmap.Warps.Any(t => t.Position <= z && t.Height > z);
+        return beatmap.Warps.Any(t => t.Position <= z && t.EndBeat > z);
     }
 
     [NotObfuscatedCause("Because of the global Method obfuscation settings.")]
@@ -702,8 +702,8 @@ public partial class GameCtrl : MonoBehaviour
         var timelist = new List<float>();
         if (existingNotes.Any())
         {
-            timelist.Add(existingNotes.Max(t => t.noteProp.Scale));
-            timelist.Add(existingNotes.Max(t => t.noteProp.Alpha));
+            timelist.Add(existingNotes.Max(t => t.noteProp.EndSec));
+            timelist.Add(existingNotes.Max(t => t.noteProp.StartSec));
         }
         if (existingBullets.Any())
         {

@@ -313,7 +313,7 @@ public partial class GameCtrl : MonoBehaviour
 		scorer.HoldStop();
 		if (skipTime > 0f)
 		{
-			foreach (var item in existingNotes.Where(nc => nc.noteProp.Alpha <= currentJusticeSec + skipTime))
+			foreach (var item in existingNotes.Where(nc => nc.noteProp.StartSec <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
@@ -333,19 +333,19 @@ public partial class GameCtrl : MonoBehaviour
 				item.DestroyNote();
 			}
 
-			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.Alpha <= currentJusticeSec + skipTime))
+			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.StartSec <= currentJusticeSec + skipTime))
 			{
 				item.DestroyNote();
 			}
 		}
 		else
 		{
-			foreach (var item in allNotes.Where(nc => nc.noteProp.Alpha <= currentJusticeSec + 1f))
+			foreach (var item in allNotes.Where(nc => nc.noteProp.StartSec <= currentJusticeSec + 1f))
 			{
 				item.DestroyNote();
 			}
 
-			foreach (var item in allNotes.Where(nc => nc.noteProp.Alpha > currentJusticeSec + skipTime))
+			foreach (var item in allNotes.Where(nc => nc.noteProp.StartSec > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 				if (item.noteProp.Track != NoteKind.Long)
@@ -380,12 +380,12 @@ public partial class GameCtrl : MonoBehaviour
 				item.InitPosition();
 			}
 
-			foreach (var item in allBarLines.Where((BarLineCtrl bl) => bl.noteProp.Alpha > currentJusticeSec + skipTime))
+			foreach (var item in allBarLines.Where((BarLineCtrl bl) => bl.noteProp.StartSec > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
 
-			foreach (var item in allWarpNotes.Where((NoteCtrlWarp wn) => wn.noteProp.Alpha > currentJusticeSec + skipTime))
+			foreach (var item in allWarpNotes.Where((NoteCtrlWarp wn) => wn.noteProp.StartSec > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}
@@ -398,7 +398,7 @@ public partial class GameCtrl : MonoBehaviour
 				}
 			}
 
-			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.Alpha > currentJusticeSec + skipTime))
+			foreach (var item in allShutterNotes.Where(ns => ns.noteProp.StartSec > currentJusticeSec + skipTime))
 			{
 				item.Revive();
 			}

@@ -400,12 +400,12 @@ public class InputCtrl : MonoBehaviour
                 {
                     // Any and First use the same predicate, so First never throws here. A press
                     // with no note in the window does nothing.
-                    if(GameCtrl.redNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.redNotes.Any(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
                         // Hits only the first note in list order that is uncelled, not yet hit and
                         // within judgeWidth seconds of the current time. It is not necessarily the
                         // closest in time, and a press hits at most one note.
-                        GameCtrl.redNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.redNotes.First(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
@@ -414,9 +414,9 @@ public class InputCtrl : MonoBehaviour
             case KANGEKI.ButtonId.GREEN2:
                 if (!GameCtrl.options.AutoMacaron)
                 {
-                    if(GameCtrl.greenNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.greenNotes.Any(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
-                        GameCtrl.greenNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.greenNotes.First(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
@@ -425,9 +425,9 @@ public class InputCtrl : MonoBehaviour
             case KANGEKI.ButtonId.BLUE2:
                 if (!GameCtrl.options.AutoMacaron)
                 {
-                    if(GameCtrl.blueNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
+                    if(GameCtrl.blueNotes.Any(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth))
                     {
-                        GameCtrl.blueNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                        GameCtrl.blueNotes.First(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                     }
                 }
                 break;
@@ -446,17 +446,17 @@ public class InputCtrl : MonoBehaviour
                         // matching side note.
                         int channel = input == KANGEKI.ButtonId.SIDE1 ? GameCtrl.LANE_LEFT : GameCtrl.LANE_RIGHT;
 
-                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
+                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsRemoved && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth))
                         {
-                            GameCtrl.sideNotes.First(n => !n.noteProp.IsPaused && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                            GameCtrl.sideNotes.First(n => !n.noteProp.IsRemoved && !n.hitted && n.noteProp.Kind == channel && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                         }
                     }
                     // 非分離
                     else
                     {
-                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth))
+                        if (GameCtrl.sideNotes.Any(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth))
                         {
-                            GameCtrl.sideNotes.First(n => !n.noteProp.IsPaused && !n.hitted && Mathf.Abs(n.noteProp.Alpha - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
+                            GameCtrl.sideNotes.First(n => !n.noteProp.IsRemoved && !n.hitted && Mathf.Abs(n.noteProp.StartSec - GameCtrl.currentJusticeSec) <= judgeWidth).Hit();
                         }
                     }
                 }

@@ -159,11 +159,11 @@ public class KNGKLoader : MonoBehaviour
             // A note whose begin equals its end gets kind 0 and any other gets kind 1. Width and
             // height are stored as percentages, so 100 becomes 1.0.
             NoteState cgn = new NoteState(n.zBegin / 48f, n.zEnd / 48f, n.lane, (NoteKind)(n.zBegin == n.zEnd ? 0 : 1), n.ex);
-            cgn.Multiplier = n.width / 100f;
-            cgn.Amplitude = n.height / 100f;
-            cgn.Spread = n.rotation;
-            cgn.IsLocked = n.ignoreBpm;
-            cgn.IsReady = n.ignoreSSpeed;
+            cgn.WidthScale = n.width / 100f;
+            cgn.HeightScale = n.height / 100f;
+            cgn.Rotation = n.rotation;
+            cgn.IgnoreBpm = n.ignoreBpm;
+            cgn.IgnoreScrollSpeed = n.ignoreSSpeed;
             noteProps.Add(cgn);
         }
 
@@ -171,7 +171,7 @@ public class KNGKLoader : MonoBehaviour
         {
             // Note heights are already in beats. The item and laser maxima below are in ticks and
             // are divided by 48.
-            maxBeat = noteProps.Max(n => n.Height);
+            maxBeat = noteProps.Max(n => n.EndBeat);
         }
         #endregion
 
@@ -183,18 +183,18 @@ public class KNGKLoader : MonoBehaviour
                 NoteState pudding = new NoteState(item.z, item.z, LANE_PUDDING, NoteKind.Pudding, false);
                 if (options.RandomSpeed)
                 {
-                    pudding.Opacity = item.speed * Random.Range(KANGEKI.RANDOM_MIN_SPEED_PUDDING, KANGEKI.RANDOM_MAX_SPEED_PUDDING);
+                    pudding.Speed = item.speed * Random.Range(KANGEKI.RANDOM_MIN_SPEED_PUDDING, KANGEKI.RANDOM_MAX_SPEED_PUDDING);
                 }
                 else
                 {
-                    pudding.Opacity = item.speed;
+                    pudding.Speed = item.speed;
                 }
 
-                pudding.Delay = item.x;
-                pudding.Shift = item.upperX;
-                pudding.Gain = item.size;
-                pudding.Spread = item.rotation;
-                pudding.Hits = item.type;
+                pudding.X = item.x;
+                pudding.UpperX = item.upperX;
+                pudding.Size = item.size;
+                pudding.Rotation = item.rotation;
+                pudding.PuddingType = item.type;
                 pudding.Level = item.level;
 
                 puddingProps.Add(pudding);
@@ -213,10 +213,10 @@ public class KNGKLoader : MonoBehaviour
                 }
 
                 NoteState flick = new NoteState(item.z, item.z, lane, NoteKind.Flick, false);
-                flick.Delay = options.Mirror ? -item.x : item.x;
-                flick.IsEnabled = item.ex;
-                flick.IsLocked = item.ignoreBpm;
-                flick.Spread = item.rotation;
+                flick.X = options.Mirror ? -item.x : item.x;
+                flick.IsEx = item.ex;
+                flick.IgnoreBpm = item.ignoreBpm;
+                flick.Rotation = item.rotation;
 
                 flickProps.Add(flick);
             }
@@ -312,11 +312,11 @@ public class KNGKLoader : MonoBehaviour
         if (puddingProps.Any())
         {
             // maxBeat only grows, ending at the latest note, item or laser beat.
-            maxBeat = Mathf.Max(maxBeat, puddingProps.Max(p => p.Height) / 48f);
+            maxBeat = Mathf.Max(maxBeat, puddingProps.Max(p => p.EndBeat) / 48f);
         }
         if (flickProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, flickProps.Max(fl => fl.Height) / 48f);
+            maxBeat = Mathf.Max(maxBeat, flickProps.Max(fl => fl.EndBeat) / 48f);
         }
         if (bulletProps.Any())
         {
@@ -442,7 +442,7 @@ public class KNGKLoader : MonoBehaviour
         // to 12 with preview at 20 gives 16.
         foreach (var wp in warpProps.Where(p => p.Position <= previewBeat))
         {
-            previewBeat -= (wp.Height - wp.Position);
+            previewBeat -= (wp.EndBeat - wp.Position);
         }
 
         float previewBeatSec = Chart.ToSec(previewBeat, bpmJusticeChanges);
@@ -632,17 +632,17 @@ public class KNGKLoader : MonoBehaviour
                 continue;
 
             NoteState cgn = new NoteState(n.zBegin / 48f, n.zEnd / 48f, n.lane, (NoteKind)(n.zBegin == n.zEnd ? 0 : 1), n.ex);
-            cgn.Multiplier = n.width / 100f;
-            cgn.Amplitude = n.height / 100f;
-            cgn.Spread = n.rotation;
-            cgn.IsLocked = n.ignoreBpm;
-            cgn.IsReady = n.ignoreSSpeed;
+            cgn.WidthScale = n.width / 100f;
+            cgn.HeightScale = n.height / 100f;
+            cgn.Rotation = n.rotation;
+            cgn.IgnoreBpm = n.ignoreBpm;
+            cgn.IgnoreScrollSpeed = n.ignoreSSpeed;
             noteProps.Add(cgn);
         }
 
         if (noteProps.Any())
         {
-            maxBeat = noteProps.Max(n => n.Height);
+            maxBeat = noteProps.Max(n => n.EndBeat);
         }
         #endregion
 
@@ -652,12 +652,12 @@ public class KNGKLoader : MonoBehaviour
             if (item.type >= Edit.BelongsCodes.BelongsPudding && item.type <= Edit.BelongsCodes.BelongsClover)
             {
                 NoteState pudding = new NoteState(item.z, item.z, LANE_PUDDING, NoteKind.Pudding, false);
-                pudding.Delay = item.x;
-                pudding.Shift = item.upperX;
-                pudding.Opacity = item.speed;
-                pudding.Gain = item.size;
-                pudding.Spread = item.rotation;
-                pudding.Hits = item.type;
+                pudding.X = item.x;
+                pudding.UpperX = item.upperX;
+                pudding.Speed = item.speed;
+                pudding.Size = item.size;
+                pudding.Rotation = item.rotation;
+                pudding.PuddingType = item.type;
                 pudding.Level = item.level;
 
                 puddingProps.Add(pudding);
@@ -675,10 +675,10 @@ public class KNGKLoader : MonoBehaviour
                 }
 
                 NoteState flick = new NoteState(item.z, item.z, lane, NoteKind.Flick, false);
-                flick.Delay = options.Mirror ? -item.x : item.x;
-                flick.IsEnabled = item.ex;
-                flick.IsLocked = item.ignoreBpm;
-                flick.Spread = item.rotation;
+                flick.X = options.Mirror ? -item.x : item.x;
+                flick.IsEx = item.ex;
+                flick.IgnoreBpm = item.ignoreBpm;
+                flick.Rotation = item.rotation;
 
                 flickProps.Add(flick);
             }
@@ -828,11 +828,11 @@ public class KNGKLoader : MonoBehaviour
 
         if (puddingProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, puddingProps.Max(p => p.Height) / 48f);
+            maxBeat = Mathf.Max(maxBeat, puddingProps.Max(p => p.EndBeat) / 48f);
         }
         if (flickProps.Any())
         {
-            maxBeat = Mathf.Max(maxBeat, flickProps.Max(fl => fl.Height) / 48f);
+            maxBeat = Mathf.Max(maxBeat, flickProps.Max(fl => fl.EndBeat) / 48f);
         }
         if (bulletProps.Any())
         {
@@ -953,7 +953,7 @@ public class KNGKLoader : MonoBehaviour
         // to 12 with preview at 20 gives 16.
         foreach (var wp in warpProps.Where(p => p.Position <= previewBeat))
         {
-            previewBeat -= (wp.Height - wp.Position);
+            previewBeat -= (wp.EndBeat - wp.Position);
         }
 
         float previewBeatSec = Chart.ToSec(previewBeat, bpmJusticeChanges);

@@ -34,7 +34,7 @@ public abstract class NoteControllerBase : MonoBehaviour
 	/// </summary>
 	public virtual void Init(Scorer score)
 	{
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		isProcessed = false;
 		hitted = false;
 		isReleased = false;
@@ -50,18 +50,18 @@ public abstract class NoteControllerBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Judges the note by the simulated press offset GameCtrl put in Progress, once that moment
+	/// Judges the note by the simulated press offset GameCtrl put in SimulatedOffset, once that moment
 	/// has come. EX notes are always Knockout, as a real press on them is.
 	/// </summary>
 	public virtual void Simulate()
 	{
-		if (!noteProp.IsPaused && noteProp.Alpha + noteProp.Progress <= GameCtrl.currentJusticeSec)
+		if (!noteProp.IsRemoved && noteProp.StartSec + noteProp.SimulatedOffset <= GameCtrl.currentJusticeSec)
 		{
-			JudgeType judgeType = noteProp.IsEnabled ? JudgeType.Knockout : Judger.GetJudgeType(Mathf.Abs(noteProp.Progress));
+			JudgeType judgeType = noteProp.IsEx ? JudgeType.Knockout : Judger.GetJudgeType(Mathf.Abs(noteProp.SimulatedOffset));
 			Scorer scorer = GameObject.Find("Scorer").GetComponent<Scorer>();
-			scorer.UpdateJudgeSlider(noteProp.Progress);
-			scorer.AggregateJudgeTime(noteProp.Progress);
-			scorer.OnHit(judgeType, base.transform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, noteProp.Spread, noteProp.Progress);
+			scorer.UpdateJudgeSlider(noteProp.SimulatedOffset);
+			scorer.AggregateJudgeTime(noteProp.SimulatedOffset);
+			scorer.OnHit(judgeType, base.transform.position, noteProp.Kind, noteProp.IsEx, noteProp.Track, noteProp.Rotation, noteProp.SimulatedOffset);
 			DestroyNote();
 		}
 	}
@@ -77,7 +77,7 @@ public abstract class NoteControllerBase : MonoBehaviour
 	/// </summary>
 	public virtual void DestroyNote()
 	{
-		noteProp.IsPaused = true;
+		noteProp.IsRemoved = true;
 		isReleased = true;
 		base.gameObject.SetActive(false);
 	}
@@ -88,7 +88,7 @@ public abstract class NoteControllerBase : MonoBehaviour
 	public virtual void Revive()
 	{
 		base.gameObject.SetActive(true);
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		isReleased = false;
 		isProcessed = false;
 		hitted = false;

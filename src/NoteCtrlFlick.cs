@@ -51,7 +51,7 @@ public class NoteCtrlFlick : NoteControllerBase
 		this.kangekiFlicked = false;
 		this.gekiFlicked = false;
 		this.hitFlicked = false;
-		base.noteProp.IsPaused = false;
+		base.noteProp.IsRemoved = false;
 		this.arrowSpeed = KANGEKI.FLICK_ANIMATE_SPEED;
 		this.SetTransform();
 		// Starting arrow shift in [0, 1). For example, Position 2.3 gives 0.3.
@@ -69,10 +69,10 @@ public class NoteCtrlFlick : NoteControllerBase
 				arrow.localPosition = localPosition;
 			}
 		}
-		if (base.noteProp.Spread != 0f) {
-			// Yaw by -Spread and roll by an eighth of it. For example, Spread 16 gives -16 and 2
+		if (base.noteProp.Rotation != 0f) {
+			// Yaw by -Rotation and roll by an eighth of it. For example, Rotation 16 gives -16 and 2
 			// degrees.
-			this.noteTransform.Rotate(0f, -base.noteProp.Spread, base.noteProp.Spread / 8f);
+			this.noteTransform.Rotate(0f, -base.noteProp.Rotation, base.noteProp.Rotation / 8f);
 		}
 		this.noteTransform.localScale = new Vector3(KANGEKI.FLICK_WIDTH, 1f, KANGEKI.FLICK_HEIGHT);
 		this.macaron.localScale = new Vector3(0.465f * KANGEKI.FLICK_MACARON_WIDTH, 0.4f * KANGEKI.FLICK_MACARON_HEIGHT, 1f);
@@ -145,53 +145,53 @@ public class NoteCtrlFlick : NoteControllerBase
 	
 	private void SetTransform()
 	{
-		// z is fieldOffset exactly at beat Rotation. For example, Rotation 10, beat 8, hiSpeed 3, extraSpeed
-		// 1 and offset 0 give z = 6.
-		this.noteTransform.localPosition = new Vector3(base.noteProp.Delay, KANGEKI.FLICK_Y, (base.noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * this.extraSpeed + GameCtrl.fieldOffset);
+		// z is fieldOffset exactly at beat StartPlayBeat. For example, StartPlayBeat 10, beat 8,
+		// hiSpeed 3, extraSpeed 1 and offset 0 give z = 6.
+		this.noteTransform.localPosition = new Vector3(base.noteProp.X, KANGEKI.FLICK_Y, (base.noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * this.extraSpeed + GameCtrl.fieldOffset);
 	}
 
 	private void AllPerfect()
 	{
-		if (!base.noteProp.IsPaused && base.noteProp.Alpha <= GameCtrl.currentJusticeSec) {
-			this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+		if (!base.noteProp.IsRemoved && base.noteProp.StartSec <= GameCtrl.currentJusticeSec) {
+			this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 			this.DestroyNote();
 		}
 	}
 
 	/// <summary>
 	/// Lower grades wait longer before scoring, so a swipe that keeps growing can still reach a
-	/// higher grade. Knockout scores at Alpha, Kangeki after the Knockout width, and so on. With no
+	/// higher grade. Knockout scores at StartSec, Kangeki after the Knockout width, and so on. With no
 	/// grade at all, the note misses after the Flick width.
 	/// </summary>
 	private void Playing()
 	{
 		if (this.knockoutFlicked) {
-			if (base.noteProp.Alpha <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Knockout, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+			if (base.noteProp.StartSec <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Knockout, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.kangekiFlicked) {
-			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Knockout] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+			if (base.noteProp.StartSec + Judger.JudgeWidth[JudgeType.Knockout] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Kangeki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.gekiFlicked) {
-			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Kangeki] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Geki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+			if (base.noteProp.StartSec + Judger.JudgeWidth[JudgeType.Kangeki] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Geki, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 				this.DestroyNote();
 			}
 		} else if (this.hitFlicked) {
-			if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Geki] <= GameCtrl.currentJusticeSec) {
-				this.scorer.OnHit(JudgeType.Hit, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+			if (base.noteProp.StartSec + Judger.JudgeWidth[JudgeType.Geki] <= GameCtrl.currentJusticeSec) {
+				this.scorer.OnHit(JudgeType.Hit, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 				this.DestroyNote();
 			}
-		} else if (base.noteProp.Alpha + Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
-			this.scorer.OnHit(JudgeType.Miss, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+		} else if (base.noteProp.StartSec + Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
+			this.scorer.OnHit(JudgeType.Miss, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 			this.DestroyNote();
 		}
-		// Swipes are read from the Flick width before Alpha. This also runs on the frame the note
+		// Swipes are read from the Flick width before StartSec. This also runs on the frame the note
 		// scores.
-		if (base.noteProp.Alpha - Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
+		if (base.noteProp.StartSec - Judger.JudgeWidth[JudgeType.Flick] <= GameCtrl.currentJusticeSec) {
 			this.JudgeFlickValue();
 		}
 	}
@@ -204,8 +204,8 @@ public class NoteCtrlFlick : NoteControllerBase
 			return;
 		}
 		if (base.noteProp.Kind == 31) {
-			// When IsEnabled is set, any swipe of the opposite sign counts as Knockout.
-			if (base.noteProp.IsEnabled && InputCtrl.totalLeft > 0f) {
+			// When IsEx is set, any swipe of the opposite sign counts as Knockout.
+			if (base.noteProp.IsEx && InputCtrl.totalLeft > 0f) {
 				this.knockoutFlicked = true;
 				return;
 			}
@@ -226,7 +226,7 @@ public class NoteCtrlFlick : NoteControllerBase
 				return;
 			}
 		} else if (base.noteProp.Kind == 32) {
-			if (base.noteProp.IsEnabled && InputCtrl.totalRight < 0f) {
+			if (base.noteProp.IsEx && InputCtrl.totalRight < 0f) {
 				this.knockoutFlicked = true;
 				return;
 			}
@@ -251,14 +251,14 @@ public class NoteCtrlFlick : NoteControllerBase
 	public override void Hit()
 	{
 		JudgeType type;
-		// IsEnabled notes always score Knockout. Others are graded by their absolute time offset from
-		// Alpha.
-		if (base.noteProp.IsEnabled) {
+		// IsEx notes always score Knockout. Others are graded by their absolute time offset from
+		// StartSec.
+		if (base.noteProp.IsEx) {
 			type = JudgeType.Knockout;
 		} else {
-			type = Judger.GetJudgeType(Math.Abs(base.noteProp.Alpha - GameCtrl.currentJusticeSec));
+			type = Judger.GetJudgeType(Math.Abs(base.noteProp.StartSec - GameCtrl.currentJusticeSec));
 		}
-		this.scorer.OnHit(type, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEnabled, base.noteProp.Track, base.noteProp.Spread, 0f);
+		this.scorer.OnHit(type, this.noteTransform.position, base.noteProp.Kind, base.noteProp.IsEx, base.noteProp.Track, base.noteProp.Rotation, 0f);
 		this.DestroyNote();
 	}
 	private float arrowSpeed = 0.02f;

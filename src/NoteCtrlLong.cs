@@ -12,8 +12,8 @@ public class NoteCtrlLong : NoteControllerBase
 {
 	public override void Init(Scorer score)
 	{
-		noteProp.IsMirrored = false;
-		noteProp.IsPaused = false;
+		noteProp.IsShown = false;
+		noteProp.IsRemoved = false;
 		isProcessed = false;
 		hitted = false;
 		trailMode = NoteTrailCtrl.TrailMode.Default;
@@ -21,19 +21,19 @@ public class NoteCtrlLong : NoteControllerBase
 		trailsTransform = objTrails.transform;
 		endTransform = objEnd.transform;
 		scorer = score;
-		// Head and tail share one scale. Width grows with Multiplier and height with Amplitude,
+		// Head and tail share one scale. Width grows with WidthScale and height with HeightScale,
 		// both times the field's current size rates.
-		beginTransform.localScale = new Vector3(noteProp.Multiplier * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.Amplitude * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
-		endTransform.localScale = new Vector3(noteProp.Multiplier * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.Amplitude * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
-		// Shifts a wide note sideways by 0.4 of its extra width. For Multiplier 2 that is 0.4 ×
-		// MACARON_WIDTH; for Multiplier 1 the shift is zero.
-		if (noteProp.IsVisible && !noteProp.IsActive)
+		beginTransform.localScale = new Vector3(noteProp.WidthScale * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.HeightScale * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
+		endTransform.localScale = new Vector3(noteProp.WidthScale * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.HeightScale * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
+		// Shifts a wide note sideways by 0.4 of its extra width. For WidthScale 2 that is 0.4 ×
+		// MACARON_WIDTH; for WidthScale 1 the shift is zero.
+		if (noteProp.HasLeftNeighbour && !noteProp.HasRightNeighbour)
 		{
-			offsetX = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * 0.4f;
+			offsetX = KANGEKI.MACARON_WIDTH * (noteProp.WidthScale - 1f) * 0.4f;
 		}
-		if (noteProp.IsActive && !noteProp.IsVisible)
+		if (noteProp.HasRightNeighbour && !noteProp.HasLeftNeighbour)
 		{
-			offsetX = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * -0.4f;
+			offsetX = KANGEKI.MACARON_WIDTH * (noteProp.WidthScale - 1f) * -0.4f;
 		}
 		if (noteProp.Kind == GameCtrl.LANE_LEFT || noteProp.Kind == GameCtrl.LANE_RIGHT)
 		{
@@ -139,7 +139,7 @@ public class NoteCtrlLong : NoteControllerBase
 	/// </summary>
 	private void Update()
 	{
-		if (!noteProp.IsPaused)
+		if (!noteProp.IsRemoved)
 		{
 			SetTransform();
 			if (GameCtrl.options.HideHud)
@@ -163,7 +163,7 @@ public class NoteCtrlLong : NoteControllerBase
 	/// </summary>
 	private void LateUpdate()
 	{
-		if (noteProp.IsPaused)
+		if (noteProp.IsRemoved)
 		{
 			return;
 		}
@@ -180,7 +180,7 @@ public class NoteCtrlLong : NoteControllerBase
 	public override void SetActive(bool b)
 	{
 		base.gameObject.SetActive(b);
-		noteProp.IsMirrored = b;
+		noteProp.IsShown = b;
 		// A note shown while the field is leaving starts blacked out rather than in its default
 		// colour.
 		if (b && GameCtrl.fieldOuting)
@@ -197,7 +197,7 @@ public class NoteCtrlLong : NoteControllerBase
 		beginPosition.x = (isProcessed ? GameCtrl.GetLaneCurrentX(noteProp.Kind, isSideLane) : trailProps[0].X) + parentLane.currentRelativeX + offsetX;
 		beginPosition.x *= GameCtrl.currentFieldScaleX;
 		beginPosition.y = KANGEKI.MACARON_Y;
-		endPosition.x = trailProps[trailProps.Count - 1].X + noteProp.Timer + parentLane.currentRelativeX + offsetX;
+		endPosition.x = trailProps[trailProps.Count - 1].X + noteProp.RelativeX + parentLane.currentRelativeX + offsetX;
 		endPosition.x *= GameCtrl.currentFieldScaleX;
 		endPosition.y = KANGEKI.MACARON_Y;
 		Vector3 localPosition;
@@ -206,23 +206,23 @@ public class NoteCtrlLong : NoteControllerBase
 		localPosition.y = KANGEKI.MACARON_Y - 0.01f;
 		// The three branches measure Z on different time bases: seconds, justice beats or plain
 		// beats. Each branch uses its own pair of note fields.
-		if (noteProp.IsReady)
+		if (noteProp.IgnoreScrollSpeed)
 		{
-			beginPosition.z = (noteProp.Alpha - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
-			endPosition.z = (noteProp.Scale - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
-			localPosition.z = (noteProp.Alpha - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			beginPosition.z = (noteProp.StartSec - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			endPosition.z = (noteProp.EndSec - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.StartSec - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
-		else if (noteProp.IsLocked)
+		else if (noteProp.IgnoreBpm)
 		{
 			beginPosition.z = (noteProp.Position - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
-			endPosition.z = (noteProp.Height - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			endPosition.z = (noteProp.EndBeat - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 			localPosition.z = (noteProp.Position - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
 		else
 		{
-			beginPosition.z = (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
-			endPosition.z = (noteProp.Angle - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
-			localPosition.z = (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			beginPosition.z = (noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			endPosition.z = (noteProp.EndPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
 		// Once processed, the head is pinned at the judge line instead of scrolling past it.
 		beginPosition.z = isProcessed ? GameCtrl.fieldOffset : beginPosition.z;
@@ -233,13 +233,13 @@ public class NoteCtrlLong : NoteControllerBase
 
 	private void AllPerfect()
 	{
-		if (!isProcessed && noteProp.Alpha <= GameCtrl.currentJusticeSec)
+		if (!isProcessed && noteProp.StartSec <= GameCtrl.currentJusticeSec)
 		{
 			if (GameCtrl.options.ColorfulMacaron)
 			{
 				scorer.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
-			scorer.OnHit(JudgeType.Kangeki, beginPosition, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+			scorer.OnHit(JudgeType.Kangeki, beginPosition, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 			foreach (NoteTrailCtrl item in trailCtrls)
 			{
 				item.SetBlink();
@@ -257,7 +257,7 @@ public class NoteCtrlLong : NoteControllerBase
 			scorer.OnHit(JudgeType.Kangeki, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
 			judgedTrailCount++;
 		}
-		if (isProcessed && noteProp.Scale <= GameCtrl.currentJusticeSec)
+		if (isProcessed && noteProp.EndSec <= GameCtrl.currentJusticeSec)
 		{
 			if (GameCtrl.options.ColorfulMacaron)
 			{
@@ -270,10 +270,10 @@ public class NoteCtrlLong : NoteControllerBase
 
 	public override void Simulate()
 	{
-		// Progress delays the simulated head hit past Alpha.
-		if (!isProcessed && noteProp.Alpha + noteProp.Progress <= GameCtrl.currentJusticeSec)
+		// SimulatedOffset delays the simulated head hit past StartSec.
+		if (!isProcessed && noteProp.StartSec + noteProp.SimulatedOffset <= GameCtrl.currentJusticeSec)
 		{
-			scorer.OnHit(JudgeType.Kangeki, beginPosition, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+			scorer.OnHit(JudgeType.Kangeki, beginPosition, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 			foreach (NoteTrailCtrl item in trailCtrls)
 			{
 				item.SetBlinking(true);
@@ -287,7 +287,7 @@ public class NoteCtrlLong : NoteControllerBase
 			scorer.OnHit(JudgeType.Knockout, beginPosition, noteProp.Kind, false, NoteKind.Trail, 0f, 0f);
 			judgedTrailCount++;
 		}
-		if (isProcessed && noteProp.Scale <= GameCtrl.currentJusticeSec)
+		if (isProcessed && noteProp.EndSec <= GameCtrl.currentJusticeSec)
 		{
 			scorer.OnHit(JudgeType.Kangeki, endPosition, noteProp.Kind, false, NoteKind.HoldEnd, 0f, 0f);
 			DestroyNote();
@@ -297,18 +297,18 @@ public class NoteCtrlLong : NoteControllerBase
 	public override void Hit()
 	{
 		JudgeType judgeType;
-		// When IsEnabled is set the head always scores KoK, whatever the timing.
-		if (noteProp.IsEnabled)
+		// When IsEx is set the head always scores KoK, whatever the timing.
+		if (noteProp.IsEx)
 		{
 			judgeType = JudgeType.Knockout;
 		}
 		else
 		{
-			judgeType = Judger.GetJudgeType(Mathf.Abs(GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.Alpha));
+			judgeType = Judger.GetJudgeType(Mathf.Abs(GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.StartSec));
 		}
-		scorer.OnHit(judgeType, beginPosition, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+		scorer.OnHit(judgeType, beginPosition, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 		// Positive means pressed late, negative early, after judgeOffset.
-		float timing = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.Alpha;
+		float timing = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.StartSec;
 		scorer.UpdateJudgeSlider(timing);
 		scorer.AggregateJudgeTime(timing);
 		foreach (NoteTrailCtrl item in trailCtrls.Where((NoteTrailCtrl t) => t != null))
@@ -332,9 +332,9 @@ public class NoteCtrlLong : NoteControllerBase
 		{
 			releaseTime += Time.deltaTime;
 		}
-		// The tail is checked first. Once Scale has passed the note is destroyed, so no later tick
+		// The tail is checked first. Once EndSec has passed the note is destroyed, so no later tick
 		// or head miss is scored.
-		if (noteProp.Scale <= GameCtrl.currentJusticeSec)
+		if (noteProp.EndSec <= GameCtrl.currentJusticeSec)
 		{
 			if (releaseTime <= Judger.JudgeWidth[JudgeType.Knockout])
 			{
@@ -360,9 +360,9 @@ public class NoteCtrlLong : NoteControllerBase
 			}
 			DestroyNote();
 		}
-		else if (!hitted && !noteProp.IsFinished && !noteProp.IsPaused && noteProp.Alpha - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
+		else if (!hitted && !noteProp.IsWarped && !noteProp.IsRemoved && noteProp.StartSec - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
 		{
-			scorer.OnHit(JudgeType.Miss, beginPosition, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+			scorer.OnHit(JudgeType.Miss, beginPosition, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 			hitted = true;
 		}
 		else if (0 < judgeCount && judgedTrailCount < judgeCount && trailJudgeSecs[judgedTrailCount] <= GameCtrl.currentJusticeSec)
@@ -406,7 +406,7 @@ public class NoteCtrlLong : NoteControllerBase
 			{
 				TrailBlack();
 			}
-			else if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
+			else if (noteProp.StartSec <= GameCtrl.currentJusticeSec)
 			{
 				if (holding)
 				{
@@ -421,7 +421,7 @@ public class NoteCtrlLong : NoteControllerBase
 		case NoteTrailCtrl.TrailMode.Black:
 			if (GameCtrl.fieldIn)
 			{
-				if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
+				if (noteProp.StartSec <= GameCtrl.currentJusticeSec)
 				{
 					if (holding)
 					{
@@ -507,7 +507,7 @@ public class NoteCtrlLong : NoteControllerBase
 	public override void DestroyNote()
 	{
 		// Paused first, so Update and LateUpdate stop before the objects go away.
-		noteProp.IsPaused = true;
+		noteProp.IsRemoved = true;
 		// Corner pieces are children of their trail objects, so destroying the trails removes the
 		// corners too, even though they are only listed in trailCtrls.
 		foreach (GameObject item in trailObjects.Where((GameObject t) => t != null))
@@ -526,7 +526,7 @@ public class NoteCtrlLong : NoteControllerBase
 	public override void Revive()
 	{
 		SetActive(true);
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		isProcessed = false;
 		hitted = false;
 		judgedTrailCount = 0;
@@ -577,8 +577,8 @@ public class NoteCtrlLong : NoteControllerBase
 
 	/// <summary>
 	/// Ticks fall every half beat after Position. Ticks inside a warp zone are skipped. A tick
-	/// landing exactly on Height is left to the tail but still counts in Repeat. Example: Position
-	/// 4, Height 5 gives a tick at 4.5 and a tick exactly at 5, so judgeCount is 1 and Repeat is 3.
+	/// landing exactly on EndBeat is left to the tail but still counts in ComboCount. Example: Position
+	/// 4, EndBeat 5 gives a tick at 4.5 and a tick exactly at 5, so judgeCount is 1 and ComboCount is 3.
 	/// </summary>
 	private void SetSecTrailJudges()
 	{
@@ -588,8 +588,8 @@ public class NoteCtrlLong : NoteControllerBase
 		bool endsOnJudge = false;
 		float beat = 0f;
 		int index = 0;
-		// If Height is zero or less the loop never runs and there are no ticks.
-		while (beat < noteProp.Height)
+		// If EndBeat is zero or less the loop never runs and there are no ticks.
+		while (beat < noteProp.EndBeat)
 		{
 			beat = noteProp.Position + 0.5f * (float)index + 0.5f;
 			index++;
@@ -597,32 +597,32 @@ public class NoteCtrlLong : NoteControllerBase
 			{
 				continue;
 			}
-			if (beat == noteProp.Height)
+			if (beat == noteProp.EndBeat)
 			{
 				endsOnJudge = true;
 				continue;
 			}
 			trailJudgeSecs.Add(Chart.ToSec(beat, GameCtrl.beatmap.JusticeBpmChanges));
-			// Step counts the tick, head and tail judgements that fall at or after the boss entry
+			// BossComboCount counts the tick, head and tail judgements that fall at or after the boss entry
 			// beat.
 			if (beat >= GameCtrl.enterBossBeat)
 			{
-				noteProp.Step++;
+				noteProp.BossComboCount++;
 			}
 		}
 		judgeCount = trailJudgeSecs.Count();
 		if (noteProp.Position >= GameCtrl.enterBossBeat)
 		{
-			noteProp.Step++;
+			noteProp.BossComboCount++;
 		}
-		if (noteProp.Height >= GameCtrl.enterBossBeat)
+		if (noteProp.EndBeat >= GameCtrl.enterBossBeat)
 		{
-			noteProp.Step++;
+			noteProp.BossComboCount++;
 		}
-		noteProp.Repeat = judgeCount + 1;
+		noteProp.ComboCount = judgeCount + 1;
 		if (endsOnJudge)
 		{
-			noteProp.Repeat++;
+			noteProp.ComboCount++;
 		}
 	}
 
@@ -820,14 +820,14 @@ public class NoteCtrlLong : NoteControllerBase
 		noteTrailCtrl.renderY = GameCtrl.GetLaneRenderY(noteProp.Kind, begin.Index);
 		noteTrailCtrl.onColor = new Color(Mathf.Min(trailColor.r + 0.5f, 1f), Mathf.Min(trailColor.g + 0.5f, 1f), Mathf.Min(trailColor.b + 0.5f, 1f));
 		noteTrailCtrl.parentLane = parentLane;
-		noteTrailCtrl.relX = noteProp.Timer;
+		noteTrailCtrl.relX = noteProp.RelativeX;
 		noteTrailCtrl.isReverse = isReverse;
 		noteTrailCtrl.isSideLane = isSideLane;
 		// The segment's own timing in seconds is built from the point Scales, so each piece can
 		// change colour on its own schedule.
 		NoteState trailState = new NoteState(begin.Scale, end.Scale, noteProp.Kind, noteProp.Track, false);
-		trailState.Alpha = Chart.ToSec(trailState.Position, GameCtrl.beatmap.JusticeBpmChanges);
-		trailState.Scale = Chart.ToSec(trailState.Height, GameCtrl.beatmap.JusticeBpmChanges);
+		trailState.StartSec = Chart.ToSec(trailState.Position, GameCtrl.beatmap.JusticeBpmChanges);
+		trailState.EndSec = Chart.ToSec(trailState.EndBeat, GameCtrl.beatmap.JusticeBpmChanges);
 		noteTrailCtrl.noteProp = trailState;
 		if (beginCorner != null)
 		{
@@ -878,14 +878,14 @@ public class NoteCtrlLong : NoteControllerBase
 		noteTrailCtrl.renderY = GameCtrl.GetLaneRenderY(noteProp.Kind, begin.Index);
 		noteTrailCtrl.onColor = new Color(Mathf.Min(trailColor.r + 0.5f, 1f), Mathf.Min(trailColor.g + 0.5f, 1f), Mathf.Min(trailColor.b + 0.5f, 1f));
 		noteTrailCtrl.parentLane = parentLane;
-		noteTrailCtrl.relX = noteProp.Timer;
+		noteTrailCtrl.relX = noteProp.RelativeX;
 		noteTrailCtrl.isReverse = reverse;
 		noteTrailCtrl.isSideLane = isSideLane;
 		noteTrailCtrl.isCorner = true;
 		noteTrailCtrl.direction = direction;
 		NoteState cornerState = new NoteState(begin.Scale, end.Scale, noteProp.Kind, noteProp.Track, false);
-		cornerState.Alpha = Chart.ToSec(cornerState.Position, GameCtrl.beatmap.JusticeBpmChanges);
-		cornerState.Scale = Chart.ToSec(cornerState.Height, GameCtrl.beatmap.JusticeBpmChanges);
+		cornerState.StartSec = Chart.ToSec(cornerState.Position, GameCtrl.beatmap.JusticeBpmChanges);
+		cornerState.EndSec = Chart.ToSec(cornerState.EndBeat, GameCtrl.beatmap.JusticeBpmChanges);
 		noteTrailCtrl.noteProp = cornerState;
 		// Corners join trailCtrls here so colour changes reach them, but they never join
 		// trailObjects.

@@ -38,13 +38,13 @@ public class NoteCtrlPudding : NoteControllerBase
 	{
 		myTransform = base.transform;
 		mScore = score;
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		SetTransform();
 		Transform transform = myTransform.Find("Pudding");
-		transform.transform.localScale = new Vector3(0.4f * KANGEKI.PUDDING_BASESIZE * noteProp.Gain, 0.4f * KANGEKI.PUDDING_BASESIZE * noteProp.Gain, 1f);
-		if (noteProp.Spread != 0f)
+		transform.transform.localScale = new Vector3(0.4f * KANGEKI.PUDDING_BASESIZE * noteProp.Size, 0.4f * KANGEKI.PUDDING_BASESIZE * noteProp.Size, 1f);
+		if (noteProp.Rotation != 0f)
 		{
-			transform.transform.Rotate(0f, 0f, noteProp.Spread);
+			transform.transform.Rotate(0f, 0f, noteProp.Rotation);
 		}
 		// Fractional part of the beat, e.g. Position 3.25 gives 0.25; zero means the note sits
 		// on a whole beat.
@@ -59,14 +59,14 @@ public class NoteCtrlPudding : NoteControllerBase
 
 	private void Update()
 	{
-		if (noteProp.IsPaused)
+		if (noteProp.IsRemoved)
 		{
 			return;
 		}
 		Hearting();
 		// Pulling starts half of PUDDING_ATTRACT_TIME before timing; until then, and whenever
 		// attract is false, the note keeps its normal scroll position.
-		if (attract && noteProp.Alpha - KANGEKI.PUDDING_ATTRACT_TIME / 2f <= GameCtrl.currentJusticeSec)
+		if (attract && noteProp.StartSec - KANGEKI.PUDDING_ATTRACT_TIME / 2f <= GameCtrl.currentJusticeSec)
 		{
 			_time += Time.deltaTime;
 			Attracting();
@@ -77,7 +77,7 @@ public class NoteCtrlPudding : NoteControllerBase
 		}
 		// Once attracting, the note is always collected at its timing; otherwise the options
 		// decide whether attraction starts unconditionally or needs the player nearby.
-		if (!noteProp.IsFinished)
+		if (!noteProp.IsWarped)
 		{
 			if (attract)
 			{
@@ -105,11 +105,11 @@ public class NoteCtrlPudding : NoteControllerBase
 		// notes sample the curve at their own phase.
 		if (onbeat == 0f || !KANGEKI.PUDDING_ANIMATION_OFFSET)
 		{
-			myTransform.localScale = Vector3.one * currentScale * noteProp.Gain;
+			myTransform.localScale = Vector3.one * currentScale * noteProp.Size;
 		}
 		else
 		{
-			myTransform.localScale = Vector3.one * GameCtrl.CurrentPuddingCurveValue(onbeat) * noteProp.Gain;
+			myTransform.localScale = Vector3.one * GameCtrl.CurrentPuddingCurveValue(onbeat) * noteProp.Size;
 		}
 	}
 
@@ -117,7 +117,7 @@ public class NoteCtrlPudding : NoteControllerBase
 	{
 		// The x offset shrinks as the note nears the player: full time_offset at z 0 or beyond,
 		// none at FIELD_SPACE_MAXZ; past MAXZ Max keeps the factor at zero.
-		myTransform.localPosition = new Vector3(noteProp.Delay + noteProp.Shift - noteProp.Shift * Mathf.Max(0f, (KANGEKI.FIELD_SPACE_MAXZ - myTransform.position.z) / KANGEKI.FIELD_SPACE_MAXZ), KANGEKI.PUDDING_Y, (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * noteProp.Opacity + GameCtrl.fieldOffset);
+		myTransform.localPosition = new Vector3(noteProp.X + noteProp.UpperX - noteProp.UpperX * Mathf.Max(0f, (KANGEKI.FIELD_SPACE_MAXZ - myTransform.position.z) / KANGEKI.FIELD_SPACE_MAXZ), KANGEKI.PUDDING_Y, (noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * noteProp.Speed + GameCtrl.fieldOffset);
 	}
 
 	private void Attracting()
@@ -127,7 +127,7 @@ public class NoteCtrlPudding : NoteControllerBase
 			Vector3 localPosition = myTransform.localPosition;
 			// Moves a growing fraction of the remaining gap to the player each frame, e.g. with
 			// _time 0.2 and attract time 1 it closes 10% of the gap.
-			myTransform.localPosition = new Vector3(Mathf.Clamp((PlayerCtrl.GetPlayerX() - localPosition.x) * (_time / KANGEKI.PUDDING_ATTRACT_TIME / 2f) + localPosition.x, -99999f, 99999f), KANGEKI.PUDDING_Y, (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * noteProp.Opacity + GameCtrl.fieldOffset);
+			myTransform.localPosition = new Vector3(Mathf.Clamp((PlayerCtrl.GetPlayerX() - localPosition.x) * (_time / KANGEKI.PUDDING_ATTRACT_TIME / 2f) + localPosition.x, -99999f, 99999f), KANGEKI.PUDDING_Y, (noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * noteProp.Speed + GameCtrl.fieldOffset);
 		}
 		catch
 		{
@@ -139,16 +139,16 @@ public class NoteCtrlPudding : NoteControllerBase
 
 	private void AllPerfect()
 	{
-		if (!noteProp.IsPaused && !noteProp.IsFinished && noteProp.Alpha <= GameCtrl.currentJusticeSec)
+		if (!noteProp.IsRemoved && !noteProp.IsWarped && noteProp.StartSec <= GameCtrl.currentJusticeSec)
 		{
-			mScore.GetPudding(myTransform.position, noteProp.Delay, noteProp.Level, noteProp.Hits);
+			mScore.GetPudding(myTransform.position, noteProp.X, noteProp.Level, noteProp.PuddingType);
 			DestroyNote();
 		}
 	}
 
 	private void AutoJudgeAttract()
 	{
-		if (noteProp.Alpha - KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec)
+		if (noteProp.StartSec - KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec)
 		{
 			attract = true;
 		}
@@ -158,11 +158,11 @@ public class NoteCtrlPudding : NoteControllerBase
 	{
 		// Within the window and near the player starts attraction; otherwise the note is lost once
 		// the window after its timing has passed.
-		if (noteProp.Alpha - KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec && Mathf.Abs(noteProp.Delay - PlayerCtrl.playerX) <= attractArea)
+		if (noteProp.StartSec - KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec && Mathf.Abs(noteProp.X - PlayerCtrl.playerX) <= attractArea)
 		{
 			attract = true;
 		}
-		else if (noteProp.Alpha + KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec)
+		else if (noteProp.StartSec + KANGEKI.PUDDING_ATTRACT_TIME <= GameCtrl.currentJusticeSec)
 		{
 			mScore.LossPudding();
 			DestroyNote();
@@ -187,7 +187,7 @@ public class NoteCtrlPudding : NoteControllerBase
 	{
 		if (!GameCtrl.options.AutoPudding)
 		{
-			_ = noteProp.Alpha - 0.1f;
+			_ = noteProp.StartSec - 0.1f;
 			_ = GameCtrl.currentJusticeSec;
 		}
 	}

@@ -15,9 +15,9 @@ public class NoteCtrlShutter : NoteControllerBase
 
 	private void Update()
 	{
-		if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
+		if (noteProp.StartSec <= GameCtrl.currentJusticeSec)
 		{
-			float time = noteProp.Scale - noteProp.Alpha;
+			float time = noteProp.EndSec - noteProp.StartSec;
 			if (noteProp.Kind == 38)
 			{
 				mGameCtrl.CloseField(time);

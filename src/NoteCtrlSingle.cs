@@ -22,18 +22,18 @@ public class NoteCtrlSingle : NoteControllerBase
 	public override void Init(Scorer score)
 	{
 		myTransform = base.transform;
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		mScore = score;
 		InitPosition();
-		myTransform.localScale = new Vector3(noteProp.Multiplier * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.Amplitude * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
+		myTransform.localScale = new Vector3(noteProp.WidthScale * KANGEKI.MACARON_WIDTH * GameCtrl.realMacaronWidthRate, noteProp.HeightScale * KANGEKI.MACARON_HEIGHT * GameCtrl.realMacaronHeightRate, 1f);
 		// Only one of the shift flags set moves the note; both or neither leaves shift at zero.
-		if (noteProp.IsVisible && !noteProp.IsActive)
+		if (noteProp.HasLeftNeighbour && !noteProp.HasRightNeighbour)
 		{
-			shift = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * 0.4f;
+			shift = KANGEKI.MACARON_WIDTH * (noteProp.WidthScale - 1f) * 0.4f;
 		}
-		if (noteProp.IsActive && !noteProp.IsVisible)
+		if (noteProp.HasRightNeighbour && !noteProp.HasLeftNeighbour)
 		{
-			shift = KANGEKI.MACARON_WIDTH * (noteProp.Multiplier - 1f) * -0.4f;
+			shift = KANGEKI.MACARON_WIDTH * (noteProp.WidthScale - 1f) * -0.4f;
 		}
 		if (noteProp.Kind == GameCtrl.LANE_LEFT || noteProp.Kind == GameCtrl.LANE_RIGHT)
 		{
@@ -79,35 +79,35 @@ public class NoteCtrlSingle : NoteControllerBase
 	private void SetTransform()
 	{
 		Vector3 localPosition = default(Vector3);
-		localPosition.x = noteProp.Delay + parentLane.currentRelativeX + shift;
+		localPosition.x = noteProp.X + parentLane.currentRelativeX + shift;
 		localPosition.x *= GameCtrl.currentFieldScaleX;
 		localPosition.y = KANGEKI.MACARON_Y;
 		// Z comes from seconds, judged beats, or scroll beats in that priority; only the
 		// scroll-beat form applies extraSpeed.
-		if (noteProp.IsReady)
+		if (noteProp.IgnoreScrollSpeed)
 		{
-			localPosition.z = (noteProp.Alpha - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.StartSec - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
-		else if (noteProp.IsLocked)
+		else if (noteProp.IgnoreBpm)
 		{
 			localPosition.z = (noteProp.Position - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed + GameCtrl.fieldOffset;
 		}
 		else
 		{
-			localPosition.z = (noteProp.Rotation - GameCtrl.currentBeat) * GameCtrl.hiSpeed * extraSpeed + GameCtrl.fieldOffset;
+			localPosition.z = (noteProp.StartPlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed * extraSpeed + GameCtrl.fieldOffset;
 		}
 		myTransform.localPosition = localPosition;
 	}
 
 	private void AllPerfect()
 	{
-		if (!noteProp.IsFinished && !noteProp.IsPaused && noteProp.Alpha < GameCtrl.currentJusticeSec)
+		if (!noteProp.IsWarped && !noteProp.IsRemoved && noteProp.StartSec < GameCtrl.currentJusticeSec)
 		{
 			if (GameCtrl.options.ColorfulMacaron)
 			{
 				mScore.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 			}
-			mScore.OnHit(JudgeType.Kangeki, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+			mScore.OnHit(JudgeType.Kangeki, myTransform.position, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 			DestroyNote();
 		}
 	}
@@ -115,9 +115,9 @@ public class NoteCtrlSingle : NoteControllerBase
 	private void Playing()
 	{
 		// A note not hit within the Hit judge width after its timing counts as Miss.
-		if (!noteProp.IsFinished && !noteProp.IsPaused && noteProp.Alpha - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
+		if (!noteProp.IsWarped && !noteProp.IsRemoved && noteProp.StartSec - GameCtrl.currentJusticeSec < -Judger.JudgeWidth[JudgeType.Hit])
 		{
-			mScore.OnHit(JudgeType.Miss, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, 0f);
+			mScore.OnHit(JudgeType.Miss, myTransform.position, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, 0f);
 			DestroyNote();
 		}
 	}
@@ -125,10 +125,10 @@ public class NoteCtrlSingle : NoteControllerBase
 	public override void Hit()
 	{
 		// Positive offsets are late, negative early, after adding judgeOffset.
-		float time_offset = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.Alpha;
+		float time_offset = GameCtrl.currentJusticeSec + GameCtrl.judgeOffset - noteProp.StartSec;
 		JudgeType judgeType;
 		// Short notes always receive KoK regardless of offset, but the offset is still recorded.
-		if (noteProp.IsEnabled)
+		if (noteProp.IsEx)
 		{
 			judgeType = JudgeType.Knockout;
 		}
@@ -142,7 +142,7 @@ public class NoteCtrlSingle : NoteControllerBase
 		{
 			mScore.SetBombColor(noteProp.Kind, noteProp.Note.colorDefault);
 		}
-		mScore.OnHit(judgeType, myTransform.position, noteProp.Kind, noteProp.IsEnabled, noteProp.Track, 0f, time_offset);
+		mScore.OnHit(judgeType, myTransform.position, noteProp.Kind, noteProp.IsEx, noteProp.Track, 0f, time_offset);
 		DestroyNote();
 	}
 }

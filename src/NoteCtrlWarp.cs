@@ -14,13 +14,13 @@ public class NoteCtrlWarp : NoteControllerBase
 	private void Start()
 	{
 		mGameCtrl = GameObject.Find("GameCtrl").GetComponent<GameCtrl>();
-		currentTime = noteProp.Scale - noteProp.Alpha;
+		currentTime = noteProp.EndSec - noteProp.StartSec;
 		_initialTime = currentTime;
 	}
 
 	private void Update()
 	{
-		if (noteProp.Alpha <= GameCtrl.currentJusticeSec)
+		if (noteProp.StartSec <= GameCtrl.currentJusticeSec)
 		{
 			mGameCtrl.Warp(currentTime);
 			DestroyNote();
@@ -34,7 +34,7 @@ public class NoteCtrlWarp : NoteControllerBase
 	public override void Revive()
 	{
 		base.gameObject.SetActive(value: true);
-		noteProp.IsPaused = false;
+		noteProp.IsRemoved = false;
 		currentTime = _initialTime;
 		mGameCtrl.Warp(currentTime * -1f);
 	}

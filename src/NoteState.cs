@@ -11,61 +11,61 @@ public class NoteState
 {
 	public float Position;
 
-	public float Rotation;
+	public float StartPlayBeat;
 
-	public float Height;
+	public float EndBeat;
 
-	public float Angle;
+	public float EndPlayBeat;
 
-	public float Alpha;
+	public float StartSec;
 
-	public float Scale;
+	public float EndSec;
 
-	public float Progress;
+	public float SimulatedOffset;
 
 	public int Kind;
 
-	public float Delay;
+	public float X;
 
-	public int Phase;
+	public int Y;
 
-	public float Timer;
+	public float RelativeX;
 
-	public float Multiplier;
+	public float WidthScale;
 
-	public float Amplitude;
+	public float HeightScale;
 
-	public float Spread;
+	public float Rotation;
 
-	public int Hits;
+	public int PuddingType;
 
 	public int Level;
 
-	public float Opacity;
+	public float Speed;
 
-	public float Shift;
+	public float UpperX;
 
-	public float Gain;
+	public float Size;
 
-	public bool IsEnabled;
+	public bool IsEx;
 
-	public bool IsVisible;
+	public bool HasLeftNeighbour;
 
-	public bool IsActive;
+	public bool HasRightNeighbour;
 
-	public bool IsLocked;
+	public bool IgnoreBpm;
 
-	public bool IsReady;
+	public bool IgnoreScrollSpeed;
 
-	public int Repeat;
+	public int ComboCount;
 
-	public int Step;
+	public int BossComboCount;
 
-	public bool IsFinished;
+	public bool IsWarped;
 
-	public bool IsMirrored;
+	public bool IsShown;
 
-	public bool IsPaused;
+	public bool IsRemoved;
 
 	public NoteKind Track;
 
@@ -73,47 +73,47 @@ public class NoteState
 	/// The initializer runs for each instance, so every NoteState gets its own 24-entry array, all
 	/// false.
 	/// </summary>
-	public bool[] KeyStates = Enumerable.ToArray(Enumerable.Repeat(false, 24));
+	public bool[] OpenLanes = Enumerable.ToArray(Enumerable.Repeat(false, 24));
 
-	public bool IsMarked;
+	public bool IsPlaced;
 
-	public bool IsSelected;
+	public bool IsDuplicate;
 
 	public Snote Note;
 
 	/// <summary>
-	/// Rotation, Angle, Alpha and Scale are not set here and start at 0f, so Alpha is 0 until
-	/// assigned. Note starts null.
+	/// StartPlayBeat, EndPlayBeat, StartSec and EndSec are not set here and start at 0f, so
+	/// StartSec is 0 until assigned. Note starts null.
 	/// </summary>
-	public NoteState(float position, float height, int kind, NoteKind track, bool isEnabled = false)
+	public NoteState(float position, float endBeat, int kind, NoteKind track, bool isEx = false)
 	{
 		Position = position;
-		Height = height;
-		Progress = 0f;
-		Delay = 0f;
-		Phase = 0;
-		Timer = 0f;
+		EndBeat = endBeat;
+		SimulatedOffset = 0f;
+		X = 0f;
+		Y = 0;
+		RelativeX = 0f;
 		Kind = kind;
 		Track = track;
-		IsEnabled = isEnabled;
-		Multiplier = 1f;
-		Amplitude = 1f;
-		Spread = 0f;
-		Hits = 0;
+		IsEx = isEx;
+		WidthScale = 1f;
+		HeightScale = 1f;
+		Rotation = 0f;
+		PuddingType = 0;
 		Level = 1;
-		Opacity = 1f;
-		Shift = 0f;
-		Gain = 1f;
-		IsVisible = false;
-		IsActive = false;
-		IsLocked = false;
-		IsReady = false;
-		Repeat = 1;
-		Step = 0;
-		IsFinished = false;
-		IsMirrored = false;
-		IsPaused = false;
-		IsMarked = false;
-		IsSelected = false;
+		Speed = 1f;
+		UpperX = 0f;
+		Size = 1f;
+		HasLeftNeighbour = false;
+		HasRightNeighbour = false;
+		IgnoreBpm = false;
+		IgnoreScrollSpeed = false;
+		ComboCount = 1;
+		BossComboCount = 0;
+		IsWarped = false;
+		IsShown = false;
+		IsRemoved = false;
+		IsPlaced = false;
+		IsDuplicate = false;
 	}
 }

@@ -162,10 +162,10 @@ public class NoteTrailCtrl : NoteControllerBase
         pos.y = 0;
         // The note decides which clock scrolls the trail: judged seconds, judged beat, or the raw
         // current beat.
-        if (noteProp.IsReady)
+        if (noteProp.IgnoreScrollSpeed)
         {
             pos.z = (0 - GameCtrl.currentJusticeSec) * GameCtrl.hiSpeed;
-        }else if (noteProp.IsLocked)
+        }else if (noteProp.IgnoreBpm)
         {
             pos.z = (0 - GameCtrl.currentJusticeBeat) * GameCtrl.hiSpeed;
         }

@@ -535,7 +535,7 @@ public class Scorer : MonoBehaviour {
       && !GameCtrl.allNotes.Any(n => n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Kind != GameCtrl.LANE_RIGHT);
     noSide = GameCtrl.options.AutoSide
       && !GameCtrl.allNotes.Any(n => n.noteProp.Kind == GameCtrl.LANE_LEFT || n.noteProp.Kind == GameCtrl.LANE_RIGHT);
-    noPudding = GameCtrl.options.AutoPudding && !GameCtrl.beatmap.Puddings.Any(p => !p.IsFinished);
+    noPudding = GameCtrl.options.AutoPudding && !GameCtrl.beatmap.Puddings.Any(p => !p.IsWarped);
     noFlick = GameCtrl.options.AutoFlick && !GameCtrl.allNotes.Any(n => n.noteProp.Track == NoteKind.Flick);
     noTapioca = GameCtrl.options.Invincible && totalTapioca + totalLaser == 0;
     permitted = (noMacaron || !GameCtrl.options.AutoMacaron) && (noSide || !GameCtrl.options.AutoSide) && (noPudding || !GameCtrl.options.AutoPudding)
@@ -554,7 +554,7 @@ public class Scorer : MonoBehaviour {
     judgeCounts[JudgeType.Graze] = 0;
     
     currentJudging = JudgeRank.Miss;
-    totalCombo = GameCtrl.allNotes.Sum(n => n.noteProp.Repeat);
+    totalCombo = GameCtrl.allNotes.Sum(n => n.noteProp.ComboCount);
     iMaxScore = totalCombo * SCORE_VALUE[JudgeType.Knockout];
     // An empty chart would make the division below divide by zero, so both shares are set to zero
     // instead.
@@ -570,7 +570,7 @@ public class Scorer : MonoBehaviour {
       // exactly floor(maxScore).
       totalRound = Mathf.FloorToInt(maxScore) - totalEach * totalCombo;
     }
-    totalPudding = GameCtrl.beatmap.Puddings.Count(p => !p.IsFinished);
+    totalPudding = GameCtrl.beatmap.Puddings.Count(p => !p.IsWarped);
     iMaxPudding = totalPudding * 100;
     // With no puddings the per-pudding share would divide by zero, so it stays zero.
     if (totalPudding == 0) {
@@ -606,27 +606,27 @@ public class Scorer : MonoBehaviour {
     // Weighted note count before the boss appears, in half units: centre singles 2, side singles
     // 4, centre hold ticks 1, side hold ticks 2, flicks 10, halved at the end. It sizes cat HP and
     // the per-note damage share.
-    notesComboAmount = (GameCtrl.allNotes.Count(n => n.noteProp.Alpha < bossTiming && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_RIGHT) * 2
-            + GameCtrl.allNotes.Count(n => n.noteProp.Alpha < bossTiming && n.noteProp.Track == NoteKind.Single &&
+    notesComboAmount = (GameCtrl.allNotes.Count(n => n.noteProp.StartSec < bossTiming && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_RIGHT) * 2
+            + GameCtrl.allNotes.Count(n => n.noteProp.StartSec < bossTiming && n.noteProp.Track == NoteKind.Single &&
               (n.noteProp.Kind == GameCtrl.LANE_LEFT || n.noteProp.Kind == GameCtrl.LANE_RIGHT)) * 4
-            + GameCtrl.allNotes.Where(n => n.noteProp.Alpha < bossTiming && n.noteProp.Track == NoteKind.Long
+            + GameCtrl.allNotes.Where(n => n.noteProp.StartSec < bossTiming && n.noteProp.Track == NoteKind.Long
               && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Long && n.noteProp.Kind != GameCtrl.LANE_RIGHT)
-              .Sum(n => n.noteProp.Repeat - n.noteProp.Step)
-            + GameCtrl.allNotes.Where(n => n.noteProp.Alpha < bossTiming && n.noteProp.Track == NoteKind.Long &&
+              .Sum(n => n.noteProp.ComboCount - n.noteProp.BossComboCount)
+            + GameCtrl.allNotes.Where(n => n.noteProp.StartSec < bossTiming && n.noteProp.Track == NoteKind.Long &&
               (n.noteProp.Kind == GameCtrl.LANE_LEFT || n.noteProp.Kind == GameCtrl.LANE_RIGHT))
-              .Sum(n => n.noteProp.Repeat - n.noteProp.Step) * 2
-            + GameCtrl.allNotes.Count(n => n.noteProp.Alpha < bossTiming && n.noteProp.Track == NoteKind.Flick) * 10) / 2;
-    // The same weighting for notes at or after the boss timing; the hold terms here sum Step
-    // across all long notes, while the part above summed Repeat minus Step for early ones,
+              .Sum(n => n.noteProp.ComboCount - n.noteProp.BossComboCount) * 2
+            + GameCtrl.allNotes.Count(n => n.noteProp.StartSec < bossTiming && n.noteProp.Track == NoteKind.Flick) * 10) / 2;
+    // The same weighting for notes at or after the boss timing; the hold terms here sum BossComboCount
+    // across all long notes, while the part above summed ComboCount minus BossComboCount for early ones,
     // splitting each hold between the two phases.
-    totalBoss = (GameCtrl.allNotes.Count(n => n.noteProp.Alpha >= bossTiming && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_RIGHT) * 2
-            + GameCtrl.allNotes.Count(n => n.noteProp.Alpha >= bossTiming && n.noteProp.Track == NoteKind.Single &&
+    totalBoss = (GameCtrl.allNotes.Count(n => n.noteProp.StartSec >= bossTiming && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Single && n.noteProp.Kind != GameCtrl.LANE_RIGHT) * 2
+            + GameCtrl.allNotes.Count(n => n.noteProp.StartSec >= bossTiming && n.noteProp.Track == NoteKind.Single &&
               (n.noteProp.Kind == GameCtrl.LANE_LEFT || n.noteProp.Kind == GameCtrl.LANE_RIGHT)) * 4
             + GameCtrl.allNotes.Where(n => n.noteProp.Track == NoteKind.Long && n.noteProp.Kind != GameCtrl.LANE_LEFT && n.noteProp.Track == NoteKind.Long && n.noteProp.Kind != GameCtrl.LANE_RIGHT)
-              .Sum(n => n.noteProp.Step) + GameCtrl.allNotes.Where(n => n.noteProp.Track == NoteKind.Long &&
+              .Sum(n => n.noteProp.BossComboCount) + GameCtrl.allNotes.Where(n => n.noteProp.Track == NoteKind.Long &&
               (n.noteProp.Kind == GameCtrl.LANE_LEFT || n.noteProp.Kind == GameCtrl.LANE_RIGHT))
-              .Sum(n => n.noteProp.Step) * 2
-            + GameCtrl.allNotes.Count(n => n.noteProp.Alpha >= bossTiming && n.noteProp.Track == NoteKind.Flick) * 10) / 2;
+              .Sum(n => n.noteProp.BossComboCount) * 2
+            + GameCtrl.allNotes.Count(n => n.noteProp.StartSec >= bossTiming && n.noteProp.Track == NoteKind.Flick) * 10) / 2;
     
     // The sum of both parts is the divisor for every per-note damage share in OnHit.
     totalRoundBossCount = notesComboAmount + totalBoss;

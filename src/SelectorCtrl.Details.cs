@@ -13,7 +13,7 @@ public partial class SelectorCtrl
         prop.bossName = chart.bossName;
         prop.bossLv = chart.bossLv;
         prop.bossAttr = chart.bossAttr;
-        prop.intMaxCombo = chart.noteProps.Sum(n => Mathf.FloorToInt((n.Height - n.Position) * 2f) + 1) + chart.flickProps.Count;
+        prop.intMaxCombo = chart.noteProps.Sum(n => Mathf.FloorToInt((n.EndBeat - n.Position) * 2f) + 1) + chart.flickProps.Count;
         prop.maxCombo = prop.intMaxCombo.ToString("0");
         prop.macaron = chart.noteProps.Count(n => n.Track == NoteKind.Single).ToString();
         prop.macalong = chart.noteProps.Count(n => n.Track == NoteKind.Long).ToString();

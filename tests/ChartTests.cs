@@ -21,7 +21,7 @@ public class ChartTests
 		Assert.Equal(tempos, chart.JusticeBpmChanges.Where(b => b.Beat > 0).Select(b => (b.Beat, b.Bpm)));
 		Assert.Equal(tempos, chart.BpmChanges.Where(b => b.Beat > 0).Select(b => (b.Beat, b.Bpm)));
 		// 2 s to the first note at 120 BPM; 8 beats at 120, then 2 at 180 before the note at beat 10.
-		float[] seconds = chart.Notes.Select(n => n.Alpha).OrderBy(a => a).ToArray();
+		float[] seconds = chart.Notes.Select(n => n.StartSec).OrderBy(a => a).ToArray();
 		Assert.Equal(2f, seconds[0], 3);
 		Assert.Equal(3f, seconds[1], 3);
 		Assert.Equal(4f + 2f / 3f, seconds[2], 3);
