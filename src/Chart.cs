@@ -175,14 +175,14 @@ public class Chart
 				// Positions are divided by 48 units per beat before ToSec, which takes beats.
 				v.Position /= 48;
 				v.Offset /= NoteWidthUnit;
-				v.Scale /= NoteWidthUnit;
-				v.Speed = ToSec(v.Position, JusticeBpmChanges);
+				v.RelativeX /= NoteWidthUnit;
+				v.Sec = ToSec(v.Position, JusticeBpmChanges);
 				// The flag from the loader is inverted here.
 				v.IsHold = !v.IsHold;
 				if (options.Mirror)
 				{
 					v.Offset *= -1;
-					v.Scale *= -1;
+					v.RelativeX *= -1;
 				}
 			}
 		}
@@ -193,7 +193,7 @@ public class Chart
 			{
 				v.Position /= 48;
 				v.Offset /= NoteWidthUnit;
-				v.Speed = ToSec(v.Position, JusticeBpmChanges);
+				v.Sec = ToSec(v.Position, JusticeBpmChanges);
 				v.IsHold = !v.IsHold;
 				if (options.Mirror)
 				{

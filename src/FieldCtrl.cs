@@ -30,20 +30,20 @@ public class FieldCtrl : MonoBehaviour
             {
                 Debug.Log("FieldCtrl Exception!! leftProps != rightProps");
             }
-            // A segment is skipped only when both edges go backward along the beat axis (Length
+            // A segment is skipped only when both edges go backward along the beat axis (PlayBeat
             // falls from i to i+1).
-            if (leftProps[i].Length > leftProps[i + 1].Length && rightProps[i].Length > rightProps[i+1].Length)
+            if (leftProps[i].PlayBeat > leftProps[i + 1].PlayBeat && rightProps[i].PlayBeat > rightProps[i+1].PlayBeat)
             {
                 continue;
             }
-            // Z is the beat distance from currentBeat scaled by hiSpeed; with Length 10,
+            // Z is the beat distance from currentBeat scaled by hiSpeed; with PlayBeat 10,
             // currentBeat 8 and hiSpeed 2, z is 4.
             List<Vector3> fieldVertices = new List<Vector3>()
             {
-                new Vector3(leftProps[i].Offset, y, (leftProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                new Vector3(leftProps[i+1].Offset, y, (leftProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                new Vector3(rightProps[i+1].Offset, y, (rightProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                new Vector3(rightProps[i].Offset, y, (rightProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                new Vector3(leftProps[i].Offset, y, (leftProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                new Vector3(leftProps[i+1].Offset, y, (leftProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                new Vector3(rightProps[i+1].Offset, y, (rightProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                new Vector3(rightProps[i].Offset, y, (rightProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
 
             };
 
@@ -51,27 +51,27 @@ public class FieldCtrl : MonoBehaviour
 
             // A guard strip is drawn only for flick edges and extends gardWidth outward from the
             // lane edge.
-            if (leftProps[i].IsFlick)
+            if (leftProps[i].IsGuarded)
             {
                 List<Vector3> gardLeftVertices = new List<Vector3>()
                 {
-                    new Vector3(leftProps[i].Offset - gardWidth, y, (leftProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(leftProps[i+1].Offset - gardWidth, y, (leftProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(leftProps[i+1].Offset, y, (leftProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(leftProps[i].Offset, y, (leftProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(leftProps[i].Offset - gardWidth, y, (leftProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(leftProps[i+1].Offset - gardWidth, y, (leftProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(leftProps[i+1].Offset, y, (leftProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(leftProps[i].Offset, y, (leftProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
                 };
                 CreateMesh(gardLeftVertices, "GardLeftMesh");
             }
 
-            if (rightProps[i].IsFlick)
+            if (rightProps[i].IsGuarded)
             {
 
                 List<Vector3> gardRightVertices = new List<Vector3>()
                 {
-                    new Vector3(rightProps[i].Offset, y, (rightProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(rightProps[i+1].Offset, y, (rightProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(rightProps[i+1].Offset + gardWidth, y, (rightProps[i+1].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
-                    new Vector3(rightProps[i].Offset + gardWidth, y, (rightProps[i].Length - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(rightProps[i].Offset, y, (rightProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(rightProps[i+1].Offset, y, (rightProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(rightProps[i+1].Offset + gardWidth, y, (rightProps[i+1].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
+                    new Vector3(rightProps[i].Offset + gardWidth, y, (rightProps[i].PlayBeat - GameCtrl.currentBeat) * GameCtrl.hiSpeed),
                 };
                 CreateMesh(gardRightVertices, "GardRightMesh");
             }

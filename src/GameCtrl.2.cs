@@ -210,7 +210,7 @@ public partial class GameCtrl : MonoBehaviour
 		List<NoteSpec> list = new List<NoteSpec>();
 		foreach (List<NoteSpec> lane in beatmap.LaneArts) {
 			foreach (NoteSpec item in lane) {
-				item.Length = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
+				item.PlayBeat = Chart.JBeatToPBeat(item.Position, beatmap.BpmChanges);
 				list.Add(item);
 				// Lane art points are gathered until a hold point, which closes the current run
 				// and renders it as one segment.
@@ -243,7 +243,7 @@ public partial class GameCtrl : MonoBehaviour
 			} else {
 				global::NoteType nt = ((lane == LANE_LEFT) ? global::NoteType.Left : global::NoteType.Right);
 				NoteSpec startSpec = new NoteSpec(lineStart, GetLaneX(lane, lineStart, false), true, false, lane, nt, 0, 0f);
-				startSpec.Speed = Chart.ToSec(startSpec.Position, beatmap.JusticeBpmChanges);
+				startSpec.Sec = Chart.ToSec(startSpec.Position, beatmap.JusticeBpmChanges);
 				// If the lane already has a point at the run start, no synthetic start point is
 				// added, so the start is not doubled.
 				if (beatmap.Lanes[lane].Any((NoteSpec x) => x.Position == lineStart)) {
@@ -253,7 +253,7 @@ public partial class GameCtrl : MonoBehaviour
 					list.AddRange(beatmap.Lanes[lane].Where((NoteSpec x) => x.Position > lineStart && x.Position < lineEnd));
 				}
 				NoteSpec endSpec = new NoteSpec(lineEnd, GetLaneX(lane, lineEnd, false), false, false, lane, nt, 0, 0f);
-				endSpec.Speed = Chart.ToSec(endSpec.Position, beatmap.JusticeBpmChanges);
+				endSpec.Sec = Chart.ToSec(endSpec.Position, beatmap.JusticeBpmChanges);
 				list.Add(endSpec);
 				lineStart = -99f;
 				lineEnd = -99f;
@@ -261,7 +261,7 @@ public partial class GameCtrl : MonoBehaviour
 		}
 		List<NoteSpec> list2 = new List<NoteSpec>();
 		foreach (NoteSpec item2 in list) {
-			item2.Length = Chart.JBeatToPBeat(item2.Position, beatmap.BpmChanges);
+			item2.PlayBeat = Chart.JBeatToPBeat(item2.Position, beatmap.BpmChanges);
 			list2.Add(item2);
 			// A point that is not a hold ends a rendered segment.
 			if (!item2.IsHold) {

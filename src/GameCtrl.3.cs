@@ -347,8 +347,8 @@ public partial class GameCtrl : MonoBehaviour {
                     }
                 }
                 // A lane is closed to a hold note when GetLaneIsEnd reports it at the note's start
-                // or when any entry of beatmap.Lanes for it has IsFlick set.
-                if (GetLaneIsEnd(lane + 1, note.Position) || beatmap.Lanes[lane + 1].Any(f => f.IsFlick)) {
+                // or when any entry of beatmap.Lanes for it has IsGuarded set.
+                if (GetLaneIsEnd(lane + 1, note.Position) || beatmap.Lanes[lane + 1].Any(f => f.IsGuarded)) {
                     note.OpenLanes[lane] = false;
                 } else {
                     note.OpenLanes[lane] = true;

@@ -158,7 +158,7 @@ public partial class GameCtrl : MonoBehaviour
                     // test.
                     noteProp.OpenLanes[i] = !beatmap.Lanes[i + 1].Any(d =>
                                             d.Position == noteProp.Position &&
-                                            (100 * d.Scale - noteProp.EndBeat) < 50)
+                                            (100 * d.RelativeX - noteProp.EndBeat) < 50)
                                             &&
                                             !GetLaneIsEnd(i + 1, noteProp.Position);
                 }
@@ -215,7 +215,7 @@ public partial class GameCtrl : MonoBehaviour
                                 isLeftNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
                                         d.Position == col &&
-                                        (d.Scale * 100 - (end + 300)) > 50
+                                        (d.RelativeX * 100 - (end + 300)) > 50
                                     ) 
                                     && 
                                     !GetLaneIsEnd(noteProp.Kind, col);
@@ -228,7 +228,7 @@ public partial class GameCtrl : MonoBehaviour
                                 isRightNotesNotContinue =
                                     !beatmap.Lanes[noteProp.Kind].Any(d =>
                                         d.Position == col &&
-                                        (d.Scale * 100 - (end + 300)) > 50
+                                        (d.RelativeX * 100 - (end + 300)) > 50
                                     ) 
                                     && 
                                     !GetLaneIsEnd(noteProp.Kind, col);

@@ -412,7 +412,7 @@ public partial class GameCtrl : MonoBehaviour
                         if (!withRelX)
                                 return note.Offset;
                         else
-                                return note.Offset + note.Scale;
+                                return note.Offset + note.RelativeX;
                         }
 
                 // For example, with entries at beat 4 (Offset 0) and beat 8 (Offset 2), beat 6
@@ -433,19 +433,19 @@ public partial class GameCtrl : MonoBehaviour
                         NoteSpec n1 = moddedLane[curLaneX - 1];
                         NoteSpec n2 = moddedLane[curLaneX];
                         Vector3 pos = Vector3.Lerp(new Vector3(n1.Offset, 0, 0), new Vector3(n2.Offset, 0, 0), (currentBeat - n1.Position) / (n2.Position - n1.Position));
-                        // With withRelX set, the earlier entry's Scale is added as is, without
+                        // With withRelX set, the earlier entry's RelativeX is added as is, without
                         // interpolation.
                         if (!withRelX)
                                 return pos.x;
                         else
-                                return pos.x + n1.Scale;
+                                return pos.x + n1.RelativeX;
                         }
 
                 return 0;
                 }
 
         /// <summary>
-        /// Returns the Scale of the exact entry at this beat, or of the last entry before it.
+        /// Returns the RelativeX of the exact entry at this beat, or of the last entry before it.
         /// Returns 0 before the first entry or after the last.
         /// </summary>
         public float GetLaneRelativeX(int lane, float beat)
@@ -455,7 +455,7 @@ public partial class GameCtrl : MonoBehaviour
                 List<NoteSpec> moddedLane = beatmap.Lanes[lane];
                 if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
                         {
-                        return moddedLane.First(x => x.Position == currentBeat).Scale;
+                        return moddedLane.First(x => x.Position == currentBeat).RelativeX;
                         }
 
                 NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
@@ -472,7 +472,7 @@ public partial class GameCtrl : MonoBehaviour
                 if (0 < curLaneX)
                         {
                         NoteSpec n1 = moddedLane[curLaneX - 1];
-                        return n1.Scale;
+                        return n1.RelativeX;
                         }
 
                 return 0;
@@ -485,7 +485,7 @@ public partial class GameCtrl : MonoBehaviour
                 List<NoteSpec> moddedLane = beatmap.Lanes[lane];
                 if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
                         {
-                        return moddedLane.First(x => x.Position == currentBeat).Group;
+                        return moddedLane.First(x => x.Position == currentBeat).Y;
                         }
 
                 // IndexOf gives -1 when no entry lies at or after the beat, so that case and the
@@ -493,7 +493,7 @@ public partial class GameCtrl : MonoBehaviour
                 int curLaneY = moddedLane.IndexOf(moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat));
                 if (curLaneY > 0)
                         {
-                        return moddedLane[curLaneY - 1].Group;
+                        return moddedLane[curLaneY - 1].Y;
                         }
                 else
                         {
@@ -502,7 +502,7 @@ public partial class GameCtrl : MonoBehaviour
                 }
 
         /// <summary>
-        /// Returns IsFlick of the entry in force at the beat. Returns false outside the lane's
+        /// Returns IsGuarded of the entry in force at the beat. Returns false outside the lane's
         /// entries.
         /// </summary>
         public bool GetLaneGard(int lane, float beat)
@@ -512,7 +512,7 @@ public partial class GameCtrl : MonoBehaviour
                 List<NoteSpec> moddedLane = beatmap.Lanes[lane];
                 if (moddedLane.Any(x => x.Position == currentBeat)) //同じ
                         {
-                        return moddedLane.First(x => x.Position == currentBeat).IsFlick;
+                        return moddedLane.First(x => x.Position == currentBeat).IsGuarded;
                         }
 
                 NoteSpec noteProp = moddedLane.FirstOrDefault(x => (float)x.Position >= currentBeat);
@@ -529,7 +529,7 @@ public partial class GameCtrl : MonoBehaviour
                 if (0 < curLane)
                         {
                         NoteSpec n1 = moddedLane[curLane - 1];
-                        return n1.IsFlick;
+                        return n1.IsGuarded;
                         }
 
                 return false;
@@ -723,7 +723,7 @@ public partial class GameCtrl : MonoBehaviour
 
         /// <summary>
         /// Static form of the offset lookup that uses currentJusticeBeat. Unlike GetLaneX, withRelX
-        /// interpolates Offset plus Scale at both ends. It also has no exact-match branch, and
+        /// interpolates Offset plus RelativeX at both ends. It also has no exact-match branch, and
         /// returns 0 before the second entry or past the last.
         /// </summary>
         public static float GetLaneCurrentX(int lane, bool withRelX = false)
@@ -741,7 +741,7 @@ public partial class GameCtrl : MonoBehaviour
                 NoteSpec n1 = moddedLane[curLaneX - 1];
                 NoteSpec n2 = moddedLane[curLaneX];
 
-                Vector3 pos = Vector3.Lerp(new Vector3(withRelX ? n1.Offset + n1.Scale : n1.Offset, 0, 0), new Vector3(withRelX ? n2.Offset + n2.Scale : n2.Offset, 0, 0), (currentJusticeBeat - n1.Position) / (n2.Position - n1.Position));
+                Vector3 pos = Vector3.Lerp(new Vector3(withRelX ? n1.Offset + n1.RelativeX : n1.Offset, 0, 0), new Vector3(withRelX ? n2.Offset + n2.RelativeX : n2.Offset, 0, 0), (currentJusticeBeat - n1.Position) / (n2.Position - n1.Position));
 
                 return pos.x;
                 }

@@ -43,9 +43,9 @@ public partial class GameCtrl : MonoBehaviour
         // A note whose span covers the beat takes priority, and the first one that matches decides
         // the result. Otherwise the last note that starts at or before the beat decides. If no
         // note has started yet, the lane is treated as active.
-        if (laneList.Any(t => beat >= t.Position && beat <= t.Length))
+        if (laneList.Any(t => beat >= t.Position && beat <= t.PlayBeat))
         {
-            return laneList.First(t => beat >= t.Position && beat <= t.Length).IsHold;
+            return laneList.First(t => beat >= t.Position && beat <= t.PlayBeat).IsHold;
         }
         else
         {
@@ -144,10 +144,10 @@ public partial class GameCtrl : MonoBehaviour
             }
             if (item.Position > begin)
             {
-                // Field lanes add Scale to Offset to get their x; other lanes use Offset alone.
-                // Group is passed into the Y slot, which the loop below then replaces.
-                float x = (isFieldLane ? item.Offset + item.Scale : item.Offset);
-                trails.Add(new Placement(x, item.Position, item.Group, 0, 0, GameCtrl.IsTurning(item.Position)));
+                // Field lanes add RelativeX to Offset to get their x; other lanes use Offset alone.
+                // Y is passed into the Y slot, which the loop below then replaces.
+                float x = (isFieldLane ? item.Offset + item.RelativeX : item.Offset);
+                trails.Add(new Placement(x, item.Position, item.Y, 0, 0, GameCtrl.IsTurning(item.Position)));
             }
         }
 
@@ -340,17 +340,17 @@ public partial class GameCtrl : MonoBehaviour
             return;
 
         Lane currentLane = new Lane(laneProps.Count);
-        bool isArt = (laneProps[0].Lane == global::NoteType.Art);
+        bool isArt = (laneProps[0].LaneType == global::NoteType.Art);
         currentLane.SetMaterial(materialLane);
         currentLane.SetName("LaneLine");
         currentLane.SetY(KANGEKI.LANE_Y);
         for (int i = 0; i < laneProps.Count; i++)
         {
-            Vector3 pos = new Vector3(laneProps[i].Offset, 0, laneProps[i].Length * hiSpeed);
+            Vector3 pos = new Vector3(laneProps[i].Offset, 0, laneProps[i].PlayBeat * hiSpeed);
             // Art lanes are drawn above the regular ones by using their index plus 20. Other lanes
             // take their order from GetLaneRenderY.
-            int renderY = (isArt ? laneProps[i].Index + 20 : GetLaneRenderY(laneProps[i].Index, laneProps[i].Group));
-            currentLane.SetPosition(i, pos, KANGEKI.LANE_WIDTH, laneProps[i].Group, false, 0, renderY);
+            int renderY = (isArt ? laneProps[i].Index + 20 : GetLaneRenderY(laneProps[i].Index, laneProps[i].Y));
+            currentLane.SetPosition(i, pos, KANGEKI.LANE_WIDTH, laneProps[i].Y, false, 0, renderY);
         }
         if (isArt)
         {
@@ -391,9 +391,9 @@ public partial class GameCtrl : MonoBehaviour
         leftLane.SetY(KANGEKI.LANE_Y);
         for (int i = 0; i < laneProps.Count; i++)
         {
-            Vector3 pos = new Vector3(laneProps[i].Offset, 0, laneProps[i].Length * hiSpeed);
-            int renderY = GetLaneRenderY(laneProps[i].Index, laneProps[i].Group);
-            leftLane.SetPosition(i, pos, KANGEKI.LANE_WIDTH * KANGEKI.SIDE_LANE_NOTIFICATION_WIDTH, laneProps[i].Group, false, 0, renderY);
+            Vector3 pos = new Vector3(laneProps[i].Offset, 0, laneProps[i].PlayBeat * hiSpeed);
+            int renderY = GetLaneRenderY(laneProps[i].Index, laneProps[i].Y);
+            leftLane.SetPosition(i, pos, KANGEKI.LANE_WIDTH * KANGEKI.SIDE_LANE_NOTIFICATION_WIDTH, laneProps[i].Y, false, 0, renderY);
         }
         leftLane.SetColor(GetLaneColor(laneProps[0].Index));
         leftLane.Render();
@@ -428,8 +428,8 @@ public partial class GameCtrl : MonoBehaviour
         for (int i = 0; i < leftProps.Count; i++)
         {
             diffBeatOrder = 0;
-            var leftPos = new Vector3(leftProps[i].Offset, 0, leftProps[i].Length * hiSpeed);
-            var rightPos = new Vector3(rightProps[i].Offset, 0, rightProps[i].Length * hiSpeed);
+            var leftPos = new Vector3(leftProps[i].Offset, 0, leftProps[i].PlayBeat * hiSpeed);
+            var rightPos = new Vector3(rightProps[i].Offset, 0, rightProps[i].PlayBeat * hiSpeed);
 
             // When both walls share an x at this point and at the next one, the segment has zero
             // width. It is then marked with -1 for the Lane renderer.

@@ -325,9 +325,9 @@ public partial class GameCtrl : MonoBehaviour
             var tmpCommands = new List<NoteSpec>();
             for (var i = 0; i < notesCommand.Count; ++i)
             {
-                // Position is stored as a justice beat; Length is overwritten with that position
+                // Position is stored as a justice beat; PlayBeat is overwritten with that position
                 // converted to a play beat using the normal BPM changes.
-                notesCommand[i].Length = Chart.JBeatToPBeat(notesCommand[i].Position, beatmap.BpmChanges);
+                notesCommand[i].PlayBeat = Chart.JBeatToPBeat(notesCommand[i].Position, beatmap.BpmChanges);
                 if (notesCommand[i].Index == LANE_LEFT || notesCommand[i].Index == LANE_RIGHT)
                 {
                     // For a wall lane, points are collected until the last entry, then the whole

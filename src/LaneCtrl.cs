@@ -37,7 +37,7 @@ public class LaneCtrl : MonoBehaviour
 		isAll = laneProps.Count == GameCtrl.beatmap.Lanes[laneProps[0].Index].Count;
 		timing = Chart.ToSec(laneProps[0].Position, GameCtrl.beatmap.JusticeBpmChanges);
 		wave = 0;
-		currentRelativeX = laneProps[0].Scale;
+		currentRelativeX = laneProps[0].RelativeX;
 	}
 
 	private void Update()
@@ -51,7 +51,7 @@ public class LaneCtrl : MonoBehaviour
 		{
 			wave++;
 		}
-		currentRelativeX = laneProps[wave].Scale;
+		currentRelativeX = laneProps[wave].RelativeX;
 		Vector3 localPosition = laneObject.transform.localPosition;
 		localPosition.x = currentRelativeX;
 		laneObject.transform.localPosition = localPosition;

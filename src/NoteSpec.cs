@@ -8,38 +8,38 @@ public class NoteSpec
 {
 	public float Position;
 
-	public float Length;
+	public float PlayBeat;
 
-	public float Speed;
+	public float Sec;
 
 	public float Offset;
 
-	public float Scale;
+	public float RelativeX;
 
 	public int Count;
 
-	public int Group;
+	public int Y;
 
 	public int Index;
 
 	public bool IsHold;
 
-	public bool IsFlick;
+	public bool IsGuarded;
 
-	public NoteType Lane;
+	public NoteType LaneType;
 
-	public NoteSpec(float position, float offset, bool isHold, bool isFlick, int index, NoteType lane, int group = 0, float scale = 0f)
+	public NoteSpec(float position, float offset, bool isHold, bool isGuarded, int index, NoteType laneType, int y = 0, float relativeX = 0f)
 	{
 		Position = position;
 		Index = index;
 		Offset = offset;
-		Scale = scale;
-		// Count always starts at 1. Length and Speed are not set here, so they stay 0 until
+		RelativeX = relativeX;
+		// Count always starts at 1. PlayBeat and Sec are not set here, so they stay 0 until
 		// assigned.
 		Count = 1;
-		Group = group;
+		Y = y;
 		IsHold = isHold;
-		IsFlick = isFlick;
-		Lane = lane;
+		IsGuarded = isGuarded;
+		LaneType = laneType;
 	}
 }
