@@ -464,7 +464,7 @@ public class Chart
 		float ret = 0;
 		if (Lanes[lane].Count <= 1) return 0;
 
-		for (int i = 0; i < Lanes[lane].Count - 1; i++)
+		for (int i = 0; i < Lanes[lane].Count; i++)
 		{
 			if (Lanes[lane][i].Position == beat)
 			{

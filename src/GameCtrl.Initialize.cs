@@ -252,8 +252,8 @@ public partial class GameCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// A win needs overdrive time reached and the scorer not in zombie state. The result sound only
-    /// checks isODTime, so a zombie run can show a lose sequence followed by the win result cue.
+    /// A win needs overdrive time reached and the scorer not in zombie state, for the sequence, the
+    /// result and its sound alike.
     /// </summary>
     private IEnumerator CloseToMainMenu()
     {
@@ -288,10 +288,10 @@ public partial class GameCtrl : MonoBehaviour
       uiCtrl.CloseWinLose();
       // The short gap lets the win or lose panel close before the results open.
       yield return new WaitForSeconds(0.1f);
-      resultCtrl.Init(isODTime);
+      resultCtrl.Init(isODTime && !Scorer.isZombie);
       resultCtrl.Open();
       PlayerCtrl.DefaultMouseMode();
-      if (isODTime)
+      if (isODTime && !Scorer.isZombie)
       {
         noteSoundCtrl.Shot(NoteSoundCtrl.SoundCue.ResultWin, 0f);
       }

@@ -247,7 +247,7 @@ public partial class GameCtrl : MonoBehaviour
 				// If the lane already has a point at the run start, no synthetic start point is
 				// added, so the start is not doubled.
 				if (beatmap.Lanes[lane].Any((NoteSpec x) => x.Position == lineStart)) {
-					list.AddRange(beatmap.Lanes[lane].Where((NoteSpec x) => x.Position > lineStart && x.Position < lineEnd));
+					list.AddRange(beatmap.Lanes[lane].Where((NoteSpec x) => x.Position >= lineStart && x.Position < lineEnd));
 				} else {
 					list.Add(startSpec);
 					list.AddRange(beatmap.Lanes[lane].Where((NoteSpec x) => x.Position > lineStart && x.Position < lineEnd));

@@ -537,13 +537,13 @@ public class KNGKLoader : MonoBehaviour
                 if (curve > 2)
                 {
                     // When CURVE_FINENESS is below 1, the sample count is scaled down and clamped
-                    // to 2..15. The t divisor below still uses the unscaled curve value.
+                    // to 2..15; t still runs from 0 to 1 over the samples taken.
                     if (KANGEKI.CURVE_FINENESS < 1)
                         curve = Mathf.Clamp(Mathf.CeilToInt(curve * KANGEKI.CURVE_FINENESS), 2, 15);
 
                     for (int k = 0; k < curve; k++)
                     {
-                        var vec = Field.CurvePoints(load.rails[i].points[j - 1], load.rails[i].points[j], load.rails[i].points[j + 1], (float)k / (float)load.rails[i].points[j].curve);
+                        var vec = Field.CurvePoints(load.rails[i].points[j - 1], load.rails[i].points[j], load.rails[i].points[j + 1], (float)k / (float)(curve - 1));
                         // The last sample is left out. Example: curve = 4 gives samples k = 0..4,
                         // and points are added at t = 0, 0.25, 0.5 and 0.75.
                         if (k != curve - 1)
@@ -1061,13 +1061,13 @@ public class KNGKLoader : MonoBehaviour
                 if (curve > 2)
                 {
                     // When CURVE_FINENESS is below 1, the sample count is scaled down and clamped
-                    // to 2..15. The t divisor below still uses the unscaled curve value.
+                    // to 2..15; t still runs from 0 to 1 over the samples taken.
                     if (KANGEKI.CURVE_FINENESS < 1)
                         curve = Mathf.Clamp(Mathf.CeilToInt(curve * KANGEKI.CURVE_FINENESS), 2, 15);
 
                     for (int k = 0; k < curve; k++)
                     {
-                        var vec = Field.CurvePoints(load.lanes[i].points[j - 1], load.lanes[i].points[j], load.lanes[i].points[j + 1], (float)k / (float)load.lanes[i].points[j].curve);
+                        var vec = Field.CurvePoints(load.lanes[i].points[j - 1], load.lanes[i].points[j], load.lanes[i].points[j + 1], (float)k / (float)(curve - 1));
                         // The last sample is left out. Example: curve = 4 gives samples k = 0..4,
                         // and points are added at t = 0, 0.25, 0.5 and 0.75.
                         if (k != curve - 1)

@@ -81,7 +81,7 @@ public class Lane {
 
   public Vector3 GetPosition(int index) { return points[index].Position; }
   /// <summary>
-  /// Copies every point. The list overload below stops one short.
+  /// Copies every point, as the list overload below does.
   /// </summary>
   public int GetPositions(out Vector3[] poss) {
     poss = new Vector3[positions];
@@ -92,13 +92,10 @@ public class Lane {
 
     return positions;
   }
-  /// <summary>
-  /// Returns positions - 1 entries; the last point is left out.
-  /// </summary>
   public List<Vector3> GetPositions() {
     List<Vector3> poss = new();
 
-    for (int i = 0; i < positions - 1; ++i) {
+    for (int i = 0; i < positions; ++i) {
       poss.Add(points[i].Position);
     }
 

@@ -61,9 +61,8 @@ public class PlayerProfile
 	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]
 	public int TotalYen()
 	{
-		// TotalGP / 120 is integer division, so it already truncates and CeilToInt changes
-		// nothing. For example, 250 exp gives 2 * 100 = 200.
-		return Mathf.CeilToInt((float)(TotalGP / 120)) * 100;
+		// Every started 120 exp counts. For example, 250 exp gives 3 * 100 = 300.
+		return Mathf.CeilToInt((float)TotalGP / 120) * 100;
 	}
 
 	[NotObfuscatedCause("Because of the global Method obfuscation settings.")]

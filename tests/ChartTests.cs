@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class ChartTests
@@ -25,5 +27,20 @@ public class ChartTests
 		Assert.Equal(2f, seconds[0], 3);
 		Assert.Equal(3f, seconds[1], 3);
 		Assert.Equal(4f + 2f / 3f, seconds[2], 3);
+	}
+
+	// A note on a rail of only its two ends (x 48 at z 0 and at the end of the field) stands on the rail, not at x 0.
+	[Fact]
+	public void NoteOnARailOfTwoPointsTakesItsX()
+	{
+		string path = User.FirstSong(Run.NewData());
+		var json = JObject.Parse(File.ReadAllText(path));
+		var end = (JObject)json["lanes"][0]["points"].Last;
+		end["x"] = 48;
+		json["lanes"][0]["points"] = new JArray(new JObject { ["x"] = 48, ["y"] = 1, ["z"] = 0, ["line"] = true, ["curve"] = 1 }, end);
+		json["notes"][1]["lane"] = 1;
+		File.WriteAllText(path, json.ToString());
+		var chart = new Chart(path, new PlayOptions(5f));
+		Assert.Equal(48f / Chart.NoteWidthUnit, chart.Notes.Single(n => n.Kind == 1).X);
 	}
 }

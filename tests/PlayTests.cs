@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Stubs;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class PlayTests
@@ -132,6 +134,42 @@ public class PlayTests
 		User.Start(data, 0);
 		User.Press(KeyCode.LeftShift, 300);
 		Assert.Equal((GameCtrl.GamePhase.Lose, 0f), (GameCtrl.phase, Scorer.playerHp));
+		Run.NoErrors();
+	}
+
+	// With the zombie option, a play that lost its gauge (twelve puddings missed after the notes) plays on: the boss
+	// felled by a 9999-attack card, it ends in the lose sequence and the result has no win bonus.
+	[Fact]
+	public void ZombiePlayThatFellsTheBossEndsAsALoss()
+	{
+		string data = Run.NewData();
+		User.Chart(data, "pudding", "Pudding Song", new[] { 192, 288, 384 }, new[] { 240, 336 }, null, (ui, field) =>
+		{
+			EditorTests.Key(KeyCode.Space);
+			EditorTests.Key(KeyCode.F3);
+			ui.OnClickItem(0);
+			Engine.Wheel(2);
+			Engine.Step(10);
+			foreach (int x in new[] { 100, 300, 1700, 1850 })
+				foreach (int y in new[] { 360, 540, 720 })
+					EditorTests.Click(x, y);
+		});
+		User.Edit(data, StageSettings.IdConstants.Id302, "Option Gauge");
+		User.Edit(data, false, "Option AutoPudding");
+		User.Edit(data, true, "Zombie");
+		Run.Start(data);
+		var editor = Run.Find<CardEditor>();
+		((TMP_InputField)User.Get(editor, "ifAtk")).text = "9999";
+		editor.TextEndAtk();
+		((TMP_InputField)User.Get(editor, "ifFilename")).text = "ace";
+		editor.ExportIni();
+		Engine.Step(120);
+		CardListCtrl card = Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<CardListCtrl>()).Single(c => c.cardProp != null);
+		((DeckingCard[])User.Get(Run.Find<SelectorCtrl>(), "deckingCards"))[1].OnDrop(new PointerEventData(null) { pointerDrag = card.gameObject });
+		User.NewProcess();
+		User.Play(data, 0, KeyCode.Space);
+		Assert.True(GameCtrl.isODTime && Scorer.isZombie);
+		Assert.Equal((GameCtrl.GamePhase.Lose, "0"), (GameCtrl.phase, User.Text<ResultCtrl>("vJewelRun")));
 		Run.NoErrors();
 	}
 

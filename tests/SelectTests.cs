@@ -95,7 +95,8 @@ public class SelectTests
 		Run.NoErrors();
 	}
 
-	// The statistics page shows the profile's totals after a play, and the version.
+	// The statistics page shows the profile's totals after a play (its 40 exp count as a started 120 for the yen),
+	// and the version.
 	[Fact]
 	public void StatisticsShowTotalsAfterPlay()
 	{
@@ -103,8 +104,8 @@ public class SelectTests
 		User.FirstSong(data);
 		User.Play(data, 0, KeyCode.Space);
 		User.Back();
-		string[] fields = { "textTotalTrack", "textTotalBMS", "textTotalKangeki", "textTotalMiss", "textVersion" };
-		Assert.Equal(new[] { "1", "1", "5", "0", "1.0" }, fields.Select(f => User.Text<SelectorCtrl>(f)));
+		string[] fields = { "textTotalTrack", "textTotalBMS", "textTotalKangeki", "textTotalMiss", "textTotalGP", "textTotalYen", "textVersion" };
+		Assert.Equal(new[] { "1", "1", "5", "0", "40", "100", "1.0" }, fields.Select(f => User.Text<SelectorCtrl>(f)));
 		Assert.NotEqual("0:00:00", User.Text<SelectorCtrl>("textTotalTimePlay"));
 		Run.NoErrors();
 	}

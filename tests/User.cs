@@ -45,13 +45,14 @@ static class User
 		return path;
 	}
 
-	// What a new start of the program begins with, where statics outlive a test: no editor session, a blank
-	// profile and the default keys.
+	// What a new start of the program begins with, where statics outlive a test: no editor session, no message
+	// fading, a blank profile and the default keys.
 	static readonly Dictionary<KANGEKI.ButtonId, KeyCode> keys = new Dictionary<KANGEKI.ButtonId, KeyCode>(InputCtrl.keys);
 
 	public static void NewProcess()
 	{
 		Field.editSession = null;
+		SelectLogger.tweening = false;
 		UserdataCtrl.playerProp = new PlayerProfile();
 		foreach (var k in keys) InputCtrl.keys[k.Key] = k.Value;
 	}
