@@ -93,9 +93,8 @@ public partial class Field : MonoBehaviour
                 // and is the one deselected.
                 UnSelectArtRail(rail.Points[rail.Points.Count - 2]);
             }
-            // lastIndex is -1 when the last selected point is not on this rail, so the recorded
-            // index is 0 even though the point was appended.
-            AddHistory(point.CreateHistory(EditCommand.Create, 0, 0, false, lastIndex + 1));
+            // The recorded index is where the point now stands, also when it was appended.
+            AddHistory(point.CreateHistory(EditCommand.Create, 0, 0, false, rail.Points.IndexOf(point)));
             ReDrawArtRail(rail);
             SelectArtRailPoint(point);
             PlaySE(SoundEffect.Insert);
@@ -667,9 +666,9 @@ public partial class Field : MonoBehaviour
         {
             foreach (var point in movedPoints)
                 point.UnSelect();
-            foreach (var point in droppedPoints)
-                point.UnSelect();
         }
+        foreach (var point in droppedPoints)
+            point.UnSelect();
         movedPoints.Clear();
         droppedPoints.Clear();
         artPointSelecting = false;
@@ -718,10 +717,9 @@ public partial class Field : MonoBehaviour
         if (item.children > 0)
         {
             item.Children = new List<Edit.Item>();
-            // The loop runs stackNum + 1 times starting at num 0, so the first stack copy sits on
-            // the item's own grid cell and offsets grow linearly: stackAddX 2 with stackNum 3
-            // gives Z offsets 0, 2, 4 and 6.
-            for (var num = 0; num < item.children + 1; num++)
+            // Stack copies start at num 1, where growing puts the children, and offsets grow
+            // linearly: stackAddX 2 with stackNum 3 gives Z offsets 2, 4 and 6.
+            for (var num = 1; num < item.children + 1; num++)
             {
                 var ax = item.childZ * num;
                 var ay = item.childX * num;
@@ -770,7 +768,7 @@ public partial class Field : MonoBehaviour
                 groupItem.CubeView.SetChildMaterial();
             }
             // Every stack copy gets its own row of group copies, stored in that copy's Children,
-            // so a stack of 3 with a group of 2 adds 4 stack copies and 8 nested group copies.
+            // so a stack of 3 with a group of 2 adds 3 stack copies and 6 nested group copies.
             for (int stackDepth = 0; stackDepth < item.Children.Count; stackDepth++)
             {
                 var stackItem = item.Children[stackDepth];
@@ -837,24 +835,22 @@ public partial class Field : MonoBehaviour
                 }
                 num++;
             }
-
-            if (item.children2 > 0)
+        }
+        if (item.children2 > 0)
+        {
+            // The companions of the base item are eased from its live transform position,
+            // using the same two group easings as the nested rows.
+            Vector3 spos = item.pointCube.transform.position;
+            float gstartZ = spos.z;
+            float gendZ = spos.z + item.child2Z * item.children2;
+            float gstartX = spos.x;
+            float gendX = spos.x + item.child2X * item.children2;
+            int num2 = 1;
+            foreach (var gitem in item.Companions)
             {
-                // The companions of the base item are eased from its live transform position,
-                // using the same two group easings as the nested rows.
-                Vector3 spos = item.pointCube.transform.position;
-                float gstartZ = spos.z;
-                float gendZ = spos.z + item.child2Z * item.children2;
-                float gstartX = spos.x;
-                float gendX = spos.x + item.child2X * item.children2;
-                int num2 = 1;
-                foreach (var gitem in item.Companions)
-                {
-                    gitem.pointCube.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.grandEaseZ, gstartZ, gendZ, (float)num2 / (float)item.children2), CurveEasing.GetEasingPosition(item.grandEaseX, gstartX, gendX, (float)num2 / (float)item.children2));
-                    num2++;
-                }
+                gitem.pointCube.transform.position = GetPosition(CurveEasing.GetEasingPosition(item.grandEaseZ, gstartZ, gendZ, (float)num2 / (float)item.children2), CurveEasing.GetEasingPosition(item.grandEaseX, gstartX, gendX, (float)num2 / (float)item.children2));
+                num2++;
             }
-
         }
     }
     #endregion

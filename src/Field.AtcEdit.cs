@@ -509,7 +509,7 @@ public partial class Field : MonoBehaviour
             int x3 = point.relativeX;
             point.Mirror(x);
             track.AddRange(point.CreateAction(EditCommand.AddX, point.x - x2));
-            track.AddRange(point.CreateAction(EditCommand.AddX, point.relativeX - x3));
+            track.AddRange(point.CreateAction(EditCommand.AddRelativeX, point.relativeX - x3));
             actions.Add(point.CreateHistory(track, 0));
             count++;
         }

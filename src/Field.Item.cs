@@ -105,9 +105,9 @@ public partial class Field : MonoBehaviour {
         List<TeamEntry> histories = new List<TeamEntry>();
         int count = 0;
         // The list is snapshotted with ToList because GrowUpItem adds items to the lists being
-        // queried. Only items with ctz > 0 are expanded, and count includes parents whose cuj is 0
-        // even though they spawn nothing.
-        foreach (var item in GetCurrentItems().Where(i => i.speed > 0).ToList())
+        // queried. Only selected items with speed > 0 are expanded, and count includes parents
+        // whose children count is 0 even though they spawn nothing.
+        foreach (var item in GetCurrentItems().Where(i => i.IsSelected && i.speed > 0).ToList())
         {
             histories.AddRange(GrowUpItem(item));
             count++;

@@ -141,9 +141,9 @@ public partial class Field : MonoBehaviour
                 int addY = item.childSpeed * roop;
                 int addHandY = item.childUpperX * roop;
                 float preLanePos = 0f;
-                if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane13 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.horming))
+                if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.horming))
                 {
-                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane13);
+                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane26);
                 }
                 Edit.Item preItem = new Edit.Item(item.z + addZ, item.x + addX, item.speed + addY, item.upperX + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.horming, item.size + addTrans, item.level, 0);
                 preItem.y = item.y;
@@ -177,7 +177,7 @@ public partial class Field : MonoBehaviour
                 float preLanePos = 0f;
                 if (item.horming > 0 && GetOnLine(Edit.BelongsCodes.BelongsLane26 - Edit.BelongsCodes.BelongsLane1, item.z + addZ - item.horming))
                 {
-                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane13);
+                    preLanePos = GetLaneX(item.z + addZ - item.horming, Edit.BelongsCodes.BelongsLane26);
                 }
                 Edit.Item transItem = new Edit.Item(item.z + addZ, item.x + addX, item.speed + addY, item.upperX + addHandY, Instantiate(prehormingPrefab, GetPosition(item.z + addZ, item.x + addX + preLanePos), Quaternion.identity), item.type, item.horming, item.size + addTrans, item.level, 0);
                 transItem.y = item.y;

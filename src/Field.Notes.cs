@@ -646,9 +646,9 @@ public partial class Field : MonoBehaviour
         List<Edit.Note> invalid = new List<Edit.Note>();
         List<TeamEntry> hists = new List<TeamEntry>();
 
-        // Every long-note head and tail that Validate reports is collected first. They are
-        // unlinked in a second loop so that notes is not changed while it is being enumerated.
-        foreach (var n in notes.Where(n => n.HasAnother() && n.Validate()))
+        // Every long note that Validate reports is collected once, by its head or its tail. They
+        // are unlinked in a second loop so that notes is not changed while it is being enumerated.
+        foreach (var n in notes.Where(n => n.HasAnother() && n.Validate() && !invalid.Contains(n.Parent ?? n.Child)))
         {
             invalid.Add(n);
         }
@@ -749,10 +749,10 @@ public partial class Field : MonoBehaviour
                     // this pass.
                     note.Child.NeedsRedraw = false;
                     note.LanePoints.Add(new Vector3(note.BaseX, 0f, note.z));
-                    // The trail runs from the head, through the lane's mesh vertices beyond the
-                    // head's Z, to the tail. When the tail is redrawn, the parent's trail is
-                    // rebuilt.
-                    note.LanePoints.AddRange(GetLanePositions(note.belongs).Where(o => note.z < o.z).ToList());
+                    // The trail runs from the head, through the lane's mesh vertices between the
+                    // head's Z and the tail's, to the tail. When the tail is redrawn, the parent's
+                    // trail is rebuilt.
+                    note.LanePoints.AddRange(GetLanePositions(note.belongs).Where(o => note.z < o.z && o.z < note.Child.z).ToList());
                     note.LanePoints.Add(new Vector3(note.Child.BaseX, 0f, note.Child.z));
                     note.DrawOneFieldLane(longTrailMaterial, GetNoteColor(note.belongs));
                 }
@@ -763,7 +763,7 @@ public partial class Field : MonoBehaviour
                     s.LanePoints.Clear();
                     s.DeleteLane();
                     s.LanePoints.Add(new Vector3(s.BaseX, 0f, s.z));
-                    s.LanePoints.AddRange(GetLanePositions(s.belongs).Where(o => s.z < o.z).ToList());
+                    s.LanePoints.AddRange(GetLanePositions(s.belongs).Where(o => s.z < o.z && o.z < note.z).ToList());
                     s.LanePoints.Add(new Vector3(note.BaseX, 0f, note.z));
                     s.DrawOneFieldLane(longTrailMaterial, GetNoteColor(s.belongs));
                 }

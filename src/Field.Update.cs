@@ -698,9 +698,7 @@ if( isErrorVisible ){		// アートレール（ドラッグ）
             if( editUI.ModeLaser() && !itemSelecting ){	// 範囲選択レーザー
                 List<Edit.Laser> areaLasers = new List<Edit.Laser>();
                 foreach( var lanes in lasers ){
-                    // A laser is picked up if any part of its width overlaps the box, not only its
-                    // centre.
-                    foreach( var areaLaser in lanes.Lasers.Where(l => areaZMin <= l.z + l.size && l.z - l.size <= areaZMax).ToList() ){
+                    foreach( var areaLaser in lanes.Lasers.Where(l => areaZMin <= l.z && l.z <= areaZMax).ToList() ){
                         areaLasers.Add(areaLaser);
                     }
                 }
@@ -1387,12 +1385,13 @@ if( isLaneVisible || AnyDraging() ) {
             }
         }
     }
-    // Paste is available whenever something has been copied, whether or not a point is selected.
+    // Paste is available whenever something has been copied, whether or not a point is selected;
+    // with points selected, M mirrors them instead of pasting.
     if( GetKeyOnlyControl() && artRailsCache.Count > 0 ){
         if( Input.GetKeyDown(KeyCode.V) ){
             UnSelectArtRailAll();
             PasteArtRail(false);
-        }else if( Input.GetKeyDown(KeyCode.M) ){
+        }else if( Input.GetKeyDown(KeyCode.M) && !artPointSelecting ){
             UnSelectArtRailAll();
             PasteArtRail(true);
         }

@@ -304,7 +304,7 @@ public partial class Field : MonoBehaviour
             }
         }
         this.lasers.Clear();
-        // Points of the grouped rails are deleted.
+        // Points of the grouped rails are deleted, with the rails.
         foreach (List<ArtRail> list2 in this.RailGroups)
         {
             foreach (ArtRail artRail in list2)
@@ -313,7 +313,9 @@ public partial class Field : MonoBehaviour
                 {
                     point4.Delete();
                 }
+                UnityEngine.Object.Destroy(artRail.Container);
             }
+            list2.Clear();
         }
         this.DeleteBarLines();
         this.InitBarLines(301, 0);

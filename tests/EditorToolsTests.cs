@@ -2,16 +2,23 @@
 using System.IO;
 using System.Linq;
 using Stubs;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class EditorToolsTests
 {
+	// A file that is not a chart is refused, and the field it emptied holds none of the art rail drawn before.
 	[Fact]
 	public void QuickSaveBeforeASaveAndOpeningANonChartAreRefused()
 	{
 		string data = Run.NewData();
 		Run.Start(data, "EditScene");
+		EditorTests.Key(KeyCode.F2);
+		Run.Find<EditUI>().OnClickArt(0);
+		EditorTests.Key(KeyCode.Space);
+		EditorTests.Click(1100, 540);
+		EditorTests.Click(1100, 720);
 		EditorTests.Ctrl(KeyCode.S);
 		Assert.Equal(1, EditorTests.Logged("Failed to save."));
 		Assert.Empty(Directory.GetFiles(data, "*.kngk", SearchOption.AllDirectories));
@@ -25,6 +32,9 @@ public class EditorToolsTests
 			Assert.Equal(++failed, EditorTests.Logged("LFailed to load {0}."));
 			Assert.Equal("", Run.Find<Field>().currentKngkPath);
 		}
+		Engine.Choose(data + "/b.kngk");
+		Run.Find<Field>().SaveKngkButton();
+		Assert.All(JsonUtility.FromJson<EditData0400>(File.ReadAllText(data + "/b.kngk")).artLanes, a => Assert.Empty(a.points));
 		Run.NoErrors();
 	}
 
@@ -117,7 +127,7 @@ public class EditorToolsTests
 		Run.NoErrors();
 	}
 
-	static void Drag(float x0, float y0, float x1, float y1)
+	internal static void Drag(float x0, float y0, float x1, float y1)
 	{
 		Engine.MousePosition = new Vector3(x0, y0, 0);
 		Engine.Step(1);
@@ -130,6 +140,30 @@ public class EditorToolsTests
 		}
 		Engine.Release(KeyCode.Mouse0);
 		Engine.Step(2);
+	}
+
+	// A laser 144-336 (a half width of 24): with the grid at 12, a box over z 96-132 takes none of it, one over z 96-180
+	// its first point.
+	[Fact]
+	public void LaserBoxSelectsThePointsWithinIt()
+	{
+		Run.Start(Run.NewData(), "EditScene");
+		EditorTests.Key(KeyCode.F3);
+		EditorTests.Key(KeyCode.Space);
+		EditUI ui = Run.Find<EditUI>();
+		ui.OnClickItem(6);
+		EditorTests.Click(1000, 800);
+		EditorTests.Key(KeyCode.Space);
+		EditorTests.Click(1500, 300, KeyCode.Mouse1);
+		((TMP_Dropdown)User.Get(ui, "ddGridZ")).value = 2;
+		ui.OnChangeGridZ();
+		var points = ((System.Collections.Generic.List<EditLaser>)User.Get(Run.Find<Field>(), "lasers")).Single().Lasers;
+		foreach (var (y, selected) in new[] { (666f, new[] { false, false }), (850f, new[] { true, false }) })
+		{
+			Drag(1300, 555, 1400, y);
+			Assert.Equal(selected, points.Select(p => p.IsSelected));
+		}
+		Run.NoErrors();
 	}
 
 	// Bars 0-1 chosen by a range drag get 96 + 24 ticks from the bar-length menu; the field's end follows.
