@@ -137,8 +137,8 @@ public class UndoTests
 		Run.NoErrors();
 	}
 
-	// Two puddings with children to grow: Ctrl+G grows the selected one only, where its preview showed the children (an
-	// eased stack ends at its last child); an item's group row alone is eased as well.
+	// Three puddings, two with children to grow: Ctrl+G grows the selected one only, where its preview showed the children
+	// (an eased stack ends at its last child); the third's group row alone is eased as well.
 	[Fact]
 	public void GrowGrowsTheSelectedItemWhereItsPreviewShowsIt()
 	{
