@@ -502,6 +502,7 @@ public partial class Field : MonoBehaviour
                     {
                         var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
                         npoint.belongsId = alphaRail.Id;
+                        npoint.SetArt();
                         // Inserting each beta point at index 0 reverses beta's order, so when both
                         // tops meet, beta's far end becomes the new start of alpha.
                         alphaRail.Points.Insert(0, npoint);
@@ -513,6 +514,7 @@ public partial class Field : MonoBehaviour
                     {
                         var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
                         npoint.belongsId = alphaRail.Id;
+                        npoint.SetArt();
                         alphaRail.Points.Insert(0, npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, 0));
@@ -525,6 +527,7 @@ public partial class Field : MonoBehaviour
                     {
                         var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
                         npoint.belongsId = alphaRail.Id;
+                        npoint.SetArt();
                         alphaRail.Points.Add(npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, alphaRail.Points.Count - 1));
@@ -534,6 +537,7 @@ public partial class Field : MonoBehaviour
                     {
                         var npoint = new Edit.Point(point.z, point.x, point.guard, point.line, point.curve, point.y, point.relativeX, point.belongs);
                         npoint.belongsId = alphaRail.Id;
+                        npoint.SetArt();
                         alphaRail.Points.Add(npoint);
                         editObjects.Add(npoint);
                         historylist.Add(npoint.CreateHistory(EditCommand.Create, 0, 0, false, alphaRail.Points.Count - 1));
@@ -816,16 +820,18 @@ public partial class Field : MonoBehaviour
                 // Stack copies are placed by progress num / stackNum between the item's cell and
                 // the last copy's cell; with stackNum 4 the fractions are 0.25, 0.5, 0.75 and 1.0.
                 // Z uses stackEasing and X uses groupEasing.
-                var pos = GetPosition(CurveEasing.GetEasingPosition(item.childEaseZ, startZ, endZ, (float)num / (float)item.children), CurveEasing.GetEasingPosition(item.childEaseX, startX, endX, (float)num / (float)item.children));
+                var easedZ = CurveEasing.GetEasingPosition(item.childEaseZ, startZ, endZ, (float)num / (float)item.children);
+                var easedX = CurveEasing.GetEasingPosition(item.childEaseX, startX, endX, (float)num / (float)item.children);
+                var pos = GetPosition(easedZ, easedX);
                 sitem.pointCube.transform.position = pos;
                 if (item.children2 > 0)
                 {
-                    // Each stack copy's group row is eased from that copy's already eased world
-                    // position, not its grid cell, so the group follows the stack curve.
-                    float gstartZ = pos.z;
-                    float gendZ = pos.z + item.child2Z * item.children2;
-                    float gstartX = pos.x;
-                    float gendX = pos.x + item.child2X * item.children2;
+                    // Each stack copy's group row is eased from that copy's already eased grid
+                    // cell, so the group follows the stack curve.
+                    float gstartZ = easedZ;
+                    float gendZ = easedZ + item.child2Z * item.children2;
+                    float gstartX = easedX;
+                    float gendX = easedX + item.child2X * item.children2;
                     int num2 = 1;
                     foreach (var gsitem in sitem.Children)
                     {
@@ -838,13 +844,12 @@ public partial class Field : MonoBehaviour
         }
         if (item.children2 > 0)
         {
-            // The companions of the base item are eased from its live transform position,
-            // using the same two group easings as the nested rows.
-            Vector3 spos = item.pointCube.transform.position;
-            float gstartZ = spos.z;
-            float gendZ = spos.z + item.child2Z * item.children2;
-            float gstartX = spos.x;
-            float gendX = spos.x + item.child2X * item.children2;
+            // The companions of the base item are eased from its grid cell, using the same two
+            // group easings as the nested rows.
+            float gstartZ = item.z;
+            float gendZ = item.z + item.child2Z * item.children2;
+            float gstartX = item.x;
+            float gendX = item.x + item.child2X * item.children2;
             int num2 = 1;
             foreach (var gitem in item.Companions)
             {

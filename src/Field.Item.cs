@@ -683,9 +683,9 @@ public partial class Field : MonoBehaviour {
         Debug.Log("Before tapiocas: " + SpeedItems.Count);
         foreach (Edit.Item item in SpeedItems)
         {
-            // Every item that shares z and x with another is marked, which includes the first of
-            // each group. The count check is quadratic in the list size.
-            if (SpeedItems.Count(i => i.z == item.z && i.x == item.x) > 1 && !removeList.Contains(item))
+            // Every item that shares z and x with an earlier one is marked, so the first of each
+            // group stays. The check is quadratic in the list size.
+            if (SpeedItems.First(i => i.z == item.z && i.x == item.x) != item && !removeList.Contains(item))
             {
                 removeList.Add(item);
             }

@@ -291,7 +291,7 @@ public partial class GameCtrl : MonoBehaviour
 			float laneX = GetLaneX(LANE_LEFT, item, false);
 			float laneX2 = GetLaneX(LANE_RIGHT, item, false);
 			float num = Chart.JBeatToPBeat(item, beatmap.BpmChanges);
-			float num2 = Chart.ToSec(item, beatmap.BpmChanges);
+			float num2 = Chart.ToSec(item, beatmap.JusticeBpmChanges);
 			GameObject gameObject = component.CreateBarStarts(num, options.Background != PlayOptions.BackgroundTone.White);
 			BarLineCtrl component2 = gameObject.GetComponent<BarLineCtrl>();
 			component2.beat = item;
